@@ -1,0 +1,576 @@
+using System;
+using System.Collections.Generic;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.DAL;
+
+namespace Lorrerex.eSolution.ePayroll.DAL
+{
+    public class EmployeeDAL
+    {
+        Dictionary<string, object> param;
+
+        //------------------- TABLE NAME DEFINITION --------------------
+        public const string tablename = "EMPLOYEE";
+
+        public EmployeeDAL()
+        {
+        }
+
+        public int InsertEmployee(Employee employee, DbConnect dbconn)
+        {
+            int result = 0;
+            string sqlquery = @"INSERT INTO " + tablename + @"
+ ([EMP_NO],[HIRED_DATE],[ORI_HIRED_DATE],[EMP_NAME],[SURNAME],[MIDDLENAME],[FIRSTNAME],[EMP_ALIAS],[EMP_NATIVE_NAME],
+ [SEX],[SEX_TITLE],[RETIRE_AGE_DATE],[RETIRE_AGE],[MARITAL_STATUS],[EDUCATION_CODE],[RACE_CODE],[RELIGION_CODE],
+ [CITIZEN_CODE],[NATIONAL_CODE],[DOBCTRY],[PAY_TYPE],[DOB],[BLOOD_TYPE],[BATCH_NO],
+ [IS_EPF_OLD],[NEW_IC],[OLD_IC],[E_PASS],[FUND_AC_NO],[BATCH_GROUP],[WP_TYPE],[EP_TYPE],[INCOME_TAX_AC_NO],[FUND_LEVY],
+ [RFUND_CODE1],[RFUND_CODE2],[PASSPORT_NO],[PASSPORT_PLACE_ISSUE],[TERMINATION_STATUS],[PASSPORT_ISSUE_DATE],[PASSPORT_EXPIRE_DATE],
+ [SPOKEN_1],[SPOKEN_2],[SPOKEN_3],[WRITTEN_1],[WRITTEN_2],[WRITTEN_3],
+ [HOBBY_1],[HOBBY_2],[HOBBY_3],[COMPANYCODE],[COMPANY_CODE],
+ [PAY_GROUP],[DAYRATE_FMLR_CODE],[NPLRATE_FMLR_CODE],[HRS_WORK_PERYEAR],[DAY_WORK_PERWEEK],
+ [BONUS_FACTOR],[IS_SEMI_MTH],[NOTICE_PRD],[NOTICE_BY],[NK_NO],
+ [FUND_CLASS],[IS_CHG_FUND],[COST_CENTRE_CODE],[DEPARTMENT_CODE],[CATEGORY_CODE],
+ [OCCUPATION_CODE],[DIVISION_CODE],[SECTION_CODE],[GRADE],[CLASSIFICATION_CODE],
+ [BANK_ID],[BANK_BRANCH_CODE],[EMPLOYER_CPF_REF],[PROBATION_PRD],WORKER_TYPE,
+ [CONFIRM_ON_DATE],[CONFIRM_DUE_DATE],[IC_CHECK_NO],[LASTUPDATEDATE],[WIN_ID],[NEW_IC_EXPIRED_DATE],[MAIDEN_NAME],[PROFESSION_CODE],[JOB_BAND_CODE]
+ " + (employee.EmpPhoto != null ? ",[PHOTOGRAPH]" : "") + @"
+ " + (employee.Esetup0.LoginCountry == "INDONESIA" ? ",[TAX_STATUS]" : employee.Esetup0.LoginCountry == "MALAYSIA" ? ",[LOCAL_INDICATOR]" : "") + @")
+ Values 
+(@EMP_NO,@HIRED_DATE,@ORI_HIRED_DATE,@EMP_NAME,@SURNAME,@MIDDLENAME,@FIRSTNAME,@EMP_ALIAS,@EMP_NATIVE_NAME, 
+ @SEX,@SEX_TITLE,@RETIRE_AGE_DATE,@RETIRE_AGE,@MARITAL_STATUS,@EDUCATION_CODE,@RACE_CODE,@RELIGION_CODE,
+ @CITIZEN_CODE,@NATIONAL_CODE,@DOBCTRY,@PAY_TYPE,@DOB,@BLOOD_TYPE,@BATCH_NO,
+ @IS_EPF_OLD,@NEW_IC,@OLD_IC,@E_PASS,@FUND_AC_NO,@BATCH_GROUP,@WP_TYPE,@EP_TYPE,@INCOME_TAX_AC_NO,@FUND_LEVY,
+ @RFUND_CODE1,@RFUND_CODE2,@PASSPORT_NO,@PASSPORT_PLACE_ISSUE,@TERMINATION_STATUS,
+ @PASSPORT_ISSUE_DATE,@PASSPORT_EXPIRE_DATE,
+ @SPOKEN_1,@SPOKEN_2,@SPOKEN_3,@WRITTEN_1,@WRITTEN_2,@WRITTEN_3,
+ @HOBBY_1,@HOBBY_2,@HOBBY_3,@COMPANYCODE,@COMPANY_CODE,
+ @PAY_GROUP,@DAYRATE_FMLR_CODE,@NPLRATE_FMLR_CODE,@HRS_WORK_PERYEAR,@DAY_WORK_PERWEEK,
+ @BONUS_FACTOR,@IS_SEMI_MTH,@NOTICE_PRD,@NOTICE_BY,@NK_NO,
+ @FUND_CLASS,@IS_CHG_FUND,@COST_CENTRE_CODE,@DEPARTMENT_CODE,@CATEGORY_CODE,
+ @OCCUPATION_CODE,@DIVISION_CODE,@SECTION_CODE,@GRADE,@CLASSIFICATION_CODE,
+ @BANK_ID,@BANK_BRANCH_CODE,@EMPLOYER_CPF_REF,@PROBATION_PRD,@WORKER_TYPE,
+ @CONFIRM_ON_DATE,@CONFIRM_DUE_DATE,@IC_CHECK_NO,@LASTUPDATEDATE,@WIN_ID,@NEW_IC_EXPIRED_DATE,@MAIDEN_NAME,@PROFESSION_CODE,@JOB_BAND_CODE
+ " + (employee.EmpPhoto != null ? ",@PHOTOGRAPH" : "") + @"
+ " + (employee.Esetup0.LoginCountry == "INDONESIA" ? ",@TAX_STATUS" : employee.Esetup0.LoginCountry == "MALAYSIA" ? ",@LOCAL_INDICATOR" : "") + @")";
+
+            sqlquery = sqlquery.Replace("@", dbconn.ParamSyntax);
+
+            param = new Dictionary<string, object>
+            {
+                { dbconn.ParamSyntax + "EMP_NO", employee.No }
+                ,{ dbconn.ParamSyntax + "HIRED_DATE", employee.Hireddate }
+                ,{ dbconn.ParamSyntax + "ORI_HIRED_DATE", employee.OriginalHireddate }
+                ,{ dbconn.ParamSyntax + "EMP_NAME", employee.EmpName }
+                ,{ dbconn.ParamSyntax + "SURNAME", employee.SurName }
+                ,{ dbconn.ParamSyntax + "MIDDLENAME", employee.MiddleName }
+                ,{ dbconn.ParamSyntax + "FIRSTNAME", employee.FirstName }
+                ,{ dbconn.ParamSyntax + "EMP_ALIAS", employee.EmpAlias }
+                ,{ dbconn.ParamSyntax + "EMP_NATIVE_NAME", employee.EmpNativeName }
+                ,{ dbconn.ParamSyntax + "SEX", employee.Sex.Value }
+                ,{ dbconn.ParamSyntax + "SEX_TITLE", employee.SexTitle.Value }
+                ,{ dbconn.ParamSyntax + "RETIRE_AGE", employee.Retired_age }
+                ,{ dbconn.ParamSyntax + "MARITAL_STATUS", employee.MaritalStatus.Value }
+                ,{ dbconn.ParamSyntax + "EDUCATION_CODE", employee.Education.Value }
+                ,{ dbconn.ParamSyntax + "RACE_CODE", employee.RaceCode.Value }
+                ,{ dbconn.ParamSyntax + "RELIGION_CODE", employee.Religion.Value }
+                ,{ dbconn.ParamSyntax + "CITIZEN_CODE", employee.Citizen.Value }
+                ,{ dbconn.ParamSyntax + "NATIONAL_CODE", employee.Nationality.Value }
+                ,{ dbconn.ParamSyntax + "DOBCTRY", employee.CountryOfBirth.Value }
+                ,{ dbconn.ParamSyntax + "PAY_TYPE", employee.PayType.Code }
+                ,{ dbconn.ParamSyntax + "DOB", employee.DateOfBirth }
+                ,{ dbconn.ParamSyntax + "BLOOD_TYPE", employee.BloodType.Value }
+                ,{ dbconn.ParamSyntax + "BATCH_NO", employee.BatchNo }
+                ,{ dbconn.ParamSyntax + "IS_EPF_OLD", employee.Is_epf_old}
+                ,{ dbconn.ParamSyntax + "NEW_IC", employee.Nric }
+                ,{ dbconn.ParamSyntax + "E_PASS", employee.EPass }
+                ,{ dbconn.ParamSyntax + "FUND_AC_NO", employee.Fund_acc_no }
+                ,{ dbconn.ParamSyntax + "BATCH_GROUP", employee.Batch_group }
+                ,{ dbconn.ParamSyntax + "WP_TYPE", employee.Wptype }
+                ,{ dbconn.ParamSyntax + "EP_TYPE", employee.Eptype }
+                ,{ dbconn.ParamSyntax + "INCOME_TAX_AC_NO", employee.Income_tax_ac_no }
+                ,{ dbconn.ParamSyntax + "FUND_LEVY", employee.Fund_levy }
+                ,{ dbconn.ParamSyntax + "RFUND_CODE1", employee.Refund_code1 }
+                ,{ dbconn.ParamSyntax + "RFUND_CODE2", employee.Refund_code2 }
+                ,{ dbconn.ParamSyntax + "PASSPORT_NO", employee.Passport_no }
+                ,{ dbconn.ParamSyntax + "PASSPORT_PLACE_ISSUE", employee.Passport_place_issue }
+                ,{ dbconn.ParamSyntax + "TERMINATION_STATUS", employee.Termination_status }
+                ,{ dbconn.ParamSyntax + "SPOKEN_1", employee.Spoken1.Value }
+                ,{ dbconn.ParamSyntax + "SPOKEN_2", employee.Spoken2.Value }
+                ,{ dbconn.ParamSyntax + "SPOKEN_3", employee.Spoken3.Value }
+                ,{ dbconn.ParamSyntax + "WRITTEN_1", employee.Written1.Value }
+                ,{ dbconn.ParamSyntax + "WRITTEN_2", employee.Written2.Value }
+                ,{ dbconn.ParamSyntax + "WRITTEN_3", employee.Written3.Value }
+                ,{ dbconn.ParamSyntax + "HOBBY_1", employee.Hobby1.Value }
+                ,{ dbconn.ParamSyntax + "HOBBY_2", employee.Hobby2.Value }
+                ,{ dbconn.ParamSyntax + "HOBBY_3", employee.Hobby3.Value }
+                ,{ dbconn.ParamSyntax + "COMPANYCODE", employee.Company.Code }
+                ,{ dbconn.ParamSyntax + "COMPANY_CODE", employee.Company.Code }
+                ,{ dbconn.ParamSyntax + "PAY_GROUP", employee.PayGroup.Code }
+                ,{ dbconn.ParamSyntax + "DAYRATE_FMLR_CODE", employee.PayGroup.DailyRateFormula }
+                ,{ dbconn.ParamSyntax + "NPLRATE_FMLR_CODE", employee.PayGroup.NplFormula }
+                ,{ dbconn.ParamSyntax + "HRS_WORK_PERYEAR", employee.PayGroup.HourWorkPerYear }
+                ,{ dbconn.ParamSyntax + "DAY_WORK_PERWEEK", employee.PayGroup.DayWorkPerWeek }
+                ,{ dbconn.ParamSyntax + "BONUS_FACTOR", employee.Bonus_factor }
+                ,{ dbconn.ParamSyntax + "IS_SEMI_MTH", employee.Is_semi_month }
+                ,{ dbconn.ParamSyntax + "NOTICE_PRD", employee.Notice_period }
+                ,{ dbconn.ParamSyntax + "NOTICE_BY", employee.Notice_by }
+                ,{ dbconn.ParamSyntax + "NK_NO", employee.Nk_no }
+                ,{ dbconn.ParamSyntax + "FUND_CLASS", employee.Fund_class }
+                ,{ dbconn.ParamSyntax + "IS_CHG_FUND", employee.Is_chg_fund }
+                ,{ dbconn.ParamSyntax + "COST_CENTRE_CODE", employee.EmployeeCostCentre[0].CostCentre.Value }
+                ,{ dbconn.ParamSyntax + "DEPARTMENT_CODE", employee.Department.Value }
+                ,{ dbconn.ParamSyntax + "CATEGORY_CODE", employee.Category.Value }
+                ,{ dbconn.ParamSyntax + "OCCUPATION_CODE", employee.Occupation.Value }
+                ,{ dbconn.ParamSyntax + "DIVISION_CODE", employee.Division.Value }
+                ,{ dbconn.ParamSyntax + "SECTION_CODE", employee.Section.Value }
+                ,{ dbconn.ParamSyntax + "GRADE", employee.Grade.Value }
+                ,{ dbconn.ParamSyntax + "CLASSIFICATION_CODE", employee.Classification.Value }
+                ,{ dbconn.ParamSyntax + "BANK_ID", employee.Bank[0].ID }
+                ,{ dbconn.ParamSyntax + "BANK_BRANCH_CODE", employee.Bank[0].Bank_Branch }
+                ,{ dbconn.ParamSyntax + "EMPLOYER_CPF_REF", employee.Employer_cpf_ref }
+                ,{ dbconn.ParamSyntax + "PROBATION_PRD", employee.Probation_period }
+                ,{ dbconn.ParamSyntax + "WORKER_TYPE", employee.WorkType }
+                ,{ dbconn.ParamSyntax + "IC_CHECK_NO", employee.Ic_check_no }
+                ,{ dbconn.ParamSyntax + "LASTUPDATEDATE", employee.Lastupdate_date }
+                ,{ dbconn.ParamSyntax + "WIN_ID", employee.Win_Id }
+                ,{ dbconn.ParamSyntax + "MAIDEN_NAME", employee.MAIDEN_NAME }
+                ,{ dbconn.ParamSyntax + "TAX_STATUS", employee.MaritalStatus.Value }
+                ,{ dbconn.ParamSyntax + "LOCAL_INDICATOR", employee.LocalForeigner }
+                ,{ dbconn.ParamSyntax + "OLD_IC", employee.Old_IC }
+                ,{ dbconn.ParamSyntax + "PROFESSION_CODE", employee.Progression.PROFESSION_CODE}
+                ,{ dbconn.ParamSyntax + "JOB_BAND_CODE", employee.Progression.JOB_BAND_CODE}
+            };
+
+
+            if (employee.EmpPhoto != null)
+            {
+                param.Add(dbconn.ParamSyntax + "PHOTOGRAPH", employee.EmpPhoto);
+            }
+
+            if (employee.NEW_IC_EXPIRED_DATE == default(DateTime))
+            {
+                param.Add(dbconn.ParamSyntax + "NEW_IC_EXPIRED_DATE", DBNull.Value);
+            }
+            else
+            {
+                param.Add(dbconn.ParamSyntax + "NEW_IC_EXPIRED_DATE", employee.NEW_IC_EXPIRED_DATE);
+            }
+
+            if (employee.Retired_age_date == default(DateTime))
+            {
+                param.Add(dbconn.ParamSyntax + "RETIRE_AGE_DATE", DBNull.Value);
+            }
+            else
+            {
+                param.Add(dbconn.ParamSyntax + "RETIRE_AGE_DATE", employee.Retired_age_date);
+            }
+
+            if (employee.PassportIssueDate == default(DateTime))
+            {
+                param.Add(dbconn.ParamSyntax + "PASSPORT_ISSUE_DATE", DBNull.Value);
+            }
+            else
+            {
+                param.Add(dbconn.ParamSyntax + "PASSPORT_ISSUE_DATE", employee.PassportIssueDate);
+            }
+
+            if (employee.PassportExpiredDate == default(DateTime))
+            {
+                param.Add(dbconn.ParamSyntax + "PASSPORT_EXPIRE_DATE", DBNull.Value);
+            }
+            else
+            {
+                param.Add(dbconn.ParamSyntax + "PASSPORT_EXPIRE_DATE", employee.PassportExpiredDate);
+            }
+
+            if (employee.Confirm_on_date == default(DateTime))
+            {
+                param.Add(dbconn.ParamSyntax + "CONFIRM_ON_DATE", DBNull.Value);
+            }
+            else
+            {
+                param.Add(dbconn.ParamSyntax + "CONFIRM_ON_DATE", employee.Confirm_on_date);
+            }
+
+            if (employee.Confirm_due_date == default(DateTime))
+            {
+                param.Add(dbconn.ParamSyntax + "CONFIRM_DUE_DATE", DBNull.Value);
+            }
+            else
+            {
+                param.Add(dbconn.ParamSyntax + "CONFIRM_DUE_DATE", employee.Confirm_due_date);
+            }
+
+            try
+            {
+                dbconn.ExecuteNonQuery(sqlquery, dbconn.dbTrans, param);
+
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
+            }
+            catch (Exception ex)
+            {
+                result = 1;
+                throw ex;
+            }
+            finally
+            {
+                param = null;
+            }
+            return result;
+        }
+
+        public int UpdateEmployee(Employee employee, DbConnect dbconn)
+        {
+            int result = 0;
+            string sqlquery = @"UPDATE EMPLOYEE SET 
+ [HIRED_DATE] = @HIRED_DATE,
+ [EMP_NAME] = @EMP_NAME,
+ [SURNAME] = @SURNAME,
+ [MIDDLENAME] = @MIDDLENAME,
+ [FIRSTNAME] = @FIRSTNAME,
+ [EMP_ALIAS] = @EMP_ALIAS,
+ [EMP_NATIVE_NAME] = @EMP_NATIVE_NAME,
+ [SEX_TITLE] = @SEX_TITLE,
+ [SEX] = @SEX,
+ [MARITAL_STATUS] = @MARITAL_STATUS,
+ [EDUCATION_CODE] = @EDUCATION_CODE,
+ [RACE_CODE] = @RACE_CODE,
+ [RELIGION_CODE] = @RELIGION_CODE,
+ [CITIZEN_CODE] = @CITIZEN_CODE,
+ [NATIONAL_CODE] = @NATIONAL_CODE,
+ [DOBCTRY] = @DOBCTRY,
+ [DOB] = @DOB,
+ [RETIRE_AGE_DATE] = @RETIRE_AGE_DATE,
+ [RETIRE_AGE] = @RETIRE_AGE,
+ [BLOOD_TYPE] = @BLOOD_TYPE,
+ [BATCH_NO] = @BATCH_NO,
+ [IS_EPF_OLD] = @IS_EPF_OLD,
+ [PASSPORT_NO] = @PASSPORT_NO,
+ [PASSPORT_PLACE_ISSUE] = @PASSPORT_PLACE_ISSUE,
+ [PASSPORT_ISSUE_DATE] = @PASSPORT_ISSUE_DATE,
+ [PASSPORT_EXPIRE_DATE] = @PASSPORT_EXPIRE_DATE,
+ [SPOKEN_1] = @SPOKEN_1,
+ [SPOKEN_2] = @SPOKEN_2,
+ [SPOKEN_3] = @SPOKEN_3,
+ [WRITTEN_1] = @WRITTEN_1,
+ [WRITTEN_2] = @WRITTEN_2,
+ [WRITTEN_3] = @WRITTEN_3,
+ [HOBBY_1] = @HOBBY_1,
+ [HOBBY_2] = @HOBBY_2,
+ [HOBBY_3] = @HOBBY_3,
+ [LASTUPDATEDATE] = @LASTUPDATEDATE,
+ [ISLANG_SHOW] = @ISLANG_SHOW, 
+ [WIN_ID] = @WIN_ID, 
+ [MAIDEN_NAME] = @MAIDEN_NAME, 
+ [NEW_IC_EXPIRED_DATE] = @NEW_IC_EXPIRED_DATE, 
+ [OLD_IC] =@OLD_IC
+ " + (employee.Esetup0.LoginCountry == "INDONESIA" ? ",NEW_IC = @NEW_IC" : employee.Esetup0.LoginCountry == "MALAYSIA" ? ",[LOCAL_INDICATOR]=@LOCAL_INDICATOR,[NEW_IC]=@NEW_IC" : "") + @"
+ WHERE [EMP_NO] = @EMP_NO";
+
+            sqlquery = sqlquery.Replace("@", dbconn.ParamSyntax);
+
+            param = new Dictionary<string, object>
+            {
+                { dbconn.ParamSyntax + "EMP_NO", employee.No }
+                ,{ dbconn.ParamSyntax + "HIRED_DATE", employee.Hireddate }
+                ,{ dbconn.ParamSyntax + "EMP_NAME", employee.EmpName }
+                ,{ dbconn.ParamSyntax + "SURNAME", employee.SurName }
+                ,{ dbconn.ParamSyntax + "MIDDLENAME", employee.MiddleName }
+                ,{ dbconn.ParamSyntax + "FIRSTNAME", employee.FirstName }
+                ,{ dbconn.ParamSyntax + "EMP_ALIAS", employee.EmpAlias }
+                ,{ dbconn.ParamSyntax + "EMP_NATIVE_NAME", employee.EmpNativeName }
+                ,{ dbconn.ParamSyntax + "SEX_TITLE", employee.SexTitle.Value }
+                ,{ dbconn.ParamSyntax + "SEX", employee.Sex.Value }
+                ,{ dbconn.ParamSyntax + "MARITAL_STATUS", employee.MaritalStatus.Value }
+                ,{ dbconn.ParamSyntax + "EDUCATION_CODE", employee.Education.Value }
+                ,{ dbconn.ParamSyntax + "RACE_CODE", employee.RaceCode.Value }
+                ,{ dbconn.ParamSyntax + "RELIGION_CODE", employee.Religion.Value }
+                ,{ dbconn.ParamSyntax + "CITIZEN_CODE", employee.Citizen.Value }
+                ,{ dbconn.ParamSyntax + "NATIONAL_CODE", employee.Nationality.Value }
+                ,{ dbconn.ParamSyntax + "DOBCTRY", employee.CountryOfBirth.Value }
+                ,{ dbconn.ParamSyntax + "DOB", employee.DateOfBirth }
+                ,{ dbconn.ParamSyntax + "RETIRE_AGE", employee.Retired_age }
+                ,{ dbconn.ParamSyntax + "BLOOD_TYPE", employee.BloodType.Value }
+                ,{ dbconn.ParamSyntax + "BATCH_NO", employee.BatchNo }
+                ,{ dbconn.ParamSyntax + "IS_EPF_OLD", employee.Is_epf_old}                
+                ,{ dbconn.ParamSyntax + "PASSPORT_NO", employee.Passport_no }
+                ,{ dbconn.ParamSyntax + "PASSPORT_PLACE_ISSUE", employee.Passport_place_issue }
+                ,{ dbconn.ParamSyntax + "SPOKEN_1", employee.Spoken1.Value }
+                ,{ dbconn.ParamSyntax + "SPOKEN_2", employee.Spoken2.Value }
+                ,{ dbconn.ParamSyntax + "SPOKEN_3", employee.Spoken3.Value }
+                ,{ dbconn.ParamSyntax + "WRITTEN_1", employee.Written1.Value }
+                ,{ dbconn.ParamSyntax + "WRITTEN_2", employee.Written2.Value }
+                ,{ dbconn.ParamSyntax + "WRITTEN_3", employee.Written3.Value }
+                ,{ dbconn.ParamSyntax + "HOBBY_1", employee.Hobby1.Value }
+                ,{ dbconn.ParamSyntax + "HOBBY_2", employee.Hobby2.Value }
+                ,{ dbconn.ParamSyntax + "HOBBY_3", employee.Hobby3.Value }
+                ,{ dbconn.ParamSyntax + "ISLANG_SHOW", employee.IsShow }
+                ,{ dbconn.ParamSyntax + "WIN_ID", employee.Win_Id }
+                ,{ dbconn.ParamSyntax + "MAIDEN_NAME", employee.MAIDEN_NAME }
+                ,{ dbconn.ParamSyntax + "LASTUPDATEDATE", employee.Lastupdate_date }
+                ,{ dbconn.ParamSyntax + "LOCAL_INDICATOR", employee.LocalForeigner }
+                ,{ dbconn.ParamSyntax + "OLD_IC", employee.Old_IC }
+                ,{ dbconn.ParamSyntax + "NEW_IC", employee.Nric }
+                  
+            };
+
+
+
+            if (employee.NEW_IC_EXPIRED_DATE == default(DateTime))
+            {
+                param.Add(dbconn.ParamSyntax + "NEW_IC_EXPIRED_DATE", DBNull.Value);
+            }
+            else
+            {
+                param.Add(dbconn.ParamSyntax + "NEW_IC_EXPIRED_DATE", employee.NEW_IC_EXPIRED_DATE);
+            }
+
+            if (employee.Retired_age_date == default(DateTime))
+            {
+                param.Add(dbconn.ParamSyntax + "RETIRE_AGE_DATE", DBNull.Value);
+            }
+            else
+            {
+                param.Add(dbconn.ParamSyntax + "RETIRE_AGE_DATE", employee.Retired_age_date);
+            }
+
+            if (employee.PassportIssueDate == default(DateTime))
+            {
+                param.Add(dbconn.ParamSyntax + "PASSPORT_ISSUE_DATE", DBNull.Value);
+            }
+            else
+            {
+                param.Add(dbconn.ParamSyntax + "PASSPORT_ISSUE_DATE", employee.PassportIssueDate);
+            }
+
+            if (employee.PassportExpiredDate == default(DateTime))
+            {
+                param.Add(dbconn.ParamSyntax + "PASSPORT_EXPIRE_DATE", DBNull.Value);
+            }
+            else
+            {
+                param.Add(dbconn.ParamSyntax + "PASSPORT_EXPIRE_DATE", employee.PassportExpiredDate);
+            }
+
+            try
+            {
+                dbconn.ExecuteNonQuery(sqlquery, dbconn.dbTrans, param);
+            }
+            catch (Exception ex)
+            {
+                result = 1;
+                throw ex;
+            }
+            finally
+            {
+                param = null;
+            }
+            return result;
+        }
+
+        public int UpdatePhoto(Employee employee, DbConnect dbconn)
+        {
+            int result = 0;
+            string sqlquery = @"UPDATE EMPLOYEE SET 
+ [PHOTOGRAPH]=@PHOTOGRAPH
+ WHERE [EMP_NO] = @EMP_NO";
+
+            sqlquery = sqlquery.Replace("@", dbconn.ParamSyntax);
+
+            param = new Dictionary<string, object>
+            {
+                { dbconn.ParamSyntax + "PHOTOGRAPH", employee.EmpPhoto }
+                , { dbconn.ParamSyntax + "EMP_NO", employee.No }
+            };
+
+
+            try
+            {
+                dbconn.ExecuteNonQuery(sqlquery, dbconn.dbTrans, param);
+            }
+            catch (Exception ex)
+            {
+                result = 1;
+                throw ex;
+            }
+            finally
+            {
+                param = null;
+            }
+            return result;
+        }
+
+        public int UpdatePhotoNull(Employee employee, DbConnect dbconn)
+        {
+            int result = 0;
+            string sqlquery = @"UPDATE EMPLOYEE SET 
+ [PHOTOGRAPH]= NULL
+ WHERE [EMP_NO] = @EMP_NO";
+
+            sqlquery = sqlquery.Replace("@", dbconn.ParamSyntax);
+
+            param = new Dictionary<string, object>
+            {
+                { dbconn.ParamSyntax + "EMP_NO", employee.No }
+            };
+
+            try
+            {
+                dbconn.ExecuteNonQuery(sqlquery, dbconn.dbTrans, param);
+
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
+            }
+            catch (Exception ex)
+            {
+                result = 1;
+                throw ex;
+            }
+            finally
+            {
+                param = null;
+            }
+            return result;
+        }
+
+        public int UpdateEmployeeIC(Employee employee, DbConnect dbconn)
+        {
+            int result = 0;
+            string sqlquery = @"UPDATE EMPLOYEE SET 
+ [NEW_IC] =@NEW_IC,
+ [INCOME_TAX_AC_NO] = @INCOME_TAX_AC_NO,
+ [FUND_AC_NO] = @FUND_AC_NO
+ WHERE [EMP_NO] = @EMP_NO";
+
+            sqlquery = sqlquery.Replace("@", dbconn.ParamSyntax);
+
+            param = new Dictionary<string, object>
+            {
+                { dbconn.ParamSyntax + "EMP_NO", employee.No }
+                ,{ dbconn.ParamSyntax + "NEW_IC", employee.Nric }
+                ,{ dbconn.ParamSyntax + "INCOME_TAX_AC_NO", employee.Income_tax_ac_no }
+                ,{ dbconn.ParamSyntax + "FUND_AC_NO", employee.Fund_acc_no }
+            };
+
+            try
+            {
+                dbconn.ExecuteNonQuery(sqlquery, dbconn.dbTrans, param);
+            }
+            catch (Exception ex)
+            {
+                result = 1;
+                throw ex;
+            }
+            finally
+            {
+                param = null;
+            }
+            return result;
+        }
+
+        public int UpdateEmployeeFund(Employee employee, DbConnect dbconn)
+        {
+            int result = 0;
+            string sqlquery = @"UPDATE EMPLOYEE SET 
+ [RFUND_CODE1] = @RFUND_CODE1,
+ [RFUND_CODE2] = @RFUND_CODE2
+ WHERE [EMP_NO] = @EMP_NO";
+
+            sqlquery = sqlquery.Replace("@", dbconn.ParamSyntax);
+
+            param = new Dictionary<string, object>
+            {
+                { dbconn.ParamSyntax + "EMP_NO", employee.No }
+                ,{ dbconn.ParamSyntax + "RFUND_CODE1", employee.Refund_code1 }
+                ,{ dbconn.ParamSyntax + "RFUND_CODE2", employee.Refund_code2 }
+            };
+
+            try
+            {
+                dbconn.ExecuteNonQuery(sqlquery, dbconn.dbTrans, param);
+            }
+            catch (Exception ex)
+            {
+                result = 1;
+                throw ex;
+            }
+            finally
+            {
+                param = null;
+            }
+            return result;
+        }
+
+        public int UpdateEmployee2(Employee employee, DbConnect dbconn)
+        {
+            int result = 0;
+            string sqlquery = @" UPDATE [" + EscapeIdentifier(employee.TableDetail.TDTableName) + @"]
+ SET [" + EscapeIdentifier(employee.TableDetail.TDColumnName) + @"] = @NEW_EMPNO
+ WHERE [" + EscapeIdentifier(employee.TableDetail.TDColumnName) + "] = @OLD_EMPNO";
+
+            sqlquery = sqlquery.Replace("@", dbconn.ParamSyntax);
+
+            param = new Dictionary<string, object>
+            {
+                { dbconn.ParamSyntax + "NEW_EMPNO", employee.No }
+                ,{ dbconn.ParamSyntax + "OLD_EMPNO", employee.OldNo }
+            };
+
+            try
+            {
+                dbconn.ExecuteNonQuery(sqlquery, dbconn.dbTrans, param);
+            }
+            catch (Exception ex)
+            {
+                result = 1;
+                throw ex;
+            }
+            finally
+            {
+                param = null;
+            }
+            return result;
+        }
+
+        public int UpdateCategoryMEM(Employee employee, DbConnect dbconn)
+        {
+            int result = 0;
+            string sqlquery = @"IF EXISTS (SELECT NULL FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = 'SL_CODE') 
+ UPDATE SL_CODE SET CODE =  @NEW_EMPNO WHERE CODE = @OLD_EMPNO AND CATEGORY = 'MEM'";
+
+            sqlquery = sqlquery.Replace("@", dbconn.ParamSyntax);
+
+            param = new Dictionary<string, object>
+            {
+                { dbconn.ParamSyntax + "NEW_EMPNO", employee.No }
+                ,{ dbconn.ParamSyntax + "OLD_EMPNO", employee.OldNo }
+            };
+
+            try
+            {
+                dbconn.ExecuteNonQuery(sqlquery, dbconn.dbTrans, param);
+            }
+            catch (Exception ex)
+            {
+                result = 1;
+                throw ex;
+            }
+            finally
+            {
+                param = null;
+            }
+            return result;
+        }
+
+        private static string EscapeIdentifier(string name)
+        {
+            return name == null ? name : name.Replace("]", "]]");
+        }
+    }
+}
