@@ -2,6 +2,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Collections.Generic;
 using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
 
 namespace Lorrerex.eSolution.ePayroll.DAL
 {

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Collections.Generic;
 using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Common;
 

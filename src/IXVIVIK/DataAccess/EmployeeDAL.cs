@@ -6,7 +6,7 @@ using Lorrerex.DbUtil;
 
 namespace Lorrerex.eSolution.ePayroll.DAL
 {
-    public class EmployeeDAL
+    public partial class EmployeeDAL
     {
         private Dictionary<string, object> param;
         public DataTable TMSThriftLoan(Period period, ReportUtility reportUtil, Query query, DbConnect dbconn)

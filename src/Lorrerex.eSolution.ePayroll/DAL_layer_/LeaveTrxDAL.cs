@@ -27,7 +27,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
        
             DataTable dt = new DataTable();
-            string strFieldname = EmpServDAL.GetFieldNamebyCode(graphicgroup.GroupBy.SearchType.RemoveAllKeyValue());
+            string strFieldname = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(graphicgroup.GroupBy.SearchType));
             string[] arrGraphicGroup = graphicgroup.GroupBy.SearchParam.Split(',');
             string[] Cycles = graphicgroup.Cycles.Split(',');
 
@@ -108,7 +108,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable LoadCompanyNameandSumLeavebyGraphicGroupandUXQuery(Query query, GraphicGroup graphicgroup, DbConnect dbconn)
         {
             DataTable dt = new DataTable();
-            string strFieldname = EmpServDAL.GetFieldNamebyCode(graphicgroup.GroupBy.SearchType.RemoveAllKeyValue());
+            string strFieldname = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(graphicgroup.GroupBy.SearchType));
 
             string strSQL = "select RTRIM([CompanyName]) as ITEM,sum(LEAV_TRX.[DAY]) + sum(HOUR)/8 as AMT from LEAV_TRX LEFT JOIN EMPSERV ON LEAV_TRX.EMPCODE = EMPSERV.EMP_NO and LEAV_TRX.PERIOD = EMPSERV.PERIOD inner join EMPLOYEE on EMPLOYEE.Emp_no=LEAV_TRX.empcode left join Companies on Companies.CompanyCode=EMPSERV.Company  WHERE LEAVE_CODE=@leavecode and APPROVED='Y' and LEAV_TRX.DATE between @periodfrom  and @periodto " + query.UQuery + query.XQuery + "and {Condition} group by [CompanyName]";
             string strCondition = "";

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
 using System.Data;
 
 namespace Lorrerex.eSolution.ePayroll.DAL

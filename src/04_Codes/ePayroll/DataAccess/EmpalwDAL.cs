@@ -1,5 +1,6 @@
 using System;
 using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
 using System.Data;
 using System.Collections.Generic;
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
 
 
 namespace Lorrerex.eSolution.ePayroll.DAL

@@ -7,9 +7,8 @@ using ObjectLayer.ObjectLayer;
 
 namespace Lorrerex.eSolution.ePayroll.DAL
 {
-    public class ImportModuleDAL
+    public partial class ImportModuleDAL
     {
-        private Dictionary<string, object> param;
 
         public DataTable LOAD_TOP_EMPLOYMENT_BY_EMP_NO(EMPLOYMENT_OBJ obj, DbConnect dbconn)
         {

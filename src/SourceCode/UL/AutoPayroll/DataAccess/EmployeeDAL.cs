@@ -6,9 +6,8 @@ using Lorrerex.eSolution.ePayroll.DAL;
 
 namespace Lorrerex.eSolution.ePayroll.DAL
 {
-    public class EmployeeDAL
+    public partial class EmployeeDAL
     {
-        Dictionary<string, object> param;
 
         //------------------- TABLE NAME DEFINITION --------------------
         public const string tablename = "EMPLOYEE";

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
 using System.Data;
 using System.Collections;
 
@@ -1043,8 +1044,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             reportUtil.GroupBy1 = reportUtil.GroupBy1 == "COMPANY" ? "COM" : reportUtil.GroupBy1;
             reportUtil.GroupBy2 = reportUtil.GroupBy2 == "COMPANY" ? "COM" : reportUtil.GroupBy2;
 
-            string GroupColumn1 = DAL.EmpServDAL.GetFieldNamebyCode(Lorrerex.DbUtil.MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
-            string GroupColumn2 = DAL.EmpServDAL.GetFieldNamebyCode(Lorrerex.DbUtil.MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy2));
+            string GroupColumn1 = DAL.EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
+            string GroupColumn2 = DAL.EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy2));
 
             string strSQL = "SELECT EMP_CODE, SUM(CPFOWWAGE) CPFOWWAGE, SUM(CPFAWWAGE) CPFAWWAGE, SUM(ACTUAL_AW_PAID) ACTUAL_AW_PAID ";
             if (NumOfGroup == 1)

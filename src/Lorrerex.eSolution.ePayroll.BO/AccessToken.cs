@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+
+namespace Lorrerex.eSolution.ePayroll.BO
+{
+    public class AccessToken
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+
+namespace Lorrerex.eSolution.ePayroll.BO
+{
+    public class Category
+    {
+        public string Code { get; set; }
+        public string Description { get; set; }
+        public string ID { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+
+namespace Lorrerex.eSolution.ePayroll.BO
+{
+    public class GroupBy
+    {
+        public string SearchParam { get; set; }
+        public string SearchType { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+
+namespace Lorrerex.eSolution.ePayroll.BO
+{
+    public class Linkobject
+    {
+        public Linkobject()
+        {
+            Period = new Period();
+        }
+
+        public string CCode { get; set; }
+        public string Path { get; set; }
+        public Period Period { get; set; }
+        public string UQuery { get; set; }
+        public string WageQuery { get; set; }
+        public string XQuery { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Lorrerex.eSolution.ePayroll.BO
+{
+    public enum ReturnCode
+    {
+        Success = 0,
+        Exception = -1
+    }
+}
