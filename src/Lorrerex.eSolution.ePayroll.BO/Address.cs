@@ -8,6 +8,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
     {
         public Address()
         {
+            Company = new Company();
             Country = new Country();
         }
 

@@ -6,6 +6,11 @@ namespace Lorrerex.eSolution.ePayroll.BO
 {
     public class Company
     {
+        public Company()
+        {
+            CompanyCountry = new CompanyCountry();
+        }
+
         public Address Address { get; set; }
         public string Code { get; set; }
         public CompanyCountry CompanyCountry { get; set; }

@@ -8,6 +8,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
     {
         public Employment()
         {
+            Employee = new Employee();
             FcurrCode = new Code();
         }
 

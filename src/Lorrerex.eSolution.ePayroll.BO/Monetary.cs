@@ -8,6 +8,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
     {
         public Monetary()
         {
+            Bank = new Bank();
             User = new User();
         }
 

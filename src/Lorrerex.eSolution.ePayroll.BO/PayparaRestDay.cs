@@ -6,6 +6,11 @@ namespace Lorrerex.eSolution.ePayroll.BO
 {
     public class PayparaRestDay
     {
+        public PayparaRestDay()
+        {
+            Profile = new Profile();
+        }
+
         public Profile Profile { get; set; }
         public string ispremiumgrp { get; set; }
         public string restdayfund { get; set; }

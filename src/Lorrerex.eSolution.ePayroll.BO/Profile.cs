@@ -8,6 +8,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
     {
         public Profile()
         {
+            Allowance = new Allowance();
             Country = new Country();
             PasswordSetting = new PasswordSetting();
             nspFormaula = new Code();
