@@ -1,0 +1,398 @@
+// Stand-in for Microsoft SQL Server so that the library runs and is tested here (not the product's code).
+// A command whose text is T-SQL: parsed with ScriptDom, run statement by statement in SQLite.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Microsoft.Data.Sqlite;
+using Microsoft.SqlServer.TransactSql.ScriptDom;
+using SQLitePCL;
+
+namespace SqlServerStandIn
+{
+    public class SqlServerStandInCommand : SqliteCommand
+    {
+        private CommandType commandType = CommandType.Text;
+
+        public override CommandType CommandType
+        {
+            get { return commandType; }
+            set { commandType = value; }
+        }
+
+        private StandInBatch Run()
+        {
+            if (commandType != CommandType.Text) throw TSqlTranslator.NotEmulated("CommandType." + commandType + " (stored procedure call)");
+            if (Connection == null || Connection.State != ConnectionState.Open)
+                throw new InvalidOperationException("The command requires an open and available Connection.");
+            StandInBatch batch = new StandInBatch(Connection, Transaction, Parameters);
+            batch.Run(CommandText);
+            return batch;
+        }
+
+        protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
+        {
+            StandInBatch batch = Run();
+            return new SqlServerStandInDataReader(batch.Results, batch.RowsAffected);
+        }
+
+        /// <summary>Not available: the stand-in's reader is no SqliteDataReader. Use IDbCommand / DbCommand.ExecuteReader.</summary>
+        public override SqliteDataReader ExecuteReader(CommandBehavior behavior)
+        {
+            throw new NotSupportedException("SQL Server stand-in: call ExecuteReader through IDbCommand or DbCommand");
+        }
+
+        public override int ExecuteNonQuery() => Run().RowsAffected;
+
+        public override object ExecuteScalar()
+        {
+            ResultSet rs = Run().Results.FirstOrDefault();
+            return rs != null && rs.Rows.Count > 0 && rs.Names.Length > 0 ? rs.Rows[0][0] : null;
+        }
+
+        public override void Prepare()
+        {
+        }
+    }
+
+    /// <summary>One run of a command's text: T-SQL variables, result sets and rows affected.</summary>
+    internal sealed class StandInBatch
+    {
+        private readonly SqliteConnection conn;
+        private readonly SqliteTransaction tx;
+        private readonly Dictionary<string, object> vars = new Dictionary<string, object>();
+        private readonly Dictionary<string, string> varTypes = new Dictionary<string, string>();
+        private readonly List<string> dropAtEnd = new List<string>();
+        private readonly bool parameterized;
+        private TSqlTranslator tr;
+        private long rowCount;
+        public readonly List<ResultSet> Results = new List<ResultSet>();
+        public int RowsAffected = -1;
+
+        public StandInBatch(SqliteConnection conn, SqliteTransaction tx, SqliteParameterCollection parameters)
+        {
+            this.conn = conn;
+            this.tx = tx;
+            foreach (SqliteParameter p in parameters) vars[TSqlTranslator.Var(p.ParameterName)] = ToSqlite(p.Value);
+            // SqlClient sends a command with parameters through sp_executesql: its #temp tables end with it.
+            parameterized = parameters.Count > 0;
+        }
+
+        private static object ToSqlite(object v)
+        {
+            if (TSqlValues.IsNull(v)) return null;
+            if (v is string || v is long || v is double || v is byte[]) return v;
+            if (v is bool) return (bool)v ? 1L : 0L;
+            if (v is DateTime && ((DateTime)v).Year < 1753) throw new OverflowException("SqlDateTime overflow. Must be between 1/1/1753 12:00:00 AM and 12/31/9999 11:59:59 PM.");
+            if (v is DateTime) return TSqlValues.Canon((DateTime)v);
+            if (v is DateTimeOffset) return TSqlValues.Canon(((DateTimeOffset)v).DateTime);
+            if (v is decimal || v is float) return Convert.ToDouble(v, CultureInfo.InvariantCulture);
+            if (v is Enum || v is int || v is short || v is byte || v is sbyte || v is ushort || v is uint || v is ulong) return Convert.ToInt64(v, CultureInfo.InvariantCulture);
+            return Convert.ToString(v, CultureInfo.InvariantCulture);
+        }
+
+        public void Run(string text)
+        {
+            IList<ParseError> errors;
+            TSqlFragment script;
+            using (StringReader reader = new StringReader(text ?? ""))
+                script = new TSql160Parser(true).Parse(reader, out errors);
+            if (errors.Count > 0) throw new InvalidOperationException(errors[0].Message + " (line " + errors[0].Line + ")");
+            tr = new TSqlTranslator(script);
+            try
+            {
+                foreach (TSqlBatch b in ((TSqlScript)script).Batches)
+                    if (!ExecList(b.Statements)) break;
+            }
+            finally
+            {
+                foreach (string t in dropAtEnd)
+                    try { Exec("DROP TABLE IF EXISTS " + t); }
+                    catch (SqliteException) { }
+            }
+        }
+
+        // ---- SQLite access ----
+
+        private SqliteCommand NewCommand(string sql)
+        {
+            SqliteCommand c = new SqliteCommand(sql, conn, tx);
+            foreach (KeyValuePair<string, object> v in vars) c.Parameters.AddWithValue(v.Key, v.Value ?? DBNull.Value);
+            c.Parameters.AddWithValue("@__rowcount", rowCount);
+            return c;
+        }
+
+        private int Exec(string sql)
+        {
+            using (SqliteCommand c = NewCommand(sql)) return c.ExecuteNonQuery();
+        }
+
+        private void Dml(string sql)
+        {
+            int n = Exec(sql);
+            RowsAffected = Math.Max(RowsAffected, 0) + n;
+            rowCount = n;
+        }
+
+        private List<object[]> Query(string sql, out string[] names)
+        {
+            List<object[]> rows = new List<object[]>();
+            using (SqliteCommand c = NewCommand(sql))
+            using (SqliteDataReader r = c.ExecuteReader())
+            {
+                names = new string[r.FieldCount];
+                for (int i = 0; i < names.Length; i++) names[i] = r.GetName(i);
+                while (r.Read())
+                {
+                    object[] row = new object[names.Length];
+                    r.GetValues(row);
+                    rows.Add(row);
+                }
+            }
+            return rows;
+        }
+
+        /// <summary>Declared types of a query's columns (null for an expression), as SQLite prepares it.</summary>
+        private string[] DeclaredTypes(string sql, out string[] names)
+        {
+            sqlite3_stmt stmt;
+            string tail;
+            int rc = raw.sqlite3_prepare_v2(conn.Handle, sql, out stmt, out tail);
+            using (stmt)
+            {
+                names = new string[rc == raw.SQLITE_OK ? raw.sqlite3_column_count(stmt) : 0];
+                string[] types = new string[names.Length];
+                for (int i = 0; i < types.Length; i++)
+                {
+                    names[i] = raw.sqlite3_column_name(stmt, i).utf8_to_string();
+                    string t = raw.sqlite3_column_decltype(stmt, i).utf8_to_string();
+                    types[i] = t == null ? null : t.Replace(" TEXT", "");
+                }
+                return rc == raw.SQLITE_OK ? types : null;
+            }
+        }
+
+        private object Eval(ScalarExpression e)
+        {
+            string[] names;
+            List<object[]> rows = Query("SELECT " + tr.Render(e), out names);
+            object v = rows.Count > 0 ? rows[0][0] : null;
+            return v is DBNull ? null : v;
+        }
+
+        private void Assign(string name, object value)
+        {
+            if (!vars.ContainsKey(name)) throw new InvalidOperationException("Must declare the scalar variable \"" + name + "\".");
+            string type;
+            vars[name] = varTypes.TryGetValue(name, out type) ? TSqlValues.ConvertTo(type, value, -1) : (value is DBNull ? null : value);
+        }
+
+        // ---- statements ----
+
+        private bool ExecList(IList<TSqlStatement> statements)
+        {
+            foreach (TSqlStatement s in statements)
+                if (!Exec(s)) return false;
+            return true;
+        }
+
+        private static string Schema(string table) => table.StartsWith("#") || table.StartsWith("@") ? "temp" : "dbo";
+        private static string Quote(string text) => "'" + text.Replace("'", "''") + "'";
+        private static string Ctes(WithCtesAndXmlNamespaces w, TSqlTranslator tr) => w == null ? "" : tr.Render(w) + " ";
+
+        /// <summary>Runs one statement; false after RETURN.</summary>
+        private bool Exec(TSqlStatement s)
+        {
+            switch (s)
+            {
+                case SelectStatement sel:
+                    Select(sel);
+                    break;
+                case InsertStatement ins:
+                    InsertSpecification spec = ins.InsertSpecification;
+                    Dml(tr.Insert(ins, spec.Columns.Count == 0 ? ColumnsBesideIdentity(TSqlTranslator.BaseName(spec.Target)) : null));
+                    break;
+                case UpdateStatement u:
+                    Dml(Ctes(u.WithCtesAndXmlNamespaces, tr) + tr.Update(u.UpdateSpecification));
+                    break;
+                case DeleteStatement d:
+                    Dml(Ctes(d.WithCtesAndXmlNamespaces, tr) + tr.Delete(d.DeleteSpecification));
+                    break;
+                case IfStatement i:
+                    string[] names;
+                    List<object[]> rows = Query("SELECT CASE WHEN " + tr.Render(i.Predicate) + " THEN 1 ELSE 0 END", out names);
+                    if (Convert.ToInt64(rows[0][0], CultureInfo.InvariantCulture) != 0) return Exec(i.ThenStatement);
+                    return i.ElseStatement == null || Exec(i.ElseStatement);
+                case BeginEndBlockStatement b:
+                    return ExecList(b.StatementList.Statements);
+                case TryCatchStatement t:
+                    try { return ExecList(t.TryStatements.Statements); }
+                    catch (Exception ex) when (!(ex is NotSupportedException)) { return ExecList(t.CatchStatements.Statements); }
+                case ReturnStatement r:
+                    return false;
+                case DeclareVariableStatement dv:
+                    foreach (DeclareVariableElement e in dv.Declarations)
+                    {
+                        string name = TSqlTranslator.Var(e.VariableName.Value), type = TSqlTranslator.TypeText(e.DataType);
+                        vars[name] = null;
+                        varTypes[name] = type.EndsWith("CHAR") ? type + "(1)" : type;
+                        if (e.Value != null) Assign(name, Eval(e.Value));
+                    }
+                    break;
+                case SetVariableStatement sv:
+                    if (sv.CursorDefinition != null || sv.Expression == null) throw TSqlTranslator.NotEmulated("this SET statement");
+                    string var = TSqlTranslator.Var(sv.Variable.Name);
+                    object v = Eval(sv.Expression), old = vars.ContainsKey(var) ? vars[var] : null;
+                    if (sv.AssignmentKind == AssignmentKind.AddEquals) v = TSqlValues.Add(old, v, 1);
+                    else if (sv.AssignmentKind == AssignmentKind.SubtractEquals) v = TSqlValues.Add(old, v, -1);
+                    else if (sv.AssignmentKind != AssignmentKind.Equals) throw TSqlTranslator.NotEmulated("this compound assignment");
+                    Assign(var, v);
+                    break;
+                case DeclareTableVariableStatement tv:
+                    string tvName = TSqlTranslator.Var(tv.Body.VariableName.Value);
+                    Exec("DROP TABLE IF EXISTS temp." + TSqlTranslator.Br(tvName));
+                    CreateTable(tvName, tv.Body.Definition);
+                    dropAtEnd.Add("temp." + TSqlTranslator.Br(tvName));
+                    break;
+                case CreateTableStatement ct:
+                    CreateTable(ct.SchemaObjectName.BaseIdentifier.Value, ct.Definition);
+                    break;
+                case DropTableStatement dt:
+                    foreach (SchemaObjectName o in dt.Objects) Exec("DROP TABLE " + (dt.IsIfExists ? "IF EXISTS " : "") + tr.Render(o));
+                    break;
+                case TruncateTableStatement tt:
+                    Exec("DELETE FROM " + tr.Render(tt.TableName));
+                    Reseed(tt.TableName.BaseIdentifier.Value, null);
+                    break;
+                case DbccStatement dbcc:
+                    if (dbcc.Command != DbccCommand.CheckIdent || dbcc.Literals.Count == 0) throw TSqlTranslator.NotEmulated("DBCC " + dbcc.Command);
+                    string ident = tr.Render(dbcc.Literals[0].Value).Trim('\'', '[', ']');
+                    if (dbcc.Literals.Count > 2) Reseed(ident.Substring(ident.LastIndexOf('.') + 1).Trim('[', ']'), TSqlValues.ToLong(Eval(dbcc.Literals[2].Value)));
+                    break;
+                case AlterTableAddTableElementStatement at:
+                    if (at.Definition.TableConstraints.Count > 0) throw TSqlTranslator.NotEmulated("ALTER TABLE ... ADD CONSTRAINT");
+                    foreach (ColumnDefinition c in at.Definition.ColumnDefinitions)
+                        Exec("ALTER TABLE " + tr.Render(at.SchemaObjectName) + " ADD COLUMN " + tr.ColumnDefinition(c));
+                    break;
+                case CreateIndexStatement ci:
+                    string table = ci.OnName.BaseIdentifier.Value;
+                    Exec("CREATE " + (ci.Unique ? "UNIQUE " : "") + "INDEX " + Schema(table) + "." + TSqlTranslator.Br(ci.Name.Value) + " ON " + TSqlTranslator.Br(table) + " ("
+                        + string.Join(", ", ci.Columns.Select(c => tr.Render(c.Column) + (c.SortOrder == SortOrder.Descending ? " DESC" : ""))) + ")");
+                    break;
+                case CreateViewStatement cv: // in dbo, so that it may name dbo's tables
+                    Exec("CREATE VIEW dbo." + TSqlTranslator.Br(cv.SchemaObjectName.BaseIdentifier.Value) + " AS " + tr.Statement(cv.SelectStatement));
+                    break;
+                case BeginTransactionStatement bt:
+                    Exec("SAVEPOINT tsql_tran");
+                    break;
+                case CommitTransactionStatement cm:
+                    Exec("RELEASE tsql_tran");
+                    break;
+                case RollbackTransactionStatement rb:
+                    Exec("ROLLBACK TO tsql_tran");
+                    Exec("RELEASE tsql_tran");
+                    break;
+                case RaiseErrorStatement re:
+                    if (TSqlValues.ToLong(Eval(re.SecondParameter)) > 10) throw new InvalidOperationException(TSqlValues.ToText(Eval(re.FirstParameter)));
+                    break;
+                case PrintStatement p: case SetOnOffStatement so: case SetCommandStatement sc:
+                case SetTransactionIsolationLevelStatement il: case SetRowCountStatement rc: case UseStatement us:
+                    break; // nothing to do in the stand-in
+                default:
+                    Exec(tr.Statement(s));
+                    break;
+            }
+            return true;
+        }
+
+        /// <summary>TRUNCATE (seq null) and DBCC CHECKIDENT RESEED: the next IDENTITY value is seq + 1.</summary>
+        private void Reseed(string table, object seq)
+        {
+            string sequence = Schema(table) + ".sqlite_sequence";
+            try
+            {
+                Exec("DELETE FROM " + sequence + " WHERE name = " + Quote(table));
+                if (seq != null) Exec("INSERT INTO " + sequence + " (name, seq) VALUES (" + Quote(table) + ", " + seq + ")");
+            }
+            catch (SqliteException) { }
+        }
+
+        /// <summary>INSERT without a column list skips an IDENTITY column in SQL Server: the other columns, if it has one.</summary>
+        private string ColumnsBesideIdentity(string table)
+        {
+            if (table == null) return null;
+            string[] names;
+            List<object[]> cols = Query("SELECT name, type, pk FROM pragma_table_info('" + table.Replace("'", "''") + "')", out names);
+            if (!cols.Any(c => "INTEGER".Equals(c[1]) && 1L.Equals(c[2]))) return null;
+            return string.Join(", ", cols.Where(c => !("INTEGER".Equals(c[1]) && 1L.Equals(c[2]))).Select(c => TSqlTranslator.Br((string)c[0])));
+        }
+
+        private void CreateTable(string name, TableDefinition def)
+        {
+            List<string> dates = new List<string>();
+            string table = TSqlTranslator.Br(name), schema = Schema(name);
+            Exec("CREATE TABLE " + schema + "." + table + " " + tr.TableDefinition(def, dates));
+            if (name.StartsWith("#") && parameterized) dropAtEnd.Add(schema + "." + table);
+            if (dates.Count == 0) return;
+            // Date columns hold text "yyyy-MM-dd HH:mm:ss.fff" whatever form a date was written in.
+            string set = string.Join(", ", dates.Select(d => TSqlTranslator.Br(d) + " = tsql_dt(" + TSqlTranslator.Br(d) + ")"));
+            foreach (string ev in new string[] { "INSERT", "UPDATE" })
+                Exec("CREATE TRIGGER " + schema + "." + TSqlTranslator.Br("tsql_dt_" + ev + "_" + name) + " AFTER " + ev + " ON " + table
+                    + " BEGIN UPDATE " + table + " SET " + set + " WHERE rowid = NEW.rowid; END");
+        }
+
+        private void Select(SelectStatement sel)
+        {
+            string sql = tr.Statement(sel);
+            string[] hintTypes, hintNames, names;
+            TSqlTranslator.Hints(sel, out hintTypes, out hintNames);
+            if (sel.Into != null)
+            {
+                SelectInto(sel.Into, sql, hintTypes);
+                return;
+            }
+            QuerySpecification first = TSqlTranslator.FirstQuery(sel);
+            for (int i = 0; hintTypes != null && first.FromClause != null && i < hintTypes.Length; i++)
+            {
+                ColumnReferenceExpression c = TSqlTranslator.TypedColumn(((SelectScalarExpression)first.SelectElements[i]).Expression);
+                string[] t = hintTypes[i] != null || c == null ? null : DeclaredTypes("SELECT " + tr.Render(c) + " " + tr.Render(first.FromClause), out names);
+                if (t != null) hintTypes[i] = t[0];
+            }
+            string[] declared = DeclaredTypes(sql, out names);
+            List<object[]> rows = Query(sql, out names);
+            QuerySpecification spec = sel.QueryExpression as QuerySpecification;
+            if (spec != null && spec.SelectElements.Any(e => e is SelectSetVariable))
+            {
+                if (rows.Count > 0)
+                    for (int i = 0; i < spec.SelectElements.Count; i++)
+                        Assign(TSqlTranslator.Var(((SelectSetVariable)spec.SelectElements[i]).Variable.Name), rows[rows.Count - 1][i]);
+                rowCount = rows.Count;
+                return;
+            }
+            if (hintNames != null && hintNames.Length == names.Length)
+                for (int i = 0; i < names.Length; i++)
+                    if (hintNames[i] != null) names[i] = hintNames[i];
+            Results.Add(ResultSet.Build(names, declared, hintTypes != null && hintTypes.Length == names.Length ? hintTypes : null, rows));
+            rowCount = rows.Count;
+        }
+
+        private void SelectInto(SchemaObjectName into, string sql, string[] hints)
+        {
+            string name = into.BaseIdentifier.Value;
+            string target = Schema(name) + "." + TSqlTranslator.Br(name);
+            string[] names, declared = DeclaredTypes(sql, out names);
+            List<string> cols = new List<string>();
+            for (int i = 0; i < names.Length; i++)
+            {
+                string type = declared != null && declared[i] != null ? declared[i] : hints != null && i < hints.Length ? hints[i] : null;
+                cols.Add(TSqlTranslator.Br(names[i]) + " " + TSqlTranslator.ColumnType(type));
+            }
+            Exec("CREATE TABLE " + target + " (" + string.Join(", ", cols) + ")");
+            Dml("INSERT INTO " + target + " " + sql);
+            if (name.StartsWith("#") && parameterized) dropAtEnd.Add(target);
+        }
+    }
+}

@@ -1,0 +1,135 @@
+// Stand-in for Microsoft SQL Server so that the library runs and is tested here (not the product's code).
+// An in-memory SQLite database that takes T-SQL: tables live in an attached database named dbo, so that
+// both dbo.X and X find them; #temp tables and table variables live in SQLite's temp schema.
+using System;
+using System.Data;
+using System.Data.Common;
+using System.Globalization;
+using System.Text;
+using Microsoft.Data.Sqlite;
+
+namespace SqlServerStandIn
+{
+    public class SqlServerStandInConnection : SqliteConnection
+    {
+        private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+
+        public SqlServerStandInConnection() : base("Data Source=:memory:;Pooling=False")
+        {
+            RegisterFunctions();
+            Open();
+        }
+
+        public override void Open()
+        {
+            if (State == ConnectionState.Open) return;
+            base.Open();
+            using (SqliteCommand cmd = base.CreateCommand())
+            {
+                cmd.CommandText = "ATTACH DATABASE ':memory:' AS dbo";
+                cmd.ExecuteNonQuery();
+            }
+        }
+
+        public new SqlServerStandInCommand CreateCommand()
+        {
+            SqlServerStandInCommand cmd = new SqlServerStandInCommand();
+            cmd.Connection = this;
+            return cmd;
+        }
+
+        protected override DbCommand CreateDbCommand() => CreateCommand();
+        private static bool N(object v) => TSqlValues.IsNull(v);
+        private static string S(object v) => TSqlValues.ToText(v);
+        private static int I(object v) => (int)TSqlValues.ToLong(v);
+        private void Reg(string name, Func<object[], object> f) => CreateFunction<object>(name, f, true);
+
+        private void RegisterFunctions()
+        {
+            // Same text, case-insensitive, trailing spaces ignored: SQL Server's default for = on text columns.
+            CreateCollation("tsql_ci", (a, b) => string.Compare(a.TrimEnd(' '), b.TrimEnd(' '), StringComparison.OrdinalIgnoreCase));
+            CreateCollation("tsql_date", (a, b) =>
+            {
+                DateTime x, y;
+                if (a.Length != 23 || b.Length != 23)
+                    if (TSqlValues.TryDate(a, -1, out x) && TSqlValues.TryDate(b, -1, out y)) return x.CompareTo(y);
+                return string.CompareOrdinal(a, b);
+            });
+            Reg("getdate", a => TSqlValues.Canon(DateTime.Now));
+            Reg("year", a => N(a[0]) ? null : (object)(long)TSqlValues.ToDate(a[0]).Year);
+            Reg("month", a => N(a[0]) ? null : (object)(long)TSqlValues.ToDate(a[0]).Month);
+            Reg("day", a => N(a[0]) ? null : (object)(long)TSqlValues.ToDate(a[0]).Day);
+            Reg("dateadd", a => TSqlValues.DateAdd(a[0], a[1], a[2]));
+            Reg("datediff", a => TSqlValues.DateDiff(a[0], a[1], a[2]));
+            Reg("datepart", a => TSqlValues.DatePart(a[0], a[1]));
+            Reg("datename", a => TSqlValues.DateName(a[0], a[1]));
+            Reg("len", a => N(a[0]) ? null : (object)(long)S(a[0]).TrimEnd(' ').Length);
+            Reg("datalength", a => N(a[0]) ? null : (object)(long)(a[0] is byte[] ? ((byte[])a[0]).Length : S(a[0]).Length));
+            Reg("left", a => N(a[0]) || N(a[1]) ? null : S(a[0]).Substring(0, Math.Min(I(a[1]), S(a[0]).Length)));
+            Reg("right", a =>
+            {
+                if (N(a[0]) || N(a[1])) return null;
+                string s = S(a[0]);
+                return s.Substring(s.Length - Math.Min(I(a[1]), s.Length));
+            });
+            Reg("charindex", a =>
+            {
+                if (N(a[0]) || N(a[1])) return null;
+                int start = a.Length > 2 && !N(a[2]) ? Math.Max(I(a[2]) - 1, 0) : 0;
+                string s = S(a[1]);
+                return start > s.Length ? 0L : (long)(s.IndexOf(S(a[0]), start, StringComparison.OrdinalIgnoreCase) + 1);
+            });
+            Reg("replicate", a => N(a[0]) || N(a[1]) ? null : new StringBuilder().Insert(0, S(a[0]), Math.Max(I(a[1]), 0)).ToString());
+            Reg("space", a => N(a[0]) ? null : new string(' ', Math.Max(I(a[0]), 0)));
+            Reg("str", a =>
+            {
+                if (N(a[0])) return null;
+                int len = a.Length > 1 ? I(a[1]) : 10, dec = a.Length > 2 ? I(a[2]) : 0;
+                string s = Math.Round(TSqlValues.ToDouble(a[0]), dec, MidpointRounding.AwayFromZero).ToString("F" + dec, Inv);
+                return s.Length > len ? new string('*', len) : s.PadLeft(len);
+            });
+            CreateFunction<object, object, object, object>("replace", (s, f, r) =>
+                N(s) || N(f) || N(r) ? null : (S(f).Length == 0 ? S(s) : S(s).Replace(S(f), S(r), StringComparison.OrdinalIgnoreCase)), true);
+            Func<object, object, object> format = (v, f) =>
+            {
+                if (N(v) || N(f)) return null;
+                CultureInfo us = CultureInfo.GetCultureInfo("en-US");
+                if (TSqlValues.IsCanonicalDate(v)) return TSqlValues.ToDate(v).ToString(S(f), us);
+                object n = TSqlValues.Number(v, "float");
+                return n is long ? ((long)n).ToString(S(f), us) : ((double)n).ToString(S(f), us);
+            };
+            CreateFunction<object, object, object>("format", format, true);
+            CreateFunction<object, object, object, object>("format", (v, f, c) => format(v, f), true);
+            CreateFunction<object, object, object, object>("round", (v, d, t) =>
+            {
+                if (N(v) || N(d)) return null;
+                double x = TSqlValues.ToDouble(v), p = Math.Pow(10, I(d));
+                return !N(t) && I(t) != 0 ? Math.Truncate(x * p) / p : Math.Round(x * p, MidpointRounding.AwayFromZero) / p;
+            }, true);
+            Reg("tsql_add", a => TSqlValues.Add(a[0], a[1], 1));
+            Reg("tsql_sub", a => TSqlValues.Add(a[0], a[1], -1));
+            Reg("tsql_convert", a => TSqlValues.ConvertTo((string)a[0], a[1], a.Length > 2 && !N(a[2]) ? I(a[2]) : -1));
+            Reg("tsql_dt", a =>
+            {
+                DateTime d;
+                if (a[0] is string && !TSqlValues.IsCanonicalDate(a[0]) && TSqlValues.TryDate((string)a[0], -1, out d)) return TSqlValues.Canon(d);
+                return a[0];
+            });
+            // For INFORMATION_SCHEMA.COLUMNS: a declared type such as "NVARCHAR(50)" or "DATETIME TEXT".
+            Reg("tsql_typename", a =>
+            {
+                string t = (S(a[0]) ?? "").ToLowerInvariant();
+                t = t.Split('(', ' ')[0];
+                return t == "integer" ? "int" : t;
+            });
+            Reg("tsql_typelen", a =>
+            {
+                string t = (S(a[0]) ?? "").ToUpperInvariant();
+                int p = t.IndexOf('(');
+                if (p < 0 || (!t.Contains("CHAR") && !t.Contains("BINARY"))) return null;
+                string n = t.Substring(p + 1).TrimEnd(')').Split(',')[0].Trim();
+                return n == "MAX" ? -1L : (object)long.Parse(n, Inv);
+            });
+        }
+    }
+}

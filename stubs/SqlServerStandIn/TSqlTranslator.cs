@@ -1,0 +1,476 @@
+// Stand-in for Microsoft SQL Server so that the library runs and is tested here (not the product's code).
+// Turns parsed T-SQL into SQLite SQL: a fragment is rendered as its own source text, with the rewritten
+// fragments inside it put in place, so untouched SQL passes through verbatim.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Microsoft.SqlServer.TransactSql.ScriptDom;
+
+namespace SqlServerStandIn
+{
+    internal sealed class TSqlTranslator : TSqlFragmentVisitor
+    {
+        private sealed class Repl
+        {
+            public int First;
+            public int Last;
+            public Func<string> Render;
+        }
+
+        private const string InfoTables = "SELECT 'dbo' AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name COLLATE tsql_ci AS TABLE_NAME, "
+            + "CASE type WHEN 'view' THEN 'VIEW' ELSE 'BASE TABLE' END COLLATE tsql_ci AS TABLE_TYPE "
+            + "FROM dbo.sqlite_master WHERE type IN ('table', 'view') AND name NOT LIKE 'sqlite%'";
+        private const string InfoColumns = "SELECT 'dbo' AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, m.name COLLATE tsql_ci AS TABLE_NAME, "
+            + "p.name COLLATE tsql_ci AS COLUMN_NAME, p.cid + 1 AS ORDINAL_POSITION, p.dflt_value AS COLUMN_DEFAULT, "
+            + "CASE WHEN p.[notnull] THEN 'NO' ELSE 'YES' END AS IS_NULLABLE, tsql_typename(p.type) COLLATE tsql_ci AS DATA_TYPE, "
+            + "tsql_typelen(p.type) AS CHARACTER_MAXIMUM_LENGTH FROM dbo.sqlite_master m, pragma_table_info(m.name, 'dbo') p "
+            + "WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'sqlite%'";
+
+        private readonly IList<TSqlParserToken> toks;
+        private readonly Dictionary<int, List<Repl>> starts = new Dictionary<int, List<Repl>>();
+        private readonly HashSet<Repl> active = new HashSet<Repl>();
+        private readonly HashSet<Identifier> plain = new HashSet<Identifier>();
+
+        public TSqlTranslator(TSqlFragment script)
+        {
+            toks = script.ScriptTokenStream;
+            script.Accept(this);
+        }
+
+        public static NotSupportedException NotEmulated(string what) => new NotSupportedException("SQL Server stand-in: " + what + " is not emulated");
+        public static string Br(string name) => name.Contains("]") ? "`" + name.Replace("`", "``") + "`" : "[" + name + "]";
+
+        /// <summary>SQLite parameter name of a T-SQL variable or parameter: T-SQL names are case-insensitive.</summary>
+        public static string Var(string name) => "@" + name.TrimStart('@', ':', '$').ToLowerInvariant();
+        private void Add(TSqlFragment f, Func<string> render) => Add(f.FirstTokenIndex, f.LastTokenIndex, render);
+
+        private void Add(int first, int last, Func<string> render)
+        {
+            List<Repl> list;
+            if (!starts.TryGetValue(first, out list)) starts[first] = list = new List<Repl>();
+            list.Add(new Repl { First = first, Last = last, Render = render });
+        }
+
+        public string Render(TSqlFragment f) => f == null ? "" : RenderRange(f.FirstTokenIndex, f.LastTokenIndex);
+        public string Statement(TSqlStatement s) => Render(s).Trim().TrimEnd(';');
+
+        private string RenderRange(int a, int b)
+        {
+            StringBuilder sb = new StringBuilder();
+            int i = a;
+            while (i <= b)
+            {
+                Repl best = null;
+                List<Repl> list;
+                if (starts.TryGetValue(i, out list))
+                    foreach (Repl r in list)
+                        if (r.Last <= b && !active.Contains(r) && (best == null || r.Last > best.Last)) best = r;
+                if (best == null)
+                {
+                    sb.Append(toks[i].Text);
+                    i++;
+                    continue;
+                }
+                active.Add(best);
+                try { sb.Append(best.Render()); }
+                finally { active.Remove(best); }
+                i = best.Last + 1;
+            }
+            return sb.ToString();
+        }
+
+        private string Raw(TSqlFragment f) => string.Concat(toks.Skip(f.FirstTokenIndex).Take(f.LastTokenIndex - f.FirstTokenIndex + 1).Select(t => t.Text));
+        private string Args(IList<ScalarExpression> args, int from) => string.Join(", ", args.Skip(from).Select(a => Render(a)));
+
+        public static string TypeText(DataTypeReference t)
+        {
+            string name = t.Name.BaseIdentifier.Value.ToUpperInvariant().Replace("INTEGER", "INT");
+            ParameterizedDataTypeReference p = t as ParameterizedDataTypeReference;
+            if (p == null || p.Parameters.Count == 0) return name;
+            return name + "(" + string.Join(",", p.Parameters.Select(x => x.Value.ToUpperInvariant())) + ")";
+        }
+
+        // ---- what changes inside statements ----
+
+        public override void Visit(Identifier node)
+        {
+            if (!plain.Contains(node)) Add(node, () => Br(node.Value));
+        }
+
+        public override void Visit(PrimaryExpression node)
+        {
+            Identifier c = node.Collation;
+            if (c != null) Add(c, () => c.Value.ToUpperInvariant().Contains("_CS_") ? "BINARY" : "tsql_ci");
+        }
+
+        public override void Visit(FunctionCall node)
+        {
+            plain.Add(node.FunctionName);
+            if (node.CallTarget != null)
+                throw NotEmulated("user-defined function " + Raw(node.CallTarget) + "." + node.FunctionName.Value);
+            string name = node.FunctionName.Value.ToUpperInvariant();
+            StringLiteral lit = node.Parameters.Count > 0 ? node.Parameters[0] as StringLiteral : null;
+            if (name == "ISNULL") Add(node, () => "ifnull(" + Render(node.Parameters[0]) + ", " + IsNullDefault(node.Parameters[0], node.Parameters[1]) + ")");
+            else if (name == "SCOPE_IDENTITY") Add(node, () => "last_insert_rowid()");
+            else if (name == "COUNT_BIG") Add(node.FunctionName, () => "count");
+            else if (name == "OBJECT_ID" && lit != null) Add(node, () => ObjectId(lit.Value));
+            else if (name == "DATEADD" || name == "DATEDIFF" || name == "DATEPART" || name == "DATENAME")
+            {
+                string unit = TSqlValues.Unit(Raw(node.Parameters[0]));
+                Add(node, () => name.ToLowerInvariant() + "('" + unit + "', " + Args(node.Parameters, 1) + ")");
+            }
+        }
+
+        /// <summary>ISNULL(SUM(x), '') is 0 in SQL Server: the '' takes the number type of the first argument.</summary>
+        private string IsNullDefault(ScalarExpression first, ScalarExpression second)
+        {
+            FunctionCall f = first as FunctionCall;
+            string n = f == null ? "" : f.FunctionName.Value.ToUpperInvariant();
+            bool number = n == "SUM" || n == "AVG" || n == "ABS" || n == "COUNT" || n == "ROUND";
+            return number && second is StringLiteral && ((StringLiteral)second).Value.Trim() == "" ? "0" : Render(second);
+        }
+
+        private static string ObjectId(string name)
+        {
+            name = name.Substring(name.LastIndexOf('.') + 1).Trim('[', ']');
+            return "(SELECT 1 FROM " + (name.StartsWith("#") ? "temp" : "dbo") + ".sqlite_master WHERE name = '"
+                + name.Replace("'", "''") + "' COLLATE NOCASE)";
+        }
+
+        private string Convert(string fn, DataTypeReference type, ScalarExpression value, ScalarExpression style) =>
+            fn + "('" + TypeText(type) + "', " + Render(value) + (style != null ? ", " + Render(style) : "") + ")";
+
+        public override void Visit(ConvertCall node) => Add(node, () => Convert("tsql_convert", node.DataType, node.Parameter, node.Style));
+        public override void Visit(CastCall node) => Add(node, () => Convert("tsql_convert", node.DataType, node.Parameter, null));
+
+        public override void Visit(ParameterlessCall node) =>
+            Add(node, () => node.ParameterlessCallType == ParameterlessCallType.CurrentTimestamp ? "getdate()" : "'dbo'");
+
+        public override void Visit(GlobalVariableExpression node)
+        {
+            switch (node.Name.ToUpperInvariant())
+            {
+                case "@@IDENTITY": Add(node, () => "last_insert_rowid()"); break;
+                case "@@ROWCOUNT": Add(node, () => "@__rowcount"); break;
+                case "@@ERROR": case "@@TRANCOUNT": Add(node, () => "0"); break;
+                default: throw NotEmulated(node.Name);
+            }
+        }
+
+        public override void Visit(VariableReference node) => Add(node, () => Var(node.Name));
+
+        public override void Visit(StringLiteral node)
+        {
+            if (node.IsNational) Add(node, () => "'" + node.Value.Replace("'", "''") + "'");
+        }
+
+        public override void Visit(BinaryExpression node)
+        {
+            BinaryExpressionType t = node.BinaryExpressionType;
+            if (t == BinaryExpressionType.Add || t == BinaryExpressionType.Subtract)
+                Add(node, () => (t == BinaryExpressionType.Add ? "tsql_add(" : "tsql_sub(") + Render(node.FirstExpression) + ", " + Render(node.SecondExpression) + ")");
+        }
+
+        public override void Visit(QuerySpecification node)
+        {
+            TopRowFilter top = node.TopRowFilter;
+            if (top == null) return;
+            if (top.Percent || top.WithTies) throw NotEmulated("TOP ... PERCENT / WITH TIES");
+            Add(node, () => RenderRange(node.FirstTokenIndex, top.FirstTokenIndex - 1)
+                + RenderRange(top.LastTokenIndex + 1, node.LastTokenIndex) + " LIMIT " + Render(top.Expression));
+        }
+
+        public override void Visit(InsertSpecification node)
+        {
+            foreach (ColumnReferenceExpression c in node.Columns)
+                Add(c, () => Br(c.MultiPartIdentifier.Identifiers.Last().Value));
+        }
+
+        public override void Visit(SelectSetVariable node)
+        {
+            if (node.AssignmentKind != AssignmentKind.Equals) throw NotEmulated("compound assignment in SELECT");
+            Add(node, () => Render(node.Expression));
+        }
+
+        public override void Visit(SelectScalarExpression node)
+        {
+            // SELECT Name = expr
+            if (node.ColumnName != null && node.ColumnName.FirstTokenIndex < node.Expression.FirstTokenIndex)
+                Add(node, () => Render(node.Expression) + " AS " + Render(node.ColumnName));
+        }
+
+        public override void Visit(SelectStatement node)
+        {
+            if (node.Into == null) return;
+            int i = node.Into.FirstTokenIndex - 1;
+            while (i > 0 && toks[i].TokenType != TSqlTokenType.Into) i--;
+            Add(i, node.Into.LastTokenIndex, () => "");
+        }
+
+        public override void Visit(SchemaObjectName node)
+        {
+            string schema = node.SchemaIdentifier == null ? null : node.SchemaIdentifier.Value;
+            string name = node.BaseIdentifier.Value;
+            if (schema != null && schema.Equals("sys", StringComparison.OrdinalIgnoreCase))
+                throw NotEmulated("the sys catalog (" + Raw(node) + ")");
+            Add(node, () => schema == null || name.StartsWith("#") ? Br(name) : Br(schema) + "." + Br(name));
+        }
+
+        public override void Visit(NamedTableReference node)
+        {
+            string schema = node.SchemaObject.SchemaIdentifier == null ? null : node.SchemaObject.SchemaIdentifier.Value;
+            string alias = node.Alias == null ? null : node.Alias.Value;
+            if (schema != null && schema.Equals("INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase))
+            {
+                string view = node.SchemaObject.BaseIdentifier.Value.ToUpperInvariant();
+                string sql = view == "TABLES" ? InfoTables : view == "COLUMNS" ? InfoColumns : null;
+                if (sql == null) throw NotEmulated("INFORMATION_SCHEMA." + view);
+                Add(node, () => "(" + sql + ") AS " + Br(alias ?? view));
+            }
+            else if (node.TableHints.Count > 0)
+                Add(node, () => Render(node.SchemaObject) + (alias != null ? " AS " + Br(alias) : ""));
+        }
+
+        public override void Visit(VariableTableReference node)
+        {
+            Add(node, () => "temp." + Br(Var(node.Variable.Name)) + (node.Alias != null ? " AS " + Br(node.Alias.Value) : ""));
+        }
+
+        // ---- what is not emulated: refused before anything in the command runs ----
+
+        public override void Visit(PivotedTableReference node) { throw NotEmulated("PIVOT"); }
+        public override void Visit(UnpivotedTableReference node) { throw NotEmulated("UNPIVOT"); }
+        public override void Visit(SchemaObjectFunctionTableReference node) { throw NotEmulated("table-valued function " + Raw(node.SchemaObject)); }
+        public override void Visit(XmlForClause node) { throw NotEmulated("FOR XML"); }
+        public override void Visit(JsonForClause node) { throw NotEmulated("FOR JSON"); }
+        public override void Visit(OutputClause node) { throw NotEmulated("OUTPUT clause"); }
+        public override void Visit(OutputIntoClause node) { throw NotEmulated("OUTPUT INTO clause"); }
+        public override void Visit(OffsetClause node) { throw NotEmulated("OFFSET ... FETCH"); }
+        public override void Visit(WhileStatement node) { throw NotEmulated("WHILE loop"); }
+        public override void Visit(DeclareCursorStatement node) { throw NotEmulated("cursor (DECLARE CURSOR)"); }
+        public override void Visit(CursorStatement node) { throw NotEmulated("cursor"); }
+        public override void Visit(ExecuteSpecification node) { throw NotEmulated("EXEC"); }
+        public override void Visit(MergeStatement node) { throw NotEmulated("MERGE"); }
+        public override void Visit(ProcedureStatementBodyBase node) { throw NotEmulated("CREATE PROCEDURE / FUNCTION / TRIGGER"); }
+        public override void Visit(GoToStatement node) { throw NotEmulated("GOTO"); }
+        public override void Visit(WaitForStatement node) { throw NotEmulated("WAITFOR"); }
+
+        public override void Visit(UnqualifiedJoin node)
+        {
+            if (node.UnqualifiedJoinType == UnqualifiedJoinType.CrossApply) throw NotEmulated("CROSS APPLY");
+            if (node.UnqualifiedJoinType == UnqualifiedJoinType.OuterApply) throw NotEmulated("OUTER APPLY");
+        }
+
+        public override void Visit(UpdateDeleteSpecificationBase node)
+        {
+            if (node.TopRowFilter != null) throw NotEmulated("TOP in UPDATE / DELETE");
+        }
+
+        // ---- statements the command builds itself ----
+
+        private static bool IsDate(string type) => type.StartsWith("DATE") || type.StartsWith("SMALLDATETIME") || type == "TIME";
+
+        /// <summary>SQLite column type for a T-SQL type: the T-SQL name is kept (the reader reads it back).</summary>
+        public static string ColumnType(string type)
+        {
+            if (type == null) return "";
+            string u = type.ToUpperInvariant().Replace("(MAX)", "(-1)");
+            if (IsDate(u)) return u + " TEXT COLLATE tsql_date";
+            if (u.Contains("CHAR") || u.Contains("TEXT") || u == "SYSNAME" || u == "UNIQUEIDENTIFIER" || u == "XML") return u + " COLLATE tsql_ci";
+            return u;
+        }
+
+        public string TableDefinition(TableDefinition def, List<string> dateColumns)
+        {
+            List<string> parts = new List<string>();
+            ColumnDefinition identity = def.ColumnDefinitions.FirstOrDefault(c => c.IdentityOptions != null);
+            foreach (ColumnDefinition c in def.ColumnDefinitions)
+            {
+                if (c.ComputedColumnExpression != null) throw NotEmulated("computed column");
+                bool isIdentity = c == identity;
+                string type = TypeText(c.DataType);
+                if (IsDate(type)) dateColumns.Add(c.ColumnIdentifier.Value);
+                StringBuilder sb = new StringBuilder(Br(c.ColumnIdentifier.Value) + " " + (isIdentity ? "INTEGER PRIMARY KEY AUTOINCREMENT" : ColumnType(type)));
+                foreach (ConstraintDefinition k in c.Constraints)
+                {
+                    NullableConstraintDefinition n = k as NullableConstraintDefinition;
+                    UniqueConstraintDefinition u = k as UniqueConstraintDefinition;
+                    CheckConstraintDefinition ck = k as CheckConstraintDefinition;
+                    if (n != null && !n.Nullable) sb.Append(" NOT NULL");
+                    if (u != null && !isIdentity) sb.Append(u.IsPrimaryKey ? " PRIMARY KEY" : " UNIQUE");
+                    if (ck != null) sb.Append(" CHECK (" + Render(ck.CheckCondition) + ")");
+                }
+                if (c.DefaultConstraint != null) sb.Append(" DEFAULT (" + Render(c.DefaultConstraint.Expression) + ")");
+                int len = type.Contains("CHAR(") ? int.Parse(type.Substring(type.IndexOf('(') + 1).TrimEnd(')').Replace("MAX", "0")) : 0;
+                if (len > 0) sb.Append(" CONSTRAINT " + Br("String or binary data would be truncated in column " + c.ColumnIdentifier.Value)
+                    + " CHECK (length(rtrim(" + Br(c.ColumnIdentifier.Value) + ")) <= " + len + ")");
+                parts.Add(sb.ToString());
+            }
+            foreach (ConstraintDefinition k in def.TableConstraints)
+            {
+                UniqueConstraintDefinition u = k as UniqueConstraintDefinition;
+                if (k is CheckConstraintDefinition) parts.Add("CHECK (" + Render(((CheckConstraintDefinition)k).CheckCondition) + ")");
+                if (u == null) continue;
+                List<string> cols = u.Columns.Select(c => c.Column.MultiPartIdentifier.Identifiers.Last().Value).ToList();
+                if (identity != null && u.IsPrimaryKey && cols.Count == 1 && cols[0].Equals(identity.ColumnIdentifier.Value, StringComparison.OrdinalIgnoreCase))
+                    continue;
+                parts.Add((u.IsPrimaryKey && identity == null ? "PRIMARY KEY" : "UNIQUE") + " (" + string.Join(", ", cols.Select(Br)) + ")");
+            }
+            return "(" + string.Join(", ", parts) + ")";
+        }
+
+        public string ColumnDefinition(ColumnDefinition c)
+        {
+            TableDefinition def = new TableDefinition();
+            def.ColumnDefinitions.Add(c);
+            string s = TableDefinition(def, new List<string>());
+            return s.Substring(1, s.Length - 2);
+        }
+
+        private static void CollectTables(TableReference t, List<TableReferenceWithAlias> into)
+        {
+            JoinTableReference j = t as JoinTableReference;
+            if (j != null)
+            {
+                CollectTables(j.FirstTableReference, into);
+                CollectTables(j.SecondTableReference, into);
+            }
+            else if (t is JoinParenthesisTableReference) CollectTables(((JoinParenthesisTableReference)t).Join, into);
+            else if (t is NamedTableReference || t is VariableTableReference) into.Add((TableReferenceWithAlias)t);
+        }
+
+        public string Insert(InsertStatement s, string columns)
+        {
+            if (columns == null) return Statement(s);
+            int t = s.InsertSpecification.Target.LastTokenIndex;
+            return (RenderRange(s.FirstTokenIndex, t) + " (" + columns + ")" + RenderRange(t + 1, s.LastTokenIndex)).Trim().TrimEnd(';');
+        }
+
+        public static string BaseName(TableReference t)
+        {
+            NamedTableReference n = t as NamedTableReference;
+            if (n != null) return n.SchemaObject.BaseIdentifier.Value;
+            VariableTableReference v = t as VariableTableReference;
+            return v != null ? v.Variable.Name : null;
+        }
+
+        /// <summary>The table of FROM that an UPDATE / DELETE target names (by alias, else by name).</summary>
+        private static TableReferenceWithAlias FindTarget(TableReference target, FromClause from)
+        {
+            if (from == null) return null;
+            string name = BaseName(target);
+            List<TableReferenceWithAlias> refs = new List<TableReferenceWithAlias>();
+            foreach (TableReference t in from.TableReferences) CollectTables(t, refs);
+            return refs.FirstOrDefault(r => r.Alias != null && r.Alias.Value.Equals(name, StringComparison.OrdinalIgnoreCase))
+                ?? refs.FirstOrDefault(r => r.Alias == null && string.Equals(BaseName(r), name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        private string TargetName(TableReference t)
+        {
+            NamedTableReference n = t as NamedTableReference;
+            if (n != null) return Render(n.SchemaObject);
+            VariableTableReference v = t as VariableTableReference;
+            if (v != null) return "temp." + Br(Var(v.Variable.Name));
+            throw NotEmulated("this UPDATE / DELETE target");
+        }
+
+        public string Update(UpdateSpecification u)
+        {
+            TableReferenceWithAlias match = FindTarget(u.Target, u.FromClause);
+            string alias = match == null ? null : Br(match.Alias != null ? match.Alias.Value : BaseName(match));
+            List<string> cols = new List<string>(), values = new List<string>();
+            foreach (SetClause sc in u.SetClauses)
+            {
+                AssignmentSetClause a = sc as AssignmentSetClause;
+                if (a == null || a.Column == null || a.Variable != null) throw NotEmulated("this SET clause of UPDATE");
+                string col = Br(a.Column.MultiPartIdentifier.Identifiers.Last().Value);
+                string v = Render(a.NewValue);
+                string self = alias != null ? alias + "." + col : col;
+                if (a.AssignmentKind == AssignmentKind.AddEquals) v = "tsql_add(" + self + ", " + v + ")";
+                else if (a.AssignmentKind == AssignmentKind.SubtractEquals) v = "tsql_sub(" + self + ", " + v + ")";
+                else if (a.AssignmentKind != AssignmentKind.Equals) throw NotEmulated("this compound assignment in UPDATE");
+                cols.Add(col);
+                values.Add(v);
+            }
+            string where = u.WhereClause != null ? " " + Render(u.WhereClause) : "";
+            if (match == null)
+                return "UPDATE " + TargetName(u.Target) + " SET " + string.Join(", ", cols.Select((c, i) => c + " = " + values[i]))
+                    + (u.FromClause != null ? " " + Render(u.FromClause) : "") + where;
+            // T-SQL's UPDATE alias ... FROM table alias JOIN ...: the rows to change and their new values come from a query.
+            string sub = "SELECT " + alias + ".rowid AS [__rid]" + string.Concat(values.Select((v, i) => ", " + v + " AS [__v" + i + "]"))
+                + " " + Render(u.FromClause) + where;
+            return "UPDATE " + TargetName(match) + " AS [__t] SET " + string.Join(", ", cols.Select((c, i) => c + " = [__s].[__v" + i + "]"))
+                + " FROM (" + sub + ") AS [__s] WHERE [__t].rowid = [__s].[__rid]";
+        }
+
+        public string Delete(DeleteSpecification d)
+        {
+            string where = d.WhereClause != null ? " " + Render(d.WhereClause) : "";
+            if (d.FromClause == null) return "DELETE FROM " + TargetName(d.Target) + where;
+            TableReferenceWithAlias match = FindTarget(d.Target, d.FromClause);
+            if (match == null)
+                return "DELETE FROM " + TargetName(d.Target) + " WHERE EXISTS (SELECT 1 " + Render(d.FromClause) + where + ")";
+            string alias = Br(match.Alias != null ? match.Alias.Value : BaseName(match));
+            return "DELETE FROM " + TargetName(match) + " WHERE rowid IN (SELECT " + alias + ".rowid " + Render(d.FromClause) + where + ")";
+        }
+
+        // ---- result typing: what SQL Server would report for expression columns ----
+
+        public static QuerySpecification FirstQuery(SelectStatement s)
+        {
+            QueryExpression q = s.QueryExpression;
+            while (q is BinaryQueryExpression || q is QueryParenthesisExpression)
+                q = q is BinaryQueryExpression ? ((BinaryQueryExpression)q).FirstQueryExpression : ((QueryParenthesisExpression)q).QueryExpression;
+            return q as QuerySpecification;
+        }
+
+        /// <summary>The column of ISNULL(column, ..) or SUM / MIN / MAX / AVG(column): its declared type is the result's type.</summary>
+        public static ColumnReferenceExpression TypedColumn(ScalarExpression e)
+        {
+            FunctionCall f = e as FunctionCall;
+            string n = f == null || f.Parameters.Count == 0 ? "" : f.FunctionName.Value.ToUpperInvariant();
+            if (n == "ISNULL") return f.Parameters[0] as ColumnReferenceExpression ?? TypedColumn(f.Parameters[0]);
+            return n == "SUM" || n == "MIN" || n == "MAX" || n == "AVG" ? f.Parameters[0] as ColumnReferenceExpression : null;
+        }
+
+        public static void Hints(SelectStatement s, out string[] types, out string[] names)
+        {
+            types = null;
+            names = null;
+            QuerySpecification spec = FirstQuery(s);
+            if (spec == null || spec.SelectElements.Any(e => !(e is SelectScalarExpression))) return;
+            types = new string[spec.SelectElements.Count];
+            names = new string[types.Length];
+            for (int i = 0; i < types.Length; i++)
+            {
+                SelectScalarExpression e = (SelectScalarExpression)spec.SelectElements[i];
+                types[i] = HintType(e.Expression);
+                if (e.ColumnName == null && !(e.Expression is ColumnReferenceExpression)) names[i] = "";
+            }
+        }
+
+        private static string HintType(ScalarExpression e)
+        {
+            if (e is ConvertCall) return TypeText(((ConvertCall)e).DataType);
+            if (e is CastCall) return TypeText(((CastCall)e).DataType);
+            if (e is ParenthesisExpression) return HintType(((ParenthesisExpression)e).Expression);
+            if (e is CoalesceExpression) return HintType(((CoalesceExpression)e).Expressions[0]);
+            if (e is LeftFunctionCall || e is RightFunctionCall) return "VARCHAR";
+            if (e is ParameterlessCall) return ((ParameterlessCall)e).ParameterlessCallType == ParameterlessCallType.CurrentTimestamp ? "DATETIME" : "NVARCHAR";
+            if (e is GlobalVariableExpression) return ((GlobalVariableExpression)e).Name.ToUpperInvariant() == "@@IDENTITY" ? "NUMERIC(38,0)" : "INT";
+            FunctionCall f = e as FunctionCall;
+            if (f == null) return null;
+            switch (f.FunctionName.Value.ToUpperInvariant())
+            {
+                case "SCOPE_IDENTITY": return "NUMERIC(38,0)";
+                case "ROW_NUMBER": case "RANK": case "DENSE_RANK": case "NTILE": case "COUNT_BIG": return "BIGINT";
+                case "COUNT": case "LEN": case "DATEDIFF": case "DATEPART": case "YEAR": case "MONTH": case "DAY": case "CHARINDEX": return "INT";
+                case "GETDATE": case "DATEADD": return "DATETIME";
+                case "DATENAME": case "FORMAT": case "SUBSTRING": case "UPPER": case "LOWER": case "LTRIM": case "RTRIM": case "REPLACE": return "NVARCHAR";
+                case "ISNULL": return f.Parameters.Count > 0 ? HintType(f.Parameters[0]) : null;
+                default: return null;
+            }
+        }
+    }
+}
