@@ -164,7 +164,7 @@ namespace Lorrerex.DbUtil
                     if (value != null && value != DBNull.Value)
                     {
                         Type type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
-                        result = type == typeof(object) ? (T)value : (T)Convert.ChangeType(value, type);
+                        result = type == typeof(object) ? (T)value : (T)Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
                 return true;
