@@ -69,6 +69,9 @@ namespace SqlServerStandIn
         private readonly bool parameterized;
         private TSqlTranslator tr;
         private long rowCount;
+        private long fetchStatus = -1;
+        private int jump; // 1 after BREAK, 2 after CONTINUE, until the WHILE loop takes it
+        private Dictionary<string, Cursor> cursors = new Dictionary<string, Cursor>();
         public readonly List<ResultSet> Results = new List<ResultSet>();
         public int RowsAffected = -1;
 
@@ -122,6 +125,7 @@ namespace SqlServerStandIn
             SqliteCommand c = new SqliteCommand(sql, conn, tx);
             foreach (KeyValuePair<string, object> v in vars) c.Parameters.AddWithValue(v.Key, v.Value ?? DBNull.Value);
             c.Parameters.AddWithValue("@__rowcount", rowCount);
+            c.Parameters.AddWithValue("@__fetch_status", fetchStatus);
             return c;
         }
 
@@ -183,6 +187,21 @@ namespace SqlServerStandIn
             return v is DBNull ? null : v;
         }
 
+        private bool Test(BooleanExpression e)
+        {
+            string[] names;
+            List<object[]> rows = Query("SELECT CASE WHEN " + tr.Render(e) + " THEN 1 ELSE 0 END", out names);
+            return Convert.ToInt64(rows[0][0], CultureInfo.InvariantCulture) != 0;
+        }
+
+        private Cursor FindCursor(CursorId id)
+        {
+            Cursor c;
+            if (id.Name.ValueExpression != null || !cursors.TryGetValue(id.Name.Identifier.Value.ToUpperInvariant(), out c))
+                throw new InvalidOperationException("A cursor with the name '" + tr.Render(id.Name) + "' does not exist.");
+            return c;
+        }
+
         private void Assign(string name, object value)
         {
             if (!vars.ContainsKey(name)) throw new InvalidOperationException("Must declare the scalar variable \"" + name + "\".");
@@ -195,7 +214,7 @@ namespace SqlServerStandIn
         private bool ExecList(IList<TSqlStatement> statements)
         {
             foreach (TSqlStatement s in statements)
-                if (!Exec(s)) return false;
+                if (!Exec(s)) return false; // RETURN, BREAK or CONTINUE
             return true;
         }
 
@@ -203,7 +222,15 @@ namespace SqlServerStandIn
         private static string Quote(string text) => "'" + text.Replace("'", "''") + "'";
         private static string Ctes(WithCtesAndXmlNamespaces w, TSqlTranslator tr) => w == null ? "" : tr.Render(w) + " ";
 
-        /// <summary>Runs one statement; false after RETURN.</summary>
+        /// <summary>A cursor: its query, run at OPEN; FETCH NEXT steps through the rows it gave.</summary>
+        private sealed class Cursor
+        {
+            public string Sql;
+            public List<object[]> Rows;
+            public int Next;
+        }
+
+        /// <summary>Runs one statement; false after RETURN, BREAK or CONTINUE.</summary>
         private bool Exec(TSqlStatement s)
         {
             switch (s)
@@ -222,10 +249,51 @@ namespace SqlServerStandIn
                     Dml(Ctes(d.WithCtesAndXmlNamespaces, tr) + tr.Delete(d.DeleteSpecification));
                     break;
                 case IfStatement i:
-                    string[] names;
-                    List<object[]> rows = Query("SELECT CASE WHEN " + tr.Render(i.Predicate) + " THEN 1 ELSE 0 END", out names);
-                    if (Convert.ToInt64(rows[0][0], CultureInfo.InvariantCulture) != 0) return Exec(i.ThenStatement);
+                    if (Test(i.Predicate)) return Exec(i.ThenStatement);
                     return i.ElseStatement == null || Exec(i.ElseStatement);
+                case WhileStatement w:
+                    while (Test(w.Predicate))
+                    {
+                        bool more = Exec(w.Statement);
+                        int j = jump;
+                        jump = 0;
+                        if (j == 1) break;
+                        if (!more && j == 0) return false;
+                    }
+                    break;
+                case BreakStatement br:
+                    jump = 1;
+                    return false;
+                case ContinueStatement co:
+                    jump = 2;
+                    return false;
+                case DeclareCursorStatement dc:
+                    if (dc.CursorDefinition.Select.Into != null) throw TSqlTranslator.NotEmulated("SELECT INTO in a cursor");
+                    cursors[dc.Name.Value.ToUpperInvariant()] = new Cursor { Sql = tr.Statement(dc.CursorDefinition.Select) };
+                    break;
+                case OpenCursorStatement oc:
+                    string[] cols;
+                    Cursor opened = FindCursor(oc.Cursor);
+                    opened.Rows = Query(opened.Sql, out cols);
+                    opened.Next = 0;
+                    break;
+                case FetchCursorStatement fc:
+                    if (fc.FetchType != null && fc.FetchType.Orientation != FetchOrientation.Next && fc.FetchType.Orientation != FetchOrientation.None)
+                        throw TSqlTranslator.NotEmulated("FETCH " + fc.FetchType.Orientation);
+                    Cursor cur = FindCursor(fc.Cursor);
+                    if (cur.Rows == null) throw new InvalidOperationException("The cursor is not open.");
+                    fetchStatus = cur.Next < cur.Rows.Count ? 0 : -1;
+                    if (fetchStatus != 0) break;
+                    object[] row = cur.Rows[cur.Next++];
+                    for (int k = 0; k < fc.IntoVariables.Count; k++) Assign(TSqlTranslator.Var(fc.IntoVariables[k].Name), row[k]);
+                    break;
+                case CloseCursorStatement cc:
+                    FindCursor(cc.Cursor).Rows = null;
+                    break;
+                case DeallocateCursorStatement dac:
+                    FindCursor(dac.Cursor);
+                    cursors.Remove(dac.Cursor.Name.Identifier.Value.ToUpperInvariant());
+                    break;
                 case BeginEndBlockStatement b:
                     return ExecList(b.StatementList.Statements);
                 case TryCatchStatement t:

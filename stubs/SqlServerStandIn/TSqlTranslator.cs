@@ -153,6 +153,7 @@ namespace SqlServerStandIn
             {
                 case "@@IDENTITY": Add(node, () => "last_insert_rowid()"); break;
                 case "@@ROWCOUNT": Add(node, () => "@__rowcount"); break;
+                case "@@FETCH_STATUS": Add(node, () => "@__fetch_status"); break;
                 case "@@ERROR": case "@@TRANCOUNT": Add(node, () => "0"); break;
                 default: throw NotEmulated(node.Name);
             }
@@ -247,9 +248,6 @@ namespace SqlServerStandIn
         public override void Visit(OutputClause node) { throw NotEmulated("OUTPUT clause"); }
         public override void Visit(OutputIntoClause node) { throw NotEmulated("OUTPUT INTO clause"); }
         public override void Visit(OffsetClause node) { throw NotEmulated("OFFSET ... FETCH"); }
-        public override void Visit(WhileStatement node) { throw NotEmulated("WHILE loop"); }
-        public override void Visit(DeclareCursorStatement node) { throw NotEmulated("cursor (DECLARE CURSOR)"); }
-        public override void Visit(CursorStatement node) { throw NotEmulated("cursor"); }
         public override void Visit(ExecuteSpecification node) { throw NotEmulated("EXEC"); }
         public override void Visit(MergeStatement node) { throw NotEmulated("MERGE"); }
         public override void Visit(ProcedureStatementBodyBase node) { throw NotEmulated("CREATE PROCEDURE / FUNCTION / TRIGGER"); }

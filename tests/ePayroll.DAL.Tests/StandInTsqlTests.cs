@@ -1,0 +1,40 @@
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.DAL;
+using Xunit;
+
+namespace ePayroll.DAL.Tests
+{
+    /// <summary>DAL calls whose T-SQL needs the stand-in's loops, cursors, EXEC, PIVOT, APPLY, OUTPUT, catalogue and keys.</summary>
+    public class StandInTsqlTests
+    {
+        private static DataTable Rows(DbConnect dbconn, string sql)
+        {
+            DataTable dt = new DataTable();
+            Assert.True(dbconn.FillTable(sql, dbconn.dbTrans, dt, null), dbconn.ErrMsg);
+            return dt;
+        }
+
+        [Fact]
+        public void InitializeBatchCopiesLastYearsBatchesAndAddsTheDefaults()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO BATCH (BATCH_GROUP, DESCRIPTION, PERIOD, CYCLE, QUERY_DATA, REPORTID) VALUES ('STAFF', 'Staff', '202303', 'M', 'A=1', 7)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO BATCH (BATCH_GROUP, DESCRIPTION, PERIOD, CYCLE, QUERY_DATA, REPORTID) VALUES ('OLD', 'Old', '202403', 'M', '', 0)");
+
+            new BatchDAL().InitializeBatch(new Period { IniYear = "2024" }, dbconn);
+
+            DataTable copied = Rows(dbconn, "SELECT BATCH_GROUP, DESCRIPTION, CYCLE, QUERY_DATA, REPORTID FROM BATCH WHERE PERIOD = '202403' AND BATCH_GROUP <> 'DEFAULT'");
+            Assert.Single(copied.Rows);
+            Assert.Equal("STAFF", copied.Rows[0]["BATCH_GROUP"]);
+            Assert.Equal("Staff", copied.Rows[0]["DESCRIPTION"]);
+            Assert.Equal("M", copied.Rows[0]["CYCLE"]);
+            Assert.Equal("A=1", copied.Rows[0]["QUERY_DATA"]);
+            Assert.Equal(7, copied.Rows[0]["REPORTID"]);
+            // 12 months of 2024, each with a DEFAULT batch for the cycles M, E, B, S, 1 to 5
+            Assert.Equal(12 * 9, Rows(dbconn, "SELECT * FROM BATCH WHERE PERIOD LIKE '2024%' AND BATCH_GROUP = 'DEFAULT'").Rows.Count);
+            Assert.Empty(Rows(dbconn, "SELECT * FROM BATCH WHERE BATCH_GROUP = 'OLD'").Rows);
+        }
+    }
+}
