@@ -84,6 +84,15 @@ namespace SqlServerStandIn
             parameterized = parameters.Count > 0;
         }
 
+        /// <summary>The batch that EXEC runs: variables of its own (sp_executesql's parameters), the same cursors.</summary>
+        private StandInBatch(StandInBatch outer)
+        {
+            conn = outer.conn;
+            tx = outer.tx;
+            cursors = outer.cursors;
+            parameterized = true; // its #temp tables end with it
+        }
+
         private static object ToSqlite(object v)
         {
             if (TSqlValues.IsNull(v)) return null;
@@ -366,6 +375,9 @@ namespace SqlServerStandIn
                 case RaiseErrorStatement re:
                     if (TSqlValues.ToLong(Eval(re.SecondParameter)) > 10) throw new InvalidOperationException(TSqlValues.ToText(Eval(re.FirstParameter)));
                     break;
+                case ExecuteStatement ex:
+                    Execute(ex.ExecuteSpecification);
+                    break;
                 case PrintStatement p: case SetOnOffStatement so: case SetCommandStatement sc:
                 case SetTransactionIsolationLevelStatement il: case SetRowCountStatement rc: case UseStatement us:
                     break; // nothing to do in the stand-in
@@ -374,6 +386,44 @@ namespace SqlServerStandIn
                     break;
             }
             return true;
+        }
+
+        /// <summary>EXEC (string) and EXEC sp_executesql: the text runs as a batch of its own.</summary>
+        private void Execute(ExecuteSpecification spec)
+        {
+            if (spec.Variable != null || spec.LinkedServer != null || spec.ExecuteContext != null) throw TSqlTranslator.NotEmulated("this form of EXEC");
+            ExecutableStringList strings = spec.ExecutableEntity as ExecutableStringList;
+            IList<ExecuteParameter> args = spec.ExecutableEntity.Parameters;
+            StandInBatch inner = new StandInBatch(this);
+            string text = strings != null ? string.Concat(strings.Strings.Select(x => TSqlValues.ToText(Eval(x))))
+                : args.Count > 0 ? TSqlValues.ToText(Eval(args[0].ParameterValue)) : null;
+            List<KeyValuePair<string, ExecuteParameter>> outputs = new List<KeyValuePair<string, ExecuteParameter>>();
+            if (strings == null && args.Count > 1)
+            {
+                // sp_executesql @stmt, N'@a INT, @b NVARCHAR(10) OUTPUT', value, @b = @x OUTPUT
+                string defs = TSqlValues.ToText(Eval(args[1].ParameterValue)) ?? "";
+                defs = System.Text.RegularExpressions.Regex.Replace(defs, @"\s+(OUTPUT|OUT)\b", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                IList<ParseError> errors;
+                TSqlScript decl = (TSqlScript)new TSql160Parser(true).Parse(new StringReader("DECLARE " + defs), out errors);
+                if (errors.Count > 0) throw new InvalidOperationException(errors[0].Message);
+                IList<DeclareVariableElement> parms = ((DeclareVariableStatement)decl.Batches[0].Statements[0]).Declarations;
+                for (int i = 2; i < args.Count; i++)
+                {
+                    ExecuteParameter a = args[i];
+                    string name = a.Variable != null ? TSqlTranslator.Var(a.Variable.Name) : TSqlTranslator.Var(parms[i - 2].VariableName.Value);
+                    DeclareVariableElement d = parms.First(p => TSqlTranslator.Var(p.VariableName.Value) == name);
+                    inner.vars[name] = null;
+                    inner.varTypes[name] = TSqlTranslator.TypeText(d.DataType);
+                    inner.Assign(name, Eval(a.ParameterValue));
+                    if (a.IsOutput) outputs.Add(new KeyValuePair<string, ExecuteParameter>(name, a));
+                }
+            }
+            inner.Run(text);
+            foreach (KeyValuePair<string, ExecuteParameter> o in outputs)
+                Assign(TSqlTranslator.Var(((VariableReference)o.Value.ParameterValue).Name), inner.vars[o.Key]);
+            Results.AddRange(inner.Results);
+            if (inner.RowsAffected >= 0) RowsAffected = Math.Max(RowsAffected, 0) + inner.RowsAffected;
+            rowCount = inner.rowCount;
         }
 
         /// <summary>TRUNCATE (seq null) and DBCC CHECKIDENT RESEED: the next IDENTITY value is seq + 1.</summary>

@@ -106,6 +106,16 @@ namespace SqlServerStandIn
                 double x = TSqlValues.ToDouble(v), p = Math.Pow(10, I(d));
                 return !N(t) && I(t) != 0 ? Math.Truncate(x * p) / p : Math.Round(x * p, MidpointRounding.AwayFromZero) / p;
             }, true);
+            Reg("stuff", a =>
+            {
+                if (N(a[0]) || N(a[1]) || N(a[2])) return null;
+                string s = S(a[0]);
+                int start = I(a[1]) - 1, len = I(a[2]);
+                if (start < 0 || start >= s.Length || len < 0) return null;
+                return s.Substring(0, start) + (N(a[3]) ? "" : S(a[3])) + s.Substring(Math.Min(start + len, s.Length));
+            });
+            // FOR XML PATH(''): text in XML escapes, as it appears in the joined string.
+            Reg("tsql_xml", a => N(a[0]) ? null : S(a[0]).Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
             Reg("tsql_add", a => TSqlValues.Add(a[0], a[1], 1));
             Reg("tsql_sub", a => TSqlValues.Add(a[0], a[1], -1));
             Reg("tsql_convert", a => TSqlValues.ConvertTo((string)a[0], a[1], a.Length > 2 && !N(a[2]) ? I(a[2]) : -1));

@@ -159,6 +159,9 @@ namespace SqlServerStandIn
             }
         }
 
+        // ScriptDom leaves the EXISTS keyword out of the predicate's tokens in IF EXISTS (...).
+        public override void Visit(ExistsPredicate node) => Add(node, () => "EXISTS " + Render(node.Subquery));
+
         public override void Visit(VariableReference node) => Add(node, () => Var(node.Name));
 
         public override void Visit(StringLiteral node)
@@ -176,10 +179,38 @@ namespace SqlServerStandIn
         public override void Visit(QuerySpecification node)
         {
             TopRowFilter top = node.TopRowFilter;
-            if (top == null) return;
-            if (top.Percent || top.WithTies) throw NotEmulated("TOP ... PERCENT / WITH TIES");
-            Add(node, () => RenderRange(node.FirstTokenIndex, top.FirstTokenIndex - 1)
-                + RenderRange(top.LastTokenIndex + 1, node.LastTokenIndex) + " LIMIT " + Render(top.Expression));
+            XmlForClause xml = node.ForClause as XmlForClause;
+            if (top != null && (top.Percent || top.WithTies)) throw NotEmulated("TOP ... PERCENT / WITH TIES");
+            if (node.ForClause != null && !IsStringJoin(xml)) throw NotEmulated("FOR XML / JSON / BROWSE other than FOR XML PATH('')");
+            if (xml != null) Add(node, () => "SELECT group_concat([__x], '') FROM (" + Spec(node, XmlList(node) + " AS [__x]") + ")");
+            else if (top != null) Add(node, () => Spec(node, null));
+        }
+
+        /// <summary>FOR XML PATH(''): the rows' values joined into one text, which the DAL uses to join strings.</summary>
+        private static bool IsStringJoin(XmlForClause xml) => xml != null && xml.Options.All(o => o.OptionKind == XmlForClauseOptions.Path
+            && (o.Value == null || o.Value.Value == "") || o.OptionKind == XmlForClauseOptions.Type);
+
+        /// <summary>A row of FOR XML PATH(''): a value with no column name as its text, a named one in its element.</summary>
+        private string XmlList(QuerySpecification q) => string.Join(" || ", q.SelectElements.Select(e =>
+        {
+            SelectScalarExpression se = e as SelectScalarExpression;
+            if (se == null) throw NotEmulated("FOR XML PATH('') of " + Raw(e));
+            ColumnReferenceExpression c = se.Expression as ColumnReferenceExpression;
+            string name = se.ColumnName != null ? se.ColumnName.Value : c != null ? c.MultiPartIdentifier.Identifiers.Last().Value : null;
+            string v = "ifnull(tsql_xml(" + Render(se.Expression) + "), '')";
+            return name == null ? v : "'<" + name + ">' || " + v + " || '</" + name + ">'";
+        }));
+
+        /// <summary>A query's text with its select list replaced by list (null: as it is), TOP written as LIMIT, FOR ... left out.</summary>
+        private string Spec(QuerySpecification q, string list)
+        {
+            TopRowFilter top = q.TopRowFilter;
+            int first = q.SelectElements[0].FirstTokenIndex, last = q.SelectElements.Last().LastTokenIndex, end = q.LastTokenIndex;
+            if (q.ForClause != null)
+                for (end = q.ForClause.FirstTokenIndex - 1; toks[end + 1].TokenType != TSqlTokenType.For; end--) { }
+            string head = top == null ? RenderRange(q.FirstTokenIndex, first - 1)
+                : RenderRange(q.FirstTokenIndex, top.FirstTokenIndex - 1) + RenderRange(top.LastTokenIndex + 1, first - 1);
+            return head + (list ?? RenderRange(first, last)) + RenderRange(last + 1, end) + (top != null ? " LIMIT " + Render(top.Expression) : "");
         }
 
         public override void Visit(InsertSpecification node)
@@ -243,12 +274,16 @@ namespace SqlServerStandIn
         public override void Visit(PivotedTableReference node) { throw NotEmulated("PIVOT"); }
         public override void Visit(UnpivotedTableReference node) { throw NotEmulated("UNPIVOT"); }
         public override void Visit(SchemaObjectFunctionTableReference node) { throw NotEmulated("table-valued function " + Raw(node.SchemaObject)); }
-        public override void Visit(XmlForClause node) { throw NotEmulated("FOR XML"); }
         public override void Visit(JsonForClause node) { throw NotEmulated("FOR JSON"); }
         public override void Visit(OutputClause node) { throw NotEmulated("OUTPUT clause"); }
         public override void Visit(OutputIntoClause node) { throw NotEmulated("OUTPUT INTO clause"); }
         public override void Visit(OffsetClause node) { throw NotEmulated("OFFSET ... FETCH"); }
-        public override void Visit(ExecuteSpecification node) { throw NotEmulated("EXEC"); }
+        public override void Visit(ExecutableProcedureReference node)
+        {
+            ProcedureReference p = node.ProcedureReference.ProcedureReference;
+            if (p == null || !p.Name.BaseIdentifier.Value.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
+                throw NotEmulated("EXEC of stored procedure " + Raw(node.ProcedureReference));
+        }
         public override void Visit(MergeStatement node) { throw NotEmulated("MERGE"); }
         public override void Visit(ProcedureStatementBodyBase node) { throw NotEmulated("CREATE PROCEDURE / FUNCTION / TRIGGER"); }
         public override void Visit(GoToStatement node) { throw NotEmulated("GOTO"); }

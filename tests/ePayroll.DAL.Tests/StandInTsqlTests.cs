@@ -36,5 +36,19 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(12 * 9, Rows(dbconn, "SELECT * FROM BATCH WHERE PERIOD LIKE '2024%' AND BATCH_GROUP = 'DEFAULT'").Rows.Count);
             Assert.Empty(Rows(dbconn, "SELECT * FROM BATCH WHERE BATCH_GROUP = 'OLD'").Rows);
         }
+
+        [Fact]
+        public void UpdateEmpCodeWithEmpNoRunsItsSpExecutesqlWhenTheColumnExists()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PROS (EMP_NO) VALUES ('E01')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PROS (EMP_NO) VALUES ('E02')");
+
+            new EmployeeDAL().UpdateEmpCodeWithEmpNo("E01", dbconn);
+
+            DataTable dt = Rows(dbconn, "SELECT EMP_NO, EMP_CODE FROM EMP_PROS ORDER BY EMP_NO");
+            Assert.Equal("E01", dt.Rows[0]["EMP_CODE"]);
+            Assert.Equal(System.DBNull.Value, dt.Rows[1]["EMP_CODE"]);
+        }
     }
 }
