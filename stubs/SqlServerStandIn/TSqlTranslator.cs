@@ -184,6 +184,100 @@ namespace SqlServerStandIn
             if (node.ForClause != null && !IsStringJoin(xml)) throw NotEmulated("FOR XML / JSON / BROWSE other than FOR XML PATH('')");
             if (xml != null) Add(node, () => "SELECT group_concat([__x], '') FROM (" + Spec(node, XmlList(node) + " AS [__x]") + ")");
             else if (top != null) Add(node, () => Spec(node, null));
+            List<UnqualifiedJoin> applies = new List<UnqualifiedJoin>();
+            if (node.FromClause != null)
+                foreach (TableReference t in node.FromClause.TableReferences) CollectApplies(t, applies);
+            if (applies.Count > 0) RewriteApplies(node, applies);
+        }
+
+        // ---- CROSS / OUTER APPLY of a subquery that gives at most one row: its columns read as correlated subqueries ----
+
+        private static void CollectApplies(TableReference t, List<UnqualifiedJoin> into)
+        {
+            JoinTableReference j = t as JoinTableReference;
+            if (t is JoinParenthesisTableReference) CollectApplies(((JoinParenthesisTableReference)t).Join, into);
+            if (j == null) return;
+            CollectApplies(j.FirstTableReference, into);
+            CollectApplies(j.SecondTableReference, into);
+            UnqualifiedJoin u = j as UnqualifiedJoin;
+            if (u != null && (u.UnqualifiedJoinType == UnqualifiedJoinType.CrossApply || u.UnqualifiedJoinType == UnqualifiedJoinType.OuterApply))
+            {
+                QueryDerivedTable d = u.SecondTableReference as QueryDerivedTable;
+                if (d == null || d.Alias == null) throw NotEmulated("CROSS / OUTER APPLY of anything but a subquery");
+                into.Add(u);
+            }
+        }
+
+        /// <summary>The column references and stars of one query, not of the subqueries inside it.</summary>
+        private sealed class OwnColumns : TSqlFragmentVisitor
+        {
+            public readonly List<ColumnReferenceExpression> Columns = new List<ColumnReferenceExpression>();
+            public readonly List<SelectStarExpression> Stars = new List<SelectStarExpression>();
+            public override void Visit(ColumnReferenceExpression node) => Columns.Add(node);
+            public override void Visit(SelectStarExpression node) => Stars.Add(node);
+            public override void ExplicitVisit(ScalarSubquery node) { }
+            public override void ExplicitVisit(QueryDerivedTable node) { }
+        }
+
+        /// <summary>The names of a query's columns.</summary>
+        private static List<string> OutputNames(QueryExpression q)
+        {
+            while (q is BinaryQueryExpression || q is QueryParenthesisExpression)
+                q = q is BinaryQueryExpression ? ((BinaryQueryExpression)q).FirstQueryExpression : ((QueryParenthesisExpression)q).QueryExpression;
+            QuerySpecification spec = (QuerySpecification)q;
+            List<string> names = new List<string>();
+            foreach (SelectElement e in spec.SelectElements)
+            {
+                SelectScalarExpression se = e as SelectScalarExpression;
+                QueryDerivedTable only = spec.FromClause != null && spec.FromClause.TableReferences.Count == 1 ? spec.FromClause.TableReferences[0] as QueryDerivedTable : null;
+                if (se != null && se.ColumnName != null) names.Add(se.ColumnName.Value);
+                else if (se != null && se.Expression is ColumnReferenceExpression)
+                    names.Add(((ColumnReferenceExpression)se.Expression).MultiPartIdentifier.Identifiers.Last().Value);
+                else if (e is SelectStarExpression && only != null) names.AddRange(OutputNames(only.QueryExpression));
+                else throw NotEmulated("this column of an APPLY subquery (" + e.GetType().Name + ")");
+            }
+            return names;
+        }
+
+        private void RewriteApplies(QuerySpecification node, List<UnqualifiedJoin> applies)
+        {
+            OwnColumns own = new OwnColumns();
+            foreach (TSqlFragment f in new TSqlFragment[] { node.FromClause, node.WhereClause, node.GroupByClause, node.HavingClause, node.OrderByClause })
+                if (f != null) f.Accept(own);
+            foreach (SelectElement e in node.SelectElements) e.Accept(own);
+            List<Func<string>> exists = new List<Func<string>>();
+            HashSet<ScalarExpression> unnamed = new HashSet<ScalarExpression>(node.SelectElements.OfType<SelectScalarExpression>()
+                .Where(e => e.ColumnName == null).Select(e => e.Expression));
+            foreach (UnqualifiedJoin u in applies)
+            {
+                QueryDerivedTable d = (QueryDerivedTable)u.SecondTableReference;
+                string alias = d.Alias.Value;
+                List<string> cols = OutputNames(d.QueryExpression);
+                Func<string, string> column = c => "(SELECT " + Br(c) + " FROM (" + Render(d.QueryExpression) + ") LIMIT 1)";
+                Add(u, () => Render(u.FirstTableReference));
+                if (u.UnqualifiedJoinType == UnqualifiedJoinType.CrossApply) exists.Add(() => " AND EXISTS (" + Render(d.QueryExpression) + ")");
+                foreach (ColumnReferenceExpression c in own.Columns)
+                {
+                    IList<Identifier> ids = c.MultiPartIdentifier == null ? null : c.MultiPartIdentifier.Identifiers;
+                    if (ids == null || ids.Count > 2 || (ids.Count == 2 && !ids[0].Value.Equals(alias, StringComparison.OrdinalIgnoreCase))) continue;
+                    string name = cols.FirstOrDefault(x => x.Equals(ids.Last().Value, StringComparison.OrdinalIgnoreCase));
+                    if (name != null) Add(c, () => column(name) + (unnamed.Contains(c) ? " AS " + Br(ids.Last().Value) : ""));
+                }
+                foreach (SelectStarExpression star in own.Stars)
+                {
+                    IList<Identifier> q = star.Qualifier == null ? null : star.Qualifier.Identifiers;
+                    Func<string> list = () => string.Join(", ", cols.Select(x => column(x) + " AS " + Br(x)));
+                    if (q == null) Add(star, () => "*, " + list());
+                    else if (q.Count == 1 && q[0].Value.Equals(alias, StringComparison.OrdinalIgnoreCase)) Add(star, list);
+                }
+            }
+            if (exists.Count == 0) return;
+            // CROSS APPLY keeps only the rows for which its subquery gives a row.
+            WhereClause w = node.WhereClause;
+            if (w != null)
+                Add(w, () => RenderRange(w.FirstTokenIndex, w.SearchCondition.FirstTokenIndex - 1) + "(" + Render(w.SearchCondition) + ")" + string.Concat(exists.Select(x => x())));
+            else
+                Add(node.FromClause, () => RenderRange(node.FromClause.FirstTokenIndex, node.FromClause.LastTokenIndex) + " WHERE 1" + string.Concat(exists.Select(x => x())));
         }
 
         /// <summary>FOR XML PATH(''): the rows' values joined into one text, which the DAL uses to join strings.</summary>
@@ -288,12 +382,6 @@ namespace SqlServerStandIn
         public override void Visit(ProcedureStatementBodyBase node) { throw NotEmulated("CREATE PROCEDURE / FUNCTION / TRIGGER"); }
         public override void Visit(GoToStatement node) { throw NotEmulated("GOTO"); }
         public override void Visit(WaitForStatement node) { throw NotEmulated("WAITFOR"); }
-
-        public override void Visit(UnqualifiedJoin node)
-        {
-            if (node.UnqualifiedJoinType == UnqualifiedJoinType.CrossApply) throw NotEmulated("CROSS APPLY");
-            if (node.UnqualifiedJoinType == UnqualifiedJoinType.OuterApply) throw NotEmulated("OUTER APPLY");
-        }
 
         public override void Visit(UpdateDeleteSpecificationBase node)
         {

@@ -50,5 +50,20 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("E01", dt.Rows[0]["EMP_CODE"]);
             Assert.Equal(System.DBNull.Value, dt.Rows[1]["EMP_CODE"]);
         }
+
+        [Fact]
+        public void GetEmpNobyPayTypeAndTenureServiceKeepsOnlyEmployeesWithSuchEmployment()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, PAY_TYPE) VALUES ('E1', 'M'), ('E2', 'M'), ('E3', 'H')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYMT (ID, EMP_NO, TENURE_SERV, EFFECTIVE_DATE) VALUES "
+                + "(1, 'E1', 'P', '2020-01-01'), (2, 'E1', 'C', '2022-01-01'), (3, 'E2', 'C', '2020-01-01'), (4, 'E3', 'P', '2020-01-01')");
+            AllowMapping obj = new AllowMapping { EMPTYPE = "P", PAYTYPE = "M" };
+
+            DataTable dt = new EmployeeDAL().GetEmpNobyPayTypeAndTenureService(obj, dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("E1", dt.Rows[0]["EMP_NO"]);
+        }
     }
 }
