@@ -373,7 +373,12 @@ namespace SqlServerStandIn
                     Exec("RELEASE tsql_tran");
                     break;
                 case RaiseErrorStatement re:
-                    if (TSqlValues.ToLong(Eval(re.SecondParameter)) > 10) throw new InvalidOperationException(TSqlValues.ToText(Eval(re.FirstParameter)));
+                    if (TSqlValues.ToLong(Eval(re.SecondParameter)) <= 10) break;
+                    // the message's %s / %d take the arguments after state, in turn
+                    int arg = 0;
+                    string msg = System.Text.RegularExpressions.Regex.Replace(TSqlValues.ToText(Eval(re.FirstParameter)) ?? "", @"%[-+ 0#]*\d*(\.\d+)?[sdiuxXo%]", m =>
+                        m.Value == "%%" ? "%" : arg < re.OptionalParameters.Count ? TSqlValues.ToText(Eval(re.OptionalParameters[arg++])) ?? "(null)" : "(null)");
+                    throw new InvalidOperationException(msg);
                     break;
                 case ExecuteStatement ex:
                     Execute(ex.ExecuteSpecification);

@@ -162,6 +162,8 @@ namespace SqlServerStandIn
         // ScriptDom leaves the EXISTS keyword out of the predicate's tokens in IF EXISTS (...).
         public override void Visit(ExistsPredicate node) => Add(node, () => "EXISTS " + Render(node.Subquery));
 
+        public override void Visit(BinaryLiteral node) => Add(node, () => "X'" + node.Value.Substring(2) + (node.Value.Length % 2 == 1 ? "0" : "") + "'");
+
         public override void Visit(VariableReference node) => Add(node, () => Var(node.Name));
 
         public override void Visit(StringLiteral node)
