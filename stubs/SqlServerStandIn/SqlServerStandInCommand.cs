@@ -249,7 +249,17 @@ namespace SqlServerStandIn
                     break;
                 case InsertStatement ins:
                     InsertSpecification spec = ins.InsertSpecification;
-                    Dml(tr.Insert(ins, spec.Columns.Count == 0 ? ColumnsBesideIdentity(TSqlTranslator.BaseName(spec.Target)) : null));
+                    string insert = tr.Insert(ins, spec.Columns.Count == 0 ? ColumnsBesideIdentity(TSqlTranslator.BaseName(spec.Target)) : null);
+                    if (spec.OutputClause == null)
+                    {
+                        Dml(insert);
+                        break;
+                    }
+                    string[] outNames, declaredOut = DeclaredTypes(insert, out outNames);
+                    List<object[]> inserted = Query(insert, out outNames);
+                    Results.Add(ResultSet.Build(outNames, declaredOut, null, inserted));
+                    RowsAffected = Math.Max(RowsAffected, 0) + inserted.Count;
+                    rowCount = inserted.Count;
                     break;
                 case UpdateStatement u:
                     Dml(Ctes(u.WithCtesAndXmlNamespaces, tr) + tr.Update(u.UpdateSpecification));

@@ -31,6 +31,7 @@ namespace SqlServerStandIn
         private readonly Dictionary<int, List<Repl>> starts = new Dictionary<int, List<Repl>>();
         private readonly HashSet<Repl> active = new HashSet<Repl>();
         private readonly HashSet<Identifier> plain = new HashSet<Identifier>();
+        private readonly HashSet<OutputClause> returning = new HashSet<OutputClause>();
 
         public TSqlTranslator(TSqlFragment script)
         {
@@ -311,6 +312,22 @@ namespace SqlServerStandIn
 
         public override void Visit(InsertSpecification node)
         {
+            OutputClause o = node.OutputClause;
+            if (o != null)
+            {
+                // OUTPUT INSERTED.x is written after the statement as RETURNING x (see Insert).
+                returning.Add(o);
+                int first = o.FirstTokenIndex;
+                while (first > 0 && toks[first].TokenType != TSqlTokenType.Identifier || !toks[first].Text.Equals("OUTPUT", StringComparison.OrdinalIgnoreCase)) first--;
+                Add(first, o.LastTokenIndex, () => "");
+                foreach (SelectElement e in o.SelectColumns)
+                {
+                    SelectStarExpression star = e as SelectStarExpression;
+                    ColumnReferenceExpression c = e is SelectScalarExpression ? ((SelectScalarExpression)e).Expression as ColumnReferenceExpression : null;
+                    if (star != null) Add(star, () => "*");
+                    else if (c != null && c.MultiPartIdentifier.Identifiers.Count == 2) Add(c, () => Br(c.MultiPartIdentifier.Identifiers[1].Value));
+                }
+            }
             foreach (ColumnReferenceExpression c in node.Columns)
                 Add(c, () => Br(c.MultiPartIdentifier.Identifiers.Last().Value));
         }
@@ -371,7 +388,10 @@ namespace SqlServerStandIn
         public override void Visit(UnpivotedTableReference node) { throw NotEmulated("UNPIVOT"); }
         public override void Visit(SchemaObjectFunctionTableReference node) { throw NotEmulated("table-valued function " + Raw(node.SchemaObject)); }
         public override void Visit(JsonForClause node) { throw NotEmulated("FOR JSON"); }
-        public override void Visit(OutputClause node) { throw NotEmulated("OUTPUT clause"); }
+        public override void Visit(OutputClause node)
+        {
+            if (!returning.Contains(node)) throw NotEmulated("OUTPUT clause of UPDATE / DELETE");
+        }
         public override void Visit(OutputIntoClause node) { throw NotEmulated("OUTPUT INTO clause"); }
         public override void Visit(OffsetClause node) { throw NotEmulated("OFFSET ... FETCH"); }
         public override void Visit(ExecutableProcedureReference node)
@@ -465,9 +485,11 @@ namespace SqlServerStandIn
 
         public string Insert(InsertStatement s, string columns)
         {
-            if (columns == null) return Statement(s);
+            OutputClause o = s.InsertSpecification.OutputClause;
+            string ret = o == null ? "" : " RETURNING " + string.Join(", ", o.SelectColumns.Select(e => Render(e)));
+            if (columns == null) return Statement(s) + ret;
             int t = s.InsertSpecification.Target.LastTokenIndex;
-            return (RenderRange(s.FirstTokenIndex, t) + " (" + columns + ")" + RenderRange(t + 1, s.LastTokenIndex)).Trim().TrimEnd(';');
+            return (RenderRange(s.FirstTokenIndex, t) + " (" + columns + ")" + RenderRange(t + 1, s.LastTokenIndex)).Trim().TrimEnd(';') + ret;
         }
 
         public static string BaseName(TableReference t)

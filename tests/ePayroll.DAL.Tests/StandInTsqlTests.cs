@@ -65,5 +65,20 @@ namespace ePayroll.DAL.Tests
             Assert.Single(dt.Rows);
             Assert.Equal("E1", dt.Rows[0]["EMP_NO"]);
         }
+
+        [Fact]
+        public void InsertAutoGenerateEmpNoReturnsTheNewNumber()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            EmployeeDAL dal = new EmployeeDAL();
+            string first = null, second = null;
+
+            Assert.Equal(0, dal.InsertAutoGenerateEmpNo("U1", ref first, dbconn));
+            Assert.Equal(0, dal.InsertAutoGenerateEmpNo("U2", ref second, dbconn));
+
+            Assert.Equal("1", first);
+            Assert.Equal("2", second);
+            Assert.Equal("U2", Rows(dbconn, "SELECT USERID FROM EMPNO_GENERATOR WHERE AUTOGENERATE = 2").Rows[0]["USERID"]);
+        }
     }
 }
