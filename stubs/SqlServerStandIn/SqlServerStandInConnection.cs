@@ -116,6 +116,14 @@ namespace SqlServerStandIn
             });
             // FOR XML PATH(''): text in XML escapes, as it appears in the joined string.
             Reg("tsql_xml", a => N(a[0]) ? null : S(a[0]).Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
+            // tsql_as(v, other): text v compared with a number other is read as a number, as SQL Server does.
+            Reg("tsql_as", a =>
+            {
+                double d;
+                if (!(a[0] is string) || !(a[1] is long || a[1] is double)) return a[0];
+                if (!double.TryParse(((string)a[0]).Trim(), NumberStyles.Float, Inv, out d)) return a[0];
+                return TSqlValues.Number(a[0], "int");
+            });
             Reg("tsql_add", a => TSqlValues.Add(a[0], a[1], 1));
             Reg("tsql_sub", a => TSqlValues.Add(a[0], a[1], -1));
             Reg("tsql_convert", a => TSqlValues.ConvertTo((string)a[0], a[1], a.Length > 2 && !N(a[2]) ? I(a[2]) : -1));

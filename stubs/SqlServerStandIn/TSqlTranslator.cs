@@ -32,6 +32,7 @@ namespace SqlServerStandIn
         private readonly HashSet<Repl> active = new HashSet<Repl>();
         private readonly HashSet<Identifier> plain = new HashSet<Identifier>();
         private readonly HashSet<OutputClause> returning = new HashSet<OutputClause>();
+        private readonly HashSet<ScalarExpression> wrapped = new HashSet<ScalarExpression>();
 
         public TSqlTranslator(TSqlFragment script)
         {
@@ -96,7 +97,28 @@ namespace SqlServerStandIn
 
         public override void Visit(Identifier node)
         {
-            if (!plain.Contains(node)) Add(node, () => Br(node.Value));
+            if (!plain.Contains(node)) Add(node, () => Br(node.Value.TrimEnd(' '))); // [AGE ] is column AGE
+        }
+
+        // A number compared with text: SQL Server converts the text to the number (type precedence), SQLite
+        // only does so for a column of number affinity. Each side that is no column or literal goes through tsql_as.
+        public override void Visit(BooleanComparisonExpression node) => Compared(node.FirstExpression, node.SecondExpression);
+
+        public override void Visit(BooleanTernaryExpression node)
+        {
+            Compared(node.FirstExpression, node.SecondExpression);
+            Compared(node.FirstExpression, node.ThirdExpression);
+        }
+
+        private void Compared(ScalarExpression a, ScalarExpression b)
+        {
+            foreach (ScalarExpression[] p in new ScalarExpression[][] { new[] { a, b }, new[] { b, a } })
+            {
+                ScalarExpression x = p[0], other = p[1];
+                if (x is ColumnReferenceExpression || x is Literal || other is Literal || wrapped.Contains(x)) continue;
+                wrapped.Add(x);
+                Add(x, () => "tsql_as(" + Render(x) + ", " + Render(other) + ")");
+            }
         }
 
         public override void Visit(PrimaryExpression node)
