@@ -199,7 +199,7 @@ namespace SqlServerStandIn
         private bool Test(BooleanExpression e)
         {
             string[] names;
-            List<object[]> rows = Query("SELECT CASE WHEN " + tr.Render(e) + " THEN 1 ELSE 0 END", out names);
+            List<object[]> rows = Query("SELECT CASE WHEN " + tr.Condition(e) + " THEN 1 ELSE 0 END", out names);
             return Convert.ToInt64(rows[0][0], CultureInfo.InvariantCulture) != 0;
         }
 

@@ -116,6 +116,8 @@ namespace SqlServerStandIn
             });
             // FOR XML PATH(''): text in XML escapes, as it appears in the joined string.
             Reg("tsql_xml", a => N(a[0]) ? null : S(a[0]).Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
+            // OBJECT_ID's argument: 'tempdb..#t', 'dbo.T', '[T]' name #t, T, T.
+            Reg("tsql_objname", a => N(a[0]) ? null : S(a[0]).Substring(S(a[0]).LastIndexOf('.') + 1).Trim('[', ']', ' '));
             // tsql_as(v, other): text v compared with a number other is read as a number, as SQL Server does.
             Reg("tsql_as", a =>
             {

@@ -27,6 +27,15 @@ namespace SqlServerStandIn
             + "tsql_typelen(p.type) AS CHARACTER_MAXIMUM_LENGTH FROM dbo.sqlite_master m, pragma_table_info(m.name, 'dbo') p "
             + "WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'sqlite%'";
 
+        // sys.objects, sys.tables, sys.columns: an object's id is its rowid in SQLite's catalogue (a #temp table's is negative).
+        private const string SysObjects = "SELECT rowid AS object_id, name COLLATE tsql_ci AS name, 1 AS schema_id, "
+            + "CASE type WHEN 'view' THEN 'V' ELSE 'U' END AS type, CASE type WHEN 'view' THEN 'VIEW' ELSE 'USER_TABLE' END AS type_desc "
+            + "FROM dbo.sqlite_master WHERE type IN ('table', 'view') AND name NOT LIKE 'sqlite%'";
+        private const string TempObjects = "SELECT -rowid AS object_id, name COLLATE tsql_ci AS name FROM temp.sqlite_master WHERE type = 'table'";
+        private const string SysColumns = "SELECT m.rowid AS object_id, p.name COLLATE tsql_ci AS name, p.cid + 1 AS column_id, "
+            + "CASE WHEN p.[notnull] THEN 0 ELSE 1 END AS is_nullable, CASE WHEN p.type = 'INTEGER' AND p.pk = 1 THEN 1 ELSE 0 END AS is_identity "
+            + "FROM dbo.sqlite_master m, pragma_table_info(m.name, 'dbo') p WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'sqlite%'";
+
         private readonly IList<TSqlParserToken> toks;
         private readonly Dictionary<int, List<Repl>> starts = new Dictionary<int, List<Repl>>();
         private readonly HashSet<Repl> active = new HashSet<Repl>();
@@ -55,6 +64,14 @@ namespace SqlServerStandIn
         }
 
         public string Render(TSqlFragment f) => f == null ? "" : RenderRange(f.FirstTokenIndex, f.LastTokenIndex);
+        /// <summary>A condition of IF / WHILE: ScriptDom leaves the EXISTS keyword of IF EXISTS (...) out of its tokens.</summary>
+        public string Condition(BooleanExpression e)
+        {
+            int i = e.FirstTokenIndex - 1;
+            while (i >= 0 && (toks[i].TokenType == TSqlTokenType.WhiteSpace || toks[i].TokenType == TSqlTokenType.MultilineComment || toks[i].TokenType == TSqlTokenType.SingleLineComment)) i--;
+            return (i >= 0 && toks[i].TokenType == TSqlTokenType.Exists ? "EXISTS " : "") + Render(e);
+        }
+
         public string Statement(TSqlStatement s) => Render(s).Trim().TrimEnd(';');
 
         private string RenderRange(int a, int b)
@@ -137,7 +154,14 @@ namespace SqlServerStandIn
             if (name == "ISNULL") Add(node, () => "ifnull(" + Render(node.Parameters[0]) + ", " + IsNullDefault(node.Parameters[0], node.Parameters[1]) + ")");
             else if (name == "SCOPE_IDENTITY") Add(node, () => "last_insert_rowid()");
             else if (name == "COUNT_BIG") Add(node.FunctionName, () => "count");
-            else if (name == "OBJECT_ID" && lit != null) Add(node, () => ObjectId(lit.Value));
+            else if (name == "OBJECT_ID") Add(node, () => "(SELECT object_id FROM (SELECT object_id, name FROM (" + SysObjects + ") UNION ALL " + TempObjects
+                + ") WHERE name = tsql_objname(" + Render(node.Parameters[0]) + "))");
+            else if (name == "COLUMNPROPERTY")
+            {
+                if (!(node.Parameters[2] is StringLiteral) || !((StringLiteral)node.Parameters[2]).Value.Equals("IsIdentity", StringComparison.OrdinalIgnoreCase))
+                    throw NotEmulated("COLUMNPROPERTY other than IsIdentity");
+                Add(node, () => "(SELECT is_identity FROM (" + SysColumns + ") WHERE object_id = " + Render(node.Parameters[0]) + " AND name = " + Render(node.Parameters[1]) + ")");
+            }
             else if (name == "DATEADD" || name == "DATEDIFF" || name == "DATEPART" || name == "DATENAME")
             {
                 string unit = TSqlValues.Unit(Raw(node.Parameters[0]));
@@ -152,13 +176,6 @@ namespace SqlServerStandIn
             string n = f == null ? "" : f.FunctionName.Value.ToUpperInvariant();
             bool number = n == "SUM" || n == "AVG" || n == "ABS" || n == "COUNT" || n == "ROUND";
             return number && second is StringLiteral && ((StringLiteral)second).Value.Trim() == "" ? "0" : Render(second);
-        }
-
-        private static string ObjectId(string name)
-        {
-            name = name.Substring(name.LastIndexOf('.') + 1).Trim('[', ']');
-            return "(SELECT 1 FROM " + (name.StartsWith("#") ? "temp" : "dbo") + ".sqlite_master WHERE name = '"
-                + name.Replace("'", "''") + "' COLLATE NOCASE)";
         }
 
         private string Convert(string fn, DataTypeReference type, ScalarExpression value, ScalarExpression style) =>
@@ -182,8 +199,6 @@ namespace SqlServerStandIn
             }
         }
 
-        // ScriptDom leaves the EXISTS keyword out of the predicate's tokens in IF EXISTS (...).
-        public override void Visit(ExistsPredicate node) => Add(node, () => "EXISTS " + Render(node.Subquery));
 
         public override void Visit(BinaryLiteral node) => Add(node, () => "X'" + node.Value.Substring(2) + (node.Value.Length % 2 == 1 ? "0" : "") + "'");
 
@@ -379,8 +394,6 @@ namespace SqlServerStandIn
         {
             string schema = node.SchemaIdentifier == null ? null : node.SchemaIdentifier.Value;
             string name = node.BaseIdentifier.Value;
-            if (schema != null && schema.Equals("sys", StringComparison.OrdinalIgnoreCase))
-                throw NotEmulated("the sys catalog (" + Raw(node) + ")");
             Add(node, () => schema == null || name.StartsWith("#") ? Br(name) : Br(schema) + "." + Br(name));
         }
 
@@ -393,6 +406,13 @@ namespace SqlServerStandIn
                 string view = node.SchemaObject.BaseIdentifier.Value.ToUpperInvariant();
                 string sql = view == "TABLES" ? InfoTables : view == "COLUMNS" ? InfoColumns : null;
                 if (sql == null) throw NotEmulated("INFORMATION_SCHEMA." + view);
+                Add(node, () => "(" + sql + ") AS " + Br(alias ?? view));
+            }
+            else if (schema != null && schema.Equals("sys", StringComparison.OrdinalIgnoreCase))
+            {
+                string view = node.SchemaObject.BaseIdentifier.Value.ToUpperInvariant();
+                string sql = view == "OBJECTS" ? SysObjects : view == "TABLES" ? SysObjects + " AND type = 'table'" : view == "COLUMNS" ? SysColumns : null;
+                if (sql == null) throw NotEmulated("the sys catalog (" + Raw(node.SchemaObject) + ")");
                 Add(node, () => "(" + sql + ") AS " + Br(alias ?? view));
             }
             else if (node.TableHints.Count > 0)

@@ -80,5 +80,19 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("2", second);
             Assert.Equal("U2", Rows(dbconn, "SELECT USERID FROM EMPNO_GENERATOR WHERE AUTOGENERATE = 2").Rows[0]["USERID"]);
         }
+
+        [Fact]
+        public void SelectAndInsertDynamicallyCopiesTheRowsBesideTheIdentityColumn()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPNO_GENERATOR (USERID) VALUES ('U1'), ('U2')");
+
+            // the columns come from INFORMATION_SCHEMA.COLUMNS, less the identity (COLUMNPROPERTY(OBJECT_ID(..), .., 'ISIDENTITY'))
+            DataTable dt = new SQLDAL().SelectAndInsertDynamically("SELECT ", "EMPNO_GENERATOR", "AUTOGENERATE = 2", "", dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal(3, dt.Rows[0]["AUTOGENERATE"]);
+            Assert.Equal("U2", dt.Rows[0]["USERID"]);
+        }
     }
 }
