@@ -1,0 +1,41 @@
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.DAL;
+using Xunit;
+
+namespace ePayroll.DAL.Tests
+{
+    public class AddressDALTests
+    {
+        [Fact]
+        public void InsertNewAddressThenLoadByItsID()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            AddressDAL dal = new AddressDAL();
+            Address address = new Address();
+            address.Emp_no = "E01";
+            address.Type = "1";
+            address.Address1 = "12 Jalan Ampang";
+            address.State = "Selangor";
+            address.Postal = "50450";
+            address.Level = "05";
+            address.Country.Name = "MALAYSIA";
+            address.IS_IRAS_ADDRESS = "Y";
+            dal.InsertNewAddress(address, dbconn);
+
+            DataTable ids = dal.GetIDByEmpNoAndAddressType("E01", "1", dbconn);
+            Assert.Single(ids.Rows);
+            address.ID = ids.Rows[0]["ADDRESSID"].ToString();
+            DataTable dt = dal.LoadAddressByID(address, dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("12 Jalan Ampang", dt.Rows[0]["ADDRESS1"]);
+            Assert.Equal("Selangor", dt.Rows[0]["CITY"]);
+            Assert.Equal("50450", dt.Rows[0]["POSTAL"]);
+            Assert.Equal("05", dt.Rows[0]["LEVEL"]);
+            Assert.Equal("MALAYSIA", dt.Rows[0]["COUNTRY"]);
+            Assert.Equal("Y", dt.Rows[0]["ISDEFAULT"]);
+        }
+    }
+}
