@@ -1,0 +1,66 @@
+using System;
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.DAL;
+using Xunit;
+
+namespace ePayroll.DAL.Tests
+{
+    public class AuditDALTests
+    {
+        [Fact]
+        public void InsertWithEmpNoThenGetAuditRegularShowsTheChange()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('E01', 'ALI BIN ABU')");
+            AuditDAL dal = new AuditDAL();
+            Audit audit = new Audit();
+            audit.TableName = "EMPLOYEE";
+            audit.FieldName = "BASIC_PAY";
+            audit.OldValue = "3000";
+            audit.NewValue = "3150";
+            audit.User.UserID = "admin";
+            audit.TranStamp = new DateTime(2024, 3, 5, 14, 7, 0);
+            audit.Empno = "E01";
+            audit.Operation = "U";
+            audit.Period.Value = "202403";
+            dal.InsertWithEmpNo(audit, dbconn);
+            Query query = new Query();
+
+            DataTable dt = dal.GetAuditRegular(query, dbconn).Tables[0];
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("05/03/2024", dt.Rows[0]["ADATE"]);
+            Assert.Equal("02:07:00 PM", dt.Rows[0]["ATIME"]);
+            Assert.Equal("BASIC_PAY", dt.Rows[0]["FIELDNAME"]);
+            Assert.Equal("'3000'", dt.Rows[0]["OLD_VALUE"]);
+            Assert.Equal("'3150'", dt.Rows[0]["NEW_VALUE"]);
+            Assert.Equal("ADMIN", dt.Rows[0]["USERID"]);
+            Assert.Equal("ALI BIN ABU", dt.Rows[0]["EMP_NAME"]);
+            Assert.Equal("202403", dt.Rows[0]["PERIOD"]);
+        }
+
+        [Fact]
+        public void UpdateAndReturnIDInsertsAHeaderWhenNoneHasTheStatus()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            AuditDAL dal = new AuditDAL();
+            AuditMainHeader header = new AuditMainHeader();
+            header.STATUS = "P";
+            header.EMP_NO = "E01";
+            int id = 0;
+
+            dal.UpdateAndReturnID(header, ref id, dbconn);
+            int again = 0;
+            dal.UpdateAndReturnID(header, ref again, dbconn);
+
+            Assert.Equal(1, id);
+            Assert.Equal(1, again);
+            ReportUtility util = new ReportUtility();
+            util.EmpNo = "E01";
+            util.SValueDate = header.DATECREATED.ToString("yyyy-MM-dd HH:mm:ss.fff");
+            Assert.True(dal.GetAuditLORREVEX(util, dbconn));
+        }
+    }
+}
