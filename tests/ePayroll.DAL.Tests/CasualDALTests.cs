@@ -1,0 +1,48 @@
+using System;
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.DAL;
+using Xunit;
+
+namespace ePayroll.DAL.Tests
+{
+    public class CasualDALTests
+    {
+        [Fact]
+        public void InsertUpdateThenLoadByBatchJoinsNamesAndDescriptions()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('E1', 'Ali')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('D1', 'Dept One', 'DEP')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('S1', 'Sec One', 'SEC')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO ALLOWNCE (ALLOW_CODE, [DESC], [YEAR]) VALUES ('TR', 'Transport', 2024)");
+            CasualDAL dal = new CasualDAL();
+            Casual c = new Casual { EMPCODE = "E1", PDATE = new DateTime(2024, 1, 15), PERIOD = "202401", BATCHNO = "B1", VOUCHER = "V1", DEPARTMENT_CODE = "D1", RATE = "10", HOUR = "8", AMOUNT = "80", ALLOW_CODE1 = "TR", AMOUNT1 = "5", TOTAL_AMOUNT = "85", SECTION_CODE = "S1", CYCLE = "1", COMPANYCODE = "CO1", PERIOD_OBJ = new DateTime(2024, 1, 31) };
+            dal.Insert(c, dbconn);
+            dal.Insert(c, dbconn);
+            c.ID = "2"; c.HOUR = "9"; c.AMOUNT = "90"; c.TOTAL_AMOUNT = "95"; c.VOUCHER = "V2";
+            dal.Update(c, dbconn);
+
+            DataTable dt = new DataTable();
+            dt.Load(dal.LoadAllDataByBatchNo(c, dbconn));
+
+            Assert.Equal(2, dt.Rows.Count);
+            DataRow r = dt.Select("ID = 2")[0];
+            Assert.Equal("E1", r["EMPCODE"]);
+            Assert.Equal("Ali", r["EMPNAME"]);
+            Assert.Equal(new DateTime(2024, 1, 15), r["PDATE"]);
+            Assert.Equal("V2", r["VOUCHER"]);
+            Assert.Equal("Dept One", r["DEPARTMENT_CODE_DESC"]);
+            Assert.Equal(10m, Convert.ToDecimal(r["RATE"]));
+            Assert.Equal(9m, Convert.ToDecimal(r["HOUR"]));
+            Assert.Equal(90m, Convert.ToDecimal(r["AMOUNT"]));
+            Assert.Equal("Transport", r["ALLOW_CODE1_DESC"]);
+            Assert.Equal(5m, Convert.ToDecimal(r["AMOUNT1"]));
+            Assert.Equal(95m, Convert.ToDecimal(r["TOTAL_AMOUNT"]));
+            Assert.Equal("Sec One", r["SECTION_CODE_DESC"]);
+            Assert.Equal("CO1", r["COMPANYCODE"]);
+            Assert.Equal("V1", dt.Select("ID = 1")[0]["VOUCHER"]);
+        }
+    }
+}
