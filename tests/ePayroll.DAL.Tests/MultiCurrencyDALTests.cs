@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.DAL;
+using Xunit;
+
+namespace ePayroll.DAL.Tests
+{
+    public class MultiCurrencyDALTests
+    {
+        private static Dictionary<string, object> Settlement(string acNo)
+        {
+            return new Dictionary<string, object>
+            {
+                { "Country", "MY" }, { "CompanyCode", "LRX" }, { "BankCode", "MBB" }, { "BankBranch", "KL01" },
+                { "SettlementAcNo", acNo }, { "CurrencyCode", "USD" }, { "SwiftCode", "MBBEMYKL" }, { "BankAddress", "KL" }, { "Query", "" }
+            };
+        }
+
+        [Fact]
+        public void SettlementSaveUpdateGetAndDelete()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            // this program's Settlement has no BankName of its own (BankDal's SETTLEMENT of another program does)
+            StandInDatabase.Execute(dbconn, "ALTER TABLE Settlement DROP COLUMN BANKNAME");
+            StandInDatabase.Execute(dbconn, "INSERT INTO BANKMASTER (BANK_ID, BANK_BRANCH, BANKNAME) VALUES ('MBB', 'KL01', 'Maybank ')");
+            MultiCurrencyDAL dal = new MultiCurrencyDAL();
+            dal.Settlement_Save(dbconn, Settlement("111"));
+            dal.Settlement_Update(dbconn, Settlement("222"));
+
+            DataTable dt = dal.Settlement_GetBy_CompanyCode(dbconn, Settlement(null));
+
+            Assert.Equal("", dbconn.ErrMsg);
+            Assert.Single(dt.Rows);
+            Assert.Equal("Maybank", dt.Rows[0]["BankName"]);
+            Assert.Equal("222", dt.Rows[0]["SettlementAcNo"]);
+            Assert.Equal("MBB [Maybank]", dt.Rows[0]["BankCode_BankName"]);
+            Assert.Equal("MBB|Maybank|222|KL|KL01|USD|MBBEMYKL", dt.Rows[0]["DataValueField"]);
+            dal.Settlement_Delete(dbconn, Settlement(null));
+            Assert.Empty(dal.Settlement_GetBy_CompanyCode(dbconn, Settlement(null)).Rows);
+        }
+
+        [Fact]
+        public void PaySlipReadsTheEmployeesTransactionsBanksAndMessages()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            // base.sql's guesses EMPLOYEE.CURR_CODE / TRIAL_RUN make P_HTRX's columns ambiguous (asked to be dropped)
+            StandInDatabase.Execute(dbconn, "ALTER TABLE EMPLOYEE DROP COLUMN CURR_CODE");
+            StandInDatabase.Execute(dbconn, "ALTER TABLE EMPLOYEE DROP COLUMN TRIAL_RUN");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, PAY_GROUP, NEW_IC, MESSAGE1, FCURR_CODE) VALUES ('E1', 'Ali ', 'LRX', 'PG', '800101', 'Hi', 'USD')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD, NEW_SALARY) VALUES ('E1', '202401', 3000)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO PGRP_TRX (PAY_GROUP, PERIOD, START_DATE, END_DATE, WEEKNUMBER) VALUES ('PG', '202401', '2024-01-01', '2024-01-31', '0')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, TRIAL_RUN, EXCHANGE_RATE, FCURR_CODE, CURR_CODE) VALUES "
+                + "('E1', '202401', 'M', 'BASIC', 'WAGES', 3000, 0, 'F', 4.5, 'USD', 'MYR'), ('E1', '202401', 'M', 'NETT_WAGE', 'WAGES', 2800, 0, 'F', 1, 'USD', 'MYR')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_BNK (EMP_NO, TRANSACTIONID, RECEIVER_BANK_NAME) VALUES ('E1', '1', 'Maybank')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO BANKTRX (EMP_NO, TRXID, PERIOD, CYCLE, BANK_AC_NO, TRAN_AMT, BANK_AMT, EX_RATE, CURR_CODE, BANK_ID) VALUES ('E1', 1, '202401', 'M', '111 ', 2800, 622.22, 4.5, 'USD', 'MBB')");
+            Dictionary<string, object> param = new Dictionary<string, object>
+            {
+                { "EmpList", "E1" }, { "Cycles", "M" }, { "LoginPeriod", "202401" }, { "PayCycle", "M" }, { "CompanyCode", "LRX" }, { "Query", "" }, { "PayslipMsg", "0" }
+            };
+            MultiCurrencyDAL dal = new MultiCurrencyDAL();
+
+            DataTable dt = dal.PaySlip_Get(dbconn, param);
+
+            Assert.Equal("", dbconn.ErrMsg);
+            Assert.Single(dt.Rows);
+            Assert.Equal("BASIC SALARY", dt.Rows[0]["PAYCODE"]);
+            Assert.Equal(10, System.Convert.ToInt32(dt.Rows[0]["SORT"]));
+            Assert.Equal("Ali", dt.Rows[0]["EMP_NAME"]);
+            Assert.Equal("800101", dt.Rows[0]["IC"]);
+            Assert.Equal(4.5m, System.Convert.ToDecimal(dt.Rows[0]["EXCHANGE_RATE"]));
+            Assert.Equal("01-01-2024", dt.Rows[0]["S_START_DATE"]);
+            Assert.Equal("31-01-2024", dt.Rows[0]["OT_END_DATE"]);
+            DataTable bank = dal.PaySlip_Get_Bank(dbconn, param);
+            Assert.Equal("", dbconn.ErrMsg);
+            Assert.Equal("111", bank.Rows[0]["BANK_AC_NO"]);
+            Assert.Equal(2800m, bank.Rows[0]["TRAN_AMT"]);
+            Assert.Equal("Maybank", bank.Rows[0]["BankName"]);
+            Assert.Equal("Hi", dal.PaySlip_Get_Message(dbconn, param).Rows[0]["MESSAGE1"]);
+        }
+
+        [Fact]
+        public void TPaySlipSaveThenClearByEmployeeList()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            MultiCurrencyDAL dal = new MultiCurrencyDAL();
+            dal.PaySlip_TPaySlip_Save(dbconn, new Dictionary<string, object>
+            {
+                { "EMPCODE", "E1" }, { "PERIOD", "202401" }, { "PayCycle", "M" }, { "PAYSLIP", "P" }, { "USERID", "U" }, { "TPAYSLIP", "0x2550" }
+            });
+            Assert.Equal("", dbconn.ErrMsg);
+            DataTable dt = new DataTable();
+            dbconn.FillTable("SELECT * FROM TPAYSLIP", false, ref dt);
+            Assert.Equal("U", dt.Rows[0]["USERID"]);
+            Assert.Equal("M", dt.Rows[0]["CYCLE"]);
+
+            dal.PaySlip_TPaySlip_Clear(dbconn, new Dictionary<string, object> { { "ClearMethod", "2" }, { "LoginPeriod", "202401" }, { "PayCycle", "M" }, { "EmpList", "E1" } });
+
+            Assert.Equal("", dbconn.ErrMsg);
+            dt = new DataTable();
+            dbconn.FillTable("SELECT * FROM TPAYSLIP", false, ref dt);
+            Assert.Empty(dt.Rows);
+        }
+    }
+}
