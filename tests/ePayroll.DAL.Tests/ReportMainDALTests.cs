@@ -1,0 +1,44 @@
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.DAL;
+using Xunit;
+
+namespace ePayroll.DAL.Tests
+{
+    public class ReportMainDALTests
+    {
+        [Fact]
+        public void ReportMainInsertGivesTheNextIdAndTheRowReadsBack()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO ReportMain (REPORTID, REPORTNAME, REPORTTYPE) VALUES (4, 'OLD', 'T')");
+            ReportMain report = new ReportMain();
+            report.User.UserID = "ADMIN";
+            report.Name = "PAYLIST";
+            report.Description = "Pay list";
+            report.Type = "F";
+            report.IsShared = "1";
+            report.Selection = "QUERY";
+            report.FPERIODFROM = "202401";
+            report.FPERIODTO = "202403";
+            report.FCYCLE = "1";
+            ReportMainDAL dal = new ReportMainDAL();
+
+            dal.ReportMain_Insert(report, dbconn);
+
+            Assert.Equal(5, report.ID);
+            DataRow row = dal.GetReportMainByReportID(report, dbconn).Rows[0];
+            Assert.Equal("PAYLIST", row["REPORTNAME"]);
+            Assert.Equal("Pay list", row["REPORTDESCR"]);
+            Assert.Equal("F", row["REPORTTYPE"]);
+            Assert.Equal("QUERY", row["SELECTION"]);
+            Assert.Equal("ADMIN", row["USERID"]);
+            Assert.Equal(1, System.Convert.ToInt32(row["ISSHARED"]));
+            Assert.Equal("202401", row["FPERIODFROM"]);
+            Assert.Equal("202403", row["FPERIODTO"]);
+            Assert.Equal("1", row["FCYCLE"]);
+            Assert.Single(dal.GetReportMain(report, dbconn).Rows);
+        }
+    }
+}
