@@ -87,7 +87,6 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         )
         {
             Dictionary<string, object> param = new Dictionary<string, object>();
-            ds = new DataSet();
             string sqlQuery = string.Empty;
             try
             {
