@@ -1,0 +1,57 @@
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.DAL;
+using Xunit;
+
+namespace ePayroll.DAL.Tests
+{
+    public class EmployeeDAL_DALTests
+    {
+        [Fact]
+        public void UpdateTransferLORREVEXMovesTheEmployeeIntoTheDepartmentItIsThenFoundIn()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DEPARTMENT_CODE, EMP_TYPE) VALUES ('E1', 'Ali', 'HR', 'P')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DEPARTMENT_CODE, EMP_TYPE, PAY_GROUP) VALUES ('E2', 'Bala', 'HR', 'P', 'G1')");
+            ReDesignationAndPromo transfer = new ReDesignationAndPromo();
+            transfer.EMP_NO = "E2";
+            transfer.DEP = "IT";
+            transfer.EMP_TYPE = "C";
+            transfer.CST = "CC1";
+            transfer.DIV = "D1";
+            transfer.OCU = "ENG";
+            transfer.SEC = "S1";
+            transfer.PayType = "M";
+            transfer.IsSemiMonth = "N";
+            transfer.MidMonthPercent = "0";
+            transfer.MODIFY_DATE = "2024-03-01";
+            transfer.Pay_Group = string.Empty;
+            EmployeeDAL dal = new EmployeeDAL();
+
+            dal.UpdateTransferLORREVEX(transfer, dbconn);
+            dal.UpdatePhoto("E2", new byte[] { 1, 2, 3 }, dbconn);
+
+            EmployeeSearchParam search = new EmployeeSearchParam();
+            search.Year = "2024";
+            search.StartDate = "2024-01-01";
+            search.EndDate = "2024-12-31";
+            FilterBy filter = new FilterBy();
+            filter.Department = "IT";
+            filter.EmploymentType = "C";
+            DataTable dt = dal.GetEmpNoByEmploymentTypeAndDepartment(search, filter, dbconn);
+            Assert.Single(dt.Rows);
+            Assert.Equal("E2", dt.Rows[0]["EMP_NO"]);
+            Assert.Equal("Bala [E2 ]", dt.Rows[0]["EMP_NAME"]);
+            DataTable row = new DataTable();
+            dbconn.FillTable("SELECT * FROM EMPLOYEE WHERE EMP_NO = 'E2'", null, row);
+            Assert.Equal("CC1", row.Rows[0]["COST_CENTRE_CODE"]);
+            Assert.Equal("D1", row.Rows[0]["DIVISION_CODE"]);
+            Assert.Equal("ENG", row.Rows[0]["OCCUPATION_CODE"]);
+            Assert.Equal("S1", row.Rows[0]["SECTION_CODE"]);
+            Assert.Equal("M", row.Rows[0]["PAY_TYPE"]);
+            Assert.Equal("G1", row.Rows[0]["PAY_GROUP"]);
+            Assert.Equal(new byte[] { 1, 2, 3 }, row.Rows[0]["PHOTOGRAPH"]);
+        }
+    }
+}
