@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using DataAccess;
+using Lorrerex.DbUtil;
+using Xunit;
+
+namespace ePayroll.DAL.Tests
+{
+    public class BankSubmissionDALTests
+    {
+        [Fact]
+        public void LHDNQuerySumsEachEmployeesPCBAndCP38OfThePeriod()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, NATIONAL_CODE) VALUES ('E01', 'ALI', '800101', 'MAL')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NATIONAL_CODE) VALUES ('E02', 'BOB', 'GBR')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PAYITEM_MY (EMP_NO, INCOME_TAX_AC_NO) VALUES ('E01', 'SG123')");
+            foreach (string emp in new[] { "E01", "E02" })
+                StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD) VALUES ('" + emp + "', '202403')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE) VALUES ('E01', '202403', 'PCB', 100)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE) VALUES ('E01', '202403', 'CP39', 20)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE, TRIAL_RUN) VALUES ('E01', '202403', 'PCB', 999, 'T')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE) VALUES ('E02', '202403', 'CP38', 50)");
+            Dictionary<string, object> param = new Dictionary<string, object> { { "LoginPeriod", "202403" }, { "Query", "" } };
+
+            DataTable dt = new BankSubmissionDAL().LHDNQuery(dbconn, param);
+
+            Assert.Equal(string.Empty, dbconn.ErrMsg);
+            Assert.Equal(2, dt.Rows.Count);
+            Assert.Equal("ALI", dt.Rows[0]["EMP_NAME"]);
+            Assert.Equal("SG123", dt.Rows[0]["INCOME_TAX_AC_NO"]);
+            Assert.Equal(120m, Convert.ToDecimal(dt.Rows[0]["SumPCB"]));
+            Assert.Equal(0m, Convert.ToDecimal(dt.Rows[0]["SumCP38"]));
+            Assert.Equal("Y", dt.Rows[0]["ISMALAYSIAN"]);
+            Assert.Equal(0m, Convert.ToDecimal(dt.Rows[1]["SumPCB"]));
+            Assert.Equal(50m, Convert.ToDecimal(dt.Rows[1]["SumCP38"]));
+        }
+    }
+}
