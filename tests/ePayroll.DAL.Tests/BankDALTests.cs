@@ -65,7 +65,7 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("999", dt.Rows[0]["SETTLEMENT_AC_NO"]);
             Assert.Equal("ALI", dt.Rows[0]["EMP_NAME"]);
             Assert.Equal("123", dt.Rows[0]["BANK_AC_NO"]);
-            Assert.Equal(2500m, dt.Rows[0]["NETT"]);
+            Assert.Equal(2500.0, dt.Rows[0]["NETT"]);
         }
     }
 }

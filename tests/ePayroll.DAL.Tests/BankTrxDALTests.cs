@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.DAL;
+using Xunit;
+
+namespace ePayroll.DAL.Tests
+{
+    public class BankTrxDALTests
+    {
+        private static DbConnect OpenWithTransactions()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DEPARTMENT_CODE, COMPANYCODE) VALUES ('E01', 'ALI', 'HR', 'LRX')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('DEP', 'HR', 'Human Resource')");
+            string[] rows = { "'MBB', '11-22', 1500", "'CASH', '', 300", "'TT', '', 250", "'CHEQ', '', 0.5", "'MBB', '11-22', -350" };
+            foreach (string row in rows)
+                StandInDatabase.Execute(dbconn, "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT) VALUES ('E01', '202403', 1, " + row + ")");
+            return dbconn;
+        }
+
+        private static Cycle Cycle1()
+        {
+            Cycle cycle = new Cycle();
+            cycle.sCycle = "CYCLE IN ('1')";
+            return cycle;
+        }
+
+        [Fact]
+        public void LoadAllbyPeriodandCyclesSplitsTheNettPayByWayOfPayment()
+        {
+            DbConnect dbconn = OpenWithTransactions();
+            Period period = new Period();
+            period.Value = "202403";
+            Company company = new Company();
+            company.Code = "LRX";
+
+            List<Monetary> list = new BankTrxDAL().LoadAllbyPeriodandCycles(new Query(), Cycle1(), period, company, new ReportUtility(), dbconn);
+
+            Assert.Single(list);
+            Assert.Equal("E01", list[0].Bank.Employee.No);
+            Assert.Equal("Human Resource", list[0].Bank.Employee.Department.Description);
+            Assert.Equal(1500.0, list[0].Bank.Amount);
+            Assert.Equal(300.0, list[0].CashAmount);
+            Assert.Equal(250.0, list[0].TtAmount);
+            Assert.Equal(-350.0, list[0].NegativeAmount);
+            Assert.Equal(0.5, list[0].ChequeAmount);
+            Assert.Equal(1700.5, list[0].TotalAmount);
+        }
+    }
+}
