@@ -28,8 +28,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             param.Add(dbconn.ParamSyntax + "BATCH_GROUP", (object)batch.BATCH_GROUP);
             param.Add(dbconn.ParamSyntax + "DESCRIPTION", (object)batch.DESCRIPTION);
             param.Add(dbconn.ParamSyntax + "TRANSACTIONDATE", (object)batch.TRANSACTIONDATE);
-            param.Add(dbconn.ParamSyntax + "PERIOD", (object)batch.PERIOD);
-            param.Add(dbconn.ParamSyntax + "CYCLE", (object)batch.CYCLE);
+            param.Add(dbconn.ParamSyntax + "PERIOD", (object)batch.PERIOD.Value);
+            param.Add(dbconn.ParamSyntax + "CYCLE", (object)batch.CYCLE.Code);
             param.Add(dbconn.ParamSyntax + "QUERY_DATA", (object)batch.QUERY_DATA);
             param.Add(dbconn.ParamSyntax + "REPORTID", (object)batch.REPORTID);
             try
@@ -59,8 +59,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             param.Add(dbconn.ParamSyntax + "BATCH_GROUP", (object)batch.BATCH_GROUP);
             param.Add(dbconn.ParamSyntax + "DESCRIPTION", (object)batch.DESCRIPTION);
             param.Add(dbconn.ParamSyntax + "TRANSACTIONDATE", (object)batch.TRANSACTIONDATE);
-            param.Add(dbconn.ParamSyntax + "PERIOD", (object)batch.PERIOD);
-            param.Add(dbconn.ParamSyntax + "CYCLE", (object)batch.CYCLE);
+            param.Add(dbconn.ParamSyntax + "PERIOD", (object)batch.PERIOD.Value);
+            param.Add(dbconn.ParamSyntax + "CYCLE", (object)batch.CYCLE.Code);
             param.Add(dbconn.ParamSyntax + "QUERY_DATA", (object)batch.QUERY_DATA);
             param.Add(dbconn.ParamSyntax + "REPORTID", (object)batch.REPORTID);
             try
