@@ -1,0 +1,38 @@
+using System;
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.DAL;
+using Xunit;
+
+namespace ePayroll.DAL.Tests
+{
+    public class CodeDALTests
+    {
+        [Fact]
+        public void InsertUpdateThenLoadByIDWithTheMalaysianColumns()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            CodeDAL dal = new CodeDAL();
+            Code code = new Code { CODE = "NAT1", DESC = "Local", IsActive = 1, GroupCode = "G1", CodeComplete1 = "NATIONAL_CODE", CodeComplete2 = "NAT_DESC", COUNTRY = "MALAYSIA", SOCSO_CODE = "S1", METHOD = "M1" };
+            code.Category.Code = "NAT";
+            dal.Insert(code, dbconn);
+            dal.Insert(new Code { CODE = "OTHER", DESC = "Other", Category = code.Category }, dbconn);
+            code.ID = "1"; code.DESC = "Citizen"; code.IsActive = 0; code.SOCSO_CODE = "S2"; code.METHOD = "M2";
+            dal.Update(code, dbconn);
+
+            DataRow r = dal.LoadDataByID(code, dbconn).Rows[0];
+
+            Assert.Equal("NAT1", r["CODE"]);
+            Assert.Equal("Citizen", r["DESC"]);
+            Assert.Equal("NAT", r["CATEGORY"]);
+            Assert.Equal(0, Convert.ToInt32(r["ISACTIVE"]));
+            Assert.Equal("G1", r["GROUPCODE"]);
+            Assert.Equal("NATIONAL_CODE", r["CODE_COMPLETE1"]);
+            Assert.Equal("NAT_DESC", r["CODE_COMPLETE2"]);
+            Assert.Equal("S2", r["SOCSO_CODE"]);
+            Assert.Equal("M2", r["METHOD"]);
+            Assert.Equal(2, dal.LoadCodeByCategory("NAT", dbconn).Rows.Count);
+        }
+    }
+}
