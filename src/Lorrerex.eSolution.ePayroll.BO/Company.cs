@@ -8,7 +8,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
     {
         public Company()
         {
-            CompanyCountry = new CompanyCountry();
+            CompanyCountry = new CompanyCountry(this);
         }
 
         public Address Address { get; set; }

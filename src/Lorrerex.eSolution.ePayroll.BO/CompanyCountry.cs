@@ -10,6 +10,16 @@ namespace Lorrerex.eSolution.ePayroll.BO
         {
             Country = new Country();
             Profile = new Profile();
+            Company = new Company();
+            Company.CompanyCountry = this;
+        }
+
+        // the country entry of its owner company (the cycle Company -> CompanyCountry -> Company)
+        public CompanyCountry(Company company)
+        {
+            Country = new Country();
+            Profile = new Profile();
+            Company = company;
         }
 
         public Company Company { get; set; }
