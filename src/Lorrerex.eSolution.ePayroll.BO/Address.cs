@@ -9,6 +9,14 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public Address()
         {
             Company = new Company();
+            Company.Address = this;
+            Country = new Country();
+        }
+
+        // the address of its owner company (the cycle Company -> Address -> Company)
+        public Address(Company company)
+        {
+            Company = company;
             Country = new Country();
         }
 

@@ -8,6 +8,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
     {
         public Company()
         {
+            Address = new Address(this);
             CompanyCountry = new CompanyCountry(this);
         }
 

@@ -1,0 +1,41 @@
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.DAL;
+using Xunit;
+
+namespace ePayroll.DAL.Tests
+{
+    public class CompanyDALTests
+    {
+        [Fact]
+        public void InsertUpdateThenLoadTheCompanyWithItsAddressAndProfile()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO Addresses (CompanyCode, AddressType, Address1, Postal, Country) VALUES ('LRX', 'C', '1 Jalan Ampang', '50450', 'MALAYSIA')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO Addresses (CompanyCode, AddressType, Address1) VALUES ('LRX', 'M', 'PO Box 1')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO Companies_Countries (CompanyCode, Country, PROFILECODE) VALUES ('LRX', 'MALAYSIA', 'P1')");
+            CompanyDAL dal = new CompanyDAL();
+            Company company = new Company { Code = "LRX", Name = "Lorrerex", RegistrationNumber = "123-A", WebsiteAddress = "lrx.my", Description = "HQ" };
+            dal.Insert(company, dbconn);
+            company.Name = "Lorrerex Sdn Bhd";
+            company.Photograph = "logo.png";
+            dal.Update(company, dbconn);
+            company.Address.Type = "C";
+
+            DataTable dt = dal.LoadCompanyandAddressbyCompanyCodeandAddressType(company, dbconn);
+
+            Assert.Single(dt.Rows);
+            DataRow r = dt.Rows[0];
+            Assert.Equal("LRX", r["CompanyCode"]);
+            Assert.Equal("Lorrerex Sdn Bhd", r["CompanyName"]);
+            Assert.Equal("123-A", r["RegistrationNumber"]);
+            Assert.Equal("lrx.my", r["WebsiteAddress"]);
+            Assert.Equal("HQ", r["Description"]);
+            Assert.Equal("logo.png", r["Photograph"]);
+            Assert.Equal("1 Jalan Ampang", r["Address1"]);
+            Assert.Equal("50450", r["Postal"]);
+            Assert.Equal("P1", r["PROFILECODE"]);
+        }
+    }
+}
