@@ -8,7 +8,8 @@ namespace Lorrerex.eSolution.ePayroll.BO
     {
         public Company()
         {
-            CompanyCountry = new CompanyCountry();
+            Address = new Address(this);
+            CompanyCountry = new CompanyCountry(this);
         }
 
         public Address Address { get; set; }
