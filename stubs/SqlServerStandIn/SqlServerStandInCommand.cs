@@ -69,6 +69,9 @@ namespace SqlServerStandIn
         private readonly bool parameterized;
         private TSqlTranslator tr;
         private long rowCount;
+        private long fetchStatus = -1;
+        private int jump; // 1 after BREAK, 2 after CONTINUE, until the WHILE loop takes it
+        private Dictionary<string, Cursor> cursors = new Dictionary<string, Cursor>();
         public readonly List<ResultSet> Results = new List<ResultSet>();
         public int RowsAffected = -1;
 
@@ -79,6 +82,15 @@ namespace SqlServerStandIn
             foreach (SqliteParameter p in parameters) vars[TSqlTranslator.Var(p.ParameterName)] = ToSqlite(p.Value);
             // SqlClient sends a command with parameters through sp_executesql: its #temp tables end with it.
             parameterized = parameters.Count > 0;
+        }
+
+        /// <summary>The batch that EXEC runs: variables of its own (sp_executesql's parameters), the same cursors.</summary>
+        private StandInBatch(StandInBatch outer)
+        {
+            conn = outer.conn;
+            tx = outer.tx;
+            cursors = outer.cursors;
+            parameterized = true; // its #temp tables end with it
         }
 
         private static object ToSqlite(object v)
@@ -122,6 +134,7 @@ namespace SqlServerStandIn
             SqliteCommand c = new SqliteCommand(sql, conn, tx);
             foreach (KeyValuePair<string, object> v in vars) c.Parameters.AddWithValue(v.Key, v.Value ?? DBNull.Value);
             c.Parameters.AddWithValue("@__rowcount", rowCount);
+            c.Parameters.AddWithValue("@__fetch_status", fetchStatus);
             return c;
         }
 
@@ -183,6 +196,21 @@ namespace SqlServerStandIn
             return v is DBNull ? null : v;
         }
 
+        private bool Test(BooleanExpression e)
+        {
+            string[] names;
+            List<object[]> rows = Query("SELECT CASE WHEN " + tr.Render(e) + " THEN 1 ELSE 0 END", out names);
+            return Convert.ToInt64(rows[0][0], CultureInfo.InvariantCulture) != 0;
+        }
+
+        private Cursor FindCursor(CursorId id)
+        {
+            Cursor c;
+            if (id.Name.ValueExpression != null || !cursors.TryGetValue(id.Name.Identifier.Value.ToUpperInvariant(), out c))
+                throw new InvalidOperationException("A cursor with the name '" + tr.Render(id.Name) + "' does not exist.");
+            return c;
+        }
+
         private void Assign(string name, object value)
         {
             if (!vars.ContainsKey(name)) throw new InvalidOperationException("Must declare the scalar variable \"" + name + "\".");
@@ -195,7 +223,7 @@ namespace SqlServerStandIn
         private bool ExecList(IList<TSqlStatement> statements)
         {
             foreach (TSqlStatement s in statements)
-                if (!Exec(s)) return false;
+                if (!Exec(s)) return false; // RETURN, BREAK or CONTINUE
             return true;
         }
 
@@ -203,7 +231,15 @@ namespace SqlServerStandIn
         private static string Quote(string text) => "'" + text.Replace("'", "''") + "'";
         private static string Ctes(WithCtesAndXmlNamespaces w, TSqlTranslator tr) => w == null ? "" : tr.Render(w) + " ";
 
-        /// <summary>Runs one statement; false after RETURN.</summary>
+        /// <summary>A cursor: its query, run at OPEN; FETCH NEXT steps through the rows it gave.</summary>
+        private sealed class Cursor
+        {
+            public string Sql;
+            public List<object[]> Rows;
+            public int Next;
+        }
+
+        /// <summary>Runs one statement; false after RETURN, BREAK or CONTINUE.</summary>
         private bool Exec(TSqlStatement s)
         {
             switch (s)
@@ -222,10 +258,51 @@ namespace SqlServerStandIn
                     Dml(Ctes(d.WithCtesAndXmlNamespaces, tr) + tr.Delete(d.DeleteSpecification));
                     break;
                 case IfStatement i:
-                    string[] names;
-                    List<object[]> rows = Query("SELECT CASE WHEN " + tr.Render(i.Predicate) + " THEN 1 ELSE 0 END", out names);
-                    if (Convert.ToInt64(rows[0][0], CultureInfo.InvariantCulture) != 0) return Exec(i.ThenStatement);
+                    if (Test(i.Predicate)) return Exec(i.ThenStatement);
                     return i.ElseStatement == null || Exec(i.ElseStatement);
+                case WhileStatement w:
+                    while (Test(w.Predicate))
+                    {
+                        bool more = Exec(w.Statement);
+                        int j = jump;
+                        jump = 0;
+                        if (j == 1) break;
+                        if (!more && j == 0) return false;
+                    }
+                    break;
+                case BreakStatement br:
+                    jump = 1;
+                    return false;
+                case ContinueStatement co:
+                    jump = 2;
+                    return false;
+                case DeclareCursorStatement dc:
+                    if (dc.CursorDefinition.Select.Into != null) throw TSqlTranslator.NotEmulated("SELECT INTO in a cursor");
+                    cursors[dc.Name.Value.ToUpperInvariant()] = new Cursor { Sql = tr.Statement(dc.CursorDefinition.Select) };
+                    break;
+                case OpenCursorStatement oc:
+                    string[] cols;
+                    Cursor opened = FindCursor(oc.Cursor);
+                    opened.Rows = Query(opened.Sql, out cols);
+                    opened.Next = 0;
+                    break;
+                case FetchCursorStatement fc:
+                    if (fc.FetchType != null && fc.FetchType.Orientation != FetchOrientation.Next && fc.FetchType.Orientation != FetchOrientation.None)
+                        throw TSqlTranslator.NotEmulated("FETCH " + fc.FetchType.Orientation);
+                    Cursor cur = FindCursor(fc.Cursor);
+                    if (cur.Rows == null) throw new InvalidOperationException("The cursor is not open.");
+                    fetchStatus = cur.Next < cur.Rows.Count ? 0 : -1;
+                    if (fetchStatus != 0) break;
+                    object[] row = cur.Rows[cur.Next++];
+                    for (int k = 0; k < fc.IntoVariables.Count; k++) Assign(TSqlTranslator.Var(fc.IntoVariables[k].Name), row[k]);
+                    break;
+                case CloseCursorStatement cc:
+                    FindCursor(cc.Cursor).Rows = null;
+                    break;
+                case DeallocateCursorStatement dac:
+                    FindCursor(dac.Cursor);
+                    cursors.Remove(dac.Cursor.Name.Identifier.Value.ToUpperInvariant());
+                    break;
                 case BeginEndBlockStatement b:
                     return ExecList(b.StatementList.Statements);
                 case TryCatchStatement t:
@@ -296,7 +373,15 @@ namespace SqlServerStandIn
                     Exec("RELEASE tsql_tran");
                     break;
                 case RaiseErrorStatement re:
-                    if (TSqlValues.ToLong(Eval(re.SecondParameter)) > 10) throw new InvalidOperationException(TSqlValues.ToText(Eval(re.FirstParameter)));
+                    if (TSqlValues.ToLong(Eval(re.SecondParameter)) <= 10) break;
+                    // the message's %s / %d take the arguments after state, in turn
+                    int arg = 0;
+                    string msg = System.Text.RegularExpressions.Regex.Replace(TSqlValues.ToText(Eval(re.FirstParameter)) ?? "", @"%[-+ 0#]*\d*(\.\d+)?[sdiuxXo%]", m =>
+                        m.Value == "%%" ? "%" : arg < re.OptionalParameters.Count ? TSqlValues.ToText(Eval(re.OptionalParameters[arg++])) ?? "(null)" : "(null)");
+                    throw new InvalidOperationException(msg);
+                    break;
+                case ExecuteStatement ex:
+                    Execute(ex.ExecuteSpecification);
                     break;
                 case PrintStatement p: case SetOnOffStatement so: case SetCommandStatement sc:
                 case SetTransactionIsolationLevelStatement il: case SetRowCountStatement rc: case UseStatement us:
@@ -306,6 +391,44 @@ namespace SqlServerStandIn
                     break;
             }
             return true;
+        }
+
+        /// <summary>EXEC (string) and EXEC sp_executesql: the text runs as a batch of its own.</summary>
+        private void Execute(ExecuteSpecification spec)
+        {
+            if (spec.Variable != null || spec.LinkedServer != null || spec.ExecuteContext != null) throw TSqlTranslator.NotEmulated("this form of EXEC");
+            ExecutableStringList strings = spec.ExecutableEntity as ExecutableStringList;
+            IList<ExecuteParameter> args = spec.ExecutableEntity.Parameters;
+            StandInBatch inner = new StandInBatch(this);
+            string text = strings != null ? string.Concat(strings.Strings.Select(x => TSqlValues.ToText(Eval(x))))
+                : args.Count > 0 ? TSqlValues.ToText(Eval(args[0].ParameterValue)) : null;
+            List<KeyValuePair<string, ExecuteParameter>> outputs = new List<KeyValuePair<string, ExecuteParameter>>();
+            if (strings == null && args.Count > 1)
+            {
+                // sp_executesql @stmt, N'@a INT, @b NVARCHAR(10) OUTPUT', value, @b = @x OUTPUT
+                string defs = TSqlValues.ToText(Eval(args[1].ParameterValue)) ?? "";
+                defs = System.Text.RegularExpressions.Regex.Replace(defs, @"\s+(OUTPUT|OUT)\b", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                IList<ParseError> errors;
+                TSqlScript decl = (TSqlScript)new TSql160Parser(true).Parse(new StringReader("DECLARE " + defs), out errors);
+                if (errors.Count > 0) throw new InvalidOperationException(errors[0].Message);
+                IList<DeclareVariableElement> parms = ((DeclareVariableStatement)decl.Batches[0].Statements[0]).Declarations;
+                for (int i = 2; i < args.Count; i++)
+                {
+                    ExecuteParameter a = args[i];
+                    string name = a.Variable != null ? TSqlTranslator.Var(a.Variable.Name) : TSqlTranslator.Var(parms[i - 2].VariableName.Value);
+                    DeclareVariableElement d = parms.First(p => TSqlTranslator.Var(p.VariableName.Value) == name);
+                    inner.vars[name] = null;
+                    inner.varTypes[name] = TSqlTranslator.TypeText(d.DataType);
+                    inner.Assign(name, Eval(a.ParameterValue));
+                    if (a.IsOutput) outputs.Add(new KeyValuePair<string, ExecuteParameter>(name, a));
+                }
+            }
+            inner.Run(text);
+            foreach (KeyValuePair<string, ExecuteParameter> o in outputs)
+                Assign(TSqlTranslator.Var(((VariableReference)o.Value.ParameterValue).Name), inner.vars[o.Key]);
+            Results.AddRange(inner.Results);
+            if (inner.RowsAffected >= 0) RowsAffected = Math.Max(RowsAffected, 0) + inner.RowsAffected;
+            rowCount = inner.rowCount;
         }
 
         /// <summary>TRUNCATE (seq null) and DBCC CHECKIDENT RESEED: the next IDENTITY value is seq + 1.</summary>
