@@ -6,14 +6,9 @@ namespace Lorrerex.eSolution.ePayroll.BO
 {
     public class Linkobject
     {
-        public Linkobject()
-        {
-            Period = new Period();
-        }
-
         public string CCode { get; set; }
         public string Path { get; set; }
-        public Period Period { get; set; }
+        public string Period { get; set; }
         public string UQuery { get; set; }
         public string WageQuery { get; set; }
         public string XQuery { get; set; }
