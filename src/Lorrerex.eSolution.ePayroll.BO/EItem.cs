@@ -16,7 +16,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public string EmpName { get; set; }
         public string EmpNativeName { get; set; }
         public string EmpNo { get; set; }
-        public string EmpPhoto { get; set; }
+        public byte[] EmpPhoto { get; set; }
         public string EmployerCpfReference { get; set; }
         public string FirstName { get; set; }
         public string Hireddate { get; set; }

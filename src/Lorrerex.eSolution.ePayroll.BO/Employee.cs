@@ -88,7 +88,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public EmpMisc EmpMisc { get; set; }
         public string EmpName { get; set; }
         public string EmpNativeName { get; set; }
-        public string EmpPhoto { get; set; }
+        public byte[] EmpPhoto { get; set; }
         public string EmpStatus { get; set; }
         public string Emp_Type { get; set; }
         public string Emp_pass_ac_no { get; set; }
