@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.DAL;
+using Xunit;
+
+namespace ePayroll.DAL.Tests
+{
+    public class EmployeeDAL_DataAccessLayerTests
+    {
+        [Fact]
+        public void LoadData_NPL_Shift_OT_AbsentListsTheCheckedKindsOfTransactionsNamed()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('E1', 'Ali')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, CATEGORY, [DESC]) VALUES ('HR', 'DEP', 'Human Resource')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, TRANSTYPE, AMT_EE, RATE, FREQUENCY, DEPARTMENT) VALUES ('E1', '202403', 'M', 'NPL', 'NPL_DAY', -100, 50, 2, 'HR')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, TRANSTYPE, AMT_EE, RATE, FREQUENCY, DEPARTMENT) VALUES ('E1', '202403', 'M', 'SHF', 'SHIFT', 30, 10, 3, 'HR')");
+            Period period = new Period();
+            period.Value = "202403";
+            Employee from = new Employee();
+            from.Value = "E1";
+            Employee to = new Employee();
+            to.Value = "E9";
+            Cycle cycle = new Cycle();
+            cycle.sCycle = "M";
+            ReportUtility reportUtil = new ReportUtility();
+            reportUtil.CheckNPL = true;
+            reportUtil.CheckOT = true;
+
+            DataTable dt = new EmployeeDAL().LoadData_NPL_Shift_OT_Absent(period, cycle, reportUtil, new List<Period> { period }, new List<Employee> { from, to }, new Query(), dbconn);
+
+            Assert.Single(dt.Rows);
+            DataRow row = dt.Rows[0];
+            Assert.Equal("E1", row["EMP_NO"]);
+            Assert.Equal("Ali", row["EMP_NAME"]);
+            Assert.Equal("NPL", row["PAYCODE"]);
+            Assert.Equal("NO PAY DAY", row["TRANSTYPE"]);
+            Assert.Equal(-100m, System.Convert.ToDecimal(row["AMT_EE"]));
+            Assert.Equal(50m, System.Convert.ToDecimal(row["RATE"]));
+            Assert.Equal(2m, System.Convert.ToDecimal(row["FREQUENCY"]));
+            Assert.Equal("Human Resource", row["DEPARTMENT"]);
+        }
+    }
+}
