@@ -8,7 +8,6 @@ namespace Lorrerex.eSolution.ePayroll.BO
     {
         public ReportUtility()
         {
-            Company = new Company();
             Cycle = new Cycle();
         }
 
@@ -21,7 +20,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public bool CheckNPL { get; set; }
         public bool CheckOT { get; set; }
         public bool CheckShift { get; set; }
-        public Company Company { get; set; }
+        public string Company { get; set; }
         public string Condition { get; set; }
         public string Country { get; set; }
         public Cycle Cycle { get; set; }
