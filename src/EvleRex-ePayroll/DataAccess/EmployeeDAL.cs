@@ -293,7 +293,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 sql = sql + "    ,RTRIM(EMPSERV." + Gb1 + ") + ' (' + (SELECT RTRIM([DESC]) FROM CODE WHERE CODE=EMPSERV." + Gb1 + " AND  CATEGORY= @GroupBy1) +')'  GB1, \r\n" +
                       "    RTRIM(EMPSERV." + Gb2 + ") + ' (' + (SELECT RTRIM([DESC]) FROM CODE WHERE CODE=EMPSERV." + Gb2 + " AND  CATEGORY= @GroupBy2) +')'  GB2 \r\n";
             else
-                sql = sql + "    ,'' GB1,''GB2";
+                sql = sql + "    ,'' GB1,''GB2\r\n";
             sql = sql +
                 "from \r\n" +
                 "EMPLOYEE\r\n" +
@@ -312,7 +312,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             else if (noGrouping == 2)
                 sql = sql + ",EMPSERV." + Gb1 + ",EMPSERV." + Gb2;
             sql = sql + ")A\r\n";
-            sql = sql + "Where\r\n";
+            if (noGrouping > 0) sql = sql + "Where\r\n";
             if(noGrouping == 1)
                 sql = sql + "GB1 is not null\r\n";
             else if(noGrouping == 2)
@@ -367,7 +367,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 sql = sql + "    ,RTRIM(EMPSERV." + Gb1 + ") + ' (' + (SELECT RTRIM([DESC]) FROM CODE WHERE CODE=EMPSERV." + Gb1 + " AND  CATEGORY= @GroupBy1) +')'  GB1, \r\n" +
                       "    RTRIM(EMPSERV." + Gb2 + ") + ' (' + (SELECT RTRIM([DESC]) FROM CODE WHERE CODE=EMPSERV." + Gb2 + " AND  CATEGORY= @GroupBy2) +')'  GB2 \r\n";
             else
-                sql = sql + "    ,'' GB1,''GB2";
+                sql = sql + "    ,'' GB1,''GB2\r\n";
             sql = sql +
                 "from \r\n" +
                 "EMPLOYEE\r\n" +
@@ -386,7 +386,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             else if (noGrouping == 2)
                 sql = sql + ",EMPSERV." + Gb1 + ",EMPSERV." + Gb2;
             sql = sql + ")A\r\n";
-            sql = sql + "Where\r\n";
+            if (noGrouping > 0) sql = sql + "Where\r\n";
             if (noGrouping == 1)
                 sql = sql + "GB1 is not null\r\n";
             else if (noGrouping == 2)
