@@ -47,11 +47,11 @@ ALLOW_CODE=@AllowCode";
             DbConnect dbconn)
         {
             DataTable dt = new DataTable();
-            string sqltxt = @"select EMPLOYEE.EMP_NO,ALLOW_CODE,[DESCRIPTION]," + Query.Decrypt("EMP_ALW.AMT", dbconn.IsEncrypt) + @" AMT, EMP_ALW.EFFDATE,EMP_ALW.ENDDATE, 
-case when EMP_ALW.ENDDATE is null then null else " + Query.Decrypt("EMP_ALW.AMT", dbconn.IsEncrypt) + @"*DATEDIFF(MONTH,TERMINATION_DATE,EMP_ALW.ENDDATE) end OUTBALANCE 
+            string sqltxt = @"select EMPLOYEE.EMP_NO,ALLOW_CODE,[DESCRIPTION]," + Query.Decrypt("AMT", dbconn.IsEncrypt) + @" AMT, EFFDATE,ENDDATE, 
+case when ENDDATE is null then null else " + Query.Decrypt("AMT", dbconn.IsEncrypt) + @"*DATEDIFF(MONTH,TERMINATION_DATE,ENDDATE) end OUTBALANCE 
 from EMP_ALW,EMPLOYEE 
 where EMPLOYEE.EMP_NO=EMP_ALW.EMP_NO
-and " + Query.Decrypt("EMP_ALW.AMT", dbconn.IsEncrypt) + @" <0
+and " + Query.Decrypt("AMT", dbconn.IsEncrypt) + @" <0
 AND EMPLOYEE.EMP_NO in (" + emplst[0].Value + ")";
             try
             {
@@ -87,30 +87,30 @@ AND EMPLOYEE.EMP_NO in (" + emplst[0].Value + ")";
  WHEN C.IS_XMONTH = '1' THEN 'YES' 
  ELSE 'NO' 
   END IS_XMONTH, 
-  EMP_ALW.IS_PCB, 
-  EMP_ALW.CURR_CODE, 
-  EMP_ALW.REPAYMENT_TIMES, 
-  EMP_ALW.EFFDATE, 
-  EMP_ALW.STARTDATE, 
-  EMP_ALW.ENDDATE, 
-  EMP_ALW.IS_PAY_MONTHLY, 
-  CASE EMP_ALW.IS_PAY_MONTHLY 
+  IS_PCB, 
+  CURR_CODE, 
+  REPAYMENT_TIMES, 
+  EFFDATE, 
+  STARTDATE, 
+  ENDDATE, 
+  IS_PAY_MONTHLY, 
+  CASE IS_PAY_MONTHLY 
   WHEN 'T' THEN 'END' 
   WHEN 'F' THEN 'MID' 
   WHEN 'S' THEN 'SPE' 
   WHEN 'W' THEN 'SEMI' 
   ELSE '' 
   END AS CYCLE, 
-" + Query.Decrypt("EMP_ALW.AMT", dbconn.IsEncrypt) + @" AMT,
-" + Query.Decrypt("EMP_ALW.TAMT", dbconn.IsEncrypt) + @" TAMT,
-" + Query.Decrypt("EMP_ALW.INCREMENTAL", dbconn.IsEncrypt) + @" INCREMENTAL 
+" + Query.Decrypt("AMT", dbconn.IsEncrypt) + @" AMT,
+" + Query.Decrypt("TAMT", dbconn.IsEncrypt) + @" TAMT,
+" + Query.Decrypt("INCREMENTAL", dbconn.IsEncrypt) + @" INCREMENTAL 
  FROM   EMPLOYEE E, 
  EMP_ALW, 
  CODE C 
  WHERE  EMP_ALW.EMP_NO = @EMP_NO 
   AND C.CATEGORY = 'CAT' 
   AND C.CODE = E.CATEGORY_CODE
-  AND E.EMP_NO = EMP_ALW.EMP_NO ORDER BY EMP_ALW.ALLOWANCEID DESC";
+  AND E.EMP_NO = EMP_ALW.EMP_NO ORDER BY ALLOWANCEID DESC";
 
                 sqlStr = sqlStr.Replace("@", dbconn.ParamSyntax);
                 param = new Dictionary<string, object>

@@ -29,11 +29,11 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 empParams.Add("@EMP_NO" + i);
                 param.Add(dbconn.ParamSyntax + "EMP_NO" + i, empNos[i]);
             }
-            string sql = "select EMPLOYEE.EMP_NO,ALLOW_CODE,[DESCRIPTION],EMP_ALW.AMT,EMP_ALW.EFFDATE,EMP_ALW.ENDDATE, \r\n" +
-                "case when EMP_ALW.ENDDATE is null then EMP_ALW.AMT else EMP_ALW.amt*DATEDIFF(MONTH,TERMINATION_DATE,EMP_ALW.ENDDATE) end OUTBALANCE \r\n" +
+            string sql = "select EMPLOYEE.EMP_NO,ALLOW_CODE,[DESCRIPTION],AMT,EFFDATE,ENDDATE, \r\n" +
+                "case when ENDDATE is null then AMT else amt*DATEDIFF(MONTH,TERMINATION_DATE,ENDDATE) end OUTBALANCE \r\n" +
                 "from EMP_ALW,EMPLOYEE \r\n" +
                 "where EMPLOYEE.EMP_NO=EMP_ALW.EMP_NO\r\n" +
-                "and EMP_ALW.amt<0\r\n" +
+                "and amt<0\r\n" +
                 "AND EMPLOYEE.EMP_NO in (" + string.Join(",", empParams) + ")";
             sql = sql.Replace("@", dbconn.ParamSyntax);
 
