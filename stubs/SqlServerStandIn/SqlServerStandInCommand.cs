@@ -113,7 +113,7 @@ namespace SqlServerStandIn
             using (StringReader reader = new StringReader(text ?? ""))
                 script = new TSql160Parser(true).Parse(reader, out errors);
             if (errors.Count > 0) throw new InvalidOperationException(errors[0].Message + " (line " + errors[0].Line + ")");
-            tr = new TSqlTranslator(script);
+            tr = new TSqlTranslator(script, TableColumns);
             try
             {
                 foreach (TSqlBatch b in ((TSqlScript)script).Batches)
@@ -453,6 +453,13 @@ namespace SqlServerStandIn
             catch (SqliteException) { }
         }
 
+        private List<string> TableColumns(string table)
+        {
+            string[] names;
+            return Query("SELECT name FROM pragma_table_info(" + Quote(table) + ", " + Quote(table.StartsWith("#") || table.StartsWith("@") ? "temp" : "dbo") + ")", out names)
+                .Select(r => (string)r[0]).ToList();
+        }
+
         /// <summary>INSERT without a column list skips an IDENTITY column in SQL Server: the other columns, if it has one.</summary>
         private string ColumnsBesideIdentity(string table)
         {
@@ -495,6 +502,10 @@ namespace SqlServerStandIn
                 if (t != null) hintTypes[i] = t[0];
             }
             string[] declared = DeclaredTypes(sql, out names);
+            string cell;
+            string[] cellNames;
+            for (int i = 0; declared != null && i < declared.Length; i++)
+                if (declared[i] == null && tr.PivotCells.TryGetValue(names[i], out cell)) declared[i] = DeclaredTypes(cell, out cellNames)[0];
             List<object[]> rows = Query(sql, out names);
             QuerySpecification spec = sel.QueryExpression as QuerySpecification;
             if (spec != null && spec.SelectElements.Any(e => e is SelectSetVariable))

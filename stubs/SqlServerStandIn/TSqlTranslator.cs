@@ -43,8 +43,15 @@ namespace SqlServerStandIn
         private readonly HashSet<OutputClause> returning = new HashSet<OutputClause>();
         private readonly HashSet<ScalarExpression> wrapped = new HashSet<ScalarExpression>();
 
-        public TSqlTranslator(TSqlFragment script)
+        private readonly Func<string, List<string>> tableColumns;
+
+        /// <summary>A PIVOT's columns and a query of the value column they take their type from.</summary>
+        public readonly Dictionary<string, string> PivotCells = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>tableColumns: the column names of a table (or #temp table / table variable) that exists.</summary>
+        public TSqlTranslator(TSqlFragment script, Func<string, List<string>> tableColumns)
         {
+            this.tableColumns = tableColumns;
             toks = script.ScriptTokenStream;
             script.Accept(this);
         }
@@ -260,7 +267,7 @@ namespace SqlServerStandIn
         }
 
         /// <summary>The names of a query's columns.</summary>
-        private static List<string> OutputNames(QueryExpression q)
+        private List<string> OutputNames(QueryExpression q)
         {
             while (q is BinaryQueryExpression || q is QueryParenthesisExpression)
                 q = q is BinaryQueryExpression ? ((BinaryQueryExpression)q).FirstQueryExpression : ((QueryParenthesisExpression)q).QueryExpression;
@@ -269,14 +276,74 @@ namespace SqlServerStandIn
             foreach (SelectElement e in spec.SelectElements)
             {
                 SelectScalarExpression se = e as SelectScalarExpression;
-                QueryDerivedTable only = spec.FromClause != null && spec.FromClause.TableReferences.Count == 1 ? spec.FromClause.TableReferences[0] as QueryDerivedTable : null;
+                TableReference only = spec.FromClause != null && spec.FromClause.TableReferences.Count == 1 ? spec.FromClause.TableReferences[0] : null;
                 if (se != null && se.ColumnName != null) names.Add(se.ColumnName.Value);
                 else if (se != null && se.Expression is ColumnReferenceExpression)
                     names.Add(((ColumnReferenceExpression)se.Expression).MultiPartIdentifier.Identifiers.Last().Value);
-                else if (e is SelectStarExpression && only != null) names.AddRange(OutputNames(only.QueryExpression));
-                else throw NotEmulated("this column of an APPLY subquery (" + e.GetType().Name + ")");
+                else if (e is SelectStarExpression && only != null) names.AddRange(SourceNames(only));
+                else throw NotEmulated("this column of a subquery (" + e.GetType().Name + ")");
             }
             return names;
+        }
+
+        /// <summary>The names of the columns that a table of FROM gives.</summary>
+        private List<string> SourceNames(TableReference t)
+        {
+            if (t is QueryDerivedTable) return OutputNames(((QueryDerivedTable)t).QueryExpression);
+            if (t is PivotedTableReference || t is UnpivotedTableReference) return PivotNames((TableReferenceWithAlias)t);
+            string name = BaseName(t);
+            if (name == null) throw NotEmulated("the columns of " + t.GetType().Name);
+            return tableColumns(name.StartsWith("@") ? Var(name) : name);
+        }
+
+        // ---- PIVOT as the grouped CASE aggregates it means, UNPIVOT as a UNION ALL of its columns ----
+
+        private List<string> PivotNames(TableReferenceWithAlias t)
+        {
+            PivotedTableReference p = t as PivotedTableReference;
+            UnpivotedTableReference u = t as UnpivotedTableReference;
+            if (p != null)
+                return PivotGroups(p).Concat(p.InColumns.Select(c => c.Value)).ToList();
+            List<string> names = SourceNames(u.TableReference).Where(n => !u.InColumns.Any(c => Same(c, n))).ToList();
+            names.Add(u.PivotColumn.Value);
+            names.Add(u.ValueColumn.Value);
+            return names;
+        }
+
+        private static bool Same(ColumnReferenceExpression c, string name) => c.MultiPartIdentifier.Identifiers.Last().Value.Equals(name, StringComparison.OrdinalIgnoreCase);
+
+        /// <summary>PIVOT groups by the source's columns other than the pivoted and the aggregated ones.</summary>
+        private List<string> PivotGroups(PivotedTableReference p) => SourceNames(p.TableReference)
+            .Where(n => !Same(p.PivotColumn, n) && !p.ValueColumns.Any(v => Same(v, n))).ToList();
+
+        public override void Visit(PivotedTableReference node)
+        {
+            if (node.ValueColumns.Count != 1) throw NotEmulated("PIVOT of several value columns");
+            Add(node, () =>
+            {
+                List<string> groups = PivotGroups(node).Select(Br).ToList();
+                string pivot = Render(node.PivotColumn), value = Render(node.ValueColumns[0]), agg = Raw(node.AggregateFunctionIdentifier);
+                foreach (Identifier c in node.InColumns) PivotCells[c.Value] = "SELECT " + value + " FROM " + Render(node.TableReference);
+                IEnumerable<string> cells = node.InColumns.Select(c => agg + "(CASE WHEN " + pivot + " = tsql_as('" + c.Value.Replace("'", "''") + "', " + pivot
+                    + ") COLLATE tsql_ci THEN " + value + " END) AS " + Br(c.Value));
+                return "(SELECT " + string.Join(", ", groups.Concat(cells)) + " FROM " + Render(node.TableReference)
+                    + (groups.Count > 0 ? " GROUP BY " + string.Join(", ", groups) : "") + ") AS " + Br(node.Alias.Value);
+            });
+        }
+
+        public override void Visit(UnpivotedTableReference node)
+        {
+            Add(node, () =>
+            {
+                List<string> others = SourceNames(node.TableReference).Where(n => !node.InColumns.Any(c => Same(c, n))).Select(Br).ToList();
+                string source = Render(node.TableReference);
+                return "(" + string.Join(" UNION ALL ", node.InColumns.Select(c =>
+                {
+                    string col = Br(c.MultiPartIdentifier.Identifiers.Last().Value);
+                    return "SELECT " + string.Join(", ", others.Concat(new[] { "'" + c.MultiPartIdentifier.Identifiers.Last().Value.Replace("'", "''") + "' AS " + Br(node.PivotColumn.Value),
+                        col + " AS " + Br(node.ValueColumn.Value) })) + " FROM " + source + " WHERE " + col + " IS NOT NULL";
+                })) + ") AS " + Br(node.Alias.Value);
+            });
         }
 
         private void RewriteApplies(QuerySpecification node, List<UnqualifiedJoin> applies)
@@ -426,8 +493,6 @@ namespace SqlServerStandIn
 
         // ---- what is not emulated: refused before anything in the command runs ----
 
-        public override void Visit(PivotedTableReference node) { throw NotEmulated("PIVOT"); }
-        public override void Visit(UnpivotedTableReference node) { throw NotEmulated("UNPIVOT"); }
         public override void Visit(SchemaObjectFunctionTableReference node) { throw NotEmulated("table-valued function " + Raw(node.SchemaObject)); }
         public override void Visit(JsonForClause node) { throw NotEmulated("FOR JSON"); }
         public override void Visit(OutputClause node)

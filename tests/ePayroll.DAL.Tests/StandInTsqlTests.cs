@@ -94,5 +94,26 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(3, dt.Rows[0]["AUTOGENERATE"]);
             Assert.Equal("U2", dt.Rows[0]["USERID"]);
         }
+
+        [Fact]
+        public void LoadBasicSalaryForSixMonthPivotsThePayCodesOfEachPeriod()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, AMT_EE) VALUES "
+                + "('E1', '202401', 'M', 'BASIC', 3000), ('E1', '202401', 'M', '20', 100), ('E1', '202402', 'M', 'BASIC', 3100), "
+                + "('E1', '202402', 'M', 'LEAVEAMT', 50), ('E1', '202402', 'S', 'BASIC', 9), ('E2', '202401', 'M', 'BASIC', 8)");
+
+            DataTable dt = new PHtrxDAL().LoadBasicSalaryForSixMonth("E1", "202401", "202406", dbconn);
+
+            DataRow[] jan = dt.Select("PERIOD = '202401'"), feb = dt.Select("PERIOD = '202402'");
+            Assert.Equal(2, dt.Rows.Count);
+            Assert.Equal(3000m, jan[0]["BASIC"]);
+            Assert.Equal(100m, jan[0]["20"]);
+            Assert.Equal(0m, System.Convert.ToDecimal(jan[0]["LEAVEAMT"]));
+            Assert.Equal(3100m, feb[0]["BASIC"]);
+            Assert.Equal(0m, System.Convert.ToDecimal(feb[0]["20"]));
+            Assert.Equal(50m, feb[0]["LEAVEAMT"]);
+            Assert.Equal("M", feb[0]["CYCLE"]);
+        }
     }
 }
