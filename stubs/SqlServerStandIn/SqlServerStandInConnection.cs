@@ -4,7 +4,10 @@
 using System;
 using System.Data;
 using System.Data.Common;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
+using System.Security.Cryptography;
 using System.Text;
 using Microsoft.Data.Sqlite;
 
@@ -13,6 +16,49 @@ namespace SqlServerStandIn
     public class SqlServerStandInConnection : SqliteConnection
     {
         private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+
+        // The symmetric keys that the database opens for the session (ENCRYPTBYKEY / DECRYPTBYKEY): the stand-in
+        // holds one AES key per key name, made at random when first named, for as long as the process runs.
+        private static readonly Dictionary<Guid, byte[]> Keys = new Dictionary<Guid, byte[]>();
+
+        private static Guid KeyGuid(string name)
+        {
+            Guid id = new Guid(MD5.HashData(Encoding.UTF8.GetBytes(name.ToUpperInvariant())));
+            lock (Keys)
+                if (!Keys.ContainsKey(id)) Keys[id] = RandomNumberGenerator.GetBytes(32);
+            return id;
+        }
+
+        /// <summary>ENCRYPTBYKEY: the key's GUID, a random IV, then the text's bytes in AES-CBC.</summary>
+        private static object EncryptByKey(object guid, object value)
+        {
+            byte[] key;
+            Guid id;
+            if (N(guid) || N(value) || !Guid.TryParse(S(guid), out id)) return null;
+            lock (Keys)
+                if (!Keys.TryGetValue(id, out key)) return null;
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = key;
+                byte[] plain = value is byte[] ? (byte[])value : Encoding.UTF8.GetBytes(S(value));
+                return id.ToByteArray().Concat(aes.IV).Concat(aes.EncryptCbc(plain, aes.IV)).ToArray();
+            }
+        }
+
+        /// <summary>DECRYPTBYKEY: the bytes that were encrypted, or NULL when the value is no such cipher text.</summary>
+        private static object DecryptByKey(object cipher)
+        {
+            byte[] c = cipher as byte[], key;
+            if (c == null || c.Length < 48) return null;
+            lock (Keys)
+                if (!Keys.TryGetValue(new Guid(c.Take(16).ToArray()), out key)) return null;
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = key;
+                try { return aes.DecryptCbc(c.Skip(32).ToArray(), c.Skip(16).Take(16).ToArray()); }
+                catch (CryptographicException) { return null; }
+            }
+        }
 
         public SqlServerStandInConnection() : base("Data Source=:memory:;Pooling=False")
         {
@@ -116,6 +162,9 @@ namespace SqlServerStandIn
             });
             // FOR XML PATH(''): text in XML escapes, as it appears in the joined string.
             Reg("tsql_xml", a => N(a[0]) ? null : S(a[0]).Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
+            Reg("key_guid", a => N(a[0]) ? null : KeyGuid(S(a[0])).ToString().ToUpperInvariant());
+            Reg("encryptbykey", a => EncryptByKey(a[0], a[1]));
+            Reg("decryptbykey", a => DecryptByKey(a[0]));
             // OBJECT_ID's argument: 'tempdb..#t', 'dbo.T', '[T]' name #t, T, T.
             Reg("tsql_objname", a => N(a[0]) ? null : S(a[0]).Substring(S(a[0]).LastIndexOf('.') + 1).Trim('[', ']', ' '));
             // tsql_as(v, other): text v compared with a number other is read as a number, as SQL Server does.

@@ -118,7 +118,10 @@ namespace SqlServerStandIn
             {
                 case "CHAR": case "NCHAR": case "VARCHAR": case "NVARCHAR": case "TEXT": case "NTEXT": case "SYSNAME":
                 case "UNIQUEIDENTIFIER": case "XML":
-                    string s = ToText(v, style);
+                    // varbinary to text: its bytes read as characters (style 1 / 2: as hex digits)
+                    string s = !(v is byte[]) || style == 1 || style == 2 ? ToText(v, style)
+                        : (name.StartsWith("N") ? System.Text.Encoding.Unicode : System.Text.Encoding.UTF8).GetString((byte[])v);
+                    if (v is byte[] && style == 1) s = "0x" + s;
                     int len = args.Length == 0 ? (name.EndsWith("TEXT") ? -1 : 30) : (args[0].Trim() == "MAX" ? -1 : int.Parse(args[0], Inv));
                     if (len > 0 && s.Length > len) s = s.Substring(0, len);
                     if (len > 0 && (name == "CHAR" || name == "NCHAR")) s = s.PadRight(len);

@@ -115,5 +115,23 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(50m, feb[0]["LEAVEAMT"]);
             Assert.Equal("M", feb[0]["CYCLE"]);
         }
+
+        [Fact]
+        public void SalarySavedEncryptedReadsBackAsTheSameAmount()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            dbconn.IsEncrypt = "T";
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PROS (CAREERID, EMP_NO) VALUES ('C1', 'E1')");
+            ImportModuleDAL dal = new ImportModuleDAL();
+
+            dal.UPDATE_SALARY_RECALCULATE(new EMPPROS_OBJ { CAREERID = "C1", NEW_SALARY = "3500.50", OLD_SALARY = "3000", INCREMENT_AMT = "500.50" }, dbconn);
+            DataTable dt = dal.LOAD_ALL_EMP_PROS_BY_EMPNO(new EMPPROS_KEY { EMP_NO = "E1" }, dbconn);
+
+            Assert.Equal(3500.50m, dt.Rows[0]["NEW_SALARY"]);
+            Assert.Equal(3000m, dt.Rows[0]["OLD_SALARY"]);
+            Assert.Equal(500.50m, dt.Rows[0]["INCREMENT_AMT"]);
+            // stored as cipher text: key GUID, IV and one AES block
+            Assert.Equal(48, Rows(dbconn, "SELECT DATALENGTH(NEW_SALARY) L FROM EMP_PROS").Rows[0]["L"]);
+        }
     }
 }
