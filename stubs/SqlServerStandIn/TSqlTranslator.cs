@@ -42,6 +42,7 @@ namespace SqlServerStandIn
         private readonly HashSet<Identifier> plain = new HashSet<Identifier>();
         private readonly HashSet<OutputClause> returning = new HashSet<OutputClause>();
         private readonly HashSet<ScalarExpression> wrapped = new HashSet<ScalarExpression>();
+        private readonly HashSet<ColumnReferenceExpression> claimed = new HashSet<ColumnReferenceExpression>();
 
         private readonly Func<string, List<string>> tableColumns;
 
@@ -227,7 +228,7 @@ namespace SqlServerStandIn
         {
             TopRowFilter top = node.TopRowFilter;
             XmlForClause xml = node.ForClause as XmlForClause;
-            if (top != null && (top.Percent || top.WithTies)) throw NotEmulated("TOP ... PERCENT / WITH TIES");
+            if (top != null && (top.Percent || top.WithTies && node.OrderByClause == null)) throw NotEmulated("TOP ... PERCENT / WITH TIES without ORDER BY");
             if (node.ForClause != null && !IsStringJoin(xml)) throw NotEmulated("FOR XML / JSON / BROWSE other than FOR XML PATH('')");
             if (xml != null) Add(node, () => "SELECT group_concat([__x], '') FROM (" + Spec(node, XmlList(node) + " AS [__x]") + ")");
             else if (top != null) Add(node, () => Spec(node, null));
@@ -235,6 +236,53 @@ namespace SqlServerStandIn
             if (node.FromClause != null)
                 foreach (TableReference t in node.FromClause.TableReferences) CollectApplies(t, applies);
             if (applies.Count > 0) RewriteApplies(node, applies);
+            List<TableReference> scope = new List<TableReference>();
+            if (node.FromClause != null)
+                foreach (TableReference t in node.FromClause.TableReferences) QualifyOnColumns(t, scope);
+        }
+
+        // ---- a column named alone in a JOIN's ON is one of the tables joined so far (SQLite also looks at later ones) ----
+
+        private void QualifyOnColumns(TableReference t, List<TableReference> scope)
+        {
+            if (t is JoinParenthesisTableReference) t = ((JoinParenthesisTableReference)t).Join;
+            JoinTableReference j = t as JoinTableReference;
+            if (j == null)
+            {
+                scope.Add(t);
+                return;
+            }
+            QualifyOnColumns(j.FirstTableReference, scope);
+            QualifyOnColumns(j.SecondTableReference, scope);
+            QualifiedJoin q = j as QualifiedJoin;
+            if (q == null) return;
+            TableReference[] visible = scope.ToArray();
+            OwnColumns own = new OwnColumns();
+            q.SearchCondition.Accept(own);
+            foreach (ColumnReferenceExpression c in own.Columns)
+            {
+                if (c.MultiPartIdentifier == null || c.MultiPartIdentifier.Count != 1 || !claimed.Add(c)) continue;
+                string col = c.MultiPartIdentifier.Identifiers[0].Value;
+                Add(c, () => OwnerOf(col, visible) + Br(col.TrimEnd(' ')));
+            }
+        }
+
+        /// <summary>"[table]." of the one table that has the column, else "" (left to SQLite).</summary>
+        private string OwnerOf(string col, TableReference[] tables)
+        {
+            List<string> owners = new List<string>();
+            foreach (TableReference t in tables)
+            {
+                TableReferenceWithAlias a = t as TableReferenceWithAlias;
+                string exposed = a != null && a.Alias != null ? a.Alias.Value : t is VariableTableReference ? Var(BaseName(t)) : BaseName(t);
+                List<string> cols;
+                try { cols = t is NamedTableReference && ((NamedTableReference)t).SchemaObject.SchemaIdentifier != null
+                        && !((NamedTableReference)t).SchemaObject.SchemaIdentifier.Value.Equals("dbo", StringComparison.OrdinalIgnoreCase) ? null : SourceNames(t); }
+                catch (NotSupportedException) { cols = null; }
+                if (cols == null || exposed == null) return "";
+                if (cols.Any(x => x.Equals(col.TrimEnd(' '), StringComparison.OrdinalIgnoreCase))) owners.Add(exposed);
+            }
+            return owners.Count == 1 ? Br(owners[0]) + "." : "";
         }
 
         // ---- CROSS / OUTER APPLY of a subquery that gives at most one row: its columns read as correlated subqueries ----
@@ -368,7 +416,7 @@ namespace SqlServerStandIn
                     IList<Identifier> ids = c.MultiPartIdentifier == null ? null : c.MultiPartIdentifier.Identifiers;
                     if (ids == null || ids.Count > 2 || (ids.Count == 2 && !ids[0].Value.Equals(alias, StringComparison.OrdinalIgnoreCase))) continue;
                     string name = cols.FirstOrDefault(x => x.Equals(ids.Last().Value, StringComparison.OrdinalIgnoreCase));
-                    if (name != null) Add(c, () => column(name) + (unnamed.Contains(c) ? " AS " + Br(ids.Last().Value) : ""));
+                    if (name != null && claimed.Add(c)) Add(c, () => column(name) + (unnamed.Contains(c) ? " AS " + Br(ids.Last().Value) : ""));
                 }
                 foreach (SelectStarExpression star in own.Stars)
                 {
@@ -411,7 +459,15 @@ namespace SqlServerStandIn
                 for (end = q.ForClause.FirstTokenIndex - 1; toks[end + 1].TokenType != TSqlTokenType.For; end--) { }
             string head = top == null ? RenderRange(q.FirstTokenIndex, first - 1)
                 : RenderRange(q.FirstTokenIndex, top.FirstTokenIndex - 1) + RenderRange(top.LastTokenIndex + 1, first - 1);
-            return head + (list ?? RenderRange(first, last)) + RenderRange(last + 1, end) + (top != null ? " LIMIT " + Render(top.Expression) : "");
+            if (top == null || !top.WithTies)
+                return head + (list ?? RenderRange(first, last)) + RenderRange(last + 1, end) + (top != null ? " LIMIT " + Render(top.Expression) : "");
+            // TOP (n) WITH TIES: the rows that rank n or better by the ORDER BY, the ORDER BY's values taken as columns first
+            IList<ExpressionWithSortOrder> order = q.OrderByClause.OrderByElements;
+            string inner = head + (list ?? RenderRange(first, last)) + string.Concat(order.Select((o, i) => ", " + Render(o.Expression) + " AS [__o" + i + "]"))
+                + RenderRange(last + 1, q.OrderByClause.FirstTokenIndex - 1);
+            string rank = string.Join(", ", order.Select((o, i) => "[__o" + i + "]" + (o.SortOrder == SortOrder.Descending ? " DESC" : "")));
+            return "SELECT " + string.Join(", ", OutputNames(q).Select(Br)) + " FROM (SELECT *, RANK() OVER (ORDER BY " + rank + ") AS [__rank] FROM ("
+                + inner + ")) WHERE [__rank] <= " + Render(top.Expression) + " ORDER BY [__rank]";
         }
 
         public override void Visit(InsertSpecification node)
