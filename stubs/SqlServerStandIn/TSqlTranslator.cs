@@ -42,9 +42,17 @@ namespace SqlServerStandIn
         private readonly HashSet<Identifier> plain = new HashSet<Identifier>();
         private readonly HashSet<OutputClause> returning = new HashSet<OutputClause>();
         private readonly HashSet<ScalarExpression> wrapped = new HashSet<ScalarExpression>();
+        private readonly HashSet<ColumnReferenceExpression> claimed = new HashSet<ColumnReferenceExpression>();
 
-        public TSqlTranslator(TSqlFragment script)
+        private readonly Func<string, List<string>> tableColumns;
+
+        /// <summary>A PIVOT's columns and a query of the value column they take their type from.</summary>
+        public readonly Dictionary<string, string> PivotCells = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>tableColumns: the column names of a table (or #temp table / table variable) that exists.</summary>
+        public TSqlTranslator(TSqlFragment script, Func<string, List<string>> tableColumns)
         {
+            this.tableColumns = tableColumns;
             toks = script.ScriptTokenStream;
             script.Accept(this);
         }
@@ -220,7 +228,7 @@ namespace SqlServerStandIn
         {
             TopRowFilter top = node.TopRowFilter;
             XmlForClause xml = node.ForClause as XmlForClause;
-            if (top != null && (top.Percent || top.WithTies)) throw NotEmulated("TOP ... PERCENT / WITH TIES");
+            if (top != null && (top.Percent || top.WithTies && node.OrderByClause == null)) throw NotEmulated("TOP ... PERCENT / WITH TIES without ORDER BY");
             if (node.ForClause != null && !IsStringJoin(xml)) throw NotEmulated("FOR XML / JSON / BROWSE other than FOR XML PATH('')");
             if (xml != null) Add(node, () => "SELECT group_concat([__x], '') FROM (" + Spec(node, XmlList(node) + " AS [__x]") + ")");
             else if (top != null) Add(node, () => Spec(node, null));
@@ -228,6 +236,53 @@ namespace SqlServerStandIn
             if (node.FromClause != null)
                 foreach (TableReference t in node.FromClause.TableReferences) CollectApplies(t, applies);
             if (applies.Count > 0) RewriteApplies(node, applies);
+            List<TableReference> scope = new List<TableReference>();
+            if (node.FromClause != null)
+                foreach (TableReference t in node.FromClause.TableReferences) QualifyOnColumns(t, scope);
+        }
+
+        // ---- a column named alone in a JOIN's ON is one of the tables joined so far (SQLite also looks at later ones) ----
+
+        private void QualifyOnColumns(TableReference t, List<TableReference> scope)
+        {
+            if (t is JoinParenthesisTableReference) t = ((JoinParenthesisTableReference)t).Join;
+            JoinTableReference j = t as JoinTableReference;
+            if (j == null)
+            {
+                scope.Add(t);
+                return;
+            }
+            QualifyOnColumns(j.FirstTableReference, scope);
+            QualifyOnColumns(j.SecondTableReference, scope);
+            QualifiedJoin q = j as QualifiedJoin;
+            if (q == null) return;
+            TableReference[] visible = scope.ToArray();
+            OwnColumns own = new OwnColumns();
+            q.SearchCondition.Accept(own);
+            foreach (ColumnReferenceExpression c in own.Columns)
+            {
+                if (c.MultiPartIdentifier == null || c.MultiPartIdentifier.Count != 1 || !claimed.Add(c)) continue;
+                string col = c.MultiPartIdentifier.Identifiers[0].Value;
+                Add(c, () => OwnerOf(col, visible) + Br(col.TrimEnd(' ')));
+            }
+        }
+
+        /// <summary>"[table]." of the one table that has the column, else "" (left to SQLite).</summary>
+        private string OwnerOf(string col, TableReference[] tables)
+        {
+            List<string> owners = new List<string>();
+            foreach (TableReference t in tables)
+            {
+                TableReferenceWithAlias a = t as TableReferenceWithAlias;
+                string exposed = a != null && a.Alias != null ? a.Alias.Value : t is VariableTableReference ? Var(BaseName(t)) : BaseName(t);
+                List<string> cols;
+                try { cols = t is NamedTableReference && ((NamedTableReference)t).SchemaObject.SchemaIdentifier != null
+                        && !((NamedTableReference)t).SchemaObject.SchemaIdentifier.Value.Equals("dbo", StringComparison.OrdinalIgnoreCase) ? null : SourceNames(t); }
+                catch (NotSupportedException) { cols = null; }
+                if (cols == null || exposed == null) return "";
+                if (cols.Any(x => x.Equals(col.TrimEnd(' '), StringComparison.OrdinalIgnoreCase))) owners.Add(exposed);
+            }
+            return owners.Count == 1 ? Br(owners[0]) + "." : "";
         }
 
         // ---- CROSS / OUTER APPLY of a subquery that gives at most one row: its columns read as correlated subqueries ----
@@ -260,7 +315,7 @@ namespace SqlServerStandIn
         }
 
         /// <summary>The names of a query's columns.</summary>
-        private static List<string> OutputNames(QueryExpression q)
+        private List<string> OutputNames(QueryExpression q)
         {
             while (q is BinaryQueryExpression || q is QueryParenthesisExpression)
                 q = q is BinaryQueryExpression ? ((BinaryQueryExpression)q).FirstQueryExpression : ((QueryParenthesisExpression)q).QueryExpression;
@@ -269,14 +324,74 @@ namespace SqlServerStandIn
             foreach (SelectElement e in spec.SelectElements)
             {
                 SelectScalarExpression se = e as SelectScalarExpression;
-                QueryDerivedTable only = spec.FromClause != null && spec.FromClause.TableReferences.Count == 1 ? spec.FromClause.TableReferences[0] as QueryDerivedTable : null;
+                TableReference only = spec.FromClause != null && spec.FromClause.TableReferences.Count == 1 ? spec.FromClause.TableReferences[0] : null;
                 if (se != null && se.ColumnName != null) names.Add(se.ColumnName.Value);
                 else if (se != null && se.Expression is ColumnReferenceExpression)
                     names.Add(((ColumnReferenceExpression)se.Expression).MultiPartIdentifier.Identifiers.Last().Value);
-                else if (e is SelectStarExpression && only != null) names.AddRange(OutputNames(only.QueryExpression));
-                else throw NotEmulated("this column of an APPLY subquery (" + e.GetType().Name + ")");
+                else if (e is SelectStarExpression && only != null) names.AddRange(SourceNames(only));
+                else throw NotEmulated("this column of a subquery (" + e.GetType().Name + ")");
             }
             return names;
+        }
+
+        /// <summary>The names of the columns that a table of FROM gives.</summary>
+        private List<string> SourceNames(TableReference t)
+        {
+            if (t is QueryDerivedTable) return OutputNames(((QueryDerivedTable)t).QueryExpression);
+            if (t is PivotedTableReference || t is UnpivotedTableReference) return PivotNames((TableReferenceWithAlias)t);
+            string name = BaseName(t);
+            if (name == null) throw NotEmulated("the columns of " + t.GetType().Name);
+            return tableColumns(name.StartsWith("@") ? Var(name) : name);
+        }
+
+        // ---- PIVOT as the grouped CASE aggregates it means, UNPIVOT as a UNION ALL of its columns ----
+
+        private List<string> PivotNames(TableReferenceWithAlias t)
+        {
+            PivotedTableReference p = t as PivotedTableReference;
+            UnpivotedTableReference u = t as UnpivotedTableReference;
+            if (p != null)
+                return PivotGroups(p).Concat(p.InColumns.Select(c => c.Value)).ToList();
+            List<string> names = SourceNames(u.TableReference).Where(n => !u.InColumns.Any(c => Same(c, n))).ToList();
+            names.Add(u.PivotColumn.Value);
+            names.Add(u.ValueColumn.Value);
+            return names;
+        }
+
+        private static bool Same(ColumnReferenceExpression c, string name) => c.MultiPartIdentifier.Identifiers.Last().Value.Equals(name, StringComparison.OrdinalIgnoreCase);
+
+        /// <summary>PIVOT groups by the source's columns other than the pivoted and the aggregated ones.</summary>
+        private List<string> PivotGroups(PivotedTableReference p) => SourceNames(p.TableReference)
+            .Where(n => !Same(p.PivotColumn, n) && !p.ValueColumns.Any(v => Same(v, n))).ToList();
+
+        public override void Visit(PivotedTableReference node)
+        {
+            if (node.ValueColumns.Count != 1) throw NotEmulated("PIVOT of several value columns");
+            Add(node, () =>
+            {
+                List<string> groups = PivotGroups(node).Select(Br).ToList();
+                string pivot = Render(node.PivotColumn), value = Render(node.ValueColumns[0]), agg = Raw(node.AggregateFunctionIdentifier);
+                foreach (Identifier c in node.InColumns) PivotCells[c.Value] = "SELECT " + value + " FROM " + Render(node.TableReference);
+                IEnumerable<string> cells = node.InColumns.Select(c => agg + "(CASE WHEN " + pivot + " = tsql_as('" + c.Value.Replace("'", "''") + "', " + pivot
+                    + ") COLLATE tsql_ci THEN " + value + " END) AS " + Br(c.Value));
+                return "(SELECT " + string.Join(", ", groups.Concat(cells)) + " FROM " + Render(node.TableReference)
+                    + (groups.Count > 0 ? " GROUP BY " + string.Join(", ", groups) : "") + ") AS " + Br(node.Alias.Value);
+            });
+        }
+
+        public override void Visit(UnpivotedTableReference node)
+        {
+            Add(node, () =>
+            {
+                List<string> others = SourceNames(node.TableReference).Where(n => !node.InColumns.Any(c => Same(c, n))).Select(Br).ToList();
+                string source = Render(node.TableReference);
+                return "(" + string.Join(" UNION ALL ", node.InColumns.Select(c =>
+                {
+                    string col = Br(c.MultiPartIdentifier.Identifiers.Last().Value);
+                    return "SELECT " + string.Join(", ", others.Concat(new[] { "'" + c.MultiPartIdentifier.Identifiers.Last().Value.Replace("'", "''") + "' AS " + Br(node.PivotColumn.Value),
+                        col + " AS " + Br(node.ValueColumn.Value) })) + " FROM " + source + " WHERE " + col + " IS NOT NULL";
+                })) + ") AS " + Br(node.Alias.Value);
+            });
         }
 
         private void RewriteApplies(QuerySpecification node, List<UnqualifiedJoin> applies)
@@ -301,7 +416,7 @@ namespace SqlServerStandIn
                     IList<Identifier> ids = c.MultiPartIdentifier == null ? null : c.MultiPartIdentifier.Identifiers;
                     if (ids == null || ids.Count > 2 || (ids.Count == 2 && !ids[0].Value.Equals(alias, StringComparison.OrdinalIgnoreCase))) continue;
                     string name = cols.FirstOrDefault(x => x.Equals(ids.Last().Value, StringComparison.OrdinalIgnoreCase));
-                    if (name != null) Add(c, () => column(name) + (unnamed.Contains(c) ? " AS " + Br(ids.Last().Value) : ""));
+                    if (name != null && claimed.Add(c)) Add(c, () => column(name) + (unnamed.Contains(c) ? " AS " + Br(ids.Last().Value) : ""));
                 }
                 foreach (SelectStarExpression star in own.Stars)
                 {
@@ -344,7 +459,15 @@ namespace SqlServerStandIn
                 for (end = q.ForClause.FirstTokenIndex - 1; toks[end + 1].TokenType != TSqlTokenType.For; end--) { }
             string head = top == null ? RenderRange(q.FirstTokenIndex, first - 1)
                 : RenderRange(q.FirstTokenIndex, top.FirstTokenIndex - 1) + RenderRange(top.LastTokenIndex + 1, first - 1);
-            return head + (list ?? RenderRange(first, last)) + RenderRange(last + 1, end) + (top != null ? " LIMIT " + Render(top.Expression) : "");
+            if (top == null || !top.WithTies)
+                return head + (list ?? RenderRange(first, last)) + RenderRange(last + 1, end) + (top != null ? " LIMIT " + Render(top.Expression) : "");
+            // TOP (n) WITH TIES: the rows that rank n or better by the ORDER BY, the ORDER BY's values taken as columns first
+            IList<ExpressionWithSortOrder> order = q.OrderByClause.OrderByElements;
+            string inner = head + (list ?? RenderRange(first, last)) + string.Concat(order.Select((o, i) => ", " + Render(o.Expression) + " AS [__o" + i + "]"))
+                + RenderRange(last + 1, q.OrderByClause.FirstTokenIndex - 1);
+            string rank = string.Join(", ", order.Select((o, i) => "[__o" + i + "]" + (o.SortOrder == SortOrder.Descending ? " DESC" : "")));
+            return "SELECT " + string.Join(", ", OutputNames(q).Select(Br)) + " FROM (SELECT *, RANK() OVER (ORDER BY " + rank + ") AS [__rank] FROM ("
+                + inner + ")) WHERE [__rank] <= " + Render(top.Expression) + " ORDER BY [__rank]";
         }
 
         public override void Visit(InsertSpecification node)
@@ -426,8 +549,6 @@ namespace SqlServerStandIn
 
         // ---- what is not emulated: refused before anything in the command runs ----
 
-        public override void Visit(PivotedTableReference node) { throw NotEmulated("PIVOT"); }
-        public override void Visit(UnpivotedTableReference node) { throw NotEmulated("UNPIVOT"); }
         public override void Visit(SchemaObjectFunctionTableReference node) { throw NotEmulated("table-valued function " + Raw(node.SchemaObject)); }
         public override void Visit(JsonForClause node) { throw NotEmulated("FOR JSON"); }
         public override void Visit(OutputClause node)
