@@ -239,7 +239,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                             "EMPCODE,\n" +
                             "PERIOD,\n" +
                             "COST_CENTRE Costcentre,\n" +
-                            "[DESC],\n" +
+                            "CODE.[DESC],\n" +
                             "D_PERCENT\n" +
                             "[Percent],\n" +
                             "COSTCTR.DEPARTMENT,\n" +
