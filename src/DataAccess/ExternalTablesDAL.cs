@@ -18,7 +18,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         
        public Double GetGpAmount(string IC,DateTime FromDate,DateTime ToDate, DbConnect dbconn)
         {
-            int returnVal=0;
+            double returnVal=0;
             string strSql = "SELECT SUM(GP_AMT)GP_AMT FROM PM_MEM_PURCH_V WHERE NATIONAL_ID = @IC AND BGN_DT BETWEEN @FROMDATE AND @TODATE ";
 
             param = new Dictionary<String, object>{
