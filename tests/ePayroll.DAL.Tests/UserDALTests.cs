@@ -1,0 +1,52 @@
+using System;
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.DAL;
+using Xunit;
+
+namespace ePayroll.DAL.Tests
+{
+    public class UserDALTests
+    {
+        [Fact]
+        public void ASavedUserCountsAndAPasswordChangeClearsItsErrorCount()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO MODULE (MODULE_ID, ISACTIVE) VALUES ('PAYROLL ', '1')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO MODULE (MODULE_ID, ISACTIVE) VALUES ('LEAVE', '0')");
+            UserDAL dal = new UserDAL();
+            UserProfile profile = new UserProfile();
+            profile.USERID = "ALI";
+            profile.USER_NAME = "Ali";
+            profile.USER_PW = "old";
+            profile.PW_RENEW_COUNT = "3";
+            profile.PW_ERR_COUNT = "0";
+            profile.ISLOCK = "0";
+            profile.PW_EXPIRY_DATE = "2024-12-31";
+            dal.Insert(profile, dbconn);
+            User user = new User();
+            user.UserID = "ALI";
+            user.PasswordErrorCount = "2";
+            user.IsLock = "1";
+            dal.UpdatePWErrbyUserID(user, dbconn);
+            Password password = new Password();
+            password.User.UserID = "ALI";
+            password.User.PasswordErrorCount = "0";
+            password.Value = "new";
+            password.LastChange = "2024-06-01";
+            password.Expiry = "2024-09-01";
+            dal.UpdatePasswordandLastChangeDateExpiryDateandErrorCount(password, dbconn);
+
+            DataTable dt = dal.LoadPWandRenewandErr(user, dbconn);
+
+            Assert.Equal(1, dal.UserIDCount(user, dbconn));
+            Assert.Equal("new", dt.Rows[0]["USER_PW"]);
+            Assert.Equal(3, Convert.ToInt32(dt.Rows[0]["PW_RENEW_COUNT"]));
+            Assert.Equal(0, Convert.ToInt32(dt.Rows[0]["PW_ERR_COUNT"]));
+            DataTable module = dal.GetModule(dbconn);
+            Assert.Single(module.Rows);
+            Assert.Equal("PAYROLL", module.Rows[0]["MODULE_ID"]);
+        }
+    }
+}
