@@ -89,7 +89,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {
             string sql = "DELETE\r\nFROM WAGE_MATRIX_D\r\nWHERE\r\n[ID] = @ID";
             sql = sql.Replace("@", dbconn.ParamSyntax);
-            param = new Dictionary<string, object>() { {dbconn.ParamSyntax + "WAGE_ID", obj.WAGE_ID}};
+            param = new Dictionary<string, object>() { {dbconn.ParamSyntax + "ID", obj.WAGE_ID}};
 
             try
             {
