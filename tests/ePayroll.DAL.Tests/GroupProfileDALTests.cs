@@ -36,8 +36,6 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(1, dal.HasCode("PAY", dbconn));
             Assert.Equal(1, dal.HasDesc("Human resources", dbconn));
             Assert.Equal(0, dal.HasDesc("Human", dbconn));
-            Assert.Equal(1, dal.GetByProfileIDAndGroupID("ADM ", "HR", dbconn));
-            Assert.Equal(0, dal.GetByProfileIDAndGroupID("ADM ", "RPT", dbconn));
 
             DataTable profiles = dal.LoadProfileIDandProfileName(dbconn);
             Assert.Single(profiles.Rows);

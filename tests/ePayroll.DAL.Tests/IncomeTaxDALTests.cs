@@ -77,6 +77,7 @@ namespace ePayroll.DAL.Tests
             StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE) VALUES ('E1', '202401', 'GROSS_WAGE', 9000)");
             StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE) VALUES ('E1', '202401', 'INCO', 450)");
             StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE) VALUES ('E1', '202312', 'INCO', 99)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, CATEGORY, MAPCODE) VALUES ('ID', 'NAT', 'IDN')");
 
             DataTable dt = new IncomeTaxDAL().Load_Daftar_Bukti_PPh_2126("202401", "ID1", dbconn);
 
@@ -91,6 +92,7 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("21-100-01", budi["CODEPAJAK"]);
             Assert.Equal(9000m, System.Convert.ToDecimal(budi["BRUTO"]));
             Assert.Equal(450m, System.Convert.ToDecimal(budi["DIPOTONG"]));
+            Assert.Equal("IDN", budi["KODENEGARA"]);
         }
     }
 }

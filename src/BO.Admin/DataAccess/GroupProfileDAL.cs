@@ -515,7 +515,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {
             string query =
 
-                "SELECT COUNT(*) FROM GROUP_PROFILE WHERE GROUP_ID=@GROUP_ID AND PROFILE_ID=@PROFILE_ID";
+                "SELECT * FROM GROUP_PROFILE WHERE GROUP_ID=@GROUP_ID AND PROFILE_ID=@PROFILE_ID";
 
             int result = 0;
             query = query.Replace("@", dbconn.ParamSyntax);

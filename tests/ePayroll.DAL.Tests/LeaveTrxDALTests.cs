@@ -1,0 +1,79 @@
+using System;
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.DAL;
+using Xunit;
+
+namespace ePayroll.DAL.Tests
+{
+    public class LeaveTrxDALTests
+    {
+        private static DbConnect OpenWithLeave()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO) VALUES ('E1')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO) VALUES ('E2')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD, DEPARTMENT, COMPANY) VALUES ('E1', '202401', 'IT', 'LRX')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD, DEPARTMENT, COMPANY) VALUES ('E2', '202401', 'HR', 'LRX')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, CATEGORY, [DESC]) VALUES ('IT', 'DEP', 'Information tech ')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO Companies (CompanyCode, CompanyName) VALUES ('LRX', 'Lorrerex ')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO LEAV_TRX (EMPCODE, PERIOD, [DATE], LEAVE_CODE, APPROVED, CYCLE, [DAY], [HOUR], C_L_TYPE) VALUES ('E1', '202401', '2024-01-10', 'AL', 'Y', '1', 1, 2.5, 'F')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO LEAV_TRX (EMPCODE, PERIOD, [DATE], LEAVE_CODE, APPROVED, CYCLE, [DAY], [HOUR], C_L_TYPE) VALUES ('E1', '202401', '2024-01-11', 'AL', 'Y', '1', 2, 0, 'F')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO LEAV_TRX (EMPCODE, PERIOD, [DATE], LEAVE_CODE, APPROVED, CYCLE, [DAY], [HOUR]) VALUES ('E1', '202401', '2024-01-12', 'AL', 'N', '1', 5, 0)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO LEAV_TRX (EMPCODE, PERIOD, [DATE], LEAVE_CODE, APPROVED, CYCLE, [DAY], [HOUR]) VALUES ('E2', '202401', '2024-01-15', 'AL', 'Y', '1', 3, 0)");
+            return dbconn;
+        }
+
+        private static GraphicGroup Group(string departments)
+        {
+            GraphicGroup group = new GraphicGroup();
+            group.GroupBy.SearchType = "DEP";
+            group.GroupBy.SearchParam = departments;
+            group.Cycles = "1";
+            group.ReportType = "AL";
+            group.PeriodFrom.StartDate = new DateTime(2024, 1, 1);
+            group.PeriodTo.EndDate = new DateTime(2024, 1, 31);
+            return group;
+        }
+
+        [Fact]
+        public void SumsApprovedLeaveDaysByDepartmentAndByCompany()
+        {
+            DbConnect dbconn = OpenWithLeave();
+            LeaveTrxDAL dal = new LeaveTrxDAL();
+            Query query = new Query();
+            query.UQuery = "";
+            query.XQuery = "";
+
+            DataTable byDept = dal.LoadCodeDescriptionandSumLeavebyGraphicGroupandUXQuery(query, Group("IT"), dbconn);
+            Assert.Single(byDept.Rows);
+            Assert.Equal("Information tech", byDept.Rows[0]["ITEM"]);
+            Assert.Equal(3.3125m, Convert.ToDecimal(byDept.Rows[0]["AMT"]));
+
+            DataTable byCompany = dal.LoadCompanyNameandSumLeavebyGraphicGroupandUXQuery(query, Group("IT,HR"), dbconn);
+            Assert.Single(byCompany.Rows);
+            Assert.Equal("Lorrerex", byCompany.Rows[0]["ITEM"]);
+            Assert.Equal(6.3125m, Convert.ToDecimal(byCompany.Rows[0]["AMT"]));
+        }
+
+        [Fact]
+        public void GetLeaveDayListsTheEmployeesApprovedLeaveOfTheCodeInThePeriod()
+        {
+            DbConnect dbconn = OpenWithLeave();
+            Period period = new Period();
+            period.Value = "202401";
+            Employee employee = new Employee();
+            employee.No = "E1";
+            ReportUtility util = new ReportUtility();
+            util.cNSPCode = "AL ";
+
+            DataTable dt = new LeaveTrxDAL().Get_Leave_Day(period, employee, util, dbconn);
+
+            Assert.Equal(2, dt.Rows.Count);
+            Assert.Equal("F", dt.Rows[0]["C_L_TYPE"]);
+            Assert.Equal(1m, Convert.ToDecimal(dt.Rows[0]["DAY"]));
+            Assert.Equal(2.5m, Convert.ToDecimal(dt.Rows[0]["HOUR"]));
+        }
+    }
+}
