@@ -27,10 +27,21 @@ namespace SqlServerStandIn
             + "tsql_typelen(p.type) AS CHARACTER_MAXIMUM_LENGTH FROM dbo.sqlite_master m, pragma_table_info(m.name, 'dbo') p "
             + "WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'sqlite%'";
 
+        // sys.objects, sys.tables, sys.columns: an object's id is its rowid in SQLite's catalogue (a #temp table's is negative).
+        private const string SysObjects = "SELECT rowid AS object_id, name COLLATE tsql_ci AS name, 1 AS schema_id, "
+            + "CASE type WHEN 'view' THEN 'V' ELSE 'U' END AS type, CASE type WHEN 'view' THEN 'VIEW' ELSE 'USER_TABLE' END AS type_desc "
+            + "FROM dbo.sqlite_master WHERE type IN ('table', 'view') AND name NOT LIKE 'sqlite%'";
+        private const string TempObjects = "SELECT -rowid AS object_id, name COLLATE tsql_ci AS name FROM temp.sqlite_master WHERE type = 'table'";
+        private const string SysColumns = "SELECT m.rowid AS object_id, p.name COLLATE tsql_ci AS name, p.cid + 1 AS column_id, "
+            + "CASE WHEN p.[notnull] THEN 0 ELSE 1 END AS is_nullable, CASE WHEN p.type = 'INTEGER' AND p.pk = 1 THEN 1 ELSE 0 END AS is_identity "
+            + "FROM dbo.sqlite_master m, pragma_table_info(m.name, 'dbo') p WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'sqlite%'";
+
         private readonly IList<TSqlParserToken> toks;
         private readonly Dictionary<int, List<Repl>> starts = new Dictionary<int, List<Repl>>();
         private readonly HashSet<Repl> active = new HashSet<Repl>();
         private readonly HashSet<Identifier> plain = new HashSet<Identifier>();
+        private readonly HashSet<OutputClause> returning = new HashSet<OutputClause>();
+        private readonly HashSet<ScalarExpression> wrapped = new HashSet<ScalarExpression>();
 
         public TSqlTranslator(TSqlFragment script)
         {
@@ -53,6 +64,14 @@ namespace SqlServerStandIn
         }
 
         public string Render(TSqlFragment f) => f == null ? "" : RenderRange(f.FirstTokenIndex, f.LastTokenIndex);
+        /// <summary>A condition of IF / WHILE: ScriptDom leaves the EXISTS keyword of IF EXISTS (...) out of its tokens.</summary>
+        public string Condition(BooleanExpression e)
+        {
+            int i = e.FirstTokenIndex - 1;
+            while (i >= 0 && (toks[i].TokenType == TSqlTokenType.WhiteSpace || toks[i].TokenType == TSqlTokenType.MultilineComment || toks[i].TokenType == TSqlTokenType.SingleLineComment)) i--;
+            return (i >= 0 && toks[i].TokenType == TSqlTokenType.Exists ? "EXISTS " : "") + Render(e);
+        }
+
         public string Statement(TSqlStatement s) => Render(s).Trim().TrimEnd(';');
 
         private string RenderRange(int a, int b)
@@ -95,7 +114,28 @@ namespace SqlServerStandIn
 
         public override void Visit(Identifier node)
         {
-            if (!plain.Contains(node)) Add(node, () => Br(node.Value));
+            if (!plain.Contains(node)) Add(node, () => Br(node.Value.TrimEnd(' '))); // [AGE ] is column AGE
+        }
+
+        // A number compared with text: SQL Server converts the text to the number (type precedence), SQLite
+        // only does so for a column of number affinity. Each side that is no column or literal goes through tsql_as.
+        public override void Visit(BooleanComparisonExpression node) => Compared(node.FirstExpression, node.SecondExpression);
+
+        public override void Visit(BooleanTernaryExpression node)
+        {
+            Compared(node.FirstExpression, node.SecondExpression);
+            Compared(node.FirstExpression, node.ThirdExpression);
+        }
+
+        private void Compared(ScalarExpression a, ScalarExpression b)
+        {
+            foreach (ScalarExpression[] p in new ScalarExpression[][] { new[] { a, b }, new[] { b, a } })
+            {
+                ScalarExpression x = p[0], other = p[1];
+                if (x is ColumnReferenceExpression || x is Literal || other is Literal || wrapped.Contains(x)) continue;
+                wrapped.Add(x);
+                Add(x, () => "tsql_as(" + Render(x) + ", " + Render(other) + ")");
+            }
         }
 
         public override void Visit(PrimaryExpression node)
@@ -114,7 +154,14 @@ namespace SqlServerStandIn
             if (name == "ISNULL") Add(node, () => "ifnull(" + Render(node.Parameters[0]) + ", " + IsNullDefault(node.Parameters[0], node.Parameters[1]) + ")");
             else if (name == "SCOPE_IDENTITY") Add(node, () => "last_insert_rowid()");
             else if (name == "COUNT_BIG") Add(node.FunctionName, () => "count");
-            else if (name == "OBJECT_ID" && lit != null) Add(node, () => ObjectId(lit.Value));
+            else if (name == "OBJECT_ID") Add(node, () => "(SELECT object_id FROM (SELECT object_id, name FROM (" + SysObjects + ") UNION ALL " + TempObjects
+                + ") WHERE name = tsql_objname(" + Render(node.Parameters[0]) + "))");
+            else if (name == "COLUMNPROPERTY")
+            {
+                if (!(node.Parameters[2] is StringLiteral) || !((StringLiteral)node.Parameters[2]).Value.Equals("IsIdentity", StringComparison.OrdinalIgnoreCase))
+                    throw NotEmulated("COLUMNPROPERTY other than IsIdentity");
+                Add(node, () => "(SELECT is_identity FROM (" + SysColumns + ") WHERE object_id = " + Render(node.Parameters[0]) + " AND name = " + Render(node.Parameters[1]) + ")");
+            }
             else if (name == "DATEADD" || name == "DATEDIFF" || name == "DATEPART" || name == "DATENAME")
             {
                 string unit = TSqlValues.Unit(Raw(node.Parameters[0]));
@@ -129,13 +176,6 @@ namespace SqlServerStandIn
             string n = f == null ? "" : f.FunctionName.Value.ToUpperInvariant();
             bool number = n == "SUM" || n == "AVG" || n == "ABS" || n == "COUNT" || n == "ROUND";
             return number && second is StringLiteral && ((StringLiteral)second).Value.Trim() == "" ? "0" : Render(second);
-        }
-
-        private static string ObjectId(string name)
-        {
-            name = name.Substring(name.LastIndexOf('.') + 1).Trim('[', ']');
-            return "(SELECT 1 FROM " + (name.StartsWith("#") ? "temp" : "dbo") + ".sqlite_master WHERE name = '"
-                + name.Replace("'", "''") + "' COLLATE NOCASE)";
         }
 
         private string Convert(string fn, DataTypeReference type, ScalarExpression value, ScalarExpression style) =>
@@ -153,10 +193,14 @@ namespace SqlServerStandIn
             {
                 case "@@IDENTITY": Add(node, () => "last_insert_rowid()"); break;
                 case "@@ROWCOUNT": Add(node, () => "@__rowcount"); break;
+                case "@@FETCH_STATUS": Add(node, () => "@__fetch_status"); break;
                 case "@@ERROR": case "@@TRANCOUNT": Add(node, () => "0"); break;
                 default: throw NotEmulated(node.Name);
             }
         }
+
+
+        public override void Visit(BinaryLiteral node) => Add(node, () => "X'" + node.Value.Substring(2) + (node.Value.Length % 2 == 1 ? "0" : "") + "'");
 
         public override void Visit(VariableReference node) => Add(node, () => Var(node.Name));
 
@@ -175,14 +219,152 @@ namespace SqlServerStandIn
         public override void Visit(QuerySpecification node)
         {
             TopRowFilter top = node.TopRowFilter;
-            if (top == null) return;
-            if (top.Percent || top.WithTies) throw NotEmulated("TOP ... PERCENT / WITH TIES");
-            Add(node, () => RenderRange(node.FirstTokenIndex, top.FirstTokenIndex - 1)
-                + RenderRange(top.LastTokenIndex + 1, node.LastTokenIndex) + " LIMIT " + Render(top.Expression));
+            XmlForClause xml = node.ForClause as XmlForClause;
+            if (top != null && (top.Percent || top.WithTies)) throw NotEmulated("TOP ... PERCENT / WITH TIES");
+            if (node.ForClause != null && !IsStringJoin(xml)) throw NotEmulated("FOR XML / JSON / BROWSE other than FOR XML PATH('')");
+            if (xml != null) Add(node, () => "SELECT group_concat([__x], '') FROM (" + Spec(node, XmlList(node) + " AS [__x]") + ")");
+            else if (top != null) Add(node, () => Spec(node, null));
+            List<UnqualifiedJoin> applies = new List<UnqualifiedJoin>();
+            if (node.FromClause != null)
+                foreach (TableReference t in node.FromClause.TableReferences) CollectApplies(t, applies);
+            if (applies.Count > 0) RewriteApplies(node, applies);
+        }
+
+        // ---- CROSS / OUTER APPLY of a subquery that gives at most one row: its columns read as correlated subqueries ----
+
+        private static void CollectApplies(TableReference t, List<UnqualifiedJoin> into)
+        {
+            JoinTableReference j = t as JoinTableReference;
+            if (t is JoinParenthesisTableReference) CollectApplies(((JoinParenthesisTableReference)t).Join, into);
+            if (j == null) return;
+            CollectApplies(j.FirstTableReference, into);
+            CollectApplies(j.SecondTableReference, into);
+            UnqualifiedJoin u = j as UnqualifiedJoin;
+            if (u != null && (u.UnqualifiedJoinType == UnqualifiedJoinType.CrossApply || u.UnqualifiedJoinType == UnqualifiedJoinType.OuterApply))
+            {
+                QueryDerivedTable d = u.SecondTableReference as QueryDerivedTable;
+                if (d == null || d.Alias == null) throw NotEmulated("CROSS / OUTER APPLY of anything but a subquery");
+                into.Add(u);
+            }
+        }
+
+        /// <summary>The column references and stars of one query, not of the subqueries inside it.</summary>
+        private sealed class OwnColumns : TSqlFragmentVisitor
+        {
+            public readonly List<ColumnReferenceExpression> Columns = new List<ColumnReferenceExpression>();
+            public readonly List<SelectStarExpression> Stars = new List<SelectStarExpression>();
+            public override void Visit(ColumnReferenceExpression node) => Columns.Add(node);
+            public override void Visit(SelectStarExpression node) => Stars.Add(node);
+            public override void ExplicitVisit(ScalarSubquery node) { }
+            public override void ExplicitVisit(QueryDerivedTable node) { }
+        }
+
+        /// <summary>The names of a query's columns.</summary>
+        private static List<string> OutputNames(QueryExpression q)
+        {
+            while (q is BinaryQueryExpression || q is QueryParenthesisExpression)
+                q = q is BinaryQueryExpression ? ((BinaryQueryExpression)q).FirstQueryExpression : ((QueryParenthesisExpression)q).QueryExpression;
+            QuerySpecification spec = (QuerySpecification)q;
+            List<string> names = new List<string>();
+            foreach (SelectElement e in spec.SelectElements)
+            {
+                SelectScalarExpression se = e as SelectScalarExpression;
+                QueryDerivedTable only = spec.FromClause != null && spec.FromClause.TableReferences.Count == 1 ? spec.FromClause.TableReferences[0] as QueryDerivedTable : null;
+                if (se != null && se.ColumnName != null) names.Add(se.ColumnName.Value);
+                else if (se != null && se.Expression is ColumnReferenceExpression)
+                    names.Add(((ColumnReferenceExpression)se.Expression).MultiPartIdentifier.Identifiers.Last().Value);
+                else if (e is SelectStarExpression && only != null) names.AddRange(OutputNames(only.QueryExpression));
+                else throw NotEmulated("this column of an APPLY subquery (" + e.GetType().Name + ")");
+            }
+            return names;
+        }
+
+        private void RewriteApplies(QuerySpecification node, List<UnqualifiedJoin> applies)
+        {
+            OwnColumns own = new OwnColumns();
+            foreach (TSqlFragment f in new TSqlFragment[] { node.FromClause, node.WhereClause, node.GroupByClause, node.HavingClause, node.OrderByClause })
+                if (f != null) f.Accept(own);
+            foreach (SelectElement e in node.SelectElements) e.Accept(own);
+            List<Func<string>> exists = new List<Func<string>>();
+            HashSet<ScalarExpression> unnamed = new HashSet<ScalarExpression>(node.SelectElements.OfType<SelectScalarExpression>()
+                .Where(e => e.ColumnName == null).Select(e => e.Expression));
+            foreach (UnqualifiedJoin u in applies)
+            {
+                QueryDerivedTable d = (QueryDerivedTable)u.SecondTableReference;
+                string alias = d.Alias.Value;
+                List<string> cols = OutputNames(d.QueryExpression);
+                Func<string, string> column = c => "(SELECT " + Br(c) + " FROM (" + Render(d.QueryExpression) + ") LIMIT 1)";
+                Add(u, () => Render(u.FirstTableReference));
+                if (u.UnqualifiedJoinType == UnqualifiedJoinType.CrossApply) exists.Add(() => " AND EXISTS (" + Render(d.QueryExpression) + ")");
+                foreach (ColumnReferenceExpression c in own.Columns)
+                {
+                    IList<Identifier> ids = c.MultiPartIdentifier == null ? null : c.MultiPartIdentifier.Identifiers;
+                    if (ids == null || ids.Count > 2 || (ids.Count == 2 && !ids[0].Value.Equals(alias, StringComparison.OrdinalIgnoreCase))) continue;
+                    string name = cols.FirstOrDefault(x => x.Equals(ids.Last().Value, StringComparison.OrdinalIgnoreCase));
+                    if (name != null) Add(c, () => column(name) + (unnamed.Contains(c) ? " AS " + Br(ids.Last().Value) : ""));
+                }
+                foreach (SelectStarExpression star in own.Stars)
+                {
+                    IList<Identifier> q = star.Qualifier == null ? null : star.Qualifier.Identifiers;
+                    Func<string> list = () => string.Join(", ", cols.Select(x => column(x) + " AS " + Br(x)));
+                    if (q == null) Add(star, () => "*, " + list());
+                    else if (q.Count == 1 && q[0].Value.Equals(alias, StringComparison.OrdinalIgnoreCase)) Add(star, list);
+                }
+            }
+            if (exists.Count == 0) return;
+            // CROSS APPLY keeps only the rows for which its subquery gives a row.
+            WhereClause w = node.WhereClause;
+            if (w != null)
+                Add(w, () => RenderRange(w.FirstTokenIndex, w.SearchCondition.FirstTokenIndex - 1) + "(" + Render(w.SearchCondition) + ")" + string.Concat(exists.Select(x => x())));
+            else
+                Add(node.FromClause, () => RenderRange(node.FromClause.FirstTokenIndex, node.FromClause.LastTokenIndex) + " WHERE 1" + string.Concat(exists.Select(x => x())));
+        }
+
+        /// <summary>FOR XML PATH(''): the rows' values joined into one text, which the DAL uses to join strings.</summary>
+        private static bool IsStringJoin(XmlForClause xml) => xml != null && xml.Options.All(o => o.OptionKind == XmlForClauseOptions.Path
+            && (o.Value == null || o.Value.Value == "") || o.OptionKind == XmlForClauseOptions.Type);
+
+        /// <summary>A row of FOR XML PATH(''): a value with no column name as its text, a named one in its element.</summary>
+        private string XmlList(QuerySpecification q) => string.Join(" || ", q.SelectElements.Select(e =>
+        {
+            SelectScalarExpression se = e as SelectScalarExpression;
+            if (se == null) throw NotEmulated("FOR XML PATH('') of " + Raw(e));
+            ColumnReferenceExpression c = se.Expression as ColumnReferenceExpression;
+            string name = se.ColumnName != null ? se.ColumnName.Value : c != null ? c.MultiPartIdentifier.Identifiers.Last().Value : null;
+            string v = "ifnull(tsql_xml(" + Render(se.Expression) + "), '')";
+            return name == null ? v : "'<" + name + ">' || " + v + " || '</" + name + ">'";
+        }));
+
+        /// <summary>A query's text with its select list replaced by list (null: as it is), TOP written as LIMIT, FOR ... left out.</summary>
+        private string Spec(QuerySpecification q, string list)
+        {
+            TopRowFilter top = q.TopRowFilter;
+            int first = q.SelectElements[0].FirstTokenIndex, last = q.SelectElements.Last().LastTokenIndex, end = q.LastTokenIndex;
+            if (q.ForClause != null)
+                for (end = q.ForClause.FirstTokenIndex - 1; toks[end + 1].TokenType != TSqlTokenType.For; end--) { }
+            string head = top == null ? RenderRange(q.FirstTokenIndex, first - 1)
+                : RenderRange(q.FirstTokenIndex, top.FirstTokenIndex - 1) + RenderRange(top.LastTokenIndex + 1, first - 1);
+            return head + (list ?? RenderRange(first, last)) + RenderRange(last + 1, end) + (top != null ? " LIMIT " + Render(top.Expression) : "");
         }
 
         public override void Visit(InsertSpecification node)
         {
+            OutputClause o = node.OutputClause;
+            if (o != null)
+            {
+                // OUTPUT INSERTED.x is written after the statement as RETURNING x (see Insert).
+                returning.Add(o);
+                int first = o.FirstTokenIndex;
+                while (first > 0 && toks[first].TokenType != TSqlTokenType.Identifier || !toks[first].Text.Equals("OUTPUT", StringComparison.OrdinalIgnoreCase)) first--;
+                Add(first, o.LastTokenIndex, () => "");
+                foreach (SelectElement e in o.SelectColumns)
+                {
+                    SelectStarExpression star = e as SelectStarExpression;
+                    ColumnReferenceExpression c = e is SelectScalarExpression ? ((SelectScalarExpression)e).Expression as ColumnReferenceExpression : null;
+                    if (star != null) Add(star, () => "*");
+                    else if (c != null && c.MultiPartIdentifier.Identifiers.Count == 2) Add(c, () => Br(c.MultiPartIdentifier.Identifiers[1].Value));
+                }
+            }
             foreach (ColumnReferenceExpression c in node.Columns)
                 Add(c, () => Br(c.MultiPartIdentifier.Identifiers.Last().Value));
         }
@@ -212,8 +394,6 @@ namespace SqlServerStandIn
         {
             string schema = node.SchemaIdentifier == null ? null : node.SchemaIdentifier.Value;
             string name = node.BaseIdentifier.Value;
-            if (schema != null && schema.Equals("sys", StringComparison.OrdinalIgnoreCase))
-                throw NotEmulated("the sys catalog (" + Raw(node) + ")");
             Add(node, () => schema == null || name.StartsWith("#") ? Br(name) : Br(schema) + "." + Br(name));
         }
 
@@ -226,6 +406,13 @@ namespace SqlServerStandIn
                 string view = node.SchemaObject.BaseIdentifier.Value.ToUpperInvariant();
                 string sql = view == "TABLES" ? InfoTables : view == "COLUMNS" ? InfoColumns : null;
                 if (sql == null) throw NotEmulated("INFORMATION_SCHEMA." + view);
+                Add(node, () => "(" + sql + ") AS " + Br(alias ?? view));
+            }
+            else if (schema != null && schema.Equals("sys", StringComparison.OrdinalIgnoreCase))
+            {
+                string view = node.SchemaObject.BaseIdentifier.Value.ToUpperInvariant();
+                string sql = view == "OBJECTS" ? SysObjects : view == "TABLES" ? SysObjects + " AND type = 'table'" : view == "COLUMNS" ? SysColumns : null;
+                if (sql == null) throw NotEmulated("the sys catalog (" + Raw(node.SchemaObject) + ")");
                 Add(node, () => "(" + sql + ") AS " + Br(alias ?? view));
             }
             else if (node.TableHints.Count > 0)
@@ -242,25 +429,23 @@ namespace SqlServerStandIn
         public override void Visit(PivotedTableReference node) { throw NotEmulated("PIVOT"); }
         public override void Visit(UnpivotedTableReference node) { throw NotEmulated("UNPIVOT"); }
         public override void Visit(SchemaObjectFunctionTableReference node) { throw NotEmulated("table-valued function " + Raw(node.SchemaObject)); }
-        public override void Visit(XmlForClause node) { throw NotEmulated("FOR XML"); }
         public override void Visit(JsonForClause node) { throw NotEmulated("FOR JSON"); }
-        public override void Visit(OutputClause node) { throw NotEmulated("OUTPUT clause"); }
+        public override void Visit(OutputClause node)
+        {
+            if (!returning.Contains(node)) throw NotEmulated("OUTPUT clause of UPDATE / DELETE");
+        }
         public override void Visit(OutputIntoClause node) { throw NotEmulated("OUTPUT INTO clause"); }
         public override void Visit(OffsetClause node) { throw NotEmulated("OFFSET ... FETCH"); }
-        public override void Visit(WhileStatement node) { throw NotEmulated("WHILE loop"); }
-        public override void Visit(DeclareCursorStatement node) { throw NotEmulated("cursor (DECLARE CURSOR)"); }
-        public override void Visit(CursorStatement node) { throw NotEmulated("cursor"); }
-        public override void Visit(ExecuteSpecification node) { throw NotEmulated("EXEC"); }
+        public override void Visit(ExecutableProcedureReference node)
+        {
+            ProcedureReference p = node.ProcedureReference.ProcedureReference;
+            if (p == null || !p.Name.BaseIdentifier.Value.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
+                throw NotEmulated("EXEC of stored procedure " + Raw(node.ProcedureReference));
+        }
         public override void Visit(MergeStatement node) { throw NotEmulated("MERGE"); }
         public override void Visit(ProcedureStatementBodyBase node) { throw NotEmulated("CREATE PROCEDURE / FUNCTION / TRIGGER"); }
         public override void Visit(GoToStatement node) { throw NotEmulated("GOTO"); }
         public override void Visit(WaitForStatement node) { throw NotEmulated("WAITFOR"); }
-
-        public override void Visit(UnqualifiedJoin node)
-        {
-            if (node.UnqualifiedJoinType == UnqualifiedJoinType.CrossApply) throw NotEmulated("CROSS APPLY");
-            if (node.UnqualifiedJoinType == UnqualifiedJoinType.OuterApply) throw NotEmulated("OUTER APPLY");
-        }
 
         public override void Visit(UpdateDeleteSpecificationBase node)
         {
@@ -342,9 +527,11 @@ namespace SqlServerStandIn
 
         public string Insert(InsertStatement s, string columns)
         {
-            if (columns == null) return Statement(s);
+            OutputClause o = s.InsertSpecification.OutputClause;
+            string ret = o == null ? "" : " RETURNING " + string.Join(", ", o.SelectColumns.Select(e => Render(e)));
+            if (columns == null) return Statement(s) + ret;
             int t = s.InsertSpecification.Target.LastTokenIndex;
-            return (RenderRange(s.FirstTokenIndex, t) + " (" + columns + ")" + RenderRange(t + 1, s.LastTokenIndex)).Trim().TrimEnd(';');
+            return (RenderRange(s.FirstTokenIndex, t) + " (" + columns + ")" + RenderRange(t + 1, s.LastTokenIndex)).Trim().TrimEnd(';') + ret;
         }
 
         public static string BaseName(TableReference t)
