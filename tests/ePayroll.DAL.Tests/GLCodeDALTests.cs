@@ -33,8 +33,15 @@ namespace ePayroll.DAL.Tests
             Assert.True(dal.Save_GL_CODE(user, NewGL("1000", "Salary", "BS"), dbconn));
             Assert.True(dal.Save_GL_CODE(user, NewGL("2000", "Bonus", ""), dbconn));
 
+            Assert.Equal("Duplicate.  Check it again.", dal.Check_GL_CODE(NewGL("1000", null, null), dbconn));
+            Assert.Equal(string.Empty, dal.Check_GL_CODE(NewGL("3000", null, null), dbconn));
+            StandInDatabase.Execute(dbconn, "INSERT INTO GLHEADER_NEW (DR_ACCOUNT, CR_ACCOUNT) VALUES ('9999', '2000')");
             ReportUtility used = new ReportUtility();
             used.Condition = "2000";
+            Assert.Equal("GLCODE = 2000 is already used.", dal.Check_GL_CODE_Relation(used, dbconn));
+            ReportUtility unused = new ReportUtility();
+            unused.Condition = "1000";
+            Assert.Equal(string.Empty, dal.Check_GL_CODE_Relation(unused, dbconn));
 
             GL changed = NewGL("2500", "Bonus 2", "");
             changed.SEQ = "5";
