@@ -74,7 +74,7 @@ namespace ePayroll.DAL.Tests
             DataTable bank = dal.PaySlip_Get_Bank(dbconn, param);
             Assert.Equal("", dbconn.ErrMsg);
             Assert.Equal("111", bank.Rows[0]["BANK_AC_NO"]);
-            Assert.Equal(2800m, bank.Rows[0]["TRAN_AMT"]);
+            Assert.Equal(2800m, System.Convert.ToDecimal(bank.Rows[0]["TRAN_AMT"]));
             Assert.Equal("Maybank", bank.Rows[0]["BankName"]);
             Assert.Equal("Hi", dal.PaySlip_Get_Message(dbconn, param).Rows[0]["MESSAGE1"]);
         }
