@@ -28,7 +28,9 @@ namespace ePayroll.DAL.Tests
         public void InsertUpdateAndReadMidMonthRowsWithTheirCodeDescriptions()
         {
             DbConnect dbconn = StandInDatabase.Open();
-            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('BEN', 'B1', 'Bonus ')");
+            // base.sql's guess CODE.DEPARTMENT_CODE hides MIDMTH_PAYROLL's from the subquery (asked to be dropped; a no-op once it is)
+            dbconn.ExecuteNonQuery("ALTER TABLE CODE DROP COLUMN DEPARTMENT_CODE", dbconn.dbTrans);
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('DEP', 'D1', 'Sales'), ('BEN', 'B1', 'Bonus ')");
             MidMonthPayrollDAL dal = new MidMonthPayrollDAL();
             dal.Insert(NewRow("D1", "0"), dbconn);
             dal.Insert(NewRow("D2", "1"), dbconn);
@@ -42,7 +44,9 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(2, all.Rows.Count);
             Assert.Equal("[D1]", all.Rows[0]["CODE"]);
             Assert.Equal("[B1]", all.Rows[0]["BENEFIT"]);
+            Assert.Equal("Sales", all.Rows[0]["DESC_CODE"]);
             Assert.Equal("Bonus", all.Rows[0]["DESC_BEN"]);
+            Assert.Equal(DBNull.Value, all.Rows[1]["DESC_CODE"]);
             Assert.Equal(75m, all.Rows[0]["MID_MONTH_AMT"]);
             Assert.Equal(2, dal.GetAllByChecked(dbconn).Rows.Count);
             Assert.Equal(1, dal.CheckData(first, dbconn));
