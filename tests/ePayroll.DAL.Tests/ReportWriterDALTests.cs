@@ -12,18 +12,18 @@ namespace ePayroll.DAL.Tests
         public void SelectResultListsTheColumnsPerEmployeeAndTheGrandTotal()
         {
             DbConnect dbconn = StandInDatabase.Open();
-            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, AMT) VALUES ('E1', 100)");
-            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, AMT) VALUES ('E2', 20)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, MID_MTH_AMT) VALUES ('E1', 100)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, MID_MTH_AMT) VALUES ('E2', 20)");
             DataTable dtReportDTL = new DataTable();
             foreach (string c in new string[] { "ColumnName", "TableName", "FieldType", "CodeFlag", "PeriodFrom", "PeriodTo" })
                 dtReportDTL.Columns.Add(c);
             dtReportDTL.Rows.Add("EMP_NO", "EMPLOYEE", "NVARCHAR", "0", "", "");
-            dtReportDTL.Rows.Add("AMT", "EMPLOYEE", "DECIMAL", "0", "", "");
+            dtReportDTL.Rows.Add("MID_MTH_AMT", "EMPLOYEE", "DECIMAL", "0", "", "");
             DataTable dtReportCode_M = new DataTable();
             foreach (string c in new string[] { "Code", "CodeType", "IS_SUM", "FIELDTYPE", "PAYCODE" })
                 dtReportCode_M.Columns.Add(c);
             dtReportCode_M.Rows.Add("EMP_NO", "EMP", "0", "", "");
-            dtReportCode_M.Rows.Add("AMT", "EMP", "0", "", "");
+            dtReportCode_M.Rows.Add("MID_MTH_AMT", "EMP", "0", "", "");
             DataTable dtTableName = new DataTable();
             dtTableName.Columns.Add("TableName");
             dtTableName.Rows.Add("EMPLOYEE");
@@ -40,11 +40,11 @@ namespace ePayroll.DAL.Tests
 
             Assert.Equal(2, dt.Rows.Count);
             Assert.Equal("E1", dt.Rows[0]["EMP_NO"]);
-            Assert.Equal(100m, System.Convert.ToDecimal(dt.Rows[0]["AMT"]));
+            Assert.Equal(100m, System.Convert.ToDecimal(dt.Rows[0]["MID_MTH_AMT"]));
             Assert.Equal("E2", dt.Rows[1]["EMP_NO"]);
-            Assert.Equal(20m, System.Convert.ToDecimal(dt.Rows[1]["AMT"]));
-            Assert.Equal(120m, System.Convert.ToDecimal(dal.dtGTotal.Rows[0]["AMT"]));
-            Assert.Equal(120m, System.Convert.ToDecimal(dal.dtEMPTRAXSUM.Rows[0]["AMT"]));
+            Assert.Equal(20m, System.Convert.ToDecimal(dt.Rows[1]["MID_MTH_AMT"]));
+            Assert.Equal(120m, System.Convert.ToDecimal(dal.dtGTotal.Rows[0]["MID_MTH_AMT"]));
+            Assert.Equal(120m, System.Convert.ToDecimal(dal.dtEMPTRAXSUM.Rows[0]["MID_MTH_AMT"]));
         }
     }
 }
