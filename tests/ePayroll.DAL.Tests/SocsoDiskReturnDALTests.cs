@@ -14,7 +14,7 @@ namespace ePayroll.DAL.Tests
             DbConnect dbconn = StandInDatabase.Open();
             StandInDatabase.Execute(dbconn, "INSERT INTO Companies (CompanyCode, RegistrationNumber) VALUES ('LRX', '123-456 A')");
             StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, SOCSO_AC_NO, COMPANY_CODE, HIRED_DATE) VALUES ('E1', 'ali', '800101-14-5555', 'S 1', 'LRX', '2024-03-05')");
-            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PAYITEM_MY (EMP_NO, IS_CHG_SOCSO, ER_SOCSO_AC_NO) VALUES ('E1', '2', 'ER9 ')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PAYITEM_MY (EMP_NO, IS_CHG_SOCSO, ER_SOCSO_AC_NO) VALUES ('E1', '1', 'ER9 ')");
             StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (PERIOD, EMPCODE, PAYCODE, AMT_EE, AMT_ER, CPFREFERENCE) VALUES ('202403', 'E1', 'SOCSO', -10.25, 35.45, 'REF 1')");
             Dictionary<string, object> param = new Dictionary<string, object>();
             param.Add(dbconn.ParamSyntax + "Period", "202403");
@@ -36,7 +36,7 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(45.70m, System.Convert.ToDecimal(row["TotalSocso"]));
             Assert.Equal("ER9", row["ER_SOCSO_AC_NO"]);
             Assert.Equal("123456A", row["RegistrationNumber"]);
-            Assert.Equal("M", row["SocsoStatus"]);
+            Assert.Equal("B", row["SocsoStatus"]);
         }
     }
 }
