@@ -845,7 +845,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public void UpdateReportWriterPreviewFilter(ReportMain obj, DbConnect dbconn)
         {
-            string strScript = "Update ReportMain SET FirstGroupBy=@FirstGroupBy,SecondGroupBy=@SecondGroupBy,ThirdGroupBy=@ThirdGroupBy,FirstSortBy=@FirstSortBy,SecondSortBy=@SecondSortBy,ThirdSortBy=@ThirdSortBy,rdo=@rdo Where ReportId=@ReportId";
+            string strScript = "Update ReportMain SET FirstGroupBy=@FirstGroupBy,SecondGroupBy=@SecondGroupBy,ThirdGroupBy=@ThirdGroupBy,ForthGroupBy=@ForthGroupBy,FirstSortBy=@FirstSortBy,SecondSortBy=@SecondSortBy,ThirdSortBy=@ThirdSortBy,rdo=@rdo Where ReportId=@ReportId";
             strScript = strScript.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>();
             param.Add(dbconn.GetParamSyntax() + "FirstGroupBy", obj.FirstGroupBy);

@@ -40,5 +40,30 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("1", row["FCYCLE"]);
             Assert.Single(dal.GetReportMain(report, dbconn).Rows);
         }
+            [Fact]
+        public void UpdateReportWriterPreviewFilterSavesAllFourGroupBys()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO ReportMain (REPORTID, REPORTNAME) VALUES (7, 'PAYLIST')");
+            ReportMain report = new ReportMain();
+            report.ReportID = "7";
+            report.FirstGroupBy = "EMPLOYEE.COMPANY_CODE";
+            report.SecondGroupBy = "EMPLOYEE.DEPARTMENT_CODE";
+            report.ThirdGroupBy = "EMPLOYEE.SECTION_CODE";
+            report.ForthGroupBy = "EMPLOYEE.GRADE";
+            report.FirstSortBy = "EMPLOYEE.EMP_NO";
+            report.Rdo = "1";
+            ReportMainDAL dal = new ReportMainDAL();
+
+            dal.UpdateReportWriterPreviewFilter(report, dbconn);
+
+            DataRow row = dal.GetReportWriterFilter(report, dbconn).Rows[0];
+            Assert.Equal("EMPLOYEE.COMPANY_CODE", row["FirstGroupBy"]);
+            Assert.Equal("EMPLOYEE.DEPARTMENT_CODE", row["SecondGroupBy"]);
+            Assert.Equal("EMPLOYEE.SECTION_CODE", row["ThirdGroupBy"]);
+            Assert.Equal("EMPLOYEE.GRADE", row["ForthGroupBy"]);
+            Assert.Equal("EMPLOYEE.EMP_NO", row["FirstSortBy"]);
+            Assert.Equal("1", row["rdo"]);
+        }
     }
 }
