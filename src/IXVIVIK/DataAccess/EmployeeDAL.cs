@@ -319,7 +319,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         
                         {dbconn.ParamSyntax + "SPOKEN_1"                ,employee.EItem.Spoken1},
                         {dbconn.ParamSyntax + "SPOKEN_2"                ,employee.EItem.Spoken2},
-                        {dbconn.ParamSyntax + "SPOKEN_3"                ,employee.EItem.Spoken2},
+                        {dbconn.ParamSyntax + "SPOKEN_3"                ,employee.EItem.Spoken3},
                         {dbconn.ParamSyntax + "WRITTEN_1"               ,employee.EItem.Written1},
                         {dbconn.ParamSyntax + "WRITTEN_2"               ,employee.EItem.Written2},
                         {dbconn.ParamSyntax + "WRITTEN_3"               ,employee.EItem.Written3},
@@ -359,7 +359,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         {dbconn.ParamSyntax + "IC_CHECK_NO"             ,employee.IcCheckNo},
                         {dbconn.ParamSyntax + "LASTUPDATEDATE"          ,employee.LastupdateDate},
                         {dbconn.ParamSyntax + "WIN_ID"                  ,employee.EItem.Win_Id},
-                        {dbconn.ParamSyntax + "MAIDEN_NAME"             ,employee.EItem.MiddleName},
+                        {dbconn.ParamSyntax + "MAIDEN_NAME"             ,employee.EItem.MAIDEN_NAME},
                         {dbconn.ParamSyntax + "TAX_STATUS"              , employee.EItem.MaritalStatus}
                     };
             if (employee.EItem.EmpPhoto != null)
