@@ -1,0 +1,34 @@
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.DAL;
+using Xunit;
+
+namespace ePayroll.DAL.Tests
+{
+    public class EmployeeDAL_LorrerexClassTests
+    {
+        [Fact]
+        public void LoadTerminatedEmployeebyQueryandPeriodGivesTheLastPaidInThePeriodWithGrossAndTax()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO PGRP_TRX (PAY_GROUP, PERIOD, START_DATE, END_DATE) VALUES ('G1', '202403', '2024-03-01', '2024-03-31')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, INCOME_TAX_AC_NO, PAY_GROUP, LAST_PAYMENT_DATE) VALUES ('E1', 'Ali', 'T1', 'G1', '2024-03-20')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, INCOME_TAX_AC_NO, PAY_GROUP, LAST_PAYMENT_DATE) VALUES ('E2', 'Bala', 'T2', 'G1', NULL)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE) VALUES ('E1', '202403', 'GROSS_WAGE', 4000)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE) VALUES ('E1', '202403', 'INCO', 150)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE) VALUES ('E2', '202403', 'GROSS_WAGE', 5000)");
+            Period period = new Period();
+            period.Value = "202403";
+
+            DataTable dt = new EmployeeDAL().LoadTerminatedEmployeebyQueryandPeriod(new Query(), period, dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal(1L, System.Convert.ToInt64(dt.Rows[0]["rownum"]));
+            Assert.Equal("T1", dt.Rows[0]["INCOME_TAX_AC_NO"]);
+            Assert.Equal("Ali", dt.Rows[0]["emp_name"]);
+            Assert.Equal(4000m, System.Convert.ToDecimal(dt.Rows[0]["gross_wage"]));
+            Assert.Equal(150m, System.Convert.ToDecimal(dt.Rows[0]["inco"]));
+        }
+    }
+}
