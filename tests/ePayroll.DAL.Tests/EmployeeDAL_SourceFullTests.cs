@@ -1,0 +1,44 @@
+using System;
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.DAL;
+using Xunit;
+
+namespace ePayroll.DAL.Tests
+{
+    public class EmployeeDAL_SourceFullTests
+    {
+        [Fact]
+        public void UpdateEmployeeFromStatutoryRequirementSetsThePassAndFundFieldsWithUnsetDatesAsNull()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, NTL_DATE) VALUES ('E1', '2020-01-01')");
+            Employee employee = new Employee();
+            employee.No = "E1";
+            employee.Nric = "S123";
+            employee.Fund_levy = "A1";
+            employee.Old_fund = "B2";
+            employee.Emp_pass_ac_no = "WP9";
+            employee.Workpermit_duration = 24;
+            employee.Emp_pass_issue_date = new DateTime(2024, 1, 15);
+            employee.Employer_cpf_ref = "200012345A";
+            employee.Dependent_child = "1";
+
+            new EmployeeDAL().UpdateEmployeeFromStatutoryRequirement(employee, dbconn);
+
+            DataTable dt = new DataTable();
+            dbconn.FillTable("SELECT * FROM EMPLOYEE", null, dt);
+            DataRow row = dt.Rows[0];
+            Assert.Equal("S123", row["NEW_IC"]);
+            Assert.Equal("A1", row["FUND_LEVY"]);
+            Assert.Equal("B2", row["FWL1TOFWL2"]);
+            Assert.Equal("WP9", row["EMP_PASS_AC_NO"]);
+            Assert.Equal("24", row["WORKPERMIT_DURATION"].ToString());
+            Assert.Equal(new DateTime(2024, 1, 15), row["EMP_PASS_ISSUE_DATE"]);
+            Assert.Equal(DBNull.Value, row["NTL_DATE"]);
+            Assert.Equal("200012345A", row["EMPLOYER_CPF_REF"]);
+            Assert.Equal("1", row["DEPENDENT_CHILD"]);
+        }
+    }
+}
