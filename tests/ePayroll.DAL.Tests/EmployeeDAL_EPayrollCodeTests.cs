@@ -1,0 +1,33 @@
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.DAL;
+using Xunit;
+
+namespace ePayroll.DAL.Tests
+{
+    public class EmployeeDAL_EPayrollCodeTests
+    {
+        [Fact]
+        public void GetEmployeeStatusByPeriodCountsTheActiveNewLastPaidAndResignedOfTheListedEmployees()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, HIRED_DATE, TERMINATION_DATE, LAST_PAYMENT_DATE) VALUES ('E1', '2020-01-01', NULL, NULL)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, HIRED_DATE, TERMINATION_DATE, LAST_PAYMENT_DATE) VALUES ('E2', '2024-03-10', NULL, NULL)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, HIRED_DATE, TERMINATION_DATE, LAST_PAYMENT_DATE) VALUES ('E3', '2020-01-01', '2024-02-20', '2024-03-05')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, HIRED_DATE, TERMINATION_DATE, LAST_PAYMENT_DATE) VALUES ('E4', '2020-01-01', '2024-03-15', '2024-03-15')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, HIRED_DATE, TERMINATION_DATE, LAST_PAYMENT_DATE) VALUES ('E5', '2020-01-01', NULL, NULL)");
+            Casual casual = new Casual();
+            casual.EMPCODE = "'E1','E2','E3','E4'";
+            casual.BEGINDDATE = "2024-03-01";
+            casual.ENDDATE = "2024-03-31";
+
+            DataRow row = new EmployeeDAL().GetEmployeeStatusByPeriod(casual, dbconn).Rows[0];
+
+            Assert.Equal(1, System.Convert.ToInt32(row["ACTIVE"]));
+            Assert.Equal(1, System.Convert.ToInt32(row["NEWHIRED"]));
+            Assert.Equal(1, System.Convert.ToInt32(row["LASTPAY"]));
+            Assert.Equal(1, System.Convert.ToInt32(row["RESIGN"]));
+        }
+    }
+}
