@@ -10,7 +10,7 @@ namespace ePayroll.DAL.Tests
 {
     public class EmpLvtxDALTests
     {
-        [Fact(Skip = "base.sql puts LEAVE_CODE in EMPLOYEE (a LEAV_TRX column): ambiguous here until the lead drops EMPLOYEE.LEAVE_CODE")]
+        [Fact]
         public void LoadData_EmployeeLeaveResignationCostsTheAnnualLeaveBalance()
         {
             DbConnect dbconn = StandInDatabase.Open();
