@@ -495,12 +495,22 @@ namespace SqlServerStandIn
                 return;
             }
             QuerySpecification first = TSqlTranslator.FirstQuery(sel);
+            Func<string, string> typeOf = q =>
+            {
+                string[] n, d = DeclaredTypes(q, out n);
+                return d != null && d.Length > 0 ? d[0] : null;
+            };
             for (int i = 0; hintTypes != null && first.FromClause != null && i < hintTypes.Length; i++)
             {
-                ColumnReferenceExpression c = TSqlTranslator.TypedColumn(((SelectScalarExpression)first.SelectElements[i]).Expression);
+                ScalarExpression e = ((SelectScalarExpression)first.SelectElements[i]).Expression;
+                ColumnReferenceExpression c = TSqlTranslator.TypedColumn(e);
                 string[] t = hintTypes[i] != null || c == null ? null : DeclaredTypes("SELECT " + tr.Render(c) + " " + tr.Render(first.FromClause), out names);
                 if (t != null) hintTypes[i] = t[0];
+                c = c ?? e as ColumnReferenceExpression;
+                if (hintTypes[i] == null && c != null) hintTypes[i] = tr.UnionColumnType(first.FromClause, c, typeOf);
             }
+            for (int i = 0; hintTypes != null && sel.QueryExpression is BinaryQueryExpression && i < hintTypes.Length; i++)
+                hintTypes[i] = TSqlTranslator.Wider(hintTypes[i], tr.BranchType(sel.QueryExpression, i, typeOf));
             string[] declared = DeclaredTypes(sql, out names);
             string cell;
             string[] cellNames;

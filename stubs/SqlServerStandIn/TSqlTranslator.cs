@@ -243,7 +243,7 @@ namespace SqlServerStandIn
 
         // ---- a column named alone in a JOIN's ON is one of the tables joined so far (SQLite also looks at later ones) ----
 
-        private void QualifyOnColumns(TableReference t, List<TableReference> scope)
+        private void QualifyOnColumns(TableReference t, List<TableReference> scope, bool qualify = true)
         {
             if (t is JoinParenthesisTableReference) t = ((JoinParenthesisTableReference)t).Join;
             JoinTableReference j = t as JoinTableReference;
@@ -252,10 +252,10 @@ namespace SqlServerStandIn
                 scope.Add(t);
                 return;
             }
-            QualifyOnColumns(j.FirstTableReference, scope);
-            QualifyOnColumns(j.SecondTableReference, scope);
+            QualifyOnColumns(j.FirstTableReference, scope, qualify);
+            QualifyOnColumns(j.SecondTableReference, scope, qualify);
             QualifiedJoin q = j as QualifiedJoin;
-            if (q == null) return;
+            if (q == null || !qualify) return;
             TableReference[] visible = scope.ToArray();
             OwnColumns own = new OwnColumns();
             q.SearchCondition.Accept(own);
@@ -756,6 +756,48 @@ namespace SqlServerStandIn
                 types[i] = HintType(e.Expression);
                 if (e.ColumnName == null && !(e.Expression is ColumnReferenceExpression)) names[i] = "";
             }
+        }
+
+        private static readonly string[] NumberTypes = { "BIT", "TINYINT", "SMALLINT", "INT", "BIGINT", "SMALLMONEY", "MONEY", "DECIMAL", "NUMERIC", "REAL", "FLOAT" };
+
+        /// <summary>The type of a UNION's column: SQL Server's precedence over its branches' types (numbers only).</summary>
+        public static string Wider(string a, string b)
+        {
+            int x = a == null ? -1 : Array.IndexOf(NumberTypes, a.Split('(')[0].Trim().ToUpperInvariant());
+            int y = b == null ? -1 : Array.IndexOf(NumberTypes, b.Split('(')[0].Trim().ToUpperInvariant());
+            return x < 0 && y < 0 ? a ?? b : x >= y ? a : b;
+        }
+
+        /// <summary>The type of column k of a query: of each branch of a UNION, the widest.</summary>
+        public string BranchType(QueryExpression q, int k, Func<string, string> typeOf)
+        {
+            if (q is QueryParenthesisExpression) return BranchType(((QueryParenthesisExpression)q).QueryExpression, k, typeOf);
+            BinaryQueryExpression b = q as BinaryQueryExpression;
+            if (b != null) return Wider(BranchType(b.FirstQueryExpression, k, typeOf), BranchType(b.SecondQueryExpression, k, typeOf));
+            QuerySpecification spec = q as QuerySpecification;
+            SelectScalarExpression se = spec != null && k < spec.SelectElements.Count ? spec.SelectElements[k] as SelectScalarExpression : null;
+            if (se == null) return null;
+            ScalarExpression e = se.Expression;
+            string t = HintType(e) ?? (e is IntegerLiteral ? "INT" : e is NumericLiteral ? "DECIMAL" : e is RealLiteral ? "FLOAT" : null);
+            ColumnReferenceExpression c = TypedColumn(e) ?? e as ColumnReferenceExpression;
+            return t ?? (c != null && spec.FromClause != null ? typeOf("SELECT " + Render(c) + " " + Render(spec.FromClause)) : null);
+        }
+
+        /// <summary>The type of a column that comes from a UNION in FROM (SQLite gives such a column no type).</summary>
+        public string UnionColumnType(FromClause from, ColumnReferenceExpression c, Func<string, string> typeOf)
+        {
+            IList<Identifier> ids = c.MultiPartIdentifier.Identifiers;
+            List<TableReference> tables = new List<TableReference>();
+            foreach (TableReference t in from.TableReferences) QualifyOnColumns(t, tables, false);
+            foreach (QueryDerivedTable d in tables.OfType<QueryDerivedTable>())
+            {
+                if (!(d.QueryExpression is BinaryQueryExpression) || ids.Count > 2 || ids.Count == 2 && !ids[0].Value.Equals(d.Alias.Value, StringComparison.OrdinalIgnoreCase)) continue;
+                int k;
+                try { k = OutputNames(d.QueryExpression).FindIndex(n => n.Equals(ids.Last().Value, StringComparison.OrdinalIgnoreCase)); }
+                catch (NotSupportedException) { continue; }
+                if (k >= 0) return BranchType(d.QueryExpression, k, typeOf);
+            }
+            return null;
         }
 
         private static string HintType(ScalarExpression e)
