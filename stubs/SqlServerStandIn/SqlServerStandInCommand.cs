@@ -182,7 +182,7 @@ namespace SqlServerStandIn
                 {
                     names[i] = raw.sqlite3_column_name(stmt, i).utf8_to_string();
                     string t = raw.sqlite3_column_decltype(stmt, i).utf8_to_string();
-                    types[i] = t == null ? null : t.Replace(" TEXT", "");
+                    types[i] = t == null ? null : t.Replace(" TEXT", "").Replace(" REAL", "");
                 }
                 return rc == raw.SQLITE_OK ? types : null;
             }
@@ -265,7 +265,7 @@ namespace SqlServerStandIn
                     Dml(Ctes(u.WithCtesAndXmlNamespaces, tr) + tr.Update(u.UpdateSpecification));
                     break;
                 case DeleteStatement d:
-                    Dml(Ctes(d.WithCtesAndXmlNamespaces, tr) + tr.Delete(d.DeleteSpecification));
+                    Dml(tr.DeleteThroughCte(d.DeleteSpecification, d.WithCtesAndXmlNamespaces) ?? Ctes(d.WithCtesAndXmlNamespaces, tr) + tr.Delete(d.DeleteSpecification));
                     break;
                 case IfStatement i:
                     if (Test(i.Predicate)) return Exec(i.ThenStatement);

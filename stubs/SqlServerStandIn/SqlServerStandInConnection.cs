@@ -172,6 +172,8 @@ namespace SqlServerStandIn
             {
                 double d;
                 if (!(a[0] is string) || !(a[1] is long || a[1] is double)) return a[0];
+                if (((string)a[0]).Equals("true", StringComparison.OrdinalIgnoreCase)) return 1L; // bit = 'True'
+                if (((string)a[0]).Equals("false", StringComparison.OrdinalIgnoreCase)) return 0L;
                 if (!double.TryParse(((string)a[0]).Trim(), NumberStyles.Float, Inv, out d)) return a[0];
                 return TSqlValues.Number(a[0], "int");
             });

@@ -140,7 +140,9 @@ namespace SqlServerStandIn
             foreach (ScalarExpression[] p in new ScalarExpression[][] { new[] { a, b }, new[] { b, a } })
             {
                 ScalarExpression x = p[0], other = p[1];
-                if (x is ColumnReferenceExpression || x is Literal || other is Literal || wrapped.Contains(x)) continue;
+                StringLiteral lit = x as StringLiteral;
+                bool truth = lit != null && (lit.Value.Equals("true", StringComparison.OrdinalIgnoreCase) || lit.Value.Equals("false", StringComparison.OrdinalIgnoreCase));
+                if (x is ColumnReferenceExpression || x is Literal && !truth || other is Literal || wrapped.Contains(x)) continue;
                 wrapped.Add(x);
                 Add(x, () => "tsql_as(" + Render(x) + ", " + Render(other) + ")");
             }
@@ -583,6 +585,8 @@ namespace SqlServerStandIn
             if (type == null) return "";
             string u = type.ToUpperInvariant().Replace("(MAX)", "(-1)");
             if (IsDate(u)) return u + " TEXT COLLATE tsql_date";
+            // a decimal holds 4 as 4.0, so that 4 / 8 is 0.5 (SQLite's NUMERIC affinity would keep an integer)
+            if (u.StartsWith("DECIMAL") || u.StartsWith("NUMERIC") || u.EndsWith("MONEY")) return u.Contains("(") ? u.Insert(u.IndexOf('('), " REAL") : u + " REAL";
             if (u.Contains("CHAR") || u.Contains("TEXT") || u == "SYSNAME" || u == "UNIQUEIDENTIFIER" || u == "XML") return u + " COLLATE tsql_ci";
             return u;
         }
@@ -710,6 +714,20 @@ namespace SqlServerStandIn
                 + " " + Render(u.FromClause) + where;
             return "UPDATE " + TargetName(match) + " AS [__t] SET " + string.Join(", ", cols.Select((c, i) => c + " = [__s].[__v" + i + "]"))
                 + " FROM (" + sub + ") AS [__s] WHERE [__t].rowid = [__s].[__rid]";
+        }
+
+        /// <summary>DELETE FROM cte, where the CTE selects from one table: the rows of that table that it selects.</summary>
+        public string DeleteThroughCte(DeleteSpecification d, WithCtesAndXmlNamespaces with)
+        {
+            string name = BaseName(d.Target);
+            CommonTableExpression cte = with == null || name == null || d.FromClause != null ? null
+                : with.CommonTableExpressions.FirstOrDefault(c => c.ExpressionName.Value.Equals(name, StringComparison.OrdinalIgnoreCase));
+            QuerySpecification q = cte == null ? null : cte.QueryExpression as QuerySpecification;
+            NamedTableReference t = q == null || q.FromClause == null || q.FromClause.TableReferences.Count != 1 ? null : q.FromClause.TableReferences[0] as NamedTableReference;
+            if (t == null) return null;
+            string rid = Br(t.Alias != null ? t.Alias.Value : t.SchemaObject.BaseIdentifier.Value) + ".rowid AS [__rid], ";
+            return "DELETE FROM " + Render(t.SchemaObject) + " WHERE rowid IN (SELECT [__rid] FROM (" + Spec(q, rid + RenderRange(q.SelectElements[0].FirstTokenIndex,
+                q.SelectElements.Last().LastTokenIndex)) + ") AS " + Br(name) + (d.WhereClause != null ? " " + Render(d.WhereClause) : "") + ")";
         }
 
         public string Delete(DeleteSpecification d)

@@ -119,7 +119,8 @@ namespace SqlServerStandIn
                 case "CHAR": case "NCHAR": case "VARCHAR": case "NVARCHAR": case "TEXT": case "NTEXT": case "SYSNAME":
                 case "UNIQUEIDENTIFIER": case "XML":
                     // varbinary to text: its bytes read as characters (style 1 / 2: as hex digits)
-                    string s = !(v is byte[]) || style == 1 || style == 2 ? ToText(v, style)
+                    string s = (v is double || v is long) && style == 1 ? Convert.ToDouble(v, Inv).ToString("#,0.00", Inv) // money style 1
+                        : !(v is byte[]) || style == 1 || style == 2 ? ToText(v, style)
                         : (name.StartsWith("N") ? System.Text.Encoding.Unicode : System.Text.Encoding.UTF8).GetString((byte[])v);
                     if (v is byte[] && style == 1) s = "0x" + s;
                     int len = args.Length == 0 ? (name.EndsWith("TEXT") ? -1 : 30) : (args[0].Trim() == "MAX" ? -1 : int.Parse(args[0], Inv));
