@@ -480,7 +480,7 @@ namespace SqlServerStandIn
                 // OUTPUT INSERTED.x is written after the statement as RETURNING x (see Insert).
                 returning.Add(o);
                 int first = o.FirstTokenIndex;
-                while (first > 0 && toks[first].TokenType != TSqlTokenType.Identifier || !toks[first].Text.Equals("OUTPUT", StringComparison.OrdinalIgnoreCase)) first--;
+                while (first > 0 && !toks[first].Text.Equals("OUTPUT", StringComparison.OrdinalIgnoreCase)) first--;
                 Add(first, o.LastTokenIndex, () => "");
                 foreach (SelectElement e in o.SelectColumns)
                 {
