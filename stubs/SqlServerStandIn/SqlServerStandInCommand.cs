@@ -182,7 +182,7 @@ namespace SqlServerStandIn
                 {
                     names[i] = raw.sqlite3_column_name(stmt, i).utf8_to_string();
                     string t = raw.sqlite3_column_decltype(stmt, i).utf8_to_string();
-                    types[i] = t == null ? null : t.Replace(" TEXT", "");
+                    types[i] = t == null ? null : t.Replace(" TEXT", "").Replace(" REAL", "");
                 }
                 return rc == raw.SQLITE_OK ? types : null;
             }
@@ -265,7 +265,7 @@ namespace SqlServerStandIn
                     Dml(Ctes(u.WithCtesAndXmlNamespaces, tr) + tr.Update(u.UpdateSpecification));
                     break;
                 case DeleteStatement d:
-                    Dml(Ctes(d.WithCtesAndXmlNamespaces, tr) + tr.Delete(d.DeleteSpecification));
+                    Dml(tr.DeleteThroughCte(d.DeleteSpecification, d.WithCtesAndXmlNamespaces) ?? Ctes(d.WithCtesAndXmlNamespaces, tr) + tr.Delete(d.DeleteSpecification));
                     break;
                 case IfStatement i:
                     if (Test(i.Predicate)) return Exec(i.ThenStatement);
@@ -495,12 +495,22 @@ namespace SqlServerStandIn
                 return;
             }
             QuerySpecification first = TSqlTranslator.FirstQuery(sel);
+            Func<string, string> typeOf = q =>
+            {
+                string[] n, d = DeclaredTypes(q, out n);
+                return d != null && d.Length > 0 ? d[0] : null;
+            };
             for (int i = 0; hintTypes != null && first.FromClause != null && i < hintTypes.Length; i++)
             {
-                ColumnReferenceExpression c = TSqlTranslator.TypedColumn(((SelectScalarExpression)first.SelectElements[i]).Expression);
+                ScalarExpression e = ((SelectScalarExpression)first.SelectElements[i]).Expression;
+                ColumnReferenceExpression c = TSqlTranslator.TypedColumn(e);
                 string[] t = hintTypes[i] != null || c == null ? null : DeclaredTypes("SELECT " + tr.Render(c) + " " + tr.Render(first.FromClause), out names);
                 if (t != null) hintTypes[i] = t[0];
+                c = c ?? e as ColumnReferenceExpression;
+                if (hintTypes[i] == null && c != null) hintTypes[i] = tr.UnionColumnType(first.FromClause, c, typeOf);
             }
+            for (int i = 0; hintTypes != null && sel.QueryExpression is BinaryQueryExpression && i < hintTypes.Length; i++)
+                hintTypes[i] = TSqlTranslator.Wider(hintTypes[i], tr.BranchType(sel.QueryExpression, i, typeOf));
             string[] declared = DeclaredTypes(sql, out names);
             string cell;
             string[] cellNames;

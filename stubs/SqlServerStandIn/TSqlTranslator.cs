@@ -140,7 +140,9 @@ namespace SqlServerStandIn
             foreach (ScalarExpression[] p in new ScalarExpression[][] { new[] { a, b }, new[] { b, a } })
             {
                 ScalarExpression x = p[0], other = p[1];
-                if (x is ColumnReferenceExpression || x is Literal || other is Literal || wrapped.Contains(x)) continue;
+                StringLiteral lit = x as StringLiteral;
+                bool truth = lit != null && (lit.Value.Equals("true", StringComparison.OrdinalIgnoreCase) || lit.Value.Equals("false", StringComparison.OrdinalIgnoreCase));
+                if (x is ColumnReferenceExpression || x is Literal && !truth || other is Literal || wrapped.Contains(x)) continue;
                 wrapped.Add(x);
                 Add(x, () => "tsql_as(" + Render(x) + ", " + Render(other) + ")");
             }
@@ -243,7 +245,7 @@ namespace SqlServerStandIn
 
         // ---- a column named alone in a JOIN's ON is one of the tables joined so far (SQLite also looks at later ones) ----
 
-        private void QualifyOnColumns(TableReference t, List<TableReference> scope)
+        private void QualifyOnColumns(TableReference t, List<TableReference> scope, bool qualify = true)
         {
             if (t is JoinParenthesisTableReference) t = ((JoinParenthesisTableReference)t).Join;
             JoinTableReference j = t as JoinTableReference;
@@ -252,10 +254,10 @@ namespace SqlServerStandIn
                 scope.Add(t);
                 return;
             }
-            QualifyOnColumns(j.FirstTableReference, scope);
-            QualifyOnColumns(j.SecondTableReference, scope);
+            QualifyOnColumns(j.FirstTableReference, scope, qualify);
+            QualifyOnColumns(j.SecondTableReference, scope, qualify);
             QualifiedJoin q = j as QualifiedJoin;
-            if (q == null) return;
+            if (q == null || !qualify) return;
             TableReference[] visible = scope.ToArray();
             OwnColumns own = new OwnColumns();
             q.SearchCondition.Accept(own);
@@ -478,7 +480,7 @@ namespace SqlServerStandIn
                 // OUTPUT INSERTED.x is written after the statement as RETURNING x (see Insert).
                 returning.Add(o);
                 int first = o.FirstTokenIndex;
-                while (first > 0 && toks[first].TokenType != TSqlTokenType.Identifier || !toks[first].Text.Equals("OUTPUT", StringComparison.OrdinalIgnoreCase)) first--;
+                while (first > 0 && !toks[first].Text.Equals("OUTPUT", StringComparison.OrdinalIgnoreCase)) first--;
                 Add(first, o.LastTokenIndex, () => "");
                 foreach (SelectElement e in o.SelectColumns)
                 {
@@ -583,6 +585,8 @@ namespace SqlServerStandIn
             if (type == null) return "";
             string u = type.ToUpperInvariant().Replace("(MAX)", "(-1)");
             if (IsDate(u)) return u + " TEXT COLLATE tsql_date";
+            // a decimal holds 4 as 4.0, so that 4 / 8 is 0.5 (SQLite's NUMERIC affinity would keep an integer)
+            if (u.StartsWith("DECIMAL") || u.StartsWith("NUMERIC") || u.EndsWith("MONEY")) return u.Contains("(") ? u.Insert(u.IndexOf('('), " REAL") : u + " REAL";
             if (u.Contains("CHAR") || u.Contains("TEXT") || u == "SYSNAME" || u == "UNIQUEIDENTIFIER" || u == "XML") return u + " COLLATE tsql_ci";
             return u;
         }
@@ -712,6 +716,20 @@ namespace SqlServerStandIn
                 + " FROM (" + sub + ") AS [__s] WHERE [__t].rowid = [__s].[__rid]";
         }
 
+        /// <summary>DELETE FROM cte, where the CTE selects from one table: the rows of that table that it selects.</summary>
+        public string DeleteThroughCte(DeleteSpecification d, WithCtesAndXmlNamespaces with)
+        {
+            string name = BaseName(d.Target);
+            CommonTableExpression cte = with == null || name == null || d.FromClause != null ? null
+                : with.CommonTableExpressions.FirstOrDefault(c => c.ExpressionName.Value.Equals(name, StringComparison.OrdinalIgnoreCase));
+            QuerySpecification q = cte == null ? null : cte.QueryExpression as QuerySpecification;
+            NamedTableReference t = q == null || q.FromClause == null || q.FromClause.TableReferences.Count != 1 ? null : q.FromClause.TableReferences[0] as NamedTableReference;
+            if (t == null) return null;
+            string rid = Br(t.Alias != null ? t.Alias.Value : t.SchemaObject.BaseIdentifier.Value) + ".rowid AS [__rid], ";
+            return "DELETE FROM " + Render(t.SchemaObject) + " WHERE rowid IN (SELECT [__rid] FROM (" + Spec(q, rid + RenderRange(q.SelectElements[0].FirstTokenIndex,
+                q.SelectElements.Last().LastTokenIndex)) + ") AS " + Br(name) + (d.WhereClause != null ? " " + Render(d.WhereClause) : "") + ")";
+        }
+
         public string Delete(DeleteSpecification d)
         {
             string where = d.WhereClause != null ? " " + Render(d.WhereClause) : "";
@@ -756,6 +774,48 @@ namespace SqlServerStandIn
                 types[i] = HintType(e.Expression);
                 if (e.ColumnName == null && !(e.Expression is ColumnReferenceExpression)) names[i] = "";
             }
+        }
+
+        private static readonly string[] NumberTypes = { "BIT", "TINYINT", "SMALLINT", "INT", "BIGINT", "SMALLMONEY", "MONEY", "DECIMAL", "NUMERIC", "REAL", "FLOAT" };
+
+        /// <summary>The type of a UNION's column: SQL Server's precedence over its branches' types (numbers only).</summary>
+        public static string Wider(string a, string b)
+        {
+            int x = a == null ? -1 : Array.IndexOf(NumberTypes, a.Split('(')[0].Trim().ToUpperInvariant());
+            int y = b == null ? -1 : Array.IndexOf(NumberTypes, b.Split('(')[0].Trim().ToUpperInvariant());
+            return x < 0 && y < 0 ? a ?? b : x >= y ? a : b;
+        }
+
+        /// <summary>The type of column k of a query: of each branch of a UNION, the widest.</summary>
+        public string BranchType(QueryExpression q, int k, Func<string, string> typeOf)
+        {
+            if (q is QueryParenthesisExpression) return BranchType(((QueryParenthesisExpression)q).QueryExpression, k, typeOf);
+            BinaryQueryExpression b = q as BinaryQueryExpression;
+            if (b != null) return Wider(BranchType(b.FirstQueryExpression, k, typeOf), BranchType(b.SecondQueryExpression, k, typeOf));
+            QuerySpecification spec = q as QuerySpecification;
+            SelectScalarExpression se = spec != null && k < spec.SelectElements.Count ? spec.SelectElements[k] as SelectScalarExpression : null;
+            if (se == null) return null;
+            ScalarExpression e = se.Expression;
+            string t = HintType(e) ?? (e is IntegerLiteral ? "INT" : e is NumericLiteral ? "DECIMAL" : e is RealLiteral ? "FLOAT" : null);
+            ColumnReferenceExpression c = TypedColumn(e) ?? e as ColumnReferenceExpression;
+            return t ?? (c != null && spec.FromClause != null ? typeOf("SELECT " + Render(c) + " " + Render(spec.FromClause)) : null);
+        }
+
+        /// <summary>The type of a column that comes from a UNION in FROM (SQLite gives such a column no type).</summary>
+        public string UnionColumnType(FromClause from, ColumnReferenceExpression c, Func<string, string> typeOf)
+        {
+            IList<Identifier> ids = c.MultiPartIdentifier.Identifiers;
+            List<TableReference> tables = new List<TableReference>();
+            foreach (TableReference t in from.TableReferences) QualifyOnColumns(t, tables, false);
+            foreach (QueryDerivedTable d in tables.OfType<QueryDerivedTable>())
+            {
+                if (!(d.QueryExpression is BinaryQueryExpression) || ids.Count > 2 || ids.Count == 2 && !ids[0].Value.Equals(d.Alias.Value, StringComparison.OrdinalIgnoreCase)) continue;
+                int k;
+                try { k = OutputNames(d.QueryExpression).FindIndex(n => n.Equals(ids.Last().Value, StringComparison.OrdinalIgnoreCase)); }
+                catch (NotSupportedException) { continue; }
+                if (k >= 0) return BranchType(d.QueryExpression, k, typeOf);
+            }
+            return null;
         }
 
         private static string HintType(ScalarExpression e)
