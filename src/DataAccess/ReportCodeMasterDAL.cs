@@ -88,7 +88,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public void Update(ReportCodeMaster reportcodemaster, DbConnect dbconn)
         {
-            string sSQL = @"UPDATE REPORTCODE_M SET [DESCRIPTION]=@DESC WHERE CODE=@CODE AND CODETYPE=CODETYPE";
+            string sSQL = @"UPDATE REPORTCODE_M SET [DESCRIPTION]=@DESC WHERE CODE=@CODE AND CODETYPE=@CODETYPE";
 
             sSQL = sSQL.Replace("@", dbconn.ParamSyntax);
 
