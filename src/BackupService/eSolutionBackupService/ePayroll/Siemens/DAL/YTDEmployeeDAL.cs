@@ -1062,7 +1062,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             strSQL += "from YTDEMPL,EMPSERV where YTDEMPL.PERIOD=EMPSERV.PERIOD and YTDEMPL.EMP_CODE=EMPSERV.EMP_NO \r\nand YTDEMPL.PERIOD between @FromPeriod and @ToPeriod \r\nand YTDEMPL.CYCLE in ('" + cycle.sCycle + "') \r\nand YTDEMPL.EMP_CODE >= @FromEmp \r\nand YTDEMPL.EMP_CODE <= @ToEmp \r\n";
 
             if (!string.IsNullOrEmpty(company.Code))
-                strSQL = strSQL + "and EMPSERV.COMPANY=@Company";
+                strSQL = strSQL + "and EMPSERV.COMPANY=@Company \r\n";
 
 
             strSQL += "Group by EMP_CODE";
