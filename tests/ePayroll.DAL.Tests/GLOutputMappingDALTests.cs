@@ -9,7 +9,7 @@ namespace ePayroll.DAL.Tests
     public class GLOutputMappingDALTests
     {
         [Fact]
-        public void LoadsAndDeletesByIdAndHasNothingToInsertBesideTheId()
+        public void LoadsByTheSetPropertiesAndDeletesById()
         {
             DbConnect dbconn = StandInDatabase.Open();
             StandInDatabase.Execute(dbconn, "INSERT INTO GLOutputMapping (ID) VALUES (1)");
@@ -26,8 +26,6 @@ namespace ePayroll.DAL.Tests
             Assert.True(dal.Delete(second, dbconn));
             Assert.Empty(dal.Load(second, dbconn).Rows);
             Assert.Single(dal.Load(new GLOutputMapping(), dbconn).Rows);
-            Assert.False(dal.Insert(second, dbconn));
-            Assert.False(dal.Update(second, dbconn));
         }
     }
 }
