@@ -164,7 +164,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 sqlcmd = sqlcmd + @"(select case HIRED_DATE when NULL Then NULL  ELSE 'Hired Date : '+ convert(varchar,HIRED_DATE,103) END  from EMPLOYEE E1 Where E1.EMP_NO=EMPLOYEE.EMP_NO and HIRED_DATE between @PeriodStartDate and @PeriodEndDate) Hired_Date, " + Environment.NewLine;
 
             sqlcmd = sqlcmd + "(select case TERMINATION_DATE when NULL Then NULL  ELSE 'Terminated Date : '+ convert(varchar,TERMINATION_DATE,103) END  from EMPLOYEE E1 Where E1.EMP_NO=EMPLOYEE.EMP_NO and E1.TERMINATION_DATE between @PeriodStartDate and @PeriodEndDate) TERMINATION_DATE, " + Environment.NewLine +
-                                "EMPLOYEE.BANK_AC_NO BANKACCOUNT, COSTCTR.D_PERCENT " + Environment.NewLine +
+                                "EMPLOYEE.BANK_AC_NO BANKACCOUNT, " + (reportUtil.ReportName == "Cost_Center_Allocation" ? "COSTCTR.D_PERCENT " : "NULL D_PERCENT ") + Environment.NewLine +
                                 (reportUtil.ReportName == "Cost_Center_Allocation" ?
 
                               "FROM EMPLOYEE LEFT JOIN COSTCTR  ON EMPLOYEE.EMP_NO=COSTCTR.EMPCODE and COSTCTR.PERIOD=@Period,EMPSERV " + Environment.NewLine :

@@ -133,7 +133,7 @@ AND EMP_NO <>'' " + query.UQuery + @"
  AND (LAST_PAYMENT_DATE >= '" + period.StartDate + @"'
 OR LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '01/01/1900')
  AND (CODE.CODE=" + EmploymentDAL.GetFieldNamebyCode(category.Code) + @" AND CODE.CATEGORY=@CATEGORY)
-AND EMP_NO <>'' " + query.UQuery + @"
+AND EMPLOYEE.EMP_NO <>'' " + query.UQuery + @"
 AND EMPLOYEE.EMP_NO = EMPLOYMT.EMP_NO
  GROUP BY EMPLOYMT." + EmploymentDAL.GetFieldNamebyCode(category.Code) + ",CODE.[DESC] ORDER BY [DESC]";
             sqlselect = sqlselect.Replace("@", dbconn.ParamSyntax);
@@ -172,7 +172,7 @@ AND EMPLOYEE.EMP_NO = EMPLOYMT.EMP_NO
  AND (LAST_PAYMENT_DATE >= '" + period.StartDate + @"'
 OR LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '01/01/1900')
  AND (CODE.CODE=" + EmploymentDAL.GetFieldNamebyCode(category.Code) + @" AND CODE.CATEGORY=@CATEGORY)
-AND EMP_NO <>'' " + query.UQuery + @"
+AND EMPLOYEE.EMP_NO <>'' " + query.UQuery + @"
 AND EMPLOYEE.EMP_NO = EMPLOYMT.EMP_NO
  GROUP BY EMPLOYMT." + EmploymentDAL.GetFieldNamebyCode(category.Code) + ",CODE.[DESC] ORDER BY [DESC]";
             sqlselect = sqlselect.Replace("@", dbconn.ParamSyntax);

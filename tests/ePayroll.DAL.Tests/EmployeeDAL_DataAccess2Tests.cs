@@ -50,5 +50,35 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(3m, System.Convert.ToDecimal(row["AMT_ER"]));
             Assert.Equal("HR (Human Resource)", row["GB1"]);
         }
+
+        [Fact]
+        public void OpenEmployeeTableByFilterOfThePayrollReportRunsWithoutTheCostCentreTable()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DEPARTMENT_CODE, BANK_AC_NO) VALUES ('E1', 'Ali', 'HR', '5140')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD, NEW_SALARY) VALUES ('E1', '202403', 3000)");
+            Period period = new Period();
+            period.Value = "202403";
+            period.StartDate = new System.DateTime(2024, 3, 1);
+            period.EndDate = new System.DateTime(2024, 3, 31);
+            Employee empFrom = new Employee();
+            empFrom.Value = "E1";
+            Employee empTo = new Employee();
+            empTo.Value = "E9";
+            Department department = new Department();
+            department.Code = "'HR'";
+            ReportUtility reportUtil = new ReportUtility();
+            reportUtil.GroupBy1 = "";
+            reportUtil.GroupBy2 = "";
+            reportUtil.ReportName = "Payroll";
+
+            DataTable dt = new EmployeeDAL().OpenEmployeeTableByFilter(period, new Cycle(), reportUtil, new List<Department> { department }, new List<Employee> { empFrom, empTo }, new Query(), "", dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("Ali", dt.Rows[0]["EMP_NAME"]);
+            Assert.Equal(3000m, System.Convert.ToDecimal(dt.Rows[0]["NEW_SALARY"]));
+            Assert.Equal("5140", dt.Rows[0]["BANKACCOUNT"]);
+            Assert.Equal(System.DBNull.Value, dt.Rows[0]["D_PERCENT"]);
+        }
     }
 }

@@ -35,5 +35,27 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("IT", dt.Rows[1]["CODE"]);
             Assert.Equal("Information", dt.Rows[1]["DESC"]);
         }
+
+        [Fact]
+        public void LoadEmployeeByCodeTypeAndTenureServiceListsTheTenuresOfTheCurrentStaff()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, CATEGORY, [DESC]) VALUES ('PERM', 'TEN', 'Permanent')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, CATEGORY, [DESC]) VALUES ('CONT', 'TEN', 'Contract')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, COMPANYCODE) VALUES ('E1', 'LRX')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, COMPANYCODE, LAST_PAYMENT_DATE) VALUES ('E2', 'LRX', '2023-06-30')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYMT (EMP_NO, TENURE_SERV) VALUES ('E1', 'PERM')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYMT (EMP_NO, TENURE_SERV) VALUES ('E2', 'CONT')");
+            Category category = new Category();
+            category.Code = "TEN";
+            Period period = new Period();
+            period.StartDate = new System.DateTime(2024, 1, 1);
+
+            DataTable dt = new EmployeeDAL().LoadEmployeeByCodeTypeAndTenureService(category, period, new Query(), dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("PERM", dt.Rows[0]["CODE"]);
+            Assert.Equal("Permanent", dt.Rows[0]["DESC"]);
+        }
     }
 }
