@@ -43,7 +43,7 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("CC1", row["COST_CENTRE_CODE"]);
             Assert.Equal("HR", row["DEPARTMENT_CODE"]);
             Assert.Equal(3000m, System.Convert.ToDecimal(row["BASIC_SALARY"]));
-            Assert.True(System.Convert.ToBoolean(row["IS_CHG_FUND"]));
+            Assert.Equal("1", row["IS_CHG_FUND"].ToString());
             DataTable saved = new DataTable();
             dbconn.FillTable("SELECT SPOKEN_2, SPOKEN_3, MAIDEN_NAME, PHOTOGRAPH FROM EMPLOYEE", null, saved);
             Assert.Equal("MS", saved.Rows[0]["SPOKEN_2"]);
