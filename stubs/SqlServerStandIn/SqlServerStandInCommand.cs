@@ -113,7 +113,7 @@ namespace SqlServerStandIn
             using (StringReader reader = new StringReader(text ?? ""))
                 script = new TSql160Parser(true).Parse(reader, out errors);
             if (errors.Count > 0) throw new InvalidOperationException(errors[0].Message + " (line " + errors[0].Line + ")");
-            tr = new TSqlTranslator(script);
+            tr = new TSqlTranslator(script, TableColumns);
             try
             {
                 foreach (TSqlBatch b in ((TSqlScript)script).Batches)
@@ -182,7 +182,7 @@ namespace SqlServerStandIn
                 {
                     names[i] = raw.sqlite3_column_name(stmt, i).utf8_to_string();
                     string t = raw.sqlite3_column_decltype(stmt, i).utf8_to_string();
-                    types[i] = t == null ? null : t.Replace(" TEXT", "");
+                    types[i] = t == null ? null : t.Replace(" TEXT", "").Replace(" REAL", "");
                 }
                 return rc == raw.SQLITE_OK ? types : null;
             }
@@ -265,7 +265,7 @@ namespace SqlServerStandIn
                     Dml(Ctes(u.WithCtesAndXmlNamespaces, tr) + tr.Update(u.UpdateSpecification));
                     break;
                 case DeleteStatement d:
-                    Dml(Ctes(d.WithCtesAndXmlNamespaces, tr) + tr.Delete(d.DeleteSpecification));
+                    Dml(tr.DeleteThroughCte(d.DeleteSpecification, d.WithCtesAndXmlNamespaces) ?? Ctes(d.WithCtesAndXmlNamespaces, tr) + tr.Delete(d.DeleteSpecification));
                     break;
                 case IfStatement i:
                     if (Test(i.Predicate)) return Exec(i.ThenStatement);
@@ -453,6 +453,13 @@ namespace SqlServerStandIn
             catch (SqliteException) { }
         }
 
+        private List<string> TableColumns(string table)
+        {
+            string[] names;
+            return Query("SELECT name FROM pragma_table_info(" + Quote(table) + ", " + Quote(table.StartsWith("#") || table.StartsWith("@") ? "temp" : "dbo") + ")", out names)
+                .Select(r => (string)r[0]).ToList();
+        }
+
         /// <summary>INSERT without a column list skips an IDENTITY column in SQL Server: the other columns, if it has one.</summary>
         private string ColumnsBesideIdentity(string table)
         {
@@ -488,13 +495,27 @@ namespace SqlServerStandIn
                 return;
             }
             QuerySpecification first = TSqlTranslator.FirstQuery(sel);
+            Func<string, string> typeOf = q =>
+            {
+                string[] n, d = DeclaredTypes(q, out n);
+                return d != null && d.Length > 0 ? d[0] : null;
+            };
             for (int i = 0; hintTypes != null && first.FromClause != null && i < hintTypes.Length; i++)
             {
-                ColumnReferenceExpression c = TSqlTranslator.TypedColumn(((SelectScalarExpression)first.SelectElements[i]).Expression);
+                ScalarExpression e = ((SelectScalarExpression)first.SelectElements[i]).Expression;
+                ColumnReferenceExpression c = TSqlTranslator.TypedColumn(e);
                 string[] t = hintTypes[i] != null || c == null ? null : DeclaredTypes("SELECT " + tr.Render(c) + " " + tr.Render(first.FromClause), out names);
                 if (t != null) hintTypes[i] = t[0];
+                c = c ?? e as ColumnReferenceExpression;
+                if (hintTypes[i] == null && c != null) hintTypes[i] = tr.UnionColumnType(first.FromClause, c, typeOf);
             }
+            for (int i = 0; hintTypes != null && sel.QueryExpression is BinaryQueryExpression && i < hintTypes.Length; i++)
+                hintTypes[i] = TSqlTranslator.Wider(hintTypes[i], tr.BranchType(sel.QueryExpression, i, typeOf));
             string[] declared = DeclaredTypes(sql, out names);
+            string cell;
+            string[] cellNames;
+            for (int i = 0; declared != null && i < declared.Length; i++)
+                if (declared[i] == null && tr.PivotCells.TryGetValue(names[i], out cell)) declared[i] = DeclaredTypes(cell, out cellNames)[0];
             List<object[]> rows = Query(sql, out names);
             QuerySpecification spec = sel.QueryExpression as QuerySpecification;
             if (spec != null && spec.SelectElements.Any(e => e is SelectSetVariable))

@@ -94,5 +94,44 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(3, dt.Rows[0]["AUTOGENERATE"]);
             Assert.Equal("U2", dt.Rows[0]["USERID"]);
         }
+
+        [Fact]
+        public void LoadBasicSalaryForSixMonthPivotsThePayCodesOfEachPeriod()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, AMT_EE) VALUES "
+                + "('E1', '202401', 'M', 'BASIC', 3000), ('E1', '202401', 'M', '20', 100), ('E1', '202402', 'M', 'BASIC', 3100), "
+                + "('E1', '202402', 'M', 'LEAVEAMT', 50), ('E1', '202402', 'S', 'BASIC', 9), ('E2', '202401', 'M', 'BASIC', 8)");
+
+            DataTable dt = new PHtrxDAL().LoadBasicSalaryForSixMonth("E1", "202401", "202406", dbconn);
+
+            DataRow[] jan = dt.Select("PERIOD = '202401'"), feb = dt.Select("PERIOD = '202402'");
+            Assert.Equal(2, dt.Rows.Count);
+            Assert.Equal(3000m, jan[0]["BASIC"]);
+            Assert.Equal(100m, jan[0]["20"]);
+            Assert.Equal(0m, System.Convert.ToDecimal(jan[0]["LEAVEAMT"]));
+            Assert.Equal(3100m, feb[0]["BASIC"]);
+            Assert.Equal(0m, System.Convert.ToDecimal(feb[0]["20"]));
+            Assert.Equal(50m, feb[0]["LEAVEAMT"]);
+            Assert.Equal("M", feb[0]["CYCLE"]);
+        }
+
+        [Fact]
+        public void SalarySavedEncryptedReadsBackAsTheSameAmount()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            dbconn.IsEncrypt = "T";
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PROS (CAREERID, EMP_NO) VALUES ('C1', 'E1')");
+            ImportModuleDAL dal = new ImportModuleDAL();
+
+            dal.UPDATE_SALARY_RECALCULATE(new EMPPROS_OBJ { CAREERID = "C1", NEW_SALARY = "3500.50", OLD_SALARY = "3000", INCREMENT_AMT = "500.50" }, dbconn);
+            DataTable dt = dal.LOAD_ALL_EMP_PROS_BY_EMPNO(new EMPPROS_KEY { EMP_NO = "E1" }, dbconn);
+
+            Assert.Equal(3500.50m, dt.Rows[0]["NEW_SALARY"]);
+            Assert.Equal(3000m, dt.Rows[0]["OLD_SALARY"]);
+            Assert.Equal(500.50m, dt.Rows[0]["INCREMENT_AMT"]);
+            // stored as cipher text: key GUID, IV and one AES block
+            Assert.Equal(48, Rows(dbconn, "SELECT DATALENGTH(NEW_SALARY) L FROM EMP_PROS").Rows[0]["L"]);
+        }
     }
 }
