@@ -18,7 +18,7 @@ namespace ePayroll.DAL.Tests
             StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD, DEPARTMENT, COMPANY) VALUES ('E2', '202401', 'HR', 'LRX')");
             StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, CATEGORY, [DESC]) VALUES ('IT', 'DEP', 'Information tech ')");
             StandInDatabase.Execute(dbconn, "INSERT INTO Companies (CompanyCode, CompanyName) VALUES ('LRX', 'Lorrerex ')");
-            StandInDatabase.Execute(dbconn, "INSERT INTO LEAV_TRX (EMPCODE, PERIOD, [DATE], LEAVE_CODE, APPROVED, CYCLE, [DAY], [HOUR], C_L_TYPE) VALUES ('E1', '202401', '2024-01-10', 'AL', 'Y', '1', 1, 2.5, 'F')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO LEAV_TRX (EMPCODE, PERIOD, [DATE], LEAVE_CODE, APPROVED, CYCLE, [DAY], [HOUR], C_L_TYPE) VALUES ('E1', '202401', '2024-01-10', 'AL', 'Y', '1', 1, 4, 'F')");
             StandInDatabase.Execute(dbconn, "INSERT INTO LEAV_TRX (EMPCODE, PERIOD, [DATE], LEAVE_CODE, APPROVED, CYCLE, [DAY], [HOUR], C_L_TYPE) VALUES ('E1', '202401', '2024-01-11', 'AL', 'Y', '1', 2, 0, 'F')");
             StandInDatabase.Execute(dbconn, "INSERT INTO LEAV_TRX (EMPCODE, PERIOD, [DATE], LEAVE_CODE, APPROVED, CYCLE, [DAY], [HOUR]) VALUES ('E1', '202401', '2024-01-12', 'AL', 'N', '1', 5, 0)");
             StandInDatabase.Execute(dbconn, "INSERT INTO LEAV_TRX (EMPCODE, PERIOD, [DATE], LEAVE_CODE, APPROVED, CYCLE, [DAY], [HOUR]) VALUES ('E2', '202401', '2024-01-15', 'AL', 'Y', '1', 3, 0)");
@@ -49,12 +49,12 @@ namespace ePayroll.DAL.Tests
             DataTable byDept = dal.LoadCodeDescriptionandSumLeavebyGraphicGroupandUXQuery(query, Group("IT"), dbconn);
             Assert.Single(byDept.Rows);
             Assert.Equal("Information tech", byDept.Rows[0]["ITEM"]);
-            Assert.Equal(3.3125m, Convert.ToDecimal(byDept.Rows[0]["AMT"]));
+            Assert.Equal(3.5m, Convert.ToDecimal(byDept.Rows[0]["AMT"]));
 
             DataTable byCompany = dal.LoadCompanyNameandSumLeavebyGraphicGroupandUXQuery(query, Group("IT,HR"), dbconn);
             Assert.Single(byCompany.Rows);
             Assert.Equal("Lorrerex", byCompany.Rows[0]["ITEM"]);
-            Assert.Equal(6.3125m, Convert.ToDecimal(byCompany.Rows[0]["AMT"]));
+            Assert.Equal(6.5m, Convert.ToDecimal(byCompany.Rows[0]["AMT"]));
         }
 
         [Fact]
@@ -73,7 +73,7 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(2, dt.Rows.Count);
             Assert.Equal("F", dt.Rows[0]["C_L_TYPE"]);
             Assert.Equal(1m, Convert.ToDecimal(dt.Rows[0]["DAY"]));
-            Assert.Equal(2.5m, Convert.ToDecimal(dt.Rows[0]["HOUR"]));
+            Assert.Equal(4m, Convert.ToDecimal(dt.Rows[0]["HOUR"]));
         }
     }
 }

@@ -106,7 +106,7 @@ namespace ePayroll.DAL.Tests
             DataTable hires = dal.GetEmpForCP22(dbconn, param);
             Assert.Single(hires.Rows);
             Assert.Equal("05/03/2024", hires.Rows[0]["HIRED_DATE"]);
-            Assert.Equal(3500m, Convert.ToDecimal(hires.Rows[0]["NEW_SALARY"], System.Globalization.CultureInfo.InvariantCulture));
+            Assert.Equal("3,500.00", hires.Rows[0]["NEW_SALARY"]);
         }
     }
 }
