@@ -48,6 +48,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
             Written1 = new Code();
             Written2 = new Code();
             Written3 = new Code();
+            Employment = new Employment(this);
         }
 
         public Address Address { get; set; }

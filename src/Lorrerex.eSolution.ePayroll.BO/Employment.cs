@@ -9,6 +9,14 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public Employment()
         {
             Employee = new Employee();
+            Employee.Employment = this;
+            FcurrCode = new Code();
+        }
+
+        // the employment of its owner employee (the cycle Employee -> Employment -> Employee)
+        public Employment(Employee employee)
+        {
+            Employee = employee;
             FcurrCode = new Code();
         }
 
