@@ -407,9 +407,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             param.Add("@FIELDVALUE", DetailObj.FieldValue);
             param.Add("@RIGHTFLAG", DetailObj.RightFlag);
             param.Add("@CODEFLAG", DetailObj.CodeFlag);
-            param.Add("@CYCLE", DetailObj.Cycle);
-            param.Add("@PERIODFROM", DetailObj.PeriodFrom);
-            param.Add("@PERIODTO", DetailObj.PeriodTo);
+            param.Add("@CYCLE", DetailObj.Cycle.Code);
+            param.Add("@PERIODFROM", DetailObj.PeriodFrom.Value);
+            param.Add("@PERIODTO", DetailObj.PeriodTo.Value);
             param.Add("@RELTYPE", DetailObj.RelType);
             param.Add("@FIELDID", DetailObj.FieldId);
             param.Add("@REPORTID", DetailObj.ReportMain.ID);
@@ -443,7 +443,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
                 if (dtbRptDtl != null && dtbRptDtl.Rows.Count > 0)
                 {
-                    DataRow drwRptDtl = DbConn.dbDataSet.Tables[0].Rows[0];
+                    DataRow drwRptDtl = dtbRptDtl.Rows[0];
                     iFieldID =Convert.ToInt32(drwRptDtl["FIELDID"].ToString()) + 1;
                 }
                 
@@ -479,9 +479,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             param.Add("@CODEFLAG", DetailObj.CodeFlag);
             param.Add("@RELTYPE", DetailObj.RelType);
             param.Add("@WIDTH", DetailObj.Width);
-            param.Add("@CYCLE", DetailObj.Cycle);
-            param.Add("@PERIODFROM", DetailObj.PeriodFrom);
-            param.Add("@PERIDTO", DetailObj.PeriodTo);
+            param.Add("@CYCLE", DetailObj.Cycle.Code);
+            param.Add("@PERIODFROM", DetailObj.PeriodFrom.Value);
+            param.Add("@PERIDTO", DetailObj.PeriodTo.Value);
             param.Add("@COLUMNFLAG", DetailObj.ColumnMFlag);
             param.Add("@DELFLAG", DetailObj.DelFlag);
             try
@@ -585,7 +585,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
 
-                DbConn.FillTable(strSQl, DbConn.dbTrans, dt, param);
+                DbConn.OpenTable(strSQl, "ReportDtlTemp", param);
 
                 if (DbConn.dbDataSet.Tables["ReportDtlTemp"].Rows.Count == 0)
                 {

@@ -1,0 +1,73 @@
+using System.Data;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
+using Lorrerex.eSolution.ePayroll.DAL;
+using Xunit;
+
+namespace ePayroll.DAL.Tests
+{
+    public class ReportDetailDALTests
+    {
+        private static ReportDetail NewDetail(string fieldId, string column, string type, string op, string value, string relType)
+        {
+            ReportDetail detail = new ReportDetail();
+            detail.ReportMain.ID = 5;
+            detail.FieldId = fieldId;
+            detail.TableName = "EMPLOYEE";
+            detail.ColumnName = column;
+            detail.FieldType = type;
+            detail.OperateFlag = op;
+            detail.FieldValue = value;
+            detail.RelType = relType;
+            detail.Cycle.Code = "M";
+            detail.PeriodFrom.Value = "202401";
+            detail.PeriodTo.Value = "202403";
+            return detail;
+        }
+
+        [Fact]
+        public void InsertReportDetailTableUpdateByQueryFilterAndTheNextFieldID()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            ReportDetailDAL dal = new ReportDetailDAL();
+            Assert.True(dal.InsertReportDetailTable(NewDetail("1", "EMP_NO", "NVARCHAR", "=", "E01", "AND"), "TEMP", dbconn));
+            Assert.True(dal.InsertReportDetailTable(NewDetail("2", "EMP_NAME", "NVARCHAR", "Like", "ALI", ""), "TEMP", dbconn));
+            ReportDetail changed = NewDetail("2", "EMP_NAME", "NVARCHAR", "=", "BOB", "");
+            changed.Cycle.Code = "E";
+            changed.PeriodTo.Value = "202406";
+
+            Assert.True(dal.UpdateReportDetailByQueryFilter(changed, dbconn));
+
+            Assert.Equal(3, dal.GetQueryExpertDetailFieldID(changed, dbconn));
+            DataTable dt = new DataTable();
+            dbconn.FillTable("SELECT * FROM REPORTDETAIL WHERE FIELDID = 2", dbconn.dbTrans, dt);
+            Assert.Equal("BOB", dt.Rows[0]["FIELDVALUE"]);
+            Assert.Equal("E", dt.Rows[0]["CYCLE"]);
+            Assert.Equal("202401", dt.Rows[0]["PERIODFROM"]);
+            Assert.Equal("202406", dt.Rows[0]["PERIODTO"]);
+        }
+
+        [Fact]
+        public void GetQueryConditionJoinsTheSavedFiltersIntoAnEmployeeCondition()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, DEPARTMENT_CODE, AGE) VALUES ('E01', 'HR', 40)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, DEPARTMENT_CODE, AGE) VALUES ('E02', 'HR', 25)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, DEPARTMENT_CODE, AGE) VALUES ('E03', 'IT', 50)");
+            ReportDetailDAL dal = new ReportDetailDAL();
+            dal.InsertReportDetailTable(NewDetail("1", "DEPARTMENT_CODE", "NVARCHAR", "=", "HR", "AND"), "", dbconn);
+            dal.InsertReportDetailTable(NewDetail("2", "AGE", "INT", ">", "30", ""), "", dbconn);
+            ReportMain report = new ReportMain();
+            report.ID = 5;
+            Period period = new Period();
+            period.Value = "202403";
+
+            string condition = dal.GetQueryCondition(report, period, dbconn);
+
+            DataTable dt = new DataTable();
+            Assert.True(dbconn.FillTable("SELECT EMP_NO FROM EMPLOYEE WHERE 1=1" + condition, dbconn.dbTrans, dt));
+            Assert.Single(dt.Rows);
+            Assert.Equal("E01", dt.Rows[0]["EMP_NO"]);
+        }
+    }
+}
