@@ -42,9 +42,17 @@ namespace SqlServerStandIn
         private readonly HashSet<Identifier> plain = new HashSet<Identifier>();
         private readonly HashSet<OutputClause> returning = new HashSet<OutputClause>();
         private readonly HashSet<ScalarExpression> wrapped = new HashSet<ScalarExpression>();
+        private readonly HashSet<ColumnReferenceExpression> claimed = new HashSet<ColumnReferenceExpression>();
 
-        public TSqlTranslator(TSqlFragment script)
+        private readonly Func<string, List<string>> tableColumns;
+
+        /// <summary>A PIVOT's columns and a query of the value column they take their type from.</summary>
+        public readonly Dictionary<string, string> PivotCells = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>tableColumns: the column names of a table (or #temp table / table variable) that exists.</summary>
+        public TSqlTranslator(TSqlFragment script, Func<string, List<string>> tableColumns)
         {
+            this.tableColumns = tableColumns;
             toks = script.ScriptTokenStream;
             script.Accept(this);
         }
@@ -132,7 +140,9 @@ namespace SqlServerStandIn
             foreach (ScalarExpression[] p in new ScalarExpression[][] { new[] { a, b }, new[] { b, a } })
             {
                 ScalarExpression x = p[0], other = p[1];
-                if (x is ColumnReferenceExpression || x is Literal || other is Literal || wrapped.Contains(x)) continue;
+                StringLiteral lit = x as StringLiteral;
+                bool truth = lit != null && (lit.Value.Equals("true", StringComparison.OrdinalIgnoreCase) || lit.Value.Equals("false", StringComparison.OrdinalIgnoreCase));
+                if (x is ColumnReferenceExpression || x is Literal && !truth || other is Literal || wrapped.Contains(x)) continue;
                 wrapped.Add(x);
                 Add(x, () => "tsql_as(" + Render(x) + ", " + Render(other) + ")");
             }
@@ -220,7 +230,7 @@ namespace SqlServerStandIn
         {
             TopRowFilter top = node.TopRowFilter;
             XmlForClause xml = node.ForClause as XmlForClause;
-            if (top != null && (top.Percent || top.WithTies)) throw NotEmulated("TOP ... PERCENT / WITH TIES");
+            if (top != null && (top.Percent || top.WithTies && node.OrderByClause == null)) throw NotEmulated("TOP ... PERCENT / WITH TIES without ORDER BY");
             if (node.ForClause != null && !IsStringJoin(xml)) throw NotEmulated("FOR XML / JSON / BROWSE other than FOR XML PATH('')");
             if (xml != null) Add(node, () => "SELECT group_concat([__x], '') FROM (" + Spec(node, XmlList(node) + " AS [__x]") + ")");
             else if (top != null) Add(node, () => Spec(node, null));
@@ -228,6 +238,53 @@ namespace SqlServerStandIn
             if (node.FromClause != null)
                 foreach (TableReference t in node.FromClause.TableReferences) CollectApplies(t, applies);
             if (applies.Count > 0) RewriteApplies(node, applies);
+            List<TableReference> scope = new List<TableReference>();
+            if (node.FromClause != null)
+                foreach (TableReference t in node.FromClause.TableReferences) QualifyOnColumns(t, scope);
+        }
+
+        // ---- a column named alone in a JOIN's ON is one of the tables joined so far (SQLite also looks at later ones) ----
+
+        private void QualifyOnColumns(TableReference t, List<TableReference> scope, bool qualify = true)
+        {
+            if (t is JoinParenthesisTableReference) t = ((JoinParenthesisTableReference)t).Join;
+            JoinTableReference j = t as JoinTableReference;
+            if (j == null)
+            {
+                scope.Add(t);
+                return;
+            }
+            QualifyOnColumns(j.FirstTableReference, scope, qualify);
+            QualifyOnColumns(j.SecondTableReference, scope, qualify);
+            QualifiedJoin q = j as QualifiedJoin;
+            if (q == null || !qualify) return;
+            TableReference[] visible = scope.ToArray();
+            OwnColumns own = new OwnColumns();
+            q.SearchCondition.Accept(own);
+            foreach (ColumnReferenceExpression c in own.Columns)
+            {
+                if (c.MultiPartIdentifier == null || c.MultiPartIdentifier.Count != 1 || !claimed.Add(c)) continue;
+                string col = c.MultiPartIdentifier.Identifiers[0].Value;
+                Add(c, () => OwnerOf(col, visible) + Br(col.TrimEnd(' ')));
+            }
+        }
+
+        /// <summary>"[table]." of the one table that has the column, else "" (left to SQLite).</summary>
+        private string OwnerOf(string col, TableReference[] tables)
+        {
+            List<string> owners = new List<string>();
+            foreach (TableReference t in tables)
+            {
+                TableReferenceWithAlias a = t as TableReferenceWithAlias;
+                string exposed = a != null && a.Alias != null ? a.Alias.Value : t is VariableTableReference ? Var(BaseName(t)) : BaseName(t);
+                List<string> cols;
+                try { cols = t is NamedTableReference && ((NamedTableReference)t).SchemaObject.SchemaIdentifier != null
+                        && !((NamedTableReference)t).SchemaObject.SchemaIdentifier.Value.Equals("dbo", StringComparison.OrdinalIgnoreCase) ? null : SourceNames(t); }
+                catch (NotSupportedException) { cols = null; }
+                if (cols == null || exposed == null) return "";
+                if (cols.Any(x => x.Equals(col.TrimEnd(' '), StringComparison.OrdinalIgnoreCase))) owners.Add(exposed);
+            }
+            return owners.Count == 1 ? Br(owners[0]) + "." : "";
         }
 
         // ---- CROSS / OUTER APPLY of a subquery that gives at most one row: its columns read as correlated subqueries ----
@@ -260,7 +317,7 @@ namespace SqlServerStandIn
         }
 
         /// <summary>The names of a query's columns.</summary>
-        private static List<string> OutputNames(QueryExpression q)
+        private List<string> OutputNames(QueryExpression q)
         {
             while (q is BinaryQueryExpression || q is QueryParenthesisExpression)
                 q = q is BinaryQueryExpression ? ((BinaryQueryExpression)q).FirstQueryExpression : ((QueryParenthesisExpression)q).QueryExpression;
@@ -269,14 +326,74 @@ namespace SqlServerStandIn
             foreach (SelectElement e in spec.SelectElements)
             {
                 SelectScalarExpression se = e as SelectScalarExpression;
-                QueryDerivedTable only = spec.FromClause != null && spec.FromClause.TableReferences.Count == 1 ? spec.FromClause.TableReferences[0] as QueryDerivedTable : null;
+                TableReference only = spec.FromClause != null && spec.FromClause.TableReferences.Count == 1 ? spec.FromClause.TableReferences[0] : null;
                 if (se != null && se.ColumnName != null) names.Add(se.ColumnName.Value);
                 else if (se != null && se.Expression is ColumnReferenceExpression)
                     names.Add(((ColumnReferenceExpression)se.Expression).MultiPartIdentifier.Identifiers.Last().Value);
-                else if (e is SelectStarExpression && only != null) names.AddRange(OutputNames(only.QueryExpression));
-                else throw NotEmulated("this column of an APPLY subquery (" + e.GetType().Name + ")");
+                else if (e is SelectStarExpression && only != null) names.AddRange(SourceNames(only));
+                else throw NotEmulated("this column of a subquery (" + e.GetType().Name + ")");
             }
             return names;
+        }
+
+        /// <summary>The names of the columns that a table of FROM gives.</summary>
+        private List<string> SourceNames(TableReference t)
+        {
+            if (t is QueryDerivedTable) return OutputNames(((QueryDerivedTable)t).QueryExpression);
+            if (t is PivotedTableReference || t is UnpivotedTableReference) return PivotNames((TableReferenceWithAlias)t);
+            string name = BaseName(t);
+            if (name == null) throw NotEmulated("the columns of " + t.GetType().Name);
+            return tableColumns(name.StartsWith("@") ? Var(name) : name);
+        }
+
+        // ---- PIVOT as the grouped CASE aggregates it means, UNPIVOT as a UNION ALL of its columns ----
+
+        private List<string> PivotNames(TableReferenceWithAlias t)
+        {
+            PivotedTableReference p = t as PivotedTableReference;
+            UnpivotedTableReference u = t as UnpivotedTableReference;
+            if (p != null)
+                return PivotGroups(p).Concat(p.InColumns.Select(c => c.Value)).ToList();
+            List<string> names = SourceNames(u.TableReference).Where(n => !u.InColumns.Any(c => Same(c, n))).ToList();
+            names.Add(u.PivotColumn.Value);
+            names.Add(u.ValueColumn.Value);
+            return names;
+        }
+
+        private static bool Same(ColumnReferenceExpression c, string name) => c.MultiPartIdentifier.Identifiers.Last().Value.Equals(name, StringComparison.OrdinalIgnoreCase);
+
+        /// <summary>PIVOT groups by the source's columns other than the pivoted and the aggregated ones.</summary>
+        private List<string> PivotGroups(PivotedTableReference p) => SourceNames(p.TableReference)
+            .Where(n => !Same(p.PivotColumn, n) && !p.ValueColumns.Any(v => Same(v, n))).ToList();
+
+        public override void Visit(PivotedTableReference node)
+        {
+            if (node.ValueColumns.Count != 1) throw NotEmulated("PIVOT of several value columns");
+            Add(node, () =>
+            {
+                List<string> groups = PivotGroups(node).Select(Br).ToList();
+                string pivot = Render(node.PivotColumn), value = Render(node.ValueColumns[0]), agg = Raw(node.AggregateFunctionIdentifier);
+                foreach (Identifier c in node.InColumns) PivotCells[c.Value] = "SELECT " + value + " FROM " + Render(node.TableReference);
+                IEnumerable<string> cells = node.InColumns.Select(c => agg + "(CASE WHEN " + pivot + " = tsql_as('" + c.Value.Replace("'", "''") + "', " + pivot
+                    + ") COLLATE tsql_ci THEN " + value + " END) AS " + Br(c.Value));
+                return "(SELECT " + string.Join(", ", groups.Concat(cells)) + " FROM " + Render(node.TableReference)
+                    + (groups.Count > 0 ? " GROUP BY " + string.Join(", ", groups) : "") + ") AS " + Br(node.Alias.Value);
+            });
+        }
+
+        public override void Visit(UnpivotedTableReference node)
+        {
+            Add(node, () =>
+            {
+                List<string> others = SourceNames(node.TableReference).Where(n => !node.InColumns.Any(c => Same(c, n))).Select(Br).ToList();
+                string source = Render(node.TableReference);
+                return "(" + string.Join(" UNION ALL ", node.InColumns.Select(c =>
+                {
+                    string col = Br(c.MultiPartIdentifier.Identifiers.Last().Value);
+                    return "SELECT " + string.Join(", ", others.Concat(new[] { "'" + c.MultiPartIdentifier.Identifiers.Last().Value.Replace("'", "''") + "' AS " + Br(node.PivotColumn.Value),
+                        col + " AS " + Br(node.ValueColumn.Value) })) + " FROM " + source + " WHERE " + col + " IS NOT NULL";
+                })) + ") AS " + Br(node.Alias.Value);
+            });
         }
 
         private void RewriteApplies(QuerySpecification node, List<UnqualifiedJoin> applies)
@@ -301,7 +418,7 @@ namespace SqlServerStandIn
                     IList<Identifier> ids = c.MultiPartIdentifier == null ? null : c.MultiPartIdentifier.Identifiers;
                     if (ids == null || ids.Count > 2 || (ids.Count == 2 && !ids[0].Value.Equals(alias, StringComparison.OrdinalIgnoreCase))) continue;
                     string name = cols.FirstOrDefault(x => x.Equals(ids.Last().Value, StringComparison.OrdinalIgnoreCase));
-                    if (name != null) Add(c, () => column(name) + (unnamed.Contains(c) ? " AS " + Br(ids.Last().Value) : ""));
+                    if (name != null && claimed.Add(c)) Add(c, () => column(name) + (unnamed.Contains(c) ? " AS " + Br(ids.Last().Value) : ""));
                 }
                 foreach (SelectStarExpression star in own.Stars)
                 {
@@ -344,7 +461,15 @@ namespace SqlServerStandIn
                 for (end = q.ForClause.FirstTokenIndex - 1; toks[end + 1].TokenType != TSqlTokenType.For; end--) { }
             string head = top == null ? RenderRange(q.FirstTokenIndex, first - 1)
                 : RenderRange(q.FirstTokenIndex, top.FirstTokenIndex - 1) + RenderRange(top.LastTokenIndex + 1, first - 1);
-            return head + (list ?? RenderRange(first, last)) + RenderRange(last + 1, end) + (top != null ? " LIMIT " + Render(top.Expression) : "");
+            if (top == null || !top.WithTies)
+                return head + (list ?? RenderRange(first, last)) + RenderRange(last + 1, end) + (top != null ? " LIMIT " + Render(top.Expression) : "");
+            // TOP (n) WITH TIES: the rows that rank n or better by the ORDER BY, the ORDER BY's values taken as columns first
+            IList<ExpressionWithSortOrder> order = q.OrderByClause.OrderByElements;
+            string inner = head + (list ?? RenderRange(first, last)) + string.Concat(order.Select((o, i) => ", " + Render(o.Expression) + " AS [__o" + i + "]"))
+                + RenderRange(last + 1, q.OrderByClause.FirstTokenIndex - 1);
+            string rank = string.Join(", ", order.Select((o, i) => "[__o" + i + "]" + (o.SortOrder == SortOrder.Descending ? " DESC" : "")));
+            return "SELECT " + string.Join(", ", OutputNames(q).Select(Br)) + " FROM (SELECT *, RANK() OVER (ORDER BY " + rank + ") AS [__rank] FROM ("
+                + inner + ")) WHERE [__rank] <= " + Render(top.Expression) + " ORDER BY [__rank]";
         }
 
         public override void Visit(InsertSpecification node)
@@ -355,7 +480,7 @@ namespace SqlServerStandIn
                 // OUTPUT INSERTED.x is written after the statement as RETURNING x (see Insert).
                 returning.Add(o);
                 int first = o.FirstTokenIndex;
-                while (first > 0 && toks[first].TokenType != TSqlTokenType.Identifier || !toks[first].Text.Equals("OUTPUT", StringComparison.OrdinalIgnoreCase)) first--;
+                while (first > 0 && !toks[first].Text.Equals("OUTPUT", StringComparison.OrdinalIgnoreCase)) first--;
                 Add(first, o.LastTokenIndex, () => "");
                 foreach (SelectElement e in o.SelectColumns)
                 {
@@ -426,8 +551,6 @@ namespace SqlServerStandIn
 
         // ---- what is not emulated: refused before anything in the command runs ----
 
-        public override void Visit(PivotedTableReference node) { throw NotEmulated("PIVOT"); }
-        public override void Visit(UnpivotedTableReference node) { throw NotEmulated("UNPIVOT"); }
         public override void Visit(SchemaObjectFunctionTableReference node) { throw NotEmulated("table-valued function " + Raw(node.SchemaObject)); }
         public override void Visit(JsonForClause node) { throw NotEmulated("FOR JSON"); }
         public override void Visit(OutputClause node)
@@ -462,6 +585,8 @@ namespace SqlServerStandIn
             if (type == null) return "";
             string u = type.ToUpperInvariant().Replace("(MAX)", "(-1)");
             if (IsDate(u)) return u + " TEXT COLLATE tsql_date";
+            // a decimal holds 4 as 4.0, so that 4 / 8 is 0.5 (SQLite's NUMERIC affinity would keep an integer)
+            if (u.StartsWith("DECIMAL") || u.StartsWith("NUMERIC") || u.EndsWith("MONEY")) return u.Contains("(") ? u.Insert(u.IndexOf('('), " REAL") : u + " REAL";
             if (u.Contains("CHAR") || u.Contains("TEXT") || u == "SYSNAME" || u == "UNIQUEIDENTIFIER" || u == "XML") return u + " COLLATE tsql_ci";
             return u;
         }
@@ -591,6 +716,20 @@ namespace SqlServerStandIn
                 + " FROM (" + sub + ") AS [__s] WHERE [__t].rowid = [__s].[__rid]";
         }
 
+        /// <summary>DELETE FROM cte, where the CTE selects from one table: the rows of that table that it selects.</summary>
+        public string DeleteThroughCte(DeleteSpecification d, WithCtesAndXmlNamespaces with)
+        {
+            string name = BaseName(d.Target);
+            CommonTableExpression cte = with == null || name == null || d.FromClause != null ? null
+                : with.CommonTableExpressions.FirstOrDefault(c => c.ExpressionName.Value.Equals(name, StringComparison.OrdinalIgnoreCase));
+            QuerySpecification q = cte == null ? null : cte.QueryExpression as QuerySpecification;
+            NamedTableReference t = q == null || q.FromClause == null || q.FromClause.TableReferences.Count != 1 ? null : q.FromClause.TableReferences[0] as NamedTableReference;
+            if (t == null) return null;
+            string rid = Br(t.Alias != null ? t.Alias.Value : t.SchemaObject.BaseIdentifier.Value) + ".rowid AS [__rid], ";
+            return "DELETE FROM " + Render(t.SchemaObject) + " WHERE rowid IN (SELECT [__rid] FROM (" + Spec(q, rid + RenderRange(q.SelectElements[0].FirstTokenIndex,
+                q.SelectElements.Last().LastTokenIndex)) + ") AS " + Br(name) + (d.WhereClause != null ? " " + Render(d.WhereClause) : "") + ")";
+        }
+
         public string Delete(DeleteSpecification d)
         {
             string where = d.WhereClause != null ? " " + Render(d.WhereClause) : "";
@@ -635,6 +774,48 @@ namespace SqlServerStandIn
                 types[i] = HintType(e.Expression);
                 if (e.ColumnName == null && !(e.Expression is ColumnReferenceExpression)) names[i] = "";
             }
+        }
+
+        private static readonly string[] NumberTypes = { "BIT", "TINYINT", "SMALLINT", "INT", "BIGINT", "SMALLMONEY", "MONEY", "DECIMAL", "NUMERIC", "REAL", "FLOAT" };
+
+        /// <summary>The type of a UNION's column: SQL Server's precedence over its branches' types (numbers only).</summary>
+        public static string Wider(string a, string b)
+        {
+            int x = a == null ? -1 : Array.IndexOf(NumberTypes, a.Split('(')[0].Trim().ToUpperInvariant());
+            int y = b == null ? -1 : Array.IndexOf(NumberTypes, b.Split('(')[0].Trim().ToUpperInvariant());
+            return x < 0 && y < 0 ? a ?? b : x >= y ? a : b;
+        }
+
+        /// <summary>The type of column k of a query: of each branch of a UNION, the widest.</summary>
+        public string BranchType(QueryExpression q, int k, Func<string, string> typeOf)
+        {
+            if (q is QueryParenthesisExpression) return BranchType(((QueryParenthesisExpression)q).QueryExpression, k, typeOf);
+            BinaryQueryExpression b = q as BinaryQueryExpression;
+            if (b != null) return Wider(BranchType(b.FirstQueryExpression, k, typeOf), BranchType(b.SecondQueryExpression, k, typeOf));
+            QuerySpecification spec = q as QuerySpecification;
+            SelectScalarExpression se = spec != null && k < spec.SelectElements.Count ? spec.SelectElements[k] as SelectScalarExpression : null;
+            if (se == null) return null;
+            ScalarExpression e = se.Expression;
+            string t = HintType(e) ?? (e is IntegerLiteral ? "INT" : e is NumericLiteral ? "DECIMAL" : e is RealLiteral ? "FLOAT" : null);
+            ColumnReferenceExpression c = TypedColumn(e) ?? e as ColumnReferenceExpression;
+            return t ?? (c != null && spec.FromClause != null ? typeOf("SELECT " + Render(c) + " " + Render(spec.FromClause)) : null);
+        }
+
+        /// <summary>The type of a column that comes from a UNION in FROM (SQLite gives such a column no type).</summary>
+        public string UnionColumnType(FromClause from, ColumnReferenceExpression c, Func<string, string> typeOf)
+        {
+            IList<Identifier> ids = c.MultiPartIdentifier.Identifiers;
+            List<TableReference> tables = new List<TableReference>();
+            foreach (TableReference t in from.TableReferences) QualifyOnColumns(t, tables, false);
+            foreach (QueryDerivedTable d in tables.OfType<QueryDerivedTable>())
+            {
+                if (!(d.QueryExpression is BinaryQueryExpression) || ids.Count > 2 || ids.Count == 2 && !ids[0].Value.Equals(d.Alias.Value, StringComparison.OrdinalIgnoreCase)) continue;
+                int k;
+                try { k = OutputNames(d.QueryExpression).FindIndex(n => n.Equals(ids.Last().Value, StringComparison.OrdinalIgnoreCase)); }
+                catch (NotSupportedException) { continue; }
+                if (k >= 0) return BranchType(d.QueryExpression, k, typeOf);
+            }
+            return null;
         }
 
         private static string HintType(ScalarExpression e)
