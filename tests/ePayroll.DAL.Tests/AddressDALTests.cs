@@ -9,9 +9,10 @@ namespace ePayroll.DAL.Tests
     public class AddressDALTests
     {
         [Fact]
-        public void InsertNewAddressThenLoadByItsID()
+        public void InsertNewAddressThenLoadByItsIDAndByTheEmployee()
         {
             DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, IS_EPF_OLD) VALUES ('E01', 'Y')");
             AddressDAL dal = new AddressDAL();
             Address address = new Address();
             address.Emp_no = "E01";
@@ -36,6 +37,12 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("05", dt.Rows[0]["LEVEL"]);
             Assert.Equal("MALAYSIA", dt.Rows[0]["COUNTRY"]);
             Assert.Equal("Y", dt.Rows[0]["ISDEFAULT"]);
+            Employee employee = new Employee();
+            employee.No = "E01";
+            DataTable byEmployee = dal.LoadAddressByEmpNo(employee, dbconn);
+            Assert.Single(byEmployee.Rows);
+            Assert.Equal("Y", byEmployee.Rows[0]["IS_EPF_OLD"]);
+            Assert.Equal(address.ID, byEmployee.Rows[0]["ADDRESSID"].ToString());
         }
     }
 }

@@ -15,6 +15,7 @@ namespace ePayroll.DAL.Tests
             DbConnect dbconn = StandInDatabase.Open();
             StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, NATIONAL_CODE) VALUES ('E01', 'ALI', '800101', 'MAL')");
             StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NATIONAL_CODE) VALUES ('E02', 'BOB', 'GBR')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CATEGORY, CODE, METHOD) VALUES ('NAT', 'GBR', 'UK')");
             StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PAYITEM_MY (EMP_NO, INCOME_TAX_AC_NO) VALUES ('E01', 'SG123')");
             foreach (string emp in new[] { "E01", "E02" })
                 StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD) VALUES ('" + emp + "', '202403')");
@@ -35,6 +36,7 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("Y", dt.Rows[0]["ISMALAYSIAN"]);
             Assert.Equal(0m, Convert.ToDecimal(dt.Rows[1]["SumPCB"]));
             Assert.Equal(50m, Convert.ToDecimal(dt.Rows[1]["SumCP38"]));
+            Assert.Equal("UK", dt.Rows[1]["NATIONAL"]);
         }
     }
 }
