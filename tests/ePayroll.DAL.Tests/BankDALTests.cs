@@ -22,7 +22,7 @@ namespace ePayroll.DAL.Tests
         }
 
         [Fact]
-        public void InsertLORREVEXUpdateLORREVEXThenLoadByAutoID()
+        public void InsertLORREVEXUpdateLORREVEXThenLoadByAutoIDAndByRowRange()
         {
             DbConnect dbconn = StandInDatabase.Open();
             BankDAL dal = new BankDAL();
@@ -34,11 +34,18 @@ namespace ePayroll.DAL.Tests
 
             dal.UpdateLORREVEX(bank, dbconn);
             DataTable byId = dal.LoadByAutoID(bank, dbconn);
+            RowRange range = new RowRange();
+            range.Start = "1";
+            range.End = "1";
+            bank.ID = "7%";
+            DataTable firstPage = dal.LoadByBankIDandCountryNameandRowRange(bank, range, dbconn);
 
             Assert.Single(byId.Rows);
             Assert.Equal("Maybank Berhad", byId.Rows[0]["BANKNAME"]);
             Assert.Equal("14", byId.Rows[0]["CHK_AC_NO_LEN"]);
             Assert.Equal("MBBEMYKL", byId.Rows[0]["IBG_BANKCODE"]);
+            Assert.Single(firstPage.Rows);
+            Assert.Equal("7144", firstPage.Rows[0]["BANK_ID"]);
         }
 
         [Fact]

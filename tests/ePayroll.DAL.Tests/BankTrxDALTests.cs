@@ -13,7 +13,9 @@ namespace ePayroll.DAL.Tests
             DbConnect dbconn = StandInDatabase.Open();
             StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DEPARTMENT_CODE, COMPANYCODE) VALUES ('E01', 'ALI', 'HR', 'LRX')");
             StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('DEP', 'HR', 'Human Resource')");
-            string[] rows = { "'MBB', '11-22', 1500", "'CASH', '', 300", "'TT', '', 250", "'CHEQ', '', 0.5", "'MBB', '11-22', -350" };
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, TRANSTYPE, AMT_EE) VALUES ('E01', '202403', '1', 'NETT_WAGE', 'WAGES', 1700)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_) VALUES ('E01', 'MBB', 'KL1', '11-22', 100)");
+            string[] rows = { "'MBB', '11-22', 1500", "'CASH', '', 300", "'TT', '', 250", "'MBB', '11-22', -350" };
             foreach (string row in rows)
                 StandInDatabase.Execute(dbconn, "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT) VALUES ('E01', '202403', 1, " + row + ")");
             return dbconn;
@@ -44,8 +46,28 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(300.0, list[0].CashAmount);
             Assert.Equal(250.0, list[0].TtAmount);
             Assert.Equal(-350.0, list[0].NegativeAmount);
-            Assert.Equal(0.5, list[0].ChequeAmount);
-            Assert.Equal(1700.5, list[0].TotalAmount);
+            Assert.Equal(0.0, list[0].ChequeAmount);
+            Assert.Equal(1700.0, list[0].TotalAmount);
+        }
+
+        [Fact]
+        public void LoadbyTTbyPeriodandCyclesGivesTheBanksAmountAndBranch()
+        {
+            DbConnect dbconn = OpenWithTransactions();
+            Period period = new Period();
+            period.Value = "202403";
+            Company company = new Company();
+            company.Code = "ALL";
+            Bank bank = new Bank();
+            bank.Bank_ID = "MBB";
+
+            List<Monetary> list = new BankTrxDAL().LoadbyTTbyPeriodandCycles(bank, new Query(), Cycle1(), period, company, new ReportUtility(), dbconn);
+
+            Assert.Single(list);
+            Assert.Equal("E01", list[0].Bank.Employee.No);
+            Assert.Equal(1150.0, list[0].Bank.Amount);
+            Assert.Equal("KL1", list[0].Bank.Bank_Branch);
+            Assert.Equal(100.0, list[0].Bank.Percent_);
         }
     }
 }

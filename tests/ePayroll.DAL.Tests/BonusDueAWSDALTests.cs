@@ -54,5 +54,30 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("AWS2", dt.Rows[0]["BONUS_CODE"]);
             Assert.Equal(new DateTime(2024, 12, 1), dt.Rows[0]["AWS_DATE"]);
         }
+
+        [Fact]
+        public void GetElegibleEmployeeForBonusTakesEachEmployeesLatestCareerDueInThePeriods()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('E01', 'ALI')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('E02', 'BOB')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PROS (CAREERID, EMP_NO, EMPLOYMENT_TYPE, NEXT_AWS_DATE) VALUES ('1', 'E01', 'HRRT', '2024-03-01')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PROS (CAREERID, EMP_NO, EMPLOYMENT_TYPE, NEXT_AWS_DATE) VALUES ('2', 'E01', 'HRRT', '2024-04-01')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PROS (CAREERID, EMP_NO, EMPLOYMENT_TYPE, NEXT_AWS_DATE) VALUES ('3', 'E02', 'HRRT', '2025-02-01')");
+            FilterBy filter = new FilterBy();
+            filter.Period.Value = "202403";
+            filter.FromPeriod = "202401";
+            filter.ToPeriod = "202412";
+            filter.EmploymentType = "HR";
+            filter.Department = "ALL";
+
+            DataTable dt = new BonusDueAWSDAL().GetElegibleEmployeeForBonus(filter, "", dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("2", dt.Rows[0]["CAREERID"].ToString());
+            Assert.Equal("ALI", dt.Rows[0]["EMP_NAME"]);
+            Assert.Equal(new DateTime(2024, 4, 1), dt.Rows[0]["NOW_AWS_DATE"]);
+            Assert.Equal(new DateTime(2025, 4, 1), dt.Rows[0]["NEXT_AWS_DATE"]);
+        }
     }
 }
