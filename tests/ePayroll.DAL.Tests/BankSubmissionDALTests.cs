@@ -38,5 +38,28 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(50m, Convert.ToDecimal(dt.Rows[1]["SumCP38"]));
             Assert.Equal("UK", dt.Rows[1]["NATIONAL"]);
         }
+
+        [Fact]
+        public void IBG_MAYBANK_QueryPivotsTheBankPaymentsWithTheirIbgRouteCode()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('E01', 'ALI')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD) VALUES ('E01', '202403')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PAYITEM_MY (EMP_NO) VALUES ('E01')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_) VALUES ('E01', 'MBB', 'KL1', '111', 100)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO BANKMASTER (BANK_ID, BANK_BRANCH, IBG_BANKCODE) VALUES ('MBB', 'KL1', 'MBBEMYKL')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO IBG_ROUTE_CODE (BANK_CODE, IBG_CODE, IBG_ROUTE_CODE) VALUES ('MAYBANK', 'MBBEMYKL', '27010')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO BANKTRX (EMP_NO, PERIOD, BANK_ID, BANK_AC_NO, TRAN_AMT) VALUES ('E01', '202403', 'MBB', '111', 2500)");
+            Dictionary<string, object> param = new Dictionary<string, object> { { "LoginPeriod", "202403" }, { "IBG_BANK_GROUP", "MAYBANK" }, { "Query", "" } };
+
+            DataTable dt = new BankSubmissionDAL().IBG_MAYBANK_Query(dbconn, param);
+
+            Assert.Equal(string.Empty, dbconn.ErrMsg);
+            Assert.Single(dt.Rows);
+            Assert.Equal("E01", dt.Rows[0]["EMPCODE"]);
+            Assert.Equal("27010", dt.Rows[0]["IBG_ROUTE_CODE"]);
+            Assert.Equal(2500.0, Convert.ToDouble(dt.Rows[0]["NETT_WAGE"]));
+            Assert.Equal(DBNull.Value, dt.Rows[0]["CASH"]);
+        }
     }
 }

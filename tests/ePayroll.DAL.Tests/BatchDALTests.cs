@@ -44,5 +44,36 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(new DateTime(2024, 3, 9), dt.Rows[0]["TRANSACTIONDATE"]);
             Assert.Equal(2, Convert.ToInt32(dt.Rows[1]["REPORTID"]));
         }
+
+        [Fact]
+        public void InitializeBatchCopiesLastYearsBatchesAndAddsTheDefaultsOfEachMonth()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            BatchDAL dal = new BatchDAL();
+            Batch lastYear = NewBatch("A", "7", "2023-03-01");
+            lastYear.PERIOD.Value = "202303";
+            dal.Insert(lastYear, dbconn);
+            dal.Insert(NewBatch("OLD", "8", "2024-03-01"), dbconn);
+            Period period = new Period();
+            period.IniYear = "2024";
+
+            dal.InitializeBatch(period, dbconn);
+
+            Period march = new Period();
+            march.sPeriod = "202403";
+            Cycle monthly = new Cycle();
+            monthly.Code = "M";
+            DataTable groups = dal.LoadByPeriodCycle(march, monthly, dbconn);
+            Assert.Equal(2, groups.Rows.Count);
+            Assert.Equal("DEFAULT", groups.Rows[0]["BATCH_GROUP"]);
+            Assert.Equal("A", groups.Rows[1]["BATCH_GROUP"]);
+            Batch copied = NewBatch("A", null, null);
+            DataTable a = dal.LoadQuerybyBatchPeriodCycle(copied, dbconn).Tables[0];
+            Assert.Equal("AND DEPARTMENT_CODE = 'HR'", a.Rows[0]["QUERY_DATA"]);
+            Assert.Equal(7, Convert.ToInt32(a.Rows[0]["REPORTID"]));
+            march.sPeriod = "202411";
+            monthly.Code = "3";
+            Assert.Single(dal.LoadByPeriodCycle(march, monthly, dbconn).Rows);
+        }
     }
 }

@@ -37,6 +37,7 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(80m, dt.Rows[0]["NORMAL_AMT"]);
             Assert.Equal(8m, dt.Rows[0]["NORMAL_HRS"]);
             Assert.Equal(5.5m, dt.Rows[0]["MEAL_ALW"]);
+            Assert.False(dal.IsNewCLTrans(dbconn));
         }
     }
 }
