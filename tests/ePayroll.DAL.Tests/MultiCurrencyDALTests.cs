@@ -90,7 +90,7 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("", dbconn.ErrMsg);
             DataTable dt = new DataTable();
             dbconn.FillTable("SELECT * FROM TPAYSLIP", false, ref dt);
-            Assert.Equal("U", dt.Rows[0]["USERID"]);
+            Assert.Equal(new byte[] { 0x25, 0x50 }, dt.Rows[0]["TPAYSLIP"]);
             Assert.Equal("M", dt.Rows[0]["CYCLE"]);
 
             dal.PaySlip_TPaySlip_Clear(dbconn, new Dictionary<string, object> { { "ClearMethod", "2" }, { "LoginPeriod", "202401" }, { "PayCycle", "M" }, { "EmpList", "E1" } });
