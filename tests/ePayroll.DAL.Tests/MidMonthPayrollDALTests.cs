@@ -28,8 +28,6 @@ namespace ePayroll.DAL.Tests
         public void InsertUpdateAndReadMidMonthRowsWithTheirCodeDescriptions()
         {
             DbConnect dbconn = StandInDatabase.Open();
-            // base.sql's guess CODE.DEPARTMENT_CODE hides MIDMTH_PAYROLL's from the subquery (asked to be dropped; a no-op once it is)
-            dbconn.ExecuteNonQuery("ALTER TABLE CODE DROP COLUMN DEPARTMENT_CODE", dbconn.dbTrans);
             StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('DEP', 'D1', 'Sales'), ('BEN', 'B1', 'Bonus ')");
             MidMonthPayrollDAL dal = new MidMonthPayrollDAL();
             dal.Insert(NewRow("D1", "0"), dbconn);

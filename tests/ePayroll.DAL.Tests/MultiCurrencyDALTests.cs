@@ -44,8 +44,6 @@ namespace ePayroll.DAL.Tests
         public void PaySlipReadsTheEmployeesTransactionsBanksAndMessages()
         {
             DbConnect dbconn = StandInDatabase.Open();
-            // base.sql's guess EMPLOYEE.TRIAL_RUN makes P_HTRX's ambiguous (asked to be dropped; a no-op once it is)
-            dbconn.ExecuteNonQuery("ALTER TABLE EMPLOYEE DROP COLUMN TRIAL_RUN", dbconn.dbTrans);
             StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, PAY_GROUP, NEW_IC, MESSAGE1, FCURR_CODE) VALUES ('E1', 'Ali ', 'LRX', 'PG', '800101', 'Hi', 'USD')");
             StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD, NEW_SALARY) VALUES ('E1', '202401', 3000)");
             StandInDatabase.Execute(dbconn, "INSERT INTO PGRP_TRX (PAY_GROUP, PERIOD, START_DATE, END_DATE, WEEKNUMBER) VALUES ('PG', '202401', '2024-01-01', '2024-01-31', '0')");

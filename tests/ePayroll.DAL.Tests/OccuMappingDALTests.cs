@@ -12,10 +12,6 @@ namespace ePayroll.DAL.Tests
         public void LoadOccupationGivesTheActiveCodesMappedToTheCodeAndUpdateSetsCode3()
         {
             DbConnect dbconn = StandInDatabase.Open();
-            // base.sql's guesses CODE.MAP_CODE2 and OCCU_MAP.CODE / CATEGORY make the join's columns ambiguous (asked to be dropped; no-ops once they are)
-            dbconn.ExecuteNonQuery("ALTER TABLE CODE DROP COLUMN MAP_CODE2", dbconn.dbTrans);
-            dbconn.ExecuteNonQuery("ALTER TABLE OCCU_MAP DROP COLUMN CODE", dbconn.dbTrans);
-            dbconn.ExecuteNonQuery("ALTER TABLE OCCU_MAP DROP COLUMN CATEGORY", dbconn.dbTrans);
             StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CATEGORY, CODE, [DESC], ISACTIVE) VALUES ('OCU', 'O1', 'Clerk', 1), ('OCU', 'O2', 'Driver', 0), ('OCU', 'O3', 'Cook', 1)");
             StandInDatabase.Execute(dbconn, "INSERT INTO OCCU_MAP (MAP_CODE1, MAP_CODE2, MAP_TYPE) VALUES ('ET1', 'O1', 'ETT_OCU'), ('ET1', 'O2', 'ETT_OCU'), ('ET2', 'O3', 'ETT_OCU')");
             OccuMappingDAL dal = new OccuMappingDAL();
