@@ -77,6 +77,32 @@ namespace ePayroll.DAL.Tests
         }
 
         [Fact]
+        public void PaySlipTotalTurnsTheEmployeesStatutoryRowsIntoColumns()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, AMT_EE, AMT_ER, FAMOUNT_EE, FAMOUNT_ER, EXCHANGE_RATE, TRIAL_RUN) VALUES "
+                + "('E1', '202401', 'M', 'GROSS_WAGE', 3000, 0, 0, 0, 1, 'F'), ('E1', '202401', 'M', 'CPFEMP', -600, 510, -150, 127.5, 4, 'F'), "
+                + "('E1', '202401', 'M', 'NETT_WAGE', 2400, 0, 0, 0, 1, 'F'), ('E1', '202401', 'M', 'CDAC', -3, 0, -1, 0, 3, 'F'), ('E1', '202401', 'M', 'BASIC', 3000, 0, 0, 0, 1, 'F')");
+            Dictionary<string, object> param = new Dictionary<string, object> { { "EmpList", "E1" }, { "Cycles", "M" }, { "LoginPeriod", "202401" } };
+
+            DataTable dt = new MultiCurrencyDAL().PaySlip_Get_Total(dbconn, param);
+
+            Assert.Equal("", dbconn.ErrMsg);
+            Assert.Single(dt.Rows);
+            DataRow row = dt.Rows[0];
+            Assert.Equal("E1", row["EMPCODE"]);
+            Assert.Equal(3000m, System.Convert.ToDecimal(row["GrossSalary"]));
+            Assert.Equal(2400m, System.Convert.ToDecimal(row["NetSalary"]));
+            Assert.Equal(-600m, System.Convert.ToDecimal(row["EmployeeCPF"]));
+            Assert.Equal(-150m, System.Convert.ToDecimal(row["EmployeeCPF_F"]));
+            Assert.Equal(510m, System.Convert.ToDecimal(row["EmployerCPF"]));
+            Assert.Equal(127.5m, System.Convert.ToDecimal(row["EmployerCPF_F"]));
+            Assert.Equal(4m, System.Convert.ToDecimal(row["CPF_Ex"]));
+            Assert.Equal(-3m, System.Convert.ToDecimal(row["CDAC"]));
+            Assert.Equal(0m, System.Convert.ToDecimal(row["EmployeeEPF"]));
+        }
+
+        [Fact]
         public void TPaySlipSaveThenClearByEmployeeList()
         {
             DbConnect dbconn = StandInDatabase.Open();

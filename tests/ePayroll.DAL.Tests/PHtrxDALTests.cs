@@ -76,5 +76,24 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(100d, dal.SumofAmountEEandERbyPayTypeandStatutoryandQueryandPeriod(paytypes, statutory, new Query(), period, dbconn));
             Assert.Equal(2, dal.CountPayCodeAndPeriodandCpfReference(paytypes, statutory, new Query(), period, dbconn));
         }
+
+        [Fact]
+        public void LoadBasicSalaryForSixMonthGivesAPeriodAndCycleARowWithItsPayCodes()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, AMT_EE) VALUES "
+                + "('E1', '202401', 'M', 'BASIC', 3000), ('E1', '202401', 'M', '20', 150), ('E1', '202402', 'M', 'BASIC', 3100), "
+                + "('E1', '202402', 'M', 'OT', 99), ('E1', '202407', 'M', 'BASIC', 9), ('E2', '202401', 'M', 'BASIC', 8)");
+
+            DataTable dt = new PHtrxDAL().LoadBasicSalaryForSixMonth("E1", "202401", "202406", dbconn);
+
+            Assert.Equal(2, dt.Rows.Count);
+            DataRow january = dt.Select("PERIOD = '202401'")[0];
+            Assert.Equal(3000m, System.Convert.ToDecimal(january["BASIC"]));
+            Assert.Equal(150m, System.Convert.ToDecimal(january["20"]));
+            Assert.Equal(0m, System.Convert.ToDecimal(january["LEAVEAMT"]));
+            Assert.Equal("M", january["CYCLE"]);
+            Assert.Equal(0m, System.Convert.ToDecimal(dt.Select("PERIOD = '202402'")[0]["20"]));
+        }
     }
 }
