@@ -56,7 +56,7 @@ namespace ePayroll.DAL.Tests
             DbConnect dbconn = StandInDatabase.Open();
             StandInDatabase.Execute(dbconn, "INSERT INTO PCBREF_TBL_MY ([YEAR], REFUND_CODE, [DESCRIPTION], [STATUS]) VALUES (2024, 'D1', 'Medical', 'A')");
             EmpPcbEntryDAL dal = new EmpPcbEntryDAL();
-            Dictionary<string, object> tp2 = new Dictionary<string, object> { { "EMP_NO", "E1" }, { "YEAR", 2024 }, { "PERIOD", "202403" }, { "CODE", "D1" }, { "AMOUNT", 300m },
+            Dictionary<string, object> tp2 = new Dictionary<string, object> { { "EMP_NO", "E1" }, { "YEAR", "2024" }, { "PERIOD", "202403" }, { "CODE", "D1" }, { "AMOUNT", 300m },
                 { "CreateDate", new DateTime(2024, 3, 1) }, { "CreateUser", "admin" }, { "ModifyDate", new DateTime(2024, 3, 1) }, { "ModifyUser", "admin" } };
             dal.EmpTp2_Save(dbconn, tp2);
             Assert.Equal(string.Empty, dbconn.ErrMsg);
@@ -70,6 +70,11 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("Medical", dt.Rows[0]["REMARK"]);
             Assert.Equal(300m, Convert.ToDecimal(dt.Rows[0]["AMOUNT"]));
             Assert.Equal("202403", dt.Rows[0]["PERIOD"]);
+            dal.EmpTp2_Generate(dbconn, tp2);
+            dt = dal.EmpTp2_Get_By_EmpNo(dbconn, tp2);
+            Assert.Equal(12, dt.Rows.Count);
+            Assert.Equal("202412", dt.Rows[11]["PERIOD"]);
+            Assert.Equal(999m, Convert.ToDecimal(dt.Rows[11]["AMOUNT"]));
         }
     }
 }

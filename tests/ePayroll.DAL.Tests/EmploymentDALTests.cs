@@ -44,6 +44,9 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("MYR", active["FCURR_CODE"]);
             Assert.Equal(new DateTime(2020, 1, 1), Convert.ToDateTime(active["EFFECTIVE_DATE"]));
             Assert.Equal(DBNull.Value, active["CONFIRM_ON_DATE"]);
+            dal.DeleteFromTermination(empt, dbconn);
+            Assert.Equal(string.Empty, dbconn.ErrMsg);
+            Assert.Equal(1, dal.LoadLatestRecordByEffectiveDate(empt, dbconn));
         }
     }
 }
