@@ -44,8 +44,6 @@ namespace ePayroll.DAL.Tests
         public void PaySlipReadsTheEmployeesTransactionsBanksAndMessages()
         {
             DbConnect dbconn = StandInDatabase.Open();
-            // base.sql's guess EMPLOYEE.TRIAL_RUN makes P_HTRX's ambiguous (asked to be dropped; a no-op once it is)
-            dbconn.ExecuteNonQuery("ALTER TABLE EMPLOYEE DROP COLUMN TRIAL_RUN", dbconn.dbTrans);
             StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, PAY_GROUP, NEW_IC, MESSAGE1, FCURR_CODE) VALUES ('E1', 'Ali ', 'LRX', 'PG', '800101', 'Hi', 'USD')");
             StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD, NEW_SALARY) VALUES ('E1', '202401', 3000)");
             StandInDatabase.Execute(dbconn, "INSERT INTO PGRP_TRX (PAY_GROUP, PERIOD, START_DATE, END_DATE, WEEKNUMBER) VALUES ('PG', '202401', '2024-01-01', '2024-01-31', '0')");
@@ -79,6 +77,32 @@ namespace ePayroll.DAL.Tests
         }
 
         [Fact]
+        public void PaySlipTotalTurnsTheEmployeesStatutoryRowsIntoColumns()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, AMT_EE, AMT_ER, FAMOUNT_EE, FAMOUNT_ER, EXCHANGE_RATE, TRIAL_RUN) VALUES "
+                + "('E1', '202401', 'M', 'GROSS_WAGE', 3000, 0, 0, 0, 1, 'F'), ('E1', '202401', 'M', 'CPFEMP', -600, 510, -150, 127.5, 4, 'F'), "
+                + "('E1', '202401', 'M', 'NETT_WAGE', 2400, 0, 0, 0, 1, 'F'), ('E1', '202401', 'M', 'CDAC', -3, 0, -1, 0, 3, 'F'), ('E1', '202401', 'M', 'BASIC', 3000, 0, 0, 0, 1, 'F')");
+            Dictionary<string, object> param = new Dictionary<string, object> { { "EmpList", "E1" }, { "Cycles", "M" }, { "LoginPeriod", "202401" } };
+
+            DataTable dt = new MultiCurrencyDAL().PaySlip_Get_Total(dbconn, param);
+
+            Assert.Equal("", dbconn.ErrMsg);
+            Assert.Single(dt.Rows);
+            DataRow row = dt.Rows[0];
+            Assert.Equal("E1", row["EMPCODE"]);
+            Assert.Equal(3000m, System.Convert.ToDecimal(row["GrossSalary"]));
+            Assert.Equal(2400m, System.Convert.ToDecimal(row["NetSalary"]));
+            Assert.Equal(-600m, System.Convert.ToDecimal(row["EmployeeCPF"]));
+            Assert.Equal(-150m, System.Convert.ToDecimal(row["EmployeeCPF_F"]));
+            Assert.Equal(510m, System.Convert.ToDecimal(row["EmployerCPF"]));
+            Assert.Equal(127.5m, System.Convert.ToDecimal(row["EmployerCPF_F"]));
+            Assert.Equal(4m, System.Convert.ToDecimal(row["CPF_Ex"]));
+            Assert.Equal(-3m, System.Convert.ToDecimal(row["CDAC"]));
+            Assert.Equal(0m, System.Convert.ToDecimal(row["EmployeeEPF"]));
+        }
+
+        [Fact]
         public void TPaySlipSaveThenClearByEmployeeList()
         {
             DbConnect dbconn = StandInDatabase.Open();
@@ -90,7 +114,7 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("", dbconn.ErrMsg);
             DataTable dt = new DataTable();
             dbconn.FillTable("SELECT * FROM TPAYSLIP", false, ref dt);
-            Assert.Equal("U", dt.Rows[0]["USERID"]);
+            Assert.Equal(new byte[] { 0x25, 0x50 }, dt.Rows[0]["TPAYSLIP"]);
             Assert.Equal("M", dt.Rows[0]["CYCLE"]);
 
             dal.PaySlip_TPaySlip_Clear(dbconn, new Dictionary<string, object> { { "ClearMethod", "2" }, { "LoginPeriod", "202401" }, { "PayCycle", "M" }, { "EmpList", "E1" } });
