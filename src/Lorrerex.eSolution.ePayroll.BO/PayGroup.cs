@@ -9,6 +9,15 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public PayGroup()
         {
             Period = new Period();
+            Employee = new Employee();
+            Employee.PayGroup = this;
+        }
+
+        // the pay group of its owner employee (the cycle Employee -> PayGroup -> Employee)
+        public PayGroup(Employee employee)
+        {
+            Period = new Period();
+            Employee = employee;
         }
 
         public string AutoID { get; set; }
