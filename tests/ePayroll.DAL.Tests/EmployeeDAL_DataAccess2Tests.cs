@@ -80,5 +80,27 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("5140", dt.Rows[0]["BANKACCOUNT"]);
             Assert.Equal(System.DBNull.Value, dt.Rows[0]["D_PERCENT"]);
         }
+
+        [Fact]
+        public void OpenTrxTableByFilterGroupsByCompanyThroughTheCompanyCodeCategory()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO) VALUES ('E1')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, CATEGORY, [DESC]) VALUES ('LRX', 'COM', 'Lorrerex')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, CYCLE, AMT_EE, TRANSTYPE, COMPANY) VALUES ('E1', '202401', 'TRN', 'M', 100, 'ALLOW', 'LRX')");
+            Period from = new Period();
+            from.Value = "202401";
+            Employee emp = new Employee();
+            emp.Value = "E1";
+            Cycle cycle = new Cycle();
+            cycle.sCycle = "M";
+            ReportUtility reportUtil = new ReportUtility();
+            reportUtil.GroupBy1 = "COMPANY";
+            reportUtil.GroupBy2 = "";
+
+            DataTable dt = new EmployeeDAL().OpenTrxTableByFilter(new Period(), cycle, reportUtil, new List<Employee> { emp, emp }, new List<Period> { from, from }, new Query(), dbconn);
+
+            Assert.Equal("LRX (Lorrerex)", dt.Rows[0]["GB1"]);
+        }
     }
 }

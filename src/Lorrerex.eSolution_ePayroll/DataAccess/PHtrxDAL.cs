@@ -478,7 +478,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             {
                 fieldname = "Category";
             }
-            else if (code.ToUpper() == "COMPANY")
+            else if (code.ToUpper() == "COMPANY" || code.ToUpper() == "COM")
             {
                 fieldname = "Company";
             }
