@@ -32,7 +32,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
             MaritalStatus = new Code();
             Nationality = new Code();
             Occupation = new Code();
-            PayGroup = new PayGroup();
+            PayGroup = new PayGroup(this);
             PayType = new PayType();
             Period = new Period();
             Progression = new Progression();

@@ -8,6 +8,15 @@ namespace Lorrerex.eSolution.ePayroll.BO
     {
         public PayGroup()
         {
+            Employee = new Employee();
+            Employee.PayGroup = this;
+            Period = new Period();
+        }
+
+        // the pay group of its owner employee (the cycle Employee -> PayGroup -> Employee)
+        public PayGroup(Employee employee)
+        {
+            Employee = employee;
             Period = new Period();
         }
 

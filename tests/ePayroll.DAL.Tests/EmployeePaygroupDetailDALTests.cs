@@ -17,7 +17,6 @@ namespace ePayroll.DAL.Tests
             StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, PAY_GROUP, LAST_PAYMENT_DATE) VALUES ('E2', 'PG1', '2022-06-30')");
             EmployeePaygroupDetailDAL dal = new EmployeePaygroupDetailDAL();
             PayGroup week = new PayGroup();
-            week.Employee = new Employee();
             week.Code = "PG1";
             week.Period.Year = "2023";
             week.Day1 = "F";
