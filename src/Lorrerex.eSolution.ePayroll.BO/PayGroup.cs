@@ -16,15 +16,6 @@ namespace Lorrerex.eSolution.ePayroll.BO
         // the pay group of its owner employee (the cycle Employee -> PayGroup -> Employee)
         public PayGroup(Employee employee)
         {
-            Employee = employee;
-            Period = new Period();
-            Employee = new Employee();
-            Employee.PayGroup = this;
-        }
-
-        // the pay group of its owner employee (the cycle Employee -> PayGroup -> Employee)
-        public PayGroup(Employee employee)
-        {
             Period = new Period();
             Employee = employee;
         }

@@ -522,6 +522,13 @@ namespace SqlServerStandIn
             Add(node, () => schema == null || name.StartsWith("#") ? Br(name) : Br(schema) + "." + Br(name));
         }
 
+        /// <summary>database.schema.table.column: the stand-in is one database, so the database part is dropped.</summary>
+        public override void Visit(ColumnReferenceExpression node)
+        {
+            IList<Identifier> ids = node.MultiPartIdentifier == null ? null : node.MultiPartIdentifier.Identifiers;
+            if (ids != null && ids.Count == 4) Add(node, () => RenderRange(ids[1].FirstTokenIndex, node.LastTokenIndex));
+        }
+
         public override void Visit(NamedTableReference node)
         {
             string schema = node.SchemaObject.SchemaIdentifier == null ? null : node.SchemaObject.SchemaIdentifier.Value;
