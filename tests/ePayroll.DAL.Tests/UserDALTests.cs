@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -47,6 +48,23 @@ namespace ePayroll.DAL.Tests
             DataTable module = dal.GetModule(dbconn);
             Assert.Single(module.Rows);
             Assert.Equal("PAYROLL", module.Rows[0]["MODULE_ID"]);
+        }
+        [Fact]
+        public void TheSessionUpdateReachesTheTableThroughTheDefaultCompanysDatabase()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO USER_SESSION (USERID, SESSIONID, [DATABASE], ISACTIVE) VALUES ('ALI', 'S1', 'LRX', 'Y')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO USER_SESSION (USERID, SESSIONID, [DATABASE], ISACTIVE) VALUES ('ALI', 'S2', 'LRX', 'N')");
+            UserDAL dal = new UserDAL();
+            Dictionary<string, object> param = new Dictionary<string, object> { { "DefaultCompany", "ePayroll" }, { "UserId", "ALI" }, { "SessionId", "S1" }, { "Company", "LRX" } };
+
+            dal.UserSessionUpdateCurrentTime(dbconn, param);
+
+            Assert.Equal(string.Empty, dbconn.ErrMsg);
+            DataTable dt = dal.GetSessionIDByUserID(dbconn, new Dictionary<string, object> { { "USERID", "ALI" } });
+            Assert.Single(dt.Rows);
+            Assert.Equal("S1", dt.Rows[0]["SESSIONID"]);
+            Assert.NotEqual(DBNull.Value, dt.Rows[0]["LASTACTIVEDATETIME"]);
         }
     }
 }
