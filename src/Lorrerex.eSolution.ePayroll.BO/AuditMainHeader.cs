@@ -15,7 +15,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public DateTime DATECREATED { get; set; }
         public string EMP_NO { get; set; }
         public string ID { get; set; }
-        public string Page { get; set; }
+        public string Page { get; set; } = string.Empty;
         public string REMARKS { get; set; }
         public ReportUtility ReportUtil { get; set; }
         public string STATUS { get; set; }

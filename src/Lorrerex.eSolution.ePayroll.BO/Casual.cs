@@ -25,7 +25,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public string AMOUNT5 { get; set; }
         public string BATCHNO { get; set; }
         public string BEGINDDATE { get; set; }
-        public string COMPANYCODE { get; set; }
+        public string COMPANYCODE { get; set; } = string.Empty;
         public string CYCLE { get; set; }
         public string DEPARTMENT_CODE { get; set; }
         public string EMPCODE { get; set; }

@@ -6,7 +6,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
 {
     public class Category
     {
-        public string Code { get; set; }
+        public string Code { get; set; } = string.Empty;
         public string Description { get; set; }
         public string ID { get; set; }
     }

@@ -13,7 +13,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         }
 
         public Address Address { get; set; }
-        public string Code { get; set; }
+        public string Code { get; set; } = string.Empty;
         public CompanyCountry CompanyCountry { get; set; }
         public string Description { get; set; }
         public string Name { get; set; }

@@ -10,10 +10,10 @@ namespace Lorrerex.eSolution.ePayroll.BO
         {
         }
 
-        public string Code { get; set; }
+        public string Code { get; set; } = string.Empty;
         public string ID { get; set; }
-        public string SAPCompanyCode { get; set; }
-        public string SAPOfficeCode { get; set; }
+        public string SAPCompanyCode { get; set; } = string.Empty;
+        public string SAPOfficeCode { get; set; } = string.Empty;
 
         public CompanyCodeMapping(string code, string sapCompanyCode, string sapOfficeCode)
         {

@@ -104,7 +104,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public Esetup0 Esetup0 { get; set; }
         public string Expatriate { get; set; }
         public string FirstName { get; set; }
-        public string FundInitial { get; set; }
+        public string FundInitial { get; set; } = string.Empty;
         public DateTime Fund_Cancellation { get; set; }
         public string Fund_acc_no { get; set; }
         public string Fund_class { get; set; }

@@ -13,7 +13,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public string Period { get; set; }
         public string TrialRun { get; set; }
         public string Uquery { get; set; }
-        public string Wquery { get; set; }
+        public string Wquery { get; set; } = string.Empty;
         public string Xquery { get; set; }
     }
 }

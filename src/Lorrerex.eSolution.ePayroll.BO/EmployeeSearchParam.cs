@@ -12,7 +12,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         }
 
         public string CompanyCode { get; set; }
-        public string EmpNo { get; set; }
+        public string EmpNo { get; set; } = string.Empty;
         public string EndDate { get; set; }
         public Period Period { get; set; }
         public string StartDate { get; set; }

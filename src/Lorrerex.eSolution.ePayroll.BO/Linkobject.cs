@@ -9,8 +9,8 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public string CCode { get; set; }
         public string Path { get; set; }
         public string Period { get; set; }
-        public string UQuery { get; set; }
-        public string WageQuery { get; set; }
-        public string XQuery { get; set; }
+        public string UQuery { get; set; } = string.Empty;
+        public string WageQuery { get; set; } = string.Empty;
+        public string XQuery { get; set; } = string.Empty;
     }
 }

@@ -8,7 +8,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
     {
         public string Code { get; set; }
         public string Code2 { get; set; }
-        public string Code3 { get; set; }
+        public string Code3 { get; set; } = string.Empty;
         public string Code4 { get; set; }
         public string Id { get; set; }
         public string mapType { get; set; }

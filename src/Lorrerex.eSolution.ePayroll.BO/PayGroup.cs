@@ -22,7 +22,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
 
         public string AutoID { get; set; }
         public string Code { get; set; }
-        public string DailyRateFormula { get; set; }
+        public string DailyRateFormula { get; set; } = string.Empty;
         public string Day1 { get; set; }
         public string Day10 { get; set; }
         public string Day2 { get; set; }

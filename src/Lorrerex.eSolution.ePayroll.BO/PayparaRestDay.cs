@@ -9,6 +9,13 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public PayparaRestDay()
         {
             Profile = new Profile();
+            Profile.PayparaRestDay = this;
+        }
+
+        // the rest-day setting of its owner profile (the cycle Profile -> PayparaRestDay -> Profile)
+        public PayparaRestDay(Profile profile)
+        {
+            Profile = profile;
         }
 
         public Profile Profile { get; set; }

@@ -12,6 +12,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
             Country = new Country();
             PasswordSetting = new PasswordSetting();
             nspFormaula = new Code();
+            PayparaRestDay = new PayparaRestDay(this);
         }
 
         public Allowance Allowance { get; set; }

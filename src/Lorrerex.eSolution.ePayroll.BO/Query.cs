@@ -11,15 +11,15 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public string Country { get; set; }
         public string EndRowNo { get; set; }
         public string IsHideWage { get; set; }
-        public string Page { get; set; }
+        public string Page { get; set; } = string.Empty;
         public string Period { get; set; }
         public string PeriodIn { get; set; }
         public string QueryParamTRX { get; set; }
         public string StartRowNo { get; set; }
-        public string UQuery { get; set; }
+        public string UQuery { get; set; } = string.Empty;
         public string WQuery { get; set; }
         public string WageQuery { get; set; }
-        public string XQuery { get; set; }
+        public string XQuery { get; set; } = string.Empty;
         public string cQuery { get; set; }
 
         private const string KeyName = "ePayrollKey";

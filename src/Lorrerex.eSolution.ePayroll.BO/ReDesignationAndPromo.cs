@@ -26,7 +26,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public string PROMO_TYPE { get; set; }
         public string PR_APRR_DATE { get; set; }
         public string PayType { get; set; }
-        public string Pay_Group { get; set; }
+        public string Pay_Group { get; set; } = string.Empty;
         public string SEC { get; set; }
         public string WORKGROUP { get; set; }
     }

@@ -38,7 +38,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public string FORMAT { get; set; }
         public string Formula { get; set; }
         public string FromToQuery { get; set; }
-        public string GLID { get; set; }
+        public string GLID { get; set; } = string.Empty;
         public string GroupBy { get; set; }
         public string GroupBy1 { get; set; }
         public string GroupBy2 { get; set; }

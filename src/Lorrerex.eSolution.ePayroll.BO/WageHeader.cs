@@ -14,7 +14,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public string Category { get; set; }
         public string CodeType { get; set; }
         public string DEPARTMENT { get; set; }
-        public string EDUCATION_CODE { get; set; }
+        public string EDUCATION_CODE { get; set; } = string.Empty;
         public string EMPLOYMENT_TYPE { get; set; }
         public string JOB_GRADE { get; set; }
         public string OCCUPATION_CODE { get; set; }
