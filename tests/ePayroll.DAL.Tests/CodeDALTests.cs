@@ -34,5 +34,23 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("M2", r["METHOD"]);
             Assert.Equal(2, dal.LoadCodeByCategory("NAT", dbconn).Rows.Count);
         }
+
+        [Fact]
+        public void LoadCodeEmptTypeAndCodeAndJobGradeWithNoJobGradeListsEveryMappedCode()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO OCCU_MAP (MAP_TYPE, MAP_CODE1, MAP_CODE2, MAP_CODE3) VALUES ('GRP_OCU', 'P', 'CLERK', 'J1')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, [DESC], CATEGORY, IsActive) VALUES ('CLERK', 'Clerk', 'OCU', 1)");
+            WageHeader header = new WageHeader();
+            header.CodeType = "OCU";
+            header.OccuMap.Code = "P";
+            header.OccuMap.mapType = "GRP_OCU";
+
+            DataTable dt = new CodeDAL().LoadCodeEmptTypeAndCodeAndJobGradeDataTable(header, dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("Clerk", dt.Rows[0]["DESC"]);
+            Assert.Equal("J1", dt.Rows[0]["JOBGRADE"]);
+        }
     }
 }

@@ -28,10 +28,13 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("D1", own["DEPARTMENT"]);
             Assert.Equal(60m, System.Convert.ToDecimal(own["D_PERCENT"]));
             Assert.Equal("CC2", dt.Select("COST_CENTRE = 'CC2'")[0]["EV_COST_CENTRE"]);
+            employee.No = "E2";
+            Assert.Empty(new CostctrDAL().GetCOSTCTR(employee, new Period { Value = "202401" }, dbconn).Rows);
             DataTable log = new DataTable();
-            dbconn.FillTable("SELECT ErrorDescription FROM GLErrorLog", dbconn.dbTrans, log);
-            Assert.Single(log.Rows);
+            dbconn.FillTable("SELECT ErrorDescription FROM GLErrorLog ORDER BY ErrorDescription", dbconn.dbTrans, log);
+            Assert.Equal(2, log.Rows.Count);
             Assert.Equal("Check your Cost Centre Percentage of Employee: E1 And Period: 202401", log.Rows[0][0]);
+            Assert.Equal("Cost Centre is not assigned for Employee: E2 And Period: 202401", log.Rows[1][0]);
         }
     }
 }

@@ -26,7 +26,6 @@ namespace ePayroll.DAL.Tests
             transfer.IsSemiMonth = "N";
             transfer.MidMonthPercent = "0";
             transfer.MODIFY_DATE = "2024-03-01";
-            transfer.Pay_Group = string.Empty;
             EmployeeDAL dal = new EmployeeDAL();
 
             dal.UpdateTransferLORREVEX(transfer, dbconn);
@@ -52,6 +51,22 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("M", row.Rows[0]["PAY_TYPE"]);
             Assert.Equal("G1", row.Rows[0]["PAY_GROUP"]);
             Assert.Equal(new byte[] { 1, 2, 3 }, row.Rows[0]["PHOTOGRAPH"]);
+        }
+
+        [Fact]
+        public void LoadEmpNoAndNameForEmailIrasWithNoCompanyOrGroupListsThoseWithTheForm()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE) VALUES ('E1', 'Ali', 'ACME')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE) VALUES ('E2', 'Bee', 'ACME')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO E_IRAS (EMPNO, [YEAR], [TYPE]) VALUES ('E1', 2024, '1')");
+            Period period = new Period { FirstDateOfYear = "2024-01-01", Year = "2024" };
+
+            DataTable dt = new EmployeeDAL().LoadEmpNoAndNameForEmailIras("1", new Category(), new Category(), new Company(), period, new Query(), dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("E1", dt.Rows[0]["CODE"]);
+            Assert.Equal("IR8A", dt.Rows[0]["IRAS"]);
         }
     }
 }

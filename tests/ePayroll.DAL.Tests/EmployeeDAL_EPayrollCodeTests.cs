@@ -29,5 +29,21 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(1, System.Convert.ToInt32(row["LASTPAY"]));
             Assert.Equal(1, System.Convert.ToInt32(row["RESIGN"]));
         }
+
+        [Fact]
+        public void LoadEmpNoAndNameForEmailPayslipWithNoCompanyOrGroupListsThoseWithAPayslip()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, EMAIL_AC_NO) VALUES ('E1', 'Ali', 'ACME', 'ali@acme.com')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE) VALUES ('E2', 'Bee', 'ACME')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO TPAYSLIP (EMPCODE, PERIOD, CYCLE) VALUES ('E1', '202403', '1')");
+            Period period = new Period { FirstDateOfYear = "2024-01-01", sPeriod = "202403", sCycle = "1" };
+
+            DataTable dt = new EmployeeDAL().LoadEmpNoAndNameForEmailPayslip(new Category(), new Category(), new Company(), period, new Query(), dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("E1", dt.Rows[0]["CODE"]);
+            Assert.Equal("ali@acme.com", dt.Rows[0]["EMAIL_AC_NO"]);
+        }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Xunit;
 
@@ -37,6 +38,25 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("L", bee["ICStatus"]);
             Assert.Equal("P", bee["SEX"]);
             Assert.Equal("02", bee["RACE_CODE_DESC"]);
+        }
+
+        [Fact]
+        public void GetDailyRateOfASalariedEmployeeByDefaultDividesTheSalaryByLastMonthsWorkingDays()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PROS (EMP_NO, PAY_EFFECTIVE_DATE, NEW_SALARY, ID) VALUES ('E1', '2024-01-01', 2600, 1)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO PGRP_TRX (PAY_GROUP, PERIOD, WORK_DAY1, WORK_DAY2) VALUES ('G1', '202402', '13', '13')");
+            Employee employee = new Employee();
+            employee.No = "E1";
+            employee.Period.Year = "2024";
+            employee.Period.Value = "202403";
+            employee.PayGroup.Code = "G1";
+            employee.PayType.Code = "S";
+            IDbTransaction tran = dbconn.dbConn.BeginTransaction();
+
+            double rate = new EmployeeDAL().GetDailyRate(employee, "MALAYSIA", "P1", dbconn.dbConn, tran);
+
+            Assert.Equal(100, rate);
         }
     }
 }

@@ -39,10 +39,9 @@ namespace ePayroll.DAL.Tests
             Assert.True(dal.IsPayElementExists(dbconn, NewLine("E1", "BASIC")));
             Assert.False(dal.IsPayElementExists(dbconn, NewLine("E1", "OT")));
 
+            // only EmpNo set: the unset strings are empty, so no filter on them
             GLMini filter = new GLMini();
             filter.EmpNo = "E2";
-            filter.Period = "202401";
-            filter.AllowCode = "BASIC";
             DataRow row = dal.Open(dbconn, filter).Rows[0];
             Assert.Equal(2, System.Convert.ToInt32(row["ID"]));
             Assert.Equal("Basic pay", row["DESCRIPTION"]);
@@ -61,8 +60,6 @@ namespace ePayroll.DAL.Tests
 
             GLMini gone = new GLMini();
             gone.EmpNo = "E1";
-            gone.Period = "202401";
-            gone.AllowCode = "BASIC";
             Assert.True(dal.Delete(dbconn, gone));
             Assert.Empty(dal.Open(dbconn, "E1", "202401").Rows);
             Assert.Single(dal.Open(dbconn, "E2", "202401").Rows);

@@ -16,7 +16,6 @@ namespace ePayroll.DAL.Tests
             SystemSetting setting = new SystemSetting();
             setting.Profile.Code = "MY01";
             setting.Profile.Name = "Malaysia HQ";
-            setting.Profile.PayparaRestDay = new PayparaRestDay();
             setting.Profile.PayparaRestDay.restdayfund = "Y";
             setting.dateformat = "dd/MM/yyyy";
             setting.message1 = "Thank you";

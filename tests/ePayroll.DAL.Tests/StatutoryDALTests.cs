@@ -73,5 +73,23 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("1", paypara["PCB_BY_FORMULA"]);
             Assert.Equal("Y", paypara["CP39_IN_NETT_TAX_AMT"]);
         }
+
+        [Fact]
+        public void LoadAllTransValueByCountryWithNoCompanySelectedListsEveryCompany()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO STATUTORY (TRANSVALUE, COMPANYCODE, TRANSTYPE, Country) VALUES ('IR1', 'ACME', 'IRASNO', 'SINGAPORE')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO Companies (CompanyCode) VALUES ('ACME')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, COMPANY_CODE) VALUES ('E1', 'ACME')");
+            Country country = new Country();
+            country.Code = "SINGAPORE";
+            country.Type = "IRASNO";
+
+            DataTable dt = new StatutoryDAL().LoadAllTransValueByCountry(country, new Query(), dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("IR1[1]", dt.Rows[0]["TRANSVALUE"]);
+            Assert.Equal("IR1 [ ACME ]", dt.Rows[0]["TRANSCOMP"]);
+        }
     }
 }

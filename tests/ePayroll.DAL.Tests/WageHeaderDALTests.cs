@@ -39,6 +39,10 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("H", dt.Rows[0]["WAGE_TYPE"]);
             Assert.Equal("T1", dt.Rows[0]["TIER"]);
             Assert.Equal(1200m, Convert.ToDecimal(dt.Rows[0]["MAX_AMT"]));
+            // no education code set: no filter on it
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, CATEGORY, MAPCODE) VALUES ('IT', 'DEP', 'T1')");
+            header.DEPARTMENT = "IT";
+            Assert.Equal(800m, Convert.ToDecimal(dal.GetSalaryRangeByDepartmentTier(header, dbconn).Rows[0]["MIN_AMT"]));
         }
         [Fact]
         public void TheMatrixPivotsEachTiersMinMidAndMaxIntoOneRowPerOccupation()
