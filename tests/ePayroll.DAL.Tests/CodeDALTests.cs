@@ -34,5 +34,19 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("M2", r["METHOD"]);
             Assert.Equal(2, dal.LoadCodeByCategory("NAT", dbconn).Rows.Count);
         }
+
+        [Fact]
+        public void ASavedDepartmentMappingUpdatesByItsID()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            CodeDAL dal = new CodeDAL();
+            dal.SaveMapping(new OccuMap { Code = "HR", Code2 = "CC1", Code3 = "D1", Code4 = "S1", mapType = "DEP_MAP" }, dbconn);
+
+            dal.UpdateMapping(new OccuMap { Id = "1", Code = "HR", Code2 = "CC2", Code3 = "D1", Code4 = "S1", mapType = "DEP_MAP" }, dbconn);
+
+            DataTable dt = dal.GetCostDivSecByDepCode("HR", dbconn);
+            Assert.Single(dt.Rows);
+            Assert.Equal("CC2", dt.Rows[0]["CCODE"]);
+        }
     }
 }

@@ -48,5 +48,20 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(string.Empty, dbconn.ErrMsg);
             Assert.Equal(1, dal.LoadLatestRecordByEffectiveDate(empt, dbconn));
         }
+
+        [Fact]
+        public void ADefaultEmploymentStartsWithNoFestivalAdvance()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            EmploymentDAL dal = new EmploymentDAL();
+
+            dal.InsertDefaultEmploymentDB(new EmsDetailsEmploymentItem { EmpNo = "E1", EmploymentStatus = "AC" }, dbconn);
+
+            DataTable dt = new DataTable();
+            dbconn.FillTable("SELECT EMP_NO, FESTIVAL_ADVANCE, EMPLOYMENT_STATUS FROM EMPLOYMT", null, dt);
+            Assert.Single(dt.Rows);
+            Assert.Equal("AC", dt.Rows[0]["EMPLOYMENT_STATUS"]);
+            Assert.Equal(0d, dt.Rows[0]["FESTIVAL_ADVANCE"]);
+        }
     }
 }

@@ -41,5 +41,28 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(100d, Convert.ToDouble(dt.Rows[0]["PERCENT_"]));
             Assert.Equal("T", dt.Rows[0]["IS_DEFAULT"]);
         }
+
+        [Fact]
+        public void AMalaysianProgressionKeepsItsLocationAndBranch()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            EMPPROS_OBJ pros = new EMPPROS_OBJ();
+            pros.EMP_NO = "E1";
+            pros.COUNTRY = "MALAYSIA";
+            pros.LOCATION = "KL";
+            pros.BRANCH = "HQ";
+            pros.SALARY_SCALE = "NULL";
+            pros.NEW_SALARY = "3000";
+            pros.OLD_SALARY = pros.INCREMENT_AMT = pros.NVC = pros.NVCACCUM = pros.NVCPERCENT = pros.AIPERCENT = pros.ANNUALINC = pros.NVCMAX = "0";
+
+            new ImportModuleDAL().INSERT_EMPPROS(pros, dbconn);
+
+            DataTable dt = new DataTable();
+            dbconn.FillTable("SELECT EMP_NO, LOCATION, BRANCH, NEW_SALARY FROM EMP_PROS", null, dt);
+            Assert.Single(dt.Rows);
+            Assert.Equal("KL", dt.Rows[0]["LOCATION"]);
+            Assert.Equal("HQ", dt.Rows[0]["BRANCH"]);
+            Assert.Equal(3000m, dt.Rows[0]["NEW_SALARY"]);
+        }
     }
 }

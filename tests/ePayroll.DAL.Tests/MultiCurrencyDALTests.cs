@@ -21,8 +21,6 @@ namespace ePayroll.DAL.Tests
         public void SettlementSaveUpdateGetAndDelete()
         {
             DbConnect dbconn = StandInDatabase.Open();
-            // this program's Settlement has no BankName of its own (BankDal's SETTLEMENT of another program does)
-            StandInDatabase.Execute(dbconn, "ALTER TABLE Settlement DROP COLUMN BANKNAME");
             StandInDatabase.Execute(dbconn, "INSERT INTO BANKMASTER (BANK_ID, BANK_BRANCH, BANKNAME) VALUES ('MBB', 'KL01', 'Maybank ')");
             MultiCurrencyDAL dal = new MultiCurrencyDAL();
             dal.Settlement_Save(dbconn, Settlement("111"));

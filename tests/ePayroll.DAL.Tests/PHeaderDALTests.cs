@@ -56,8 +56,6 @@ namespace ePayroll.DAL.Tests
         public void LoadbyRunForLorrevexTakesTheDateControlOfTheDetailsTemplate()
         {
             DbConnect dbconn = OpenWithLogics();
-            // this program's TDetail has no PLID (TDetailDAL's of another program does): PHeader's is meant
-            StandInDatabase.Execute(dbconn, "ALTER TABLE TDetail DROP COLUMN PLID");
             StandInDatabase.Execute(dbconn, "INSERT INTO TCondition (TCID, THID) VALUES (3, 7)");
             StandInDatabase.Execute(dbconn, "INSERT INTO TDetail (THID, TDDATECONTROL) VALUES (7, 'T')");
             PHeaderDAL dal = new PHeaderDAL();

@@ -95,5 +95,19 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("M", january["CYCLE"]);
             Assert.Equal(0m, System.Convert.ToDecimal(dt.Select("PERIOD = '202402'")[0]["20"]));
         }
+
+        [Fact]
+        public void UpdateAmtEEByIDChangesThatProcessRowOnly()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX_TRAX (EMPCODE, PAYCODE, AMT_EE) VALUES ('E1', 'BASIC', 3000), ('E1', 'OT', 100)");
+
+            new PHtrxDAL().Update_AmtEE_ID(new PHtrx { Is_process = true, AutoID = "2", AMTEE = "150" }, dbconn);
+
+            DataTable dt = new DataTable();
+            dbconn.FillTable("SELECT AMT_EE FROM P_HTRX_TRAX ORDER BY ID", null, dt);
+            Assert.Equal(3000m, dt.Rows[0]["AMT_EE"]);
+            Assert.Equal(150m, dt.Rows[1]["AMT_EE"]);
+        }
     }
 }

@@ -58,5 +58,24 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("Human Resource", dt.Rows[0]["DEPARTMENT_CODE"]);
             Assert.Equal("15/03/2024", dt.Rows[0]["CONFIRM_ON_DATE"]);
         }
+
+        [Fact]
+        public void AutoPromptsOverEmpProsTakeTheEmployeesOfTheCompany()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, TERMINATION_STATUS) VALUES ('E1', 'ALI', 'LRX', 'AC'), ('E2', 'BOB', 'OTH', 'AC')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PROS (EMP_NO, COMPANYCODE, PROGRESSION_DATE) VALUES ('E1', 'OTH', '2024-03-10'), ('E2', 'LRX', '2024-03-12')");
+            Company company = new Company { Code = "LRX" };
+            PromptDAL dal = new PromptDAL();
+
+            DataTable oth = dal.GetAutoPrompt_OTH_By_EMPLOYMT_EMP_PROS(company, "PROGRESSION_DATE", "EMP_PROS", "2024-03-01", "2024-03-31", new Query(), dbconn);
+            DataTable free = dal.GetAutoPrompt_Free(company, "PROGRESSION_DATE", "", "EMP_PROS", "2024-03-01", "2024-03-31", new Query(), dbconn);
+
+            Assert.Single(oth.Rows);
+            Assert.Equal("E1", oth.Rows[0]["EMP_NO"]);
+            Assert.Equal("10/03/2024", oth.Rows[0]["PROGRESSION_DATE"]);
+            Assert.Single(free.Rows);
+            Assert.Equal("E1", free.Rows[0]["EMP_NO"]);
+        }
     }
 }

@@ -44,5 +44,21 @@ namespace ePayroll.DAL.Tests
             Assert.Single(quick.Rows);
             Assert.Equal("TRP", quick.Rows[0]["Header"]);
         }
+
+        [Fact]
+        public void FixingOldQueryExpertDataTakesTheCodeTypeOfTheColumnsCategory()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO CATEGORYTABLE (CODE, CODE_COMPLETE1, CODE_COMPLETE2) VALUES ('DEP', 'DEPARTMENT_CODE', 'DEPARTMENT_DESC')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO REPORTDETAIL (REPORTID, COLUMNNAME, FIELDVALUE) VALUES (1, 'DEPARTMENT_CODE', 'Department'), (1, 'EMP_NAME', 'Name')");
+
+            new ReportCodeMasterDAL().FixedNewQueryExpertDataFromOldQueryExpert(dbconn);
+
+            DataTable dt = new DataTable();
+            dbconn.FillTable("SELECT CODETYPE, COLUMNDESCR FROM REPORTDETAIL ORDER BY ID", null, dt);
+            Assert.Equal("DEP", dt.Rows[0]["CODETYPE"]);
+            Assert.Equal("Department", dt.Rows[0]["COLUMNDESCR"]);
+            Assert.Equal("EMP_NAME", dt.Rows[1]["CODETYPE"]);
+        }
     }
 }

@@ -39,6 +39,20 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("202403", row["FPERIODTO"]);
             Assert.Equal("1", row["FCYCLE"]);
             Assert.Single(dal.GetReportMain(report, dbconn).Rows);
+            Assert.Equal(1, dal.GetReportByReportName("PAYLIST", dbconn));
+        }
+
+        [Fact]
+        public void LoadHeadingTableOrdersTheTitlesByTheirSequenceNumber()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            ReportMainDAL dal = new ReportMainDAL();
+            foreach (string sequence in new[] { "1", "10", "2" })
+                dal.InsertReportMainFromFixedAll(new ReportCodeM { REPORTID = sequence, REPORTYTPE = "H", QUERYSTRING = "T" + sequence, SEQUENCE = sequence }, dbconn);
+
+            DataTable dt = dal.LoadHeadingTable(new ReportUtility { ReportType = "H" }, new AccessToken(), dbconn);
+
+            Assert.Equal(new object[] { "T1", "T2", "T10" }, new object[] { dt.Rows[0]["QUERYSTRING"], dt.Rows[1]["QUERYSTRING"], dt.Rows[2]["QUERYSTRING"] });
         }
             [Fact]
         public void UpdateReportWriterPreviewFilterSavesAllFourGroupBys()

@@ -44,5 +44,25 @@ namespace ePayroll.DAL.Tests
             Assert.Empty(dal.GetByPeriod(sunset, dbconn).Rows);
             Assert.Equal("T", dal.LoadByAutoID(1, dbconn).Rows[0]["IS_PAYMENT"]);
         }
+
+        [Fact]
+        public void GenerateSumsTheEmployeesTimeRecordsOfTheDates()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_TYPE, DEPARTMENT_CODE) VALUES ('E1', 'P', 'D1')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CATEGORY, CODE, MAPFIELD) VALUES ('DEP', 'D1', '2')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], RATE) VALUES ('SUN', 2024, 100)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO SUNSET_SETUP (ALLOW_CODE, EMPLOYMENT_TYPE, TIER) VALUES ('SUN', 'P', '2')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO TMS_TRANS (EMP_NO, [DATE], WK_HRS) VALUES ('E1', '2024-06-03', 60), ('E1', '2024-06-04', 50), ('E1', '2024-07-01', 99)");
+            Sunset sunset = new Sunset { EMPLOYMENT_TYPE = "ALL", DEPARTMENT_CODE = "ALL", FromDate = "2024-06-01", ToDate = "2024-06-30" };
+            sunset.Period.Value = "202406";
+            sunset.Period.Year = "2024";
+
+            DataTable dt = new SunsetPackageTransDAL().GenerateSunsetPackageData(sunset, dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal(110m, System.Convert.ToDecimal(dt.Rows[0]["WKS"]));
+            Assert.Equal("F", dt.Rows[0]["IS_PAYMENT"]);
+        }
     }
 }

@@ -48,5 +48,26 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(200m, Convert.ToDecimal(dt.Rows[0]["CPFAWWAGE"]));
             Assert.Equal(100m, Convert.ToDecimal(dt.Rows[0]["ACTUAL_AW_PAID"]));
         }
+
+        [Fact]
+        public void TheRowsAmountsAndCycleReadBackAndUpdateByItsID()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            Ytd(dbconn, "E0", "202401", "LRX", 500);
+            Ytd(dbconn, "E1", "202401", "LRX", 1000);
+            YTDEmployeeDAL ytd = new YTDEmployeeDAL();
+            Assert.True(ytd.LoadByKey("E1", "202401", "1", dbconn));
+            Assert.Equal(2, ytd.ID);
+            Assert.Equal("1", ytd.CYCLE);
+            Assert.Equal(1000d, ytd.CPFOWWAGE);
+
+            ytd.UpdateYtdByID(ytd.ID, 1100m, 200m, 60m, dbconn);
+
+            YTDEmployeeDAL updated = new YTDEmployeeDAL();
+            updated.LoadByKey("E1", "202401", "1", dbconn);
+            Assert.Equal(1100d, updated.CPFOWWAGE);
+            Assert.Equal(200d, updated.CPFAWWAGE);
+            Assert.Equal(60d, updated.ACTUAL_AW_PAID);
+        }
     }
 }

@@ -18,8 +18,8 @@ SELECT @maxLength = MAX(DATALENGTH(RTRIM(BankCode))) FROM dbo.Settlement WHERE C
 
 SELECT
     dbo.Settlement.Country, dbo.Settlement.CompanyCode, BankCode, dbo.BankMaster.BANK_BRANCH, RTRIM(dbo.BankMaster.BankName) AS BankName, SettlementAcNo, CurrencyCode, SwiftCode, BankAddress,
-    LEFT(BankCode + '          ', @maxLength) + ' [' + ISNULL(NULLIF(RTRIM(BankName), ''), 'N/A') + ']' AS BankCode_BankName,
-    RTRIM(BankCode) + '|' + RTRIM(BankName) + '|' + RTRIM(SettlementAcNo) + '|' + RTRIM(BankAddress) + '|' + RTRIM(BANK_BRANCH) + '|' + CurrencyCode + '|' + SwiftCode AS DataValueField
+    LEFT(BankCode + '          ', @maxLength) + ' [' + ISNULL(NULLIF(RTRIM(dbo.BankMaster.BankName), ''), 'N/A') + ']' AS BankCode_BankName,
+    RTRIM(BankCode) + '|' + RTRIM(dbo.BankMaster.BankName) + '|' + RTRIM(SettlementAcNo) + '|' + RTRIM(BankAddress) + '|' + RTRIM(BANK_BRANCH) + '|' + CurrencyCode + '|' + SwiftCode AS DataValueField
 FROM
     dbo.Settlement
     --INNER JOIN dbo.EMPLOYEE ON dbo.Settlement.CompanyCode = EMPLOYEE.COMPANY_CODE

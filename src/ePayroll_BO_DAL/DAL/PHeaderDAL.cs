@@ -166,7 +166,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             DataTable dt = new DataTable();
             string sql = string.Empty;
             if(pheader.CUSTOMIZE_COMPANY=="LORREVEX")
-                sql = "SELECT DISTINCT PH.PHID,PH.PHName,PH.PHFileName,PH.PLID,PH.PHRun,PH.PHAutomated,PD.TCID,ISNULL(TD.TDDATECONTROL,'F')TDDATECONTROL\r\n FROM PHeader PH INNER JOIN PDetail PD ON PH.PHID=PD.PHID INNER JOIN TCondition TC ON PD.TCID=TC.TCID INNER JOIN TDetail TD ON TD.THID=TC.THID\r\n where PHRun=@PHRun AND PLID IN (SELECT PLID FROM PLogic WHERE (PLName <> 'EMPLOYEE IMPORT' AND PLName <> 'PAY HISTORY'))";
+                sql = "SELECT DISTINCT PH.PHID,PH.PHName,PH.PHFileName,PH.PLID,PH.PHRun,PH.PHAutomated,PD.TCID,ISNULL(TD.TDDATECONTROL,'F')TDDATECONTROL\r\n FROM PHeader PH INNER JOIN PDetail PD ON PH.PHID=PD.PHID INNER JOIN TCondition TC ON PD.TCID=TC.TCID INNER JOIN TDetail TD ON TD.THID=TC.THID\r\n where PHRun=@PHRun AND PH.PLID IN (SELECT PLID FROM PLogic WHERE (PLName <> 'EMPLOYEE IMPORT' AND PLName <> 'PAY HISTORY'))";
             else
                 sql = "Select *,'F' AS TDDATECONTROL From PHeader where PHRun=@PHRun AND PLID IN (SELECT PLID FROM PLogic WHERE (PLName <> 'EMPLOYEE IMPORT' AND PLName <> 'PAY HISTORY'))";
             sql = sql.Replace("@", dbconn.ParamSyntax);

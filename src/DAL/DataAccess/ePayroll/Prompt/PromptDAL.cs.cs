@@ -171,7 +171,7 @@ AND ENABLED='1' AND TABLENAME IN ('EMPLOYEE','EMPMISC','EMPLOYMT','EMP_PROS') or
             + FieldName + ",103)" + FieldName + " from EMPLOYEE A," + sTableName + " B where A.EMP_NO=B.EMP_NO and B." + FieldName + " between '" + EscapeQuote(StartDate) + "' and '" + EscapeQuote(EndDate) + "' AND A.EMP_NO <> '' "
             + query.XQuery + query.UQuery;
             if (company.Code != "" && company.Code != "ALL")
-                sSortString += "and COMPANYCODE='" + EscapeQuote(company.Code) + "'";           
+                sSortString += "and A.COMPANYCODE='" + EscapeQuote(company.Code) + "'";           
             bool CheckResult = dbconn.FillTable(sSortString, false, ref dtb);
             if (!CheckResult)
             {
@@ -216,7 +216,7 @@ convert(varchar(12),"+FieldName+",103)"+FieldName+sRptCode+" from EMPLOYEE"
             + EscapeQuote(currentDate) + "' and '" + EscapeQuote(EndDate) + "' AND A.EMP_NO <> '' " + query.XQuery + query.UQuery;
 
             if (company.Code != "" && company.Code != "ALL")
-                sSortString += "and COMPANYCODE='" + EscapeQuote(company.Code) + "'";
+                sSortString += "and A.COMPANYCODE='" + EscapeQuote(company.Code) + "'";
 
             sSortString += " AND A.TERMINATION_STATUS = 'AC' AND (A.TERMINATION_DATE='' OR A.TERMINATION_DATE IS NULL OR A.TERMINATION_DATE='01/01/1900') ";
                         
