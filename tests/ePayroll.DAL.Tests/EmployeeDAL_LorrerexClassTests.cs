@@ -30,5 +30,43 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(4000m, System.Convert.ToDecimal(dt.Rows[0]["gross_wage"]));
             Assert.Equal(150m, System.Convert.ToDecimal(dt.Rows[0]["inco"]));
         }
+
+        [Fact]
+        public void LoadCutEvidencebyQueryandPeriodFiltersTheStillPaidToo()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO PGRP_TRX (PAY_GROUP, PERIOD, START_DATE, END_DATE) VALUES ('G1', '202403', '2024-03-01', '2024-03-31')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_GROUP, DEPARTMENT_CODE) VALUES ('E1', 'Ali', 'G1', 'FIN'), ('E2', 'Bala', 'G1', 'HR')");
+            Query query = new Query();
+            query.XQuery = " and DEPARTMENT_CODE = 'FIN'";
+            Period period = new Period();
+            period.Value = "202403";
+            period.StartDate = new System.DateTime(2024, 3, 1);
+            period.EndDate = new System.DateTime(2024, 3, 31);
+
+            DataTable dt = new EmployeeDAL().LoadCutEvidencebyQueryandPeriod(query, period, dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("Ali", dt.Rows[0]["emp_name"]);
+        }
+
+        [Fact]
+        public void LoadManPowerExitbyDepartmentandQueryandPeriodGivesThePreviousMonthsAmount()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DEPARTMENT_CODE, TERMINATION_DATE) VALUES ('E1', 'Ali', 'FIN', '2024-02-20')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE, DEPARTMENT) VALUES ('E1', '202402', 'GROSS_WAGE', 1500, 'FIN'), ('E1', '202401', 'GROSS_WAGE', 4000, 'FIN')");
+            Department department = new Department();
+            department.Code = "FIN";
+            Period period = new Period();
+            period.Value = "202402";
+            period.Year = "2024";
+            period.Month = "02";
+
+            DataTable dt = new EmployeeDAL().LoadManPowerExitbyDepartmentandQueryandPeriod(department, new Query(), period, dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal(4000m, System.Convert.ToDecimal(dt.Rows[0]["AMT_EE"]));
+        }
     }
 }

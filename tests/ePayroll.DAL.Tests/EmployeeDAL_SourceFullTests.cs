@@ -40,5 +40,30 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("200012345A", row["EMPLOYER_CPF_REF"]);
             Assert.Equal("1", row["DEPENDENT_CHILD"]);
         }
+
+        [Fact]
+        public void TheGraphicGroupCountsOverTheLastPaymentDateKeepToTheGroupsSearchParam()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, DEPARTMENT_CODE, COMPANY_CODE) VALUES ('E1', 'IT', 'ACME'), ('E2', 'HR', 'ACME')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('DEP', 'IT', 'Info Tech')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO Companies (CompanyCode, CompanyName) VALUES ('ACME', 'Acme')");
+            GraphicGroup graphicgroup = new GraphicGroup();
+            graphicgroup.ReportType = "LAST_PAYMENT_DATE";
+            graphicgroup.GroupBy.SearchType = "DEP";
+            graphicgroup.GroupBy.SearchParam = "IT";
+            graphicgroup.PeriodFrom.StartDate = new DateTime(2024, 1, 1);
+            graphicgroup.PeriodTo.EndDate = new DateTime(2024, 12, 31);
+            EmployeeDAL dal = new EmployeeDAL();
+
+            DataTable byCode = dal.LoadCodeDescriptionandSumRowbyGraphicGroupUXQuery(new Query(), graphicgroup, dbconn);
+            DataTable byCompany = dal.LoadCompanyNameandSumRowbyGraohpicGroupandUXQuery(new Query(), graphicgroup, dbconn);
+
+            Assert.Single(byCode.Rows);
+            Assert.Equal("Info Tech", byCode.Rows[0]["ITEM"]);
+            Assert.Equal(1, Convert.ToInt32(byCode.Rows[0]["AMT"]));
+            Assert.Single(byCompany.Rows);
+            Assert.Equal(1, Convert.ToInt32(byCompany.Rows[0]["AMT"]));
+        }
     }
 }

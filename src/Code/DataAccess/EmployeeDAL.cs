@@ -56,8 +56,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  case when min(termination_date)<=@year+ '-12-01' or min(termination_date) is null then '12' else datepart(M,min(termination_date)) end as monthto, datepart(M,min(HIRED_DATE)) as hiredmonth
  FROM EMPLOYEE
  left join EMPMISC misc on misc.EMP_NO=EMPLOYEE.EMP_NO
- where LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD>=@year + '01'
- and  B.PERIOD<=@year +'12' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)
+ where (LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD>=@year + '01'
+ and  B.PERIOD<=@year +'12' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP))
  "+query.UQuery+@"
  "+query.XQuery;
             switch (query.WageQuery)
@@ -103,7 +103,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string s = @"select COUNT(distinct EMPLOYEE.EMP_NO)
  from EMPLOYEE
  where 
-   LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)";
+   (LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP))";
             s += @"
  "+ query.UQuery + "";
             s += @"
@@ -151,7 +151,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  from EMPLOYEE
  outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum=1)as c1 
  where 
-   LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)
+   (LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP))
  and rownum is not null";
             s += @"
  " + query.UQuery + "";
@@ -200,7 +200,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  from EMPLOYEE
  outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum=1)as c1 
  where 
-   LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)
+   (LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP))
  and rownum is not null";
             s += @"
  " + query.UQuery + "";
@@ -250,7 +250,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  from EMPLOYEE
  outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum=1)as c1 
  where 
-   LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)
+   (LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP))
  and rownum is not null";
             s += @"
  " + query.UQuery + "";
@@ -302,7 +302,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  from EMPLOYEE
  outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum=1)as c1 
  where 
-   LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)
+   (LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP))
  and rownum is null";
             s += @"
  " + query.UQuery + "";
@@ -356,7 +356,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
    inner join EMPLOYMT emt on emt.EMP_NO=EMPLOYEE.EMP_NO and emt.EFFECTIVE_DATE <= @Year+ '-12-31'  and emt.TENURE_SERV in ('PUP','PPB','PERM') 
    left join  INCOMETB inco on inco.year=@Year and inco.FORWHAT='PRT' and _PERCENT= case when SEX='M' and MARITAL_STATUS='M' then DEPENDENT_CHILD+1 else 0 end
     where 
-	LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Year+ '12' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)
+	(LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Year+ '12' and B.PAY_GROUP=EMPLOYEE.PAY_GROUP))
 
 ";
             sqlstr += @"
@@ -409,7 +409,7 @@ isnull(" + BO.Query.Decrypt("phback.AMT_EE", dbconn.IsEncrypt) + @",0) as Back,M
             left join P_HTRX ph  on ph.EMPCODE=EMPLOYEE.emp_no and ph.PAYCODE='Gross_wage' and ph.PERIOD=@Period
             left join P_HTRX phback on phback.EMPCODE=EMPLOYEE.emp_no and phback.PAYCODE='BACK' and phback.PERIOD=@Period
             where DEPARTMENT_CODE=@Department and
-            LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from  PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)";
+            (LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from  PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP))";
             sqlstr += @"
  " + query.UQuery + "";
             sqlstr += @"

@@ -636,8 +636,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 cond = " OR LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '01/01/1900' OR year(@periodfrom)<=YEAR(LAST_PAYMENT_DATE) ";
             }
             string strsql = "select RTRIM([DESC]) ITEM, count(*)AMT from EMPLOYEE left join CODE on CODE.Code=EMPLOYEE." + wageQuery +
-                            " and CODE.Category=@Category where " + graphicgroup.ReportType +
-                            " between @periodfrom and @periodto " + cond + " " + query.UQuery +
+                            " and CODE.Category=@Category where (" + graphicgroup.ReportType +
+                            " between @periodfrom and @periodto " + cond + ") " + query.UQuery +
                             query.XQuery + "and {Condition}  group by [DESC]";
 
             string condtemp = "";
@@ -703,7 +703,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 cond = " OR LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '01/01/1900' OR year(@periodfrom)<=YEAR(LAST_PAYMENT_DATE) ";
             }
             string strsql = "select RTRIM([CompanyName]) ITEM, count(*)AMT from EMPLOYEE left join Companies on Companies.CompanyCode=EMPLOYEE.Company_Code " +
-                            " where " + graphicgroup.ReportType + " between @periodfrom and @periodto " + cond + " " + query.UQuery +
+                            " where (" + graphicgroup.ReportType + " between @periodfrom and @periodto " + cond + ") " + query.UQuery +
                             query.XQuery + "and {Condition}  group by [CompanyName]";
             string condtemp = "";
 

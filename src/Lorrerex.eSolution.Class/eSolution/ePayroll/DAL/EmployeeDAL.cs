@@ -172,7 +172,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string select = @"select row_number() over(order by EMPLOYEE.emp_no) as rownum, EMPLOYEE.EMP_NO,'' as kpj,EMP_NAME,
 (SELECT " + Query.Decrypt("P1.AMT_EE", dbconn.IsEncrypt) + @" AMT_EE FROM P_HTRX P1 WHERE P1.EMPCODE=P_HTRX.EMPCODE 
 AND P1.PAYCODE=P_HTRX.PAYCODE and P1.DEPARTMENT=DEPARTMENT_CODE 
-AND P1.PERIOD= CONCAT(Year(Convert(datetime, DateAdd(month, -1, Convert(date, convert(date,@Curdate))))),MONTH(Convert(datetime, DateAdd(month, -1, Convert(date, convert(date,@Curdate))))))) AMT_EE ,
+AND P1.PERIOD= CONCAT(Year(Convert(datetime, DateAdd(month, -1, Convert(date, convert(date,@Curdate))))),RIGHT(100+MONTH(Convert(datetime, DateAdd(month, -1, Convert(date, convert(date,@Curdate))))),2))) AMT_EE ,
 EMPLOYEE.REASON_TERMINATE_CODE REMARK 
  from EMPLOYEE left join TERMINATION on TERMINATION.EMP_NO=EMPLOYEE.EMP_NO left join P_HTRX on P_HTRX.EMPCODE=EMPLOYEE.EMP_NO  and P_HTRX.PERIOD=@PERIOD
  where  DEPARTMENT_CODE=@Department and p_htrx.PAYCODE='GROSS_WAGE' 
@@ -456,7 +456,7 @@ EMPLOYEE.REASON_TERMINATE_CODE REMARK
  left join P_HTRX P_HTRX2 on employee.EMP_NO=P_HTRX2.EMPCODE and P_HTRX2.PayCode='INCO' and P_HTRX2.PERIOD=@PERIOD
  left join EMPLOYMT on EMPLOYMT.EMP_NO=EMPLOYEE.EMP_NO and EMPLOYMT.EFFECTIVE_DATE between @startdate and @enddate and EMPLOYMT.TENURE_SERV in ('PUP','PN') 
  where 
-   LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)";
+   (LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP))";
 
             select += "\r\n " + query.UQuery;
             select += "\r\n " + query.XQuery;
