@@ -41,11 +41,13 @@ namespace ePayroll.DAL.Tests
         }
 
         [Fact]
-        public void ForSAMHSACSHRTheBondsComeFromTheLearningTables()
+        public void ForSAMHSACSHRTheBondsComeFromTheLearningTablesOfThoseWhoLeft()
         {
             DbConnect dbconn = StandInDatabase.Open();
             StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, TERMINATION_DATE) VALUES ('E1', '2024-06-30')");
             StandInDatabase.Execute(dbconn, "INSERT INTO LRN_TRANS (EMP_NO, COURSE_CODE, COURSE_FEE) VALUES ('E1', 'MBA', 15000)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO) VALUES ('E2')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO LRN_TRANS (EMP_NO, COURSE_CODE, COURSE_FEE) VALUES ('E2', 'CPA', 9000)");
             StandInDatabase.Execute(dbconn, "INSERT INTO LRN_TRANS_BOND (ID, START_DATE, END_DATE) VALUES (1, '2024-01-01', '2025-12-31')");
             ReportUtility util = new ReportUtility();
             util.Company = "SAMHSACSHR";
