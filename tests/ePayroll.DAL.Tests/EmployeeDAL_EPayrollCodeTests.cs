@@ -29,5 +29,21 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(1, System.Convert.ToInt32(row["LASTPAY"]));
             Assert.Equal(1, System.Convert.ToInt32(row["RESIGN"]));
         }
+
+        [Fact]
+        public void LoadCompanyCodeGivesEachEmployeesCompanyItsOwnName()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO Companies (CompanyCode, CompanyName) VALUES ('ACME', 'Acme'), ('BETA', 'Beta')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, COMPANYCODE) VALUES ('E1', 'ACME'), ('E2', 'BETA')");
+            Period period = new Period();
+            period.FirstDateOfYear = "2024-01-01";
+
+            DataTable dt = new EmployeeDAL().LoadCompanyCode(period, new Query(), dbconn);
+
+            Assert.Equal(2, dt.Rows.Count);
+            Assert.Equal("Acme", dt.Select("COMPANYCODE = 'ACME'")[0]["COMPANYNAME"]);
+            Assert.Equal("Beta", dt.Select("COMPANYCODE = 'BETA'")[0]["COMPANYNAME"]);
+        }
     }
 }

@@ -340,7 +340,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {
             DataTable dt = new DataTable();
             string strQry = @" SELECT DISTINCT RTRIM(COMPANYCODE)COMPANYCODE, 
- (SELECT RTRIM(CompanyName) FROM Companies WHERE COMPANYCODE = CompanyCode) COMPANYNAME 
+ (SELECT RTRIM(CompanyName) FROM Companies WHERE COMPANYCODE = EMPLOYEE.CompanyCode) COMPANYNAME 
  FROM EMPLOYEE
  WHERE EMP_NO<>'' AND (LAST_PAYMENT_DATE >= @LAST_PAYMENT_DATE
  OR LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '01/01/1900')
