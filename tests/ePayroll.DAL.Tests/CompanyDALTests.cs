@@ -37,5 +37,20 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("50450", r["Postal"]);
             Assert.Equal("P1", r["PROFILECODE"]);
         }
+
+        [Fact]
+        public void LoadCodebyCountryGivesTheCompaniesOfThatCountry()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO Companies (CompanyCode) VALUES ('LRX'), ('SGC')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO Companies_Countries (CompanyCode, Country) VALUES ('LRX', 'MALAYSIA'), ('SGC', 'SINGAPORE')");
+            Country country = new Country();
+            country.Name = "MALAYSIA";
+
+            DataTable dt = new CompanyDAL().LoadCodebyCountry(country, dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("LRX", dt.Rows[0]["CompanyCode"]);
+        }
     }
 }

@@ -430,7 +430,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable LoadCodebyCountry(Country country, DbConnect dbconn)
         {
             DataTable dataTable = new DataTable();
-            string _SQL = "Select distinct\r\n RTRIM(Companies.CompanyCode) as CompanyCode\r\n From Companies,Companies_Countries\r\n where\r\n [Country]=@Country";
+            string _SQL = "Select distinct\r\n RTRIM(Companies.CompanyCode) as CompanyCode\r\n From Companies,Companies_Countries\r\n where\r\n Companies.CompanyCode=Companies_Countries.CompanyCode and [Country]=@Country";
 
             _SQL = _SQL.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>()
