@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -68,6 +69,42 @@ namespace ePayroll.DAL.Tests
             Assert.True(dbconn.FillTable("SELECT EMP_NO FROM EMPLOYEE WHERE 1=1" + condition, dbconn.dbTrans, dt));
             Assert.Single(dt.Rows);
             Assert.Equal("E01", dt.Rows[0]["EMP_NO"]);
+        }
+
+        [Fact]
+        public void GetQueryReportListsTheEmployeesOfThePeriodThatMeetTheSavedFilter()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DEPARTMENT_CODE) VALUES ('E01', 'Ali', 'HR'), ('E02', 'Bob', 'HR'), ('E03', 'Chan', 'IT')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD) VALUES ('E01', '202403'), ('E02', '202402'), ('E03', '202403')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, CATEGORY, [DESC], CODE_COMPLETE1) VALUES ('HR', 'DEP', 'Human Resource', 'DEPARTMENT_CODE')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO REPORTDTL (REPORTID, FIELDID, TABLENAME, COLUMNNAME, OPERATEFLAG, FIELDTYPE, FIELDVALUE) VALUES (5, 1, 'EMPLOYEE', 'DEPARTMENT_CODE', '=', 'NVARCHAR', 'HR')");
+            Period period = new Period();
+            period.Value = "202403";
+
+            DataTable dt = new ReportDetailDAL().GetQueryReport(NewDetail("1", "", "", "", "", ""), period, dbconn).Tables[0];
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("E01", dt.Rows[0]["EMP_NO"]);
+            Assert.Equal("Human Resource", dt.Rows[0]["DEPARTMENT_CODE"]);
+        }
+
+        [Fact]
+        public void LoadGeneralTableGivesEachDetailRowUnderItsOwnReport()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO REPORTMAIN (REPORTID, REPORTNAME, REPORTTYPE) VALUES (1, 'Staff', 'ALW'), (2, 'Bonus', 'ALW')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO REPORTDETAIL (REPORTID, FIELDID, COLUMNNAME) VALUES (1, 1, 'TPT'), (2, 2, 'MEAL')");
+            ReportCodeM code = new ReportCodeM();
+            code.REPORTYTPE = "ALW";
+
+            DataTable dt = new ReportDetailDAL().LoadGeneralTable(new AccessToken(), dbconn, new List<ReportCodeM> { code });
+
+            Assert.Equal(2, dt.Rows.Count);
+            Assert.Equal("TPT", dt.Rows[0]["ALLOW_CODE"]);
+            Assert.Equal("Staff", dt.Rows[0]["ReportName"]);
+            Assert.Equal("MEAL", dt.Rows[1]["ALLOW_CODE"]);
+            Assert.Equal("Bonus", dt.Rows[1]["ReportName"]);
         }
     }
 }

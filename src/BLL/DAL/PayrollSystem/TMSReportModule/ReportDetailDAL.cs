@@ -1312,7 +1312,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     try
                     {
                         sStatement = sStatement + " AND (LAST_PAYMENT_DATE >= '" + dtmYear.ToString("MM-dd-yyyy") + "'  OR LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '01/01/1900')";
-                        bFillTable = DbConn.FillTable(sStatement, DbConn.dbTrans, dtbQry);
+                        bFillTable = DbConn.FillTable(sStatement, DbConn.dbTrans, dtbQry, param);
                     }
                     finally
                     {
@@ -1744,7 +1744,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             strSQL = "SELECT DISTINCT ColumnName AS ALLOW_CODE, RD.ReportId,FieldId,RD.UserId,HEADER "+
             ",RM.ReportName,RM.ReportDescr,RM.ReportType "+
             ", RD.ID "+
-            "FROM REPORTDETAIL RD, ReportMain RM WHERE " +
+            "FROM REPORTDETAIL RD, ReportMain RM WHERE RD.ReportId=RM.ReportId AND" +
             " RD.ReportId in (select ReportId from ReportMain where ReportType=@REPORTTYPE) " +
             "AND RM.ReportType=@REPORTTYPE ORDER BY FieldId, ALLOW_CODE";
             strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
