@@ -51,23 +51,34 @@ namespace ePayroll.DAL.Tests
         }
 
         [Fact]
-        public void LoadbyTTbyPeriodandCyclesGivesTheBanksAmountAndBranch()
+        public void TheLoadsOfABankGiveItsAmountBranchAndOwnPercent()
         {
             DbConnect dbconn = OpenWithTransactions();
+            foreach (string row in new[] { "'CASH', '', 40", "'CHEQ', '', 20", "'TT', '', 20", "'RHB', '', 20" })
+                StandInDatabase.Execute(dbconn, "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_AC_NO, PERCENT_) VALUES ('E01', " + row + ")");
+            StandInDatabase.Execute(dbconn, "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT) VALUES ('E01', '202403', 1, 'CHEQ', '', 200), ('E01', '202403', 1, 'RHB', '', 200)");
             Period period = new Period();
             period.Value = "202403";
             Company company = new Company();
             company.Code = "ALL";
             Bank bank = new Bank();
             bank.Bank_ID = "MBB";
+            BankTrxDAL dal = new BankTrxDAL();
 
-            List<Monetary> list = new BankTrxDAL().LoadbyTTbyPeriodandCycles(bank, new Query(), Cycle1(), period, company, new ReportUtility(), dbconn);
+            List<Monetary> list = dal.LoadbyTTbyPeriodandCycles(bank, new Query(), Cycle1(), period, company, new ReportUtility(), dbconn);
 
             Assert.Single(list);
             Assert.Equal("E01", list[0].Bank.Employee.No);
             Assert.Equal(1150.0, list[0].Bank.Amount);
             Assert.Equal("KL1", list[0].Bank.Bank_Branch);
             Assert.Equal(100.0, list[0].Bank.Percent_);
+            bank.Bank_ID = "TT";
+            Assert.Equal(20.0, dal.LoadbyTTbyPeriodandCycles(bank, new Query(), Cycle1(), period, company, new ReportUtility(), dbconn)[0].Bank.Percent_);
+            bank.Bank_ID = "CHEQ";
+            Assert.Equal(20.0, dal.LoadbyCashChequebyPeriodandCycles(bank, new Query(), Cycle1(), period, company, new ReportUtility(), dbconn)[0].Bank.Percent_);
+            List<Monetary> banks = dal.LoadBankExcludeCashChequeandTTbyPeriodandCycles(new Query(), Cycle1(), period, company, new ReportUtility(), dbconn);
+            Assert.Equal(2, banks.Count);
+            Assert.Equal(20.0, banks.Find(m => m.Bank.Bank_ID == "RHB").Bank.Percent_);
         }
     }
 }

@@ -53,7 +53,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                                 " SELECT BANKTRX.EMP_NO , \r\n       EMPLOYEE.EMP_NAME," +
                                 "COALESCE(SUM(" + Query.Decrypt("TRAN_AMT", dbconn.IsEncrypt) + "), 0) Amount, \r\n" +
                                 "(SELECT TOP 1 EMP_BNK.BANK_BRANCH FROM EMP_BNK WHERE EMP_BNK.BANK_ID=BANKTRX.BANK_ID AND REPLACE(EMP_BNK.BANK_AC_NO,'-','')=REPLACE(BANKTRX.BANK_AC_NO,'-','') AND EMP_BNK.EMP_NO=BANKTRX.EMP_NO) BANK_BRANCH, \r\n" +
-                                "(SELECT TOP 1 EMP_BNK.PERCENT_ FROM EMP_BNK WHERE EMP_BNK.BANK_ID=EMP_BNK.BANK_ID AND EMP_BNK.BANK_AC_NO=BANKTRX.BANK_AC_NO AND EMP_BNK.EMP_NO=BANKTRX.EMP_NO) PERCENT_, BANKTRX.BANK_AC_NO , BANKTRX.BANK_ID " +
+                                "(SELECT TOP 1 EMP_BNK.PERCENT_ FROM EMP_BNK WHERE EMP_BNK.BANK_ID=BANKTRX.BANK_ID AND EMP_BNK.BANK_AC_NO=BANKTRX.BANK_AC_NO AND EMP_BNK.EMP_NO=BANKTRX.EMP_NO) PERCENT_, BANKTRX.BANK_AC_NO , BANKTRX.BANK_ID " +
                                 " FROM BANKTRX inner join @TEMP T ON T.EMPCODE=EMP_NO inner join EMPLOYEE " +
                                 " on " +
                                 " BANKTRX.EMP_NO = EMPLOYEE.EMP_NO \r\n" +
@@ -137,7 +137,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                                 " SELECT BANKTRX.EMP_NO , \r\n       EMPLOYEE.EMP_NAME," +
                                 "COALESCE(SUM(" + Query.Decrypt("TRAN_AMT", dbconn.IsEncrypt) + "), 0) Amount, \r\n" +
                                 "(SELECT TOP 1 EMP_BNK.BANK_BRANCH FROM EMP_BNK WHERE EMP_BNK.BANK_ID=BANKTRX.BANK_ID AND REPLACE(EMP_BNK.BANK_AC_NO,'-','')=REPLACE(BANKTRX.BANK_AC_NO,'-','') AND EMP_BNK.EMP_NO=BANKTRX.EMP_NO) BANK_BRANCH, \r\n" +
-                                "(SELECT TOP 1 EMP_BNK.PERCENT_ FROM EMP_BNK WHERE EMP_BNK.BANK_ID=EMP_BNK.BANK_ID AND EMP_BNK.BANK_AC_NO=BANKTRX.BANK_AC_NO AND EMP_BNK.EMP_NO=BANKTRX.EMP_NO) PERCENT_, BANKTRX.BANK_AC_NO , BANKTRX.BANK_ID " +
+                                "(SELECT TOP 1 EMP_BNK.PERCENT_ FROM EMP_BNK WHERE EMP_BNK.BANK_ID=BANKTRX.BANK_ID AND EMP_BNK.BANK_AC_NO=BANKTRX.BANK_AC_NO AND EMP_BNK.EMP_NO=BANKTRX.EMP_NO) PERCENT_, BANKTRX.BANK_AC_NO , BANKTRX.BANK_ID " +
                                 " FROM BANKTRX inner join @TEMP T ON T.EMPCODE=EMP_NO inner join EMPLOYEE " +
                                 " on " +
                                 " BANKTRX.EMP_NO = EMPLOYEE.EMP_NO \r\n" +
@@ -222,7 +222,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                                 " SELECT BANKTRX.EMP_NO , \r\n       EMPLOYEE.EMP_NAME," +
                                 "COALESCE(SUM(" + Query.Decrypt("TRAN_AMT", dbconn.IsEncrypt) + "), 0) Amount, \r\n" +
                                 "(SELECT TOP 1 EMP_BNK.BANK_BRANCH FROM EMP_BNK WHERE EMP_BNK.BANK_ID=BANKTRX.BANK_ID AND REPLACE(EMP_BNK.BANK_AC_NO,'-','')=REPLACE(BANKTRX.BANK_AC_NO,'-','') AND EMP_BNK.EMP_NO=BANKTRX.EMP_NO) BANK_BRANCH, \r\n" +
-                                "(SELECT TOP 1 EMP_BNK.PERCENT_ FROM EMP_BNK WHERE EMP_BNK.BANK_ID=EMP_BNK.BANK_ID AND EMP_BNK.BANK_AC_NO=BANKTRX.BANK_AC_NO AND EMP_BNK.EMP_NO=BANKTRX.EMP_NO) PERCENT_, BANKTRX.BANK_AC_NO , BANKTRX.BANK_ID " +
+                                "(SELECT TOP 1 EMP_BNK.PERCENT_ FROM EMP_BNK WHERE EMP_BNK.BANK_ID=BANKTRX.BANK_ID AND EMP_BNK.BANK_AC_NO=BANKTRX.BANK_AC_NO AND EMP_BNK.EMP_NO=BANKTRX.EMP_NO) PERCENT_, BANKTRX.BANK_AC_NO , BANKTRX.BANK_ID " +
                                 " FROM BANKTRX inner join @TEMP T ON T.EMPCODE=EMP_NO inner join EMPLOYEE " +
                                 " on " +
                                 " BANKTRX.EMP_NO = EMPLOYEE.EMP_NO \r\n" +
