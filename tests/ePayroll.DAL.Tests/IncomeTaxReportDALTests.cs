@@ -87,5 +87,25 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(12m, System.Convert.ToDecimal(ir8a["LIFE_STYLE"]));
             Assert.Equal(9m, System.Convert.ToDecimal(ir8a["EA25_AMT"]));
         }
+
+        [Fact]
+        public void ZakatAndTaxAccumulationCountAnAllowanceSetUpForSeveralYearsOnce()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], IS_ZAKAT, TAX_EXEMPT_CODE) VALUES ('ZAKAT', 2023, 'T', NULL), ('ZAKAT', 2024, 'T', NULL), ('TRAVEL', 2023, 'F', 'TE1'), ('TRAVEL', 2024, 'F', 'TE1')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO TAXEXMP_TBL (TAX_EXEMPT_CODE, [YEAR]) VALUES ('TE1', 2023), ('TE1', 2024)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE) VALUES ('E1', '202401', 'ZAKAT', 50), ('E1', '202402', 'ZAKAT', 50), ('E1', '202401', 'TRAVEL', 100)");
+            IncomeTaxReportDAL dal = new IncomeTaxReportDAL();
+            Dictionary<string, object> param = new Dictionary<string, object>
+            {
+                { dbconn.ParamSyntax + "Period1", "202401" }, { dbconn.ParamSyntax + "Period2", "202403" }, { dbconn.ParamSyntax + "Period3", "202403" }, { dbconn.ParamSyntax + "LoginYear", 2024 }
+            };
+
+            Assert.Equal(100m, System.Convert.ToDecimal(dal.GetZAKAT(dbconn, param).Rows[0]["SUM_OF_ZAKAT"]));
+            DataTable accum = dal.GetTaxAccumForFormEReferenceReport(dbconn, param);
+            Assert.Single(accum.Rows);
+            Assert.Equal("TE1", accum.Rows[0]["TAX_EXEMPT_CODE"]);
+            Assert.Equal(100m, System.Convert.ToDecimal(accum.Rows[0]["ACCUM_AMT"]));
+        }
     }
 }
