@@ -42,5 +42,29 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(2m, System.Convert.ToDecimal(row["FREQUENCY"]));
             Assert.Equal("Human Resource", row["DEPARTMENT"]);
         }
+
+        [Fact]
+        public void GetCPFMaxSummaryReportLimitsByTheYearsJanuaryAndGivesTheDecemberVariance()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, TERMINATION_DATE) VALUES ('E1', 'Ali', 'LRX', '1900-01-01'), ('E2', 'Bob', 'LRX', '1900-01-01')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CPFMAX (EMPCODE, [YEAR], CPFMAX) VALUES ('E1', 2024, 8000), ('E2', 2024, 8000)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CPFOWWAGE, CPFAWWAGE, ACTUAL_AW_PAID, ADJCPFWAGE) VALUES ('E1', '202301', 1000, 0, 0, 0), ('E1', '202401', 4000, 0, 0, 0), "
+                + "('E1', '202402', 4000, 0, 0, 0), ('E1', '202412', 4000, 10000, 10000, 0), ('E2', '202412', 4000, 8000, 8000, 0)");
+            Period period = new Period { Value = "202402", Year = "2024" };
+            ReportUtility reportUtil = new ReportUtility { Country = "SINGAPORE" };
+            List<Employee> emps = new List<Employee> { new Employee { Value = "'E1', 'E2'" } };
+            EmployeeDAL dal = new EmployeeDAL();
+
+            DataTable february = dal.GetCPFMaxSummaryReport(period, reportUtil, new Query(), emps, new List<Period> { new Period { Value = "202401" }, period }, dbconn);
+            Assert.Single(february.Rows);
+            Assert.Equal(4000m, System.Convert.ToDecimal(february.Rows[0]["YTDOWLIMIT"]));
+            Assert.Equal(81000m, System.Convert.ToDecimal(february.Rows[0]["CPFMAX"]));
+            reportUtil.IsOnlyCPFValriance = true;
+            DataTable december = dal.GetCPFMaxSummaryReport(period, reportUtil, new Query(), emps, new List<Period> { new Period { Value = "202401" }, new Period { Value = "202412" } }, dbconn);
+            Assert.Single(december.Rows);
+            Assert.Equal("E1", december.Rows[0]["EMP_NO"]);
+            Assert.Equal(2000m, System.Convert.ToDecimal(december.Rows[0]["VARIANCE"]));
+        }
     }
 }
