@@ -53,5 +53,24 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(2, Convert.ToInt32(row["LEN_OF_SVS_MTH"]));
             Assert.Equal("B2", dal.LoadDataByEmpNoAndPeriod("E1", "202402", dbconn).Rows[0]["JOB_BAND_CODE"]);
         }
+
+        [Fact]
+        public void InsertEmpServAllAndUpdateEmpServWriteThePaymentDateAndTheOldCompany()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            EmpServDAL dal = new EmpServDAL();
+            EmployeeProgression pro = new EmployeeProgression();
+            pro.Employee.No = "E1";
+            pro.Employee.Period.Value = "202403";
+            pro.Employee.Company.Code = "LRX";
+            pro.Employee.EmployeeCostCentre.Add(new EmployeeCostCentre());
+            pro.OldCompany = "OLD";
+            pro.PayeffectiveDate = new DateTime(2024, 3, 1);
+
+            dal.InsertEmpServAll(pro, dbconn);
+            Assert.Equal(new DateTime(2024, 3, 1), Convert.ToDateTime(dal.LoadDataByEmpNoAndPeriod("E1", "202403", dbconn).Rows[0]["PAYMENT_DATE"]));
+            dal.UpdateEmpServ(pro, dbconn);
+            Assert.Equal("OLD", dal.LoadDataByEmpNoAndPeriod("E1", "202403", dbconn).Rows[0]["OLD_COMPANY"]);
+        }
     }
 }

@@ -462,7 +462,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     {dbconn.ParamSyntax + "OldDepartment", empproObj.OldDepartment},
                     {dbconn.ParamSyntax + "OldDivision", empproObj.OdlDivision},
                     {dbconn.ParamSyntax + "OldCategory", empproObj.OldCategory},
-                    {dbconn.ParamSyntax + "OldCompany", empproObj.Employee.Company.Code},
+                    {dbconn.ParamSyntax + "OldCompany", empproObj.OldCompany},
                     {dbconn.ParamSyntax + "OldSection", empproObj.OldSection},
                     {dbconn.ParamSyntax + "OldCostCentre", empproObj.OldCostCenter},
                     {dbconn.ParamSyntax + "OldOccupation", empproObj.OldOccupation},
@@ -1360,13 +1360,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             {
                 dParams.Add(dbconn.ParamSyntax + "EFFECTIVE_DATE", empprosObj.ProgressionDate);
             }
-            if (empprosObj.ProgressionDate == new DateTime(0001, 1, 1))
+            if (empprosObj.PayeffectiveDate == new DateTime(0001, 1, 1))
             {
                 dParams.Add(dbconn.ParamSyntax + "PAYMENT_DATE", DBNull.Value);
             }
             else
             {
-                dParams.Add(dbconn.ParamSyntax + "PAYMENT_DATE", empprosObj.ProgressionDate);
+                dParams.Add(dbconn.ParamSyntax + "PAYMENT_DATE", empprosObj.PayeffectiveDate);
             }
             if (empprosObj.Employee.ReJoinCreationDate == new DateTime(0001, 1, 1))
             {
