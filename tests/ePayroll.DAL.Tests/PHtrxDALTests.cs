@@ -95,5 +95,28 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("M", january["CYCLE"]);
             Assert.Equal(0m, System.Convert.ToDecimal(dt.Select("PERIOD = '202402'")[0]["20"]));
         }
+
+        [Fact]
+        public void CpfTotalOfThePeriodAndBonusDueByCycleSumTheirRows()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO) VALUES ('E1')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD) VALUES ('E1', '202401')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, CPFREFERENCE, AMT_EE, AMT_ER) VALUES "
+                + "('E1', '202401', 'M', 'CPF', 'R1', 100, 170), ('E1', '202403', 'M', 'BONUS', NULL, 100, 0), ('E1', '202403', 'M', 'BONUS', NULL, 200, 0), ('E1', '202406', 'E', 'BONUS', NULL, 300, 0)");
+            PHtrxDAL dal = new PHtrxDAL();
+            PHtrx cpf = new PHtrx { CpfReference = "R1" };
+            cpf.Period.Value = "202401";
+
+            DataRow total = dal.CPF_Total(cpf, dbconn).Rows[0];
+            Assert.Equal(1, System.Convert.ToInt32(total["ctEmp"]));
+            Assert.Equal(270m, System.Convert.ToDecimal(total["totCPFEMPEE"]) + System.Convert.ToDecimal(total["totCPFEMPER"]));
+            FilterBy filter = new FilterBy { IsBonusCode = "BONUS", FromPeriod = "202401", ToPeriod = "202412", EmpNo = "E1" };
+            filter.Period.Value = "202412";
+            DataTable bonus = dal.LoadBonusDueDetailsMs(filter, 2, dbconn);
+            Assert.Equal(2, bonus.Rows.Count);
+            Assert.Equal(300m, System.Convert.ToDecimal(bonus.Rows[0]["AMT_EE"]));
+            Assert.Equal("202406", bonus.Rows[1]["PERIOD"]);
+        }
     }
 }

@@ -868,7 +868,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                             "WHERE PERIOD=@Period";
             sql = sql.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<String, object> {
-                    {dbconn.ParamSyntax + "Period", obj.Period},
+                    {dbconn.ParamSyntax + "Period", obj.Period.Value},
                     {dbconn.ParamSyntax + "CPFNO", obj.CpfReference}
                 };
 
@@ -2640,7 +2640,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                          " AND PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD \n " +
                          " AND dbo.P_HTRX.EMPCODE = dbo.EMPLOYEE.EMP_NO \n " +
                          " AND EMPLOYEE.EMP_NO =@EMP_NO \n " +
-                         " GROUP BY PERIOD,EMPLOYEE.EMP_NO,CYCLE,AMT_EE)A \n " +
+                         " GROUP BY PERIOD,EMPLOYEE.EMP_NO,CYCLE)A \n " +
                          " WHERE A.ID BETWEEN 1 AND @PAIDCYCLE ";
 
             sql = sql.Replace("@", dbconn.ParamSyntax);
