@@ -108,5 +108,28 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("05/03/2024", hires.Rows[0]["HIRED_DATE"]);
             Assert.Equal("3,500.00", hires.Rows[0]["NEW_SALARY"]);
         }
+
+        [Fact]
+        public void Cp22aTakesTheChildrenOfADepartureOnceHoweverManyPayRows()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE, TERMINATION_DATE) VALUES ('E1', 'Ann', 'LRX', '2020-01-01', '2024-06-15')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PAYITEM_MY (EMP_NO, AGE_UNDER_1, AGE_UNDER_2, AGE_OVER_1, AGE_OVER_2, AGE_STD_1, AGE_STD_2, DISABLE_1, DISABLE_2, DISABLE_STD_1, DISABLE_STD_2) VALUES ('E1', 4, 0, 0, 0, 0, 0, 0, 0, 0, 0)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE) VALUES ('E1', '202406', 'BASIC', 3000), ('E1', '202406', 'PCB', 100), ('E1', '202406', 'EPF_EMP', -330)");
+            Dictionary<string, object> param = new Dictionary<string, object>
+            {
+                { "WQuery", "" }, { dbconn.ParamSyntax + "IsHideWage", "N" }, { dbconn.ParamSyntax + "CompanyCode", "LRX" }, { dbconn.ParamSyntax + "Year", 2024 },
+                { dbconn.ParamSyntax + "StartDate", new DateTime(2024, 1, 1) }, { dbconn.ParamSyntax + "EndDate", new DateTime(2024, 12, 31) }, { dbconn.ParamSyntax + "CheckHiredDate", new DateTime(2024, 1, 1) },
+                { dbconn.ParamSyntax + "TerminationDateStart", new DateTime(2024, 6, 1) }, { dbconn.ParamSyntax + "TerminationDateEnd", new DateTime(2024, 6, 30) },
+                { dbconn.ParamSyntax + "Period", "202406" }, { dbconn.ParamSyntax + "PrePeriod", "202312" }
+            };
+
+            DataTable cp22a = new LhdnDAL().GetCP22A(dbconn, param);
+
+            Assert.Equal(string.Empty, dbconn.ErrMsg);
+            Assert.Single(cp22a.Rows);
+            Assert.Equal("0", cp22a.Rows[0]["SumOfChildren_1"]);
+            Assert.Equal("4", cp22a.Rows[0]["SumOfChildren_2"]);
+        }
     }
 }
