@@ -23,6 +23,8 @@ namespace ePayroll.DAL.Tests
             obj.ADDR1 = "1 Orchard Rd";
             obj.AV_RENT_EMPLOYER = "24000";
             obj.DRIVER = "1200.50";
+            obj.OCCP_FROM = new DateTime(2024, 3, 1);
+            obj.OCCP_TO = new DateTime(2024, 12, 31);
             dal.UpdateIRDX8A(obj, dbconn);
             obj.EMPCODE = "E1";
             obj.YEAR = "2024";
@@ -38,7 +40,8 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("1 Orchard Rd", row["ADDR1"]);
             Assert.Equal(24000m, Convert.ToDecimal(row["AV_RENT_EMPLOYER"]));
             Assert.Equal(1200.50m, Convert.ToDecimal(row["DRIVER"]));
-            Assert.Equal(new DateTime(2024, 1, 1), Convert.ToDateTime(row["OCCP_FROM"]));
+            Assert.Equal(new DateTime(2024, 3, 1), Convert.ToDateTime(row["OCCP_FROM"]));
+            Assert.Equal(new DateTime(2024, 12, 31), Convert.ToDateTime(row["OCCP_TO"]));
         }
     }
 }

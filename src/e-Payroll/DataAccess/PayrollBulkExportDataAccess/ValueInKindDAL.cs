@@ -105,7 +105,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  TEL=@TEL,
  SUITCASE=@SUITCASE,
  CAMERA=@CAMERA,
- DRIVER=@DRIVER WHERE ID=@ID";
+ DRIVER=@DRIVER, OCCP_FROM=@OCCP_FROM, OCCP_TO=@OCCP_TO WHERE ID=@ID";
            sqlCmd = sqlCmd.Replace("@", dbconn.ParamSyntax);
            param = new Dictionary<string, object> { {dbconn.ParamSyntax +"ID", obj.ID }
                                                      ,{dbconn.ParamSyntax+"REC_ID", obj.REC_ID }
