@@ -91,19 +91,33 @@ namespace ePayroll.DAL.Tests
         }
 
         [Fact]
-        public void ANegativeEmployerCpfSwapsDebitAndCredit()
+        public void ANegativeEmployerOrPositiveEmployeeContributionSwapsDebitAndCreditWithTheirDescriptions()
         {
             DbConnect dbconn = OpenWithHeaders();
             GlheadernewDAL dal = new GlheadernewDAL();
+            bool isSwap = false;
+            foreach (string paycode in new[] { "CPFER", "JKNER", "SDF", "FWL", "CPFEE", "JKNEE", "CDAC", "MOSQ", "SINDA", "EUCF" })
+            {
+                if (paycode != "CPFER")
+                    dal.Insert_GLHeaderNew(NewHeader("BS", "A", paycode, paycode), dbconn);
+                foreach (string code in new[] { "BS", "X" })
+                {
+                    GL gl = NewGL(code, "A", paycode);
+                    gl.HasGLLine = code == "X";
+                    gl.AMTER = "-10";
+                    gl.AMTEE = "10";
+                    isSwap = false;
+                    DataTable dt = dal.Get_GLHeaderNew(ref isSwap, gl, dbconn);
+
+                    Assert.True(isSwap);
+                    Assert.Equal("2000", dt.Rows[0]["GLCODE_DR"]);
+                    Assert.Equal("Salary payable", dt.Rows[0]["GLCODE_DR_DESC"]);
+                    Assert.Equal("5000", dt.Rows[0]["GLCODE_CR"]);
+                    Assert.Equal("Salary expense", dt.Rows[0]["GLCODE_CR_DESC"]);
+                }
+            }
             GL refund = NewGL("BS", "A", "CPFER");
             refund.AMTER = "-10";
-
-            bool isSwap = false;
-            DataTable dt = dal.Get_GLHeaderNew(ref isSwap, refund, dbconn);
-
-            Assert.True(isSwap);
-            Assert.Equal("2000", dt.Rows[0]["GLCODE_DR"]);
-            Assert.Equal("5000", dt.Rows[0]["GLCODE_CR"]);
             DataTable types = dal.GetGLTypeOfGLCode(ref isSwap, refund, ref dbconn);
             Assert.Equal("2000", types.Rows[0]["GLCODE_DR"]);
             Assert.Equal("L", types.Rows[0]["GLCODE_DR_GLTYPE"]);

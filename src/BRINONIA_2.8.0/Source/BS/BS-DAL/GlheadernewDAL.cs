@@ -54,8 +54,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             {
                 if ((glObj.PAYCODE == "CPFER" || glObj.PAYCODE == "JKNER") && Math.Sign(Convert.ToDecimal(glObj.AMTER)) < 0)
                 {
-                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC1.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
-                                     "DR_ACCOUNT GLCODE_CR, GC2.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
+                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC2.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
+                                     "DR_ACCOUNT GLCODE_CR, GC1.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
                                      "'' GLCODE, '' [GLCodeDesc], '' DEBIT_CREDIT, '' GLTYPE , '' LINE, '' LineDesc, DRCtr, CRCtr, DRProfit, CRProfit,DRBREAK,CRBREAK " +
                                       (glObj.CODE == "BS" ? ",DR_COSTCTR,CR_COSTCTR,FUNCTIONAL_AREA " : "") +
                                      "FROM GLHEADER_NEW GHN " +
@@ -70,8 +70,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
                 else if ((glObj.PAYCODE == "CPFEE" || glObj.PAYCODE == "JKNEE") && Math.Sign(Convert.ToDecimal(glObj.AMTEE)) > 0)
                 {
-                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC1.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
-                                     "DR_ACCOUNT GLCODE_CR, GC2.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
+                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC2.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
+                                     "DR_ACCOUNT GLCODE_CR, GC1.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
                                      "'' GLCODE, '' [GLCodeDesc], '' DEBIT_CREDIT, '' GLTYPE , '' LINE, '' LineDesc, DRCtr, CRCtr, DRProfit, CRProfit,DRBREAK,CRBREAK " +
                                       (glObj.CODE == "BS" ? ",DR_COSTCTR,CR_COSTCTR,FUNCTIONAL_AREA " : "") +
                                      "FROM GLHEADER_NEW GHN " +
@@ -85,8 +85,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
                 else if (glObj.PAYCODE == "SDF" && Math.Sign(Convert.ToDecimal(glObj.AMTER)) < 0)
                 {
-                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC1.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
-                                     "DR_ACCOUNT GLCODE_CR, GC2.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
+                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC2.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
+                                     "DR_ACCOUNT GLCODE_CR, GC1.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
                                      "'' GLCODE, '' [GLCodeDesc], '' DEBIT_CREDIT, '' GLTYPE , '' LINE, '' LineDesc , DRCtr, CRCtr, DRProfit, CRProfit,DRBREAK,CRBREAK " +
                                       (glObj.CODE == "BS" ? ",DR_COSTCTR,CR_COSTCTR,FUNCTIONAL_AREA " : "") +
                                      "FROM GLHEADER_NEW GHN " +
@@ -100,8 +100,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
                 else if (glObj.PAYCODE == "FWL" && Math.Sign(Convert.ToDecimal(glObj.AMTER)) < 0)
                 {
-                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC1.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
-                                     "DR_ACCOUNT GLCODE_CR, GC2.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
+                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC2.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
+                                     "DR_ACCOUNT GLCODE_CR, GC1.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
                                      "'' GLCODE, '' [GLCodeDesc], '' DEBIT_CREDIT, '' GLTYPE , '' LINE, '' LineDesc , DRCtr, CRCtr, DRProfit, CRProfit,DRBREAK,CRBREAK " +
                                       (glObj.CODE == "BS" ? ",DR_COSTCTR,CR_COSTCTR,FUNCTIONAL_AREA " : "") +
                                      "FROM GLHEADER_NEW GHN " +
@@ -115,8 +115,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
                 else if (glObj.PAYCODE == "CDAC" && Math.Sign(Convert.ToDecimal(glObj.AMTEE)) > 0)
                 {
-                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC1.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
-                                     "DR_ACCOUNT GLCODE_CR, GC2.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
+                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC2.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
+                                     "DR_ACCOUNT GLCODE_CR, GC1.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
                                      "'' GLCODE, '' [GLCodeDesc], '' DEBIT_CREDIT, '' GLTYPE , '' LINE, '' LineDesc , DRCtr, CRCtr, DRProfit, CRProfit,DRBREAK,CRBREAK " +
                                       (glObj.CODE == "BS" ? ",DR_COSTCTR,CR_COSTCTR,FUNCTIONAL_AREA " : "") +
                                      "FROM GLHEADER_NEW GHN " +
@@ -130,8 +130,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
                 else if (glObj.PAYCODE == "MOSQ" && Math.Sign(Convert.ToDecimal(glObj.AMTEE)) > 0)
                 {
-                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC1.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
-                                     "DR_ACCOUNT GLCODE_CR, GC2.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
+                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC2.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
+                                     "DR_ACCOUNT GLCODE_CR, GC1.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
                                      "'' GLCODE, '' [GLCodeDesc], '' DEBIT_CREDIT, '' GLTYPE , '' LINE, '' LineDesc , DRCtr, CRCtr, DRProfit, CRProfit,DRBREAK,CRBREAK " +
                                       (glObj.CODE == "BS" ? ",DR_COSTCTR,CR_COSTCTR,FUNCTIONAL_AREA " : "") +
                                      "FROM GLHEADER_NEW GHN " +
@@ -144,8 +144,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
                 else if (glObj.PAYCODE == "SINDA" && Math.Sign(Convert.ToDecimal(glObj.AMTEE)) > 0)
                 {
-                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC1.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
-                                     "DR_ACCOUNT GLCODE_CR, GC2.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
+                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC2.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
+                                     "DR_ACCOUNT GLCODE_CR, GC1.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
                                      "'' GLCODE, '' [GLCodeDesc], '' DEBIT_CREDIT, '' GLTYPE , '' LINE, '' LineDesc , DRCtr, CRCtr, DRProfit, CRProfit,DRBREAK,CRBREAK " +
                                       (glObj.CODE == "BS" ? ",DR_COSTCTR,CR_COSTCTR,FUNCTIONAL_AREA " : "") +
                                      "FROM GLHEADER_NEW GHN " +
@@ -158,8 +158,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
                 else if (glObj.PAYCODE == "EUCF" && Math.Sign(Convert.ToDecimal(glObj.AMTEE)) > 0)
                 {
-                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC1.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
-                                     "DR_ACCOUNT GLCODE_CR, GC2.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
+                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC2.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
+                                     "DR_ACCOUNT GLCODE_CR, GC1.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
                                      "'' GLCODE, '' [GLCodeDesc], '' DEBIT_CREDIT, '' GLTYPE , '' LINE, '' LineDesc , DRCtr, CRCtr, DRProfit, CRProfit,DRBREAK,CRBREAK " +
                                       (glObj.CODE == "BS" ? ",DR_COSTCTR,CR_COSTCTR,FUNCTIONAL_AREA " : "") +
                                      "FROM GLHEADER_NEW GHN " +
@@ -195,8 +195,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             {
                 if ((glObj.PAYCODE == "CPFER" || glObj.PAYCODE == "JKNER") && Math.Sign(Convert.ToDecimal(glObj.AMTER)) < 0)
                 {
-                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC1.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
-                                     "DR_ACCOUNT GLCODE_CR, GC2.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
+                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC2.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
+                                     "DR_ACCOUNT GLCODE_CR, GC1.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
                                      "'' GLCODE, '' [GLCodeDesc], '' DEBIT_CREDIT, '' GLTYPE , '' LINE, '' LineDesc, DRCtr, CRCtr, DRProfit, CRProfit, " +
                                      "DRBreak, (SELECT TOP 1 [DESC] FROM GLLINE WHERE GLLINE.ID=GHN.DRLineID) DRLineDesc, " +
                                      "CRBreak, (SELECT TOP 1 [DESC] FROM GLLINE WHERE GLLINE.ID=GHN.CRLineID) CRLineDesc " +
@@ -211,8 +211,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
                 else if ((glObj.PAYCODE == "CPFEE" || glObj.PAYCODE == "JKNEE") && Math.Sign(Convert.ToDecimal(glObj.AMTEE)) > 0)
                 {
-                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC1.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
-                                     "DR_ACCOUNT GLCODE_CR, GC2.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
+                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC2.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
+                                     "DR_ACCOUNT GLCODE_CR, GC1.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
                                      "'' GLCODE, '' [GLCodeDesc], '' DEBIT_CREDIT, '' GLTYPE , '' LINE, '' LineDesc, DRCtr, CRCtr, DRProfit, CRProfit , " +
                                      "DRBreak, (SELECT TOP 1 [DESC] FROM GLLINE WHERE GLLINE.ID=GHN.DRLineID) DRLineDesc, " +
                                      "CRBreak, (SELECT TOP 1 [DESC] FROM GLLINE WHERE GLLINE.ID=GHN.CRLineID) CRLineDesc " +
@@ -227,8 +227,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
                 else if (glObj.PAYCODE == "SDF" && Math.Sign(Convert.ToDecimal(glObj.AMTER)) < 0)
                 {
-                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC1.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
-                                     "DR_ACCOUNT GLCODE_CR, GC2.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
+                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC2.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
+                                     "DR_ACCOUNT GLCODE_CR, GC1.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
                                      "'' GLCODE, '' [GLCodeDesc], '' DEBIT_CREDIT, '' GLTYPE , '' LINE, '' LineDesc, DRCtr, CRCtr, DRProfit, CRProfit ," +
                                      "DRBreak, (SELECT TOP 1 [DESC] FROM GLLINE WHERE GLLINE.ID=GHN.DRLineID) DRLineDesc, " +
                                      "CRBreak, (SELECT TOP 1 [DESC] FROM GLLINE WHERE GLLINE.ID=GHN.CRLineID) CRLineDesc " +
@@ -243,8 +243,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
                 else if (glObj.PAYCODE == "FWL" && Math.Sign(Convert.ToDecimal(glObj.AMTER)) < 0)
                 {
-                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC1.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
-                                     "DR_ACCOUNT GLCODE_CR, GC2.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
+                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC2.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
+                                     "DR_ACCOUNT GLCODE_CR, GC1.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
                                      "'' GLCODE, '' [GLCodeDesc], '' DEBIT_CREDIT, '' GLTYPE , '' LINE, '' LineDesc, DRCtr, CRCtr, DRProfit, CRProfit ," +
                                      "DRBreak, (SELECT TOP 1 [DESC] FROM GLLINE WHERE GLLINE.ID=GHN.DRLineID) DRLineDesc, " +
                                      "CRBreak, (SELECT TOP 1 [DESC] FROM GLLINE WHERE GLLINE.ID=GHN.CRLineID) CRLineDesc " +
@@ -258,8 +258,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
                 else if (glObj.PAYCODE == "CDAC" && Math.Sign(Convert.ToDecimal(glObj.AMTEE)) > 0)
                 {
-                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC1.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
-                                     "DR_ACCOUNT GLCODE_CR, GC2.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
+                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC2.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
+                                     "DR_ACCOUNT GLCODE_CR, GC1.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
                                      "'' GLCODE, '' [GLCodeDesc], '' DEBIT_CREDIT, '' GLTYPE , '' LINE, '' LineDesc, DRCtr, CRCtr, DRProfit, CRProfit ," +
                                      "DRBreak, (SELECT TOP 1 [DESC] FROM GLLINE WHERE GLLINE.ID=GHN.DRLineID) DRLineDesc, " +
                                      "CRBreak, (SELECT TOP 1 [DESC] FROM GLLINE WHERE GLLINE.ID=GHN.CRLineID) CRLineDesc " +
@@ -273,8 +273,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
                 else if (glObj.PAYCODE == "MOSQ" && Math.Sign(Convert.ToDecimal(glObj.AMTEE)) > 0)
                 {
-                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC1.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
-                                     "DR_ACCOUNT GLCODE_CR, GC2.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
+                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC2.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
+                                     "DR_ACCOUNT GLCODE_CR, GC1.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
                                      "'' GLCODE, '' [GLCodeDesc], '' DEBIT_CREDIT, '' GLTYPE , '' LINE, '' LineDesc, DRCtr, CRCtr, DRProfit, CRProfit ," +
                                      "DRBreak, (SELECT TOP 1 [DESC] FROM GLLINE WHERE GLLINE.ID=GHN.DRLineID) DRLineDesc, " +
                                      "CRBreak, (SELECT TOP 1 [DESC] FROM GLLINE WHERE GLLINE.ID=GHN.CRLineID) CRLineDesc " +
@@ -288,8 +288,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
                 else if (glObj.PAYCODE == "SINDA" && Math.Sign(Convert.ToDecimal(glObj.AMTEE)) > 0)
                 {
-                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC1.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
-                                     "DR_ACCOUNT GLCODE_CR, GC2.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
+                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC2.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
+                                     "DR_ACCOUNT GLCODE_CR, GC1.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
                                      "'' GLCODE, '' [GLCodeDesc], '' DEBIT_CREDIT, '' GLTYPE , '' LINE, '' LineDesc, DRCtr, CRCtr, DRProfit, CRProfit ," +
                                      "DRBreak, (SELECT TOP 1 [DESC] FROM GLLINE WHERE GLLINE.ID=GHN.DRLineID) DRLineDesc, " +
                                      "CRBreak, (SELECT TOP 1 [DESC] FROM GLLINE WHERE GLLINE.ID=GHN.CRLineID) CRLineDesc " +
@@ -303,8 +303,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
                 else if (glObj.PAYCODE == "EUCF" && Math.Sign(Convert.ToDecimal(glObj.AMTEE)) > 0)
                 {
-                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC1.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
-                                     "DR_ACCOUNT GLCODE_CR, GC2.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
+                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC2.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
+                                     "DR_ACCOUNT GLCODE_CR, GC1.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
                                      "'' GLCODE, '' [GLCodeDesc], '' DEBIT_CREDIT, '' GLTYPE , '' LINE, '' LineDesc, DRCtr, CRCtr, DRProfit, CRProfit ," +
                                       "DRBreak, (SELECT TOP 1 [DESC] FROM GLLINE WHERE GLLINE.ID=GHN.DRLineID) DRLineDesc, " +
                                       "CRBreak, (SELECT TOP 1 [DESC] FROM GLLINE WHERE GLLINE.ID=GHN.CRLineID) CRLineDesc " +
