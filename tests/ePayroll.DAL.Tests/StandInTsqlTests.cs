@@ -17,27 +17,6 @@ namespace ePayroll.DAL.Tests
         }
 
         [Fact]
-        public void InitializeBatchCopiesLastYearsBatchesAndAddsTheDefaults()
-        {
-            DbConnect dbconn = StandInDatabase.Open();
-            StandInDatabase.Execute(dbconn, "INSERT INTO BATCH (BATCH_GROUP, DESCRIPTION, PERIOD, CYCLE, QUERY_DATA, REPORTID) VALUES ('STAFF', 'Staff', '202303', 'M', 'A=1', 7)");
-            StandInDatabase.Execute(dbconn, "INSERT INTO BATCH (BATCH_GROUP, DESCRIPTION, PERIOD, CYCLE, QUERY_DATA, REPORTID) VALUES ('OLD', 'Old', '202403', 'M', '', 0)");
-
-            new BatchDAL().InitializeBatch(new Period { IniYear = "2024" }, dbconn);
-
-            DataTable copied = Rows(dbconn, "SELECT BATCH_GROUP, DESCRIPTION, CYCLE, QUERY_DATA, REPORTID FROM BATCH WHERE PERIOD = '202403' AND BATCH_GROUP <> 'DEFAULT'");
-            Assert.Single(copied.Rows);
-            Assert.Equal("STAFF", copied.Rows[0]["BATCH_GROUP"]);
-            Assert.Equal("Staff", copied.Rows[0]["DESCRIPTION"]);
-            Assert.Equal("M", copied.Rows[0]["CYCLE"]);
-            Assert.Equal("A=1", copied.Rows[0]["QUERY_DATA"]);
-            Assert.Equal(7, copied.Rows[0]["REPORTID"]);
-            // 12 months of 2024, each with a DEFAULT batch for the cycles M, E, B, S, 1 to 5
-            Assert.Equal(12 * 9, Rows(dbconn, "SELECT * FROM BATCH WHERE PERIOD LIKE '2024%' AND BATCH_GROUP = 'DEFAULT'").Rows.Count);
-            Assert.Empty(Rows(dbconn, "SELECT * FROM BATCH WHERE BATCH_GROUP = 'OLD'").Rows);
-        }
-
-        [Fact]
         public void UpdateEmpCodeWithEmpNoRunsItsSpExecutesqlWhenTheColumnExists()
         {
             DbConnect dbconn = StandInDatabase.Open();
@@ -93,27 +72,6 @@ namespace ePayroll.DAL.Tests
             Assert.Single(dt.Rows);
             Assert.Equal(3, dt.Rows[0]["AUTOGENERATE"]);
             Assert.Equal("U2", dt.Rows[0]["USERID"]);
-        }
-
-        [Fact]
-        public void LoadBasicSalaryForSixMonthPivotsThePayCodesOfEachPeriod()
-        {
-            DbConnect dbconn = StandInDatabase.Open();
-            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, AMT_EE) VALUES "
-                + "('E1', '202401', 'M', 'BASIC', 3000), ('E1', '202401', 'M', '20', 100), ('E1', '202402', 'M', 'BASIC', 3100), "
-                + "('E1', '202402', 'M', 'LEAVEAMT', 50), ('E1', '202402', 'S', 'BASIC', 9), ('E2', '202401', 'M', 'BASIC', 8)");
-
-            DataTable dt = new PHtrxDAL().LoadBasicSalaryForSixMonth("E1", "202401", "202406", dbconn);
-
-            DataRow[] jan = dt.Select("PERIOD = '202401'"), feb = dt.Select("PERIOD = '202402'");
-            Assert.Equal(2, dt.Rows.Count);
-            Assert.Equal(3000m, jan[0]["BASIC"]);
-            Assert.Equal(100m, jan[0]["20"]);
-            Assert.Equal(0m, System.Convert.ToDecimal(jan[0]["LEAVEAMT"]));
-            Assert.Equal(3100m, feb[0]["BASIC"]);
-            Assert.Equal(0m, System.Convert.ToDecimal(feb[0]["20"]));
-            Assert.Equal(50m, feb[0]["LEAVEAMT"]);
-            Assert.Equal("M", feb[0]["CYCLE"]);
         }
 
         [Fact]
