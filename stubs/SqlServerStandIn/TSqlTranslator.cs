@@ -95,16 +95,23 @@ namespace SqlServerStandIn
                         if (r.Last <= b && !active.Contains(r) && (best == null || r.Last > best.Last)) best = r;
                 if (best == null)
                 {
-                    sb.Append(toks[i].Text);
+                    Append(sb, toks[i].Text);
                     i++;
                     continue;
                 }
                 active.Add(best);
-                try { sb.Append(best.Render()); }
+                try { Append(sb, best.Render()); }
                 finally { active.Remove(best); }
                 i = best.Last + 1;
             }
             return sb.ToString();
+        }
+
+        /// <summary>T-SQL reads "!=0AND" as "0 AND"; SQLite needs the space.</summary>
+        private static void Append(StringBuilder sb, string text)
+        {
+            if (sb.Length > 0 && char.IsDigit(sb[sb.Length - 1]) && text.Length > 0 && char.IsLetter(text[0])) sb.Append(' ');
+            sb.Append(text);
         }
 
         private string Raw(TSqlFragment f) => string.Concat(toks.Skip(f.FirstTokenIndex).Take(f.LastTokenIndex - f.FirstTokenIndex + 1).Select(t => t.Text));

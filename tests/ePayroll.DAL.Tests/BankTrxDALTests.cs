@@ -69,5 +69,25 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("KL1", list[0].Bank.Bank_Branch);
             Assert.Equal(100.0, list[0].Bank.Percent_);
         }
+
+        [Fact]
+        public void LoadBankExportDetailGivesEachBankAccountsNettWage()
+        {
+            DbConnect dbconn = OpenWithTransactions();
+            Period period = new Period();
+            period.Value = "202403";
+            Company company = new Company();
+            company.Code = "LRX";
+            Cycle cycle = new Cycle();
+            cycle.sCycle = " IN ('1')";
+
+            // its "TRAN_AMT !=0AND" reads as "!=0 AND"
+            System.Data.DataTable dt = new BankTrxDAL().LoadBankExportDetail(new BankExport(), new Query(), cycle, period, company, new ReportUtility(), dbconn);
+
+            Assert.Equal(2, dt.Rows.Count);
+            System.Data.DataRow mbb = dt.Select("BANK_ID = 'MBB'")[0];
+            Assert.Equal(1150m, System.Convert.ToDecimal(mbb["NETT_WAGE"]));
+            Assert.Equal("KL1", mbb["BANK_BRANCH"]);
+        }
     }
 }
