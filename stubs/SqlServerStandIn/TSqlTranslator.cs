@@ -133,7 +133,8 @@ namespace SqlServerStandIn
         }
 
         // A number compared with text: SQL Server converts the text to the number (type precedence), SQLite
-        // only does so for a column of number affinity. Each side that is no column or literal goes through tsql_as.
+        // only does so for a column of number affinity. Each side that is no column or literal goes through tsql_as,
+        // and so does a column compared with a number (a text column's '5' is less than 21).
         public override void Visit(BooleanComparisonExpression node) => Compared(node.FirstExpression, node.SecondExpression);
 
         public override void Visit(BooleanTernaryExpression node)
@@ -149,7 +150,8 @@ namespace SqlServerStandIn
                 ScalarExpression x = p[0], other = p[1];
                 StringLiteral lit = x as StringLiteral;
                 bool truth = lit != null && (lit.Value.Equals("true", StringComparison.OrdinalIgnoreCase) || lit.Value.Equals("false", StringComparison.OrdinalIgnoreCase));
-                if (x is ColumnReferenceExpression || x is Literal && !truth || other is Literal || wrapped.Contains(x)) continue;
+                bool number = other is IntegerLiteral || other is NumericLiteral || other is RealLiteral || other is MoneyLiteral;
+                if (wrapped.Contains(x) || !(x is ColumnReferenceExpression && number) && (x is ColumnReferenceExpression || x is Literal && !truth || other is Literal)) continue;
                 wrapped.Add(x);
                 Add(x, () => "tsql_as(" + Render(x) + ", " + Render(other) + ")");
             }

@@ -87,5 +87,18 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(12m, System.Convert.ToDecimal(ir8a["LIFE_STYLE"]));
             Assert.Equal(9m, System.Convert.ToDecimal(ir8a["EA25_AMT"]));
         }
+
+        [Fact]
+        public void TaxableOvertimeIsTheOvertimeOfTaxCodes1To21()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO PPARA_OT (OT_DESC, IS_TAX) VALUES ('OT5', '5'), ('OT12', '12'), ('OT30', '30')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE) VALUES ('E1', '202401', 'OT5', 100), ('E1', '202401', 'OT12', 40), ('E1', '202401', 'OT30', 7)");
+            Dictionary<string, object> param = new Dictionary<string, object> { { dbconn.ParamSyntax + "Period1", "202401" }, { dbconn.ParamSyntax + "Period2", "202412" } };
+
+            DataTable dt = new IncomeTaxReportDAL().GetOTForFormEReferenceReport(dbconn, param, "TAX");
+
+            Assert.Equal(140m, System.Convert.ToDecimal(dt.Rows[0]["SUM_OT_AMT"]));
+        }
     }
 }
