@@ -134,7 +134,8 @@ namespace SqlServerStandIn
 
         // A number compared with text: SQL Server converts the text to the number (type precedence), SQLite
         // only does so for a column of number affinity. Each side that is no column or literal goes through tsql_as,
-        // and so does a column compared with a number (a text column's '5' is less than 21).
+        // and so does a column compared with a number (a text column's '5' is less than 21). What is compared with
+        // a date expression (CONVERT(DATE, ..), DATEADD, ..) is read as a date, through tsql_dt.
         public override void Visit(BooleanComparisonExpression node) => Compared(node.FirstExpression, node.SecondExpression);
 
         public override void Visit(BooleanTernaryExpression node)
@@ -151,6 +152,11 @@ namespace SqlServerStandIn
                 StringLiteral lit = x as StringLiteral;
                 bool truth = lit != null && (lit.Value.Equals("true", StringComparison.OrdinalIgnoreCase) || lit.Value.Equals("false", StringComparison.OrdinalIgnoreCase));
                 bool number = other is IntegerLiteral || other is NumericLiteral || other is RealLiteral || other is MoneyLiteral;
+                if (!wrapped.Contains(x) && IsDate(HintType(other) ?? ""))
+                {
+                    wrapped.Add(x); // compared with a date: '2024-03-05' is read as a date
+                    Add(x, () => "tsql_dt(" + Render(x) + ")");
+                }
                 if (wrapped.Contains(x) || !(x is ColumnReferenceExpression && number) && (x is ColumnReferenceExpression || x is Literal && !truth || other is Literal)) continue;
                 wrapped.Add(x);
                 Add(x, () => "tsql_as(" + Render(x) + ", " + Render(other) + ")");

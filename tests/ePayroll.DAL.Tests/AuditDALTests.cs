@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
@@ -61,6 +62,29 @@ namespace ePayroll.DAL.Tests
             util.EmpNo = "E01";
             util.SValueDate = header.DATECREATED.ToString("yyyy-MM-dd HH:mm:ss.fff");
             Assert.True(dal.GetAuditLORREVEX(util, dbconn));
+        }
+
+        [Fact]
+        public void GetAuditDetailFindsTheChangesOfTheDayAsked()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO V_REPORT (EMP_NO, DEPARTMENT_CODE, PERIOD) VALUES ('E01', 'HR', '202403')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO AUDITMAIN (TRANSTAMP, TABLENAME, FIELDNAME, EMP_NO, OP_DESC, TRANS_ID) VALUES "
+                + "('2024-03-05 10:11:12', 'EMPLOYEE', 'EMP_NAME', 'E01', 'Edit EMS profile', 7), ('2024-03-06 09:00:00', 'EMPLOYEE', 'EMP_NAME', 'E01', 'Edit EMS profile', 7)");
+            AuditMainHeader header = new AuditMainHeader();
+            header.ID = "7";
+            header.EMP_NO = "E01";
+            header.DATECREATED = new DateTime(2024, 3, 5, 18, 0, 0);
+            ReportUtility util = new ReportUtility();
+            util.PeriodFrom = "202403";
+            util.startDate = util.endDate = new DateTime(2024, 3, 5);
+            util.EmpFrom = util.EmpTo = "E01";
+            util.DepFrom = util.DEPFROMTO = "HR";
+            util.Status = "ALL";
+
+            // CONVERT(DATE, TRANSTAMP) compared with '2024-03-05' compares as dates
+            Assert.Equal("2024-03-05 10:11:12", new AuditDAL().GetAuditDetailByHeaderID(header, dbconn).Rows.Cast<DataRow>().Single()["DATE"]);
+            Assert.Equal(new DateTime(2024, 3, 5, 10, 11, 12), new AuditDAL().GetAuditDetail(new Query(), util, dbconn).Rows.Cast<DataRow>().Single()["DATECREATED"]);
         }
     }
 }
