@@ -595,6 +595,12 @@ namespace SqlServerStandIn
         public override void Visit(UpdateDeleteSpecificationBase node)
         {
             if (node.TopRowFilter != null) throw NotEmulated("TOP in UPDATE / DELETE");
+            TableReferenceWithAlias match = FindTarget(node.Target, node.FromClause);
+            NamedTableReference t = match is QueryDerivedTable ? DerivedBase(match) : null;
+            if (t == null) return;
+            IList<SelectElement> list = ((QuerySpecification)((QueryDerivedTable)match).QueryExpression).SelectElements;
+            int first = list[0].FirstTokenIndex, last = list.Last().LastTokenIndex;
+            Add(first, last, () => Br(t.Alias != null ? t.Alias.Value : t.SchemaObject.BaseIdentifier.Value) + ".rowid AS [__rid], " + RenderRange(first, last));
         }
 
         // ---- statements the command builds itself ----
@@ -669,8 +675,19 @@ namespace SqlServerStandIn
                 CollectTables(j.SecondTableReference, into);
             }
             else if (t is JoinParenthesisTableReference) CollectTables(((JoinParenthesisTableReference)t).Join, into);
-            else if (t is NamedTableReference || t is VariableTableReference) into.Add((TableReferenceWithAlias)t);
+            else if (t is NamedTableReference || t is VariableTableReference || DerivedBase(t) != null) into.Add((TableReferenceWithAlias)t);
         }
+
+        /// <summary>The one table of a subquery in FROM, (SELECT .. FROM table ..) alias, which UPDATE alias changes.</summary>
+        private static NamedTableReference DerivedBase(TableReference t)
+        {
+            QueryDerivedTable d = t as QueryDerivedTable;
+            QuerySpecification q = d == null ? null : d.QueryExpression as QuerySpecification;
+            return q == null || q.FromClause == null || q.FromClause.TableReferences.Count != 1 ? null : q.FromClause.TableReferences[0] as NamedTableReference;
+        }
+
+        /// <summary>The rowid of the target's row: a subquery gives its table's rowid as [__rid] (see Visit(UpdateDeleteSpecificationBase)).</summary>
+        private static string RowId(TableReferenceWithAlias match, string alias) => alias + (match is QueryDerivedTable ? ".[__rid]" : ".rowid");
 
         public string Insert(InsertStatement s, string columns)
         {
@@ -702,7 +719,7 @@ namespace SqlServerStandIn
 
         private string TargetName(TableReference t)
         {
-            NamedTableReference n = t as NamedTableReference;
+            NamedTableReference n = t as NamedTableReference ?? DerivedBase(t);
             if (n != null) return Render(n.SchemaObject);
             VariableTableReference v = t as VariableTableReference;
             if (v != null) return "temp." + Br(Var(v.Variable.Name));
@@ -732,7 +749,7 @@ namespace SqlServerStandIn
                 return "UPDATE " + TargetName(u.Target) + " SET " + string.Join(", ", cols.Select((c, i) => c + " = " + values[i]))
                     + (u.FromClause != null ? " " + Render(u.FromClause) : "") + where;
             // T-SQL's UPDATE alias ... FROM table alias JOIN ...: the rows to change and their new values come from a query.
-            string sub = "SELECT " + alias + ".rowid AS [__rid]" + string.Concat(values.Select((v, i) => ", " + v + " AS [__v" + i + "]"))
+            string sub = "SELECT " + RowId(match, alias) + " AS [__rid]" + string.Concat(values.Select((v, i) => ", " + v + " AS [__v" + i + "]"))
                 + " " + Render(u.FromClause) + where;
             return "UPDATE " + TargetName(match) + " AS [__t] SET " + string.Join(", ", cols.Select((c, i) => c + " = [__s].[__v" + i + "]"))
                 + " FROM (" + sub + ") AS [__s] WHERE [__t].rowid = [__s].[__rid]";
@@ -760,7 +777,7 @@ namespace SqlServerStandIn
             if (match == null)
                 return "DELETE FROM " + TargetName(d.Target) + " WHERE EXISTS (SELECT 1 " + Render(d.FromClause) + where + ")";
             string alias = Br(match.Alias != null ? match.Alias.Value : BaseName(match));
-            return "DELETE FROM " + TargetName(match) + " WHERE rowid IN (SELECT " + alias + ".rowid " + Render(d.FromClause) + where + ")";
+            return "DELETE FROM " + TargetName(match) + " WHERE rowid IN (SELECT " + RowId(match, alias) + " " + Render(d.FromClause) + where + ")";
         }
 
         // ---- result typing: what SQL Server would report for expression columns ----

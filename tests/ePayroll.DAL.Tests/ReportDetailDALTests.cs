@@ -1,4 +1,5 @@
 using System.Data;
+using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
@@ -68,6 +69,22 @@ namespace ePayroll.DAL.Tests
             Assert.True(dbconn.FillTable("SELECT EMP_NO FROM EMPLOYEE WHERE 1=1" + condition, dbconn.dbTrans, dt));
             Assert.Single(dt.Rows);
             Assert.Equal("E01", dt.Rows[0]["EMP_NO"]);
+        }
+
+        [Fact]
+        public void UpdateColumnFlagMAndSortFieldIDChangeTheReportsRows()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO REPORTDETAIL (REPORTID, FIELDID, COLUMNNAME, COLUMNMFLAG) VALUES (5, 9, 'EMP_NO', '1'), (5, 9, 'EMP_NO', '1'), (5, 9, 'AGE', '1'), (6, 9, 'AGE', '1')");
+            ReportDetailDAL dal = new ReportDetailDAL();
+
+            // UPDATE T SET .. FROM (SELECT .. FROM REPORTDETAIL WHERE REPORTID = 5) T: that table's rows
+            dal.UpdateColumnFlagM(5, dbconn);
+            dal.SortFieldIDByReportID(5, dbconn);
+
+            DataTable dt = new DataTable();
+            dbconn.FillTable("SELECT FIELDID, COLUMNMFLAG FROM REPORTDETAIL ORDER BY ID", dbconn.dbTrans, dt);
+            Assert.Equal("1 0, 2 1, 3 0, 9 1", string.Join(", ", dt.Rows.Cast<DataRow>().Select(r => r[0] + " " + r[1])));
         }
     }
 }
