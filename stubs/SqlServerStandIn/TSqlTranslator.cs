@@ -163,6 +163,31 @@ namespace SqlServerStandIn
             }
         }
 
+        // A CASE has the type of its branch of highest precedence: THEN '' ELSE n + 1 END gives 0 for the ''.
+        public override void Visit(SearchedCaseExpression node) => CaseBranches(node.WhenClauses.Select(w => w.ThenExpression), node.ElseExpression);
+        public override void Visit(SimpleCaseExpression node) => CaseBranches(node.WhenClauses.Select(w => w.ThenExpression), node.ElseExpression);
+
+        private void CaseBranches(IEnumerable<ScalarExpression> thens, ScalarExpression other)
+        {
+            List<ScalarExpression> all = thens.Concat(other != null ? new[] { other } : new ScalarExpression[0]).ToList();
+            string number = all.Select(StaticType).Where(t => t != null && Array.IndexOf(NumberTypes, t.Split('(')[0]) >= 0).Aggregate((string)null, Wider);
+            if (number == null) return;
+            string type = number == "DECIMAL" || number == "NUMERIC" ? "FLOAT" : number;
+            foreach (ScalarExpression x in all)
+                if ((StaticType(x) ?? "").Contains("CHAR")) Add(x, () => "tsql_convert('" + type + "', " + Render(x) + ")");
+        }
+
+        /// <summary>The T-SQL type of an expression where the text alone tells it, else null.</summary>
+        private static string StaticType(ScalarExpression e)
+        {
+            if (e is ParenthesisExpression) return StaticType(((ParenthesisExpression)e).Expression);
+            if (e is UnaryExpression) return StaticType(((UnaryExpression)e).Expression);
+            BinaryExpression b = e as BinaryExpression;
+            string x = b == null ? null : StaticType(b.FirstExpression), y = b == null ? null : StaticType(b.SecondExpression);
+            if (b != null) return x == null || y == null ? null : Wider(x, y);
+            return HintType(e) ?? (e is IntegerLiteral ? "INT" : e is NumericLiteral ? "DECIMAL" : e is RealLiteral ? "FLOAT" : e is MoneyLiteral ? "MONEY" : e is StringLiteral ? "VARCHAR" : null);
+        }
+
         public override void Visit(PrimaryExpression node)
         {
             Identifier c = node.Collation;

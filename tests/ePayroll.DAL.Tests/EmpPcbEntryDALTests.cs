@@ -76,5 +76,19 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("202412", dt.Rows[11]["PERIOD"]);
             Assert.Equal(999m, Convert.ToDecimal(dt.Rows[11]["AMOUNT"]));
         }
+
+        [Fact]
+        public void TaxCalFGetCountsTheServiceMonthOfTheTwelfthMonthAsNone()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, HIRED_DATE) VALUES ('E1', '2023-02-01')");
+            Dictionary<string, object> param = new Dictionary<string, object> { { "EMPCODE", "E1" }, { "LoginPeriod", "2024-01-01" }, { "Period1", "202401" }, { "Period2", "202412" } };
+
+            // CASE WHEN months % 12 = 11 THEN '' ELSE months % 12 + 1 END is an int: the '' is 0
+            DataRow header = new EmpPcbEntryDAL().TaxCalF_Get(dbconn, param).Rows[0];
+
+            Assert.Equal(1, header["SER_YEAR"]);
+            Assert.Equal(0, header["SER_MONTH"]);
+        }
     }
 }
