@@ -79,7 +79,13 @@ namespace SqlServerStandIn
         {
             this.conn = conn;
             this.tx = tx;
-            foreach (SqliteParameter p in parameters) vars[TSqlTranslator.Var(p.ParameterName)] = ToSqlite(p.Value);
+            foreach (SqliteParameter p in parameters)
+            {
+                vars[TSqlTranslator.Var(p.ParameterName)] = ToSqlite(p.Value);
+                // SqlClient sends a double as FLOAT and a decimal as DECIMAL of its scale: their forms as text
+                if (p.Value is double || p.Value is float) varTypes[TSqlTranslator.Var(p.ParameterName)] = "FLOAT";
+                if (p.Value is decimal) varTypes[TSqlTranslator.Var(p.ParameterName)] = "DECIMAL(38," + ((decimal.GetBits((decimal)p.Value)[3] >> 16) & 0xFF) + ")";
+            }
             // SqlClient sends a command with parameters through sp_executesql: its #temp tables end with it.
             parameterized = parameters.Count > 0;
         }
@@ -113,7 +119,7 @@ namespace SqlServerStandIn
             using (StringReader reader = new StringReader(text ?? ""))
                 script = new TSql160Parser(true).Parse(reader, out errors);
             if (errors.Count > 0) throw new InvalidOperationException(errors[0].Message + " (line " + errors[0].Line + ")");
-            tr = new TSqlTranslator(script, TableColumns);
+            tr = new TSqlTranslator(script, TableColumns, ColumnType, varTypes);
             try
             {
                 foreach (TSqlBatch b in ((TSqlScript)script).Batches)
@@ -458,6 +464,15 @@ namespace SqlServerStandIn
             string[] names;
             return Query("SELECT name FROM pragma_table_info(" + Quote(table) + ", " + Quote(table.StartsWith("#") || table.StartsWith("@") ? "temp" : "dbo") + ")", out names)
                 .Select(r => (string)r[0]).ToList();
+        }
+
+        /// <summary>The declared T-SQL type of a column of a table (#temp table, table variable), null if there is none.</summary>
+        private string ColumnType(string table, string column)
+        {
+            string[] names;
+            List<object[]> rows = Query("SELECT type FROM pragma_table_info(" + Quote(table.StartsWith("@") ? TSqlTranslator.Var(table) : table) + ", "
+                + Quote(Schema(table)) + ") WHERE name = " + Quote(column) + " COLLATE NOCASE", out names);
+            return rows.Count == 0 ? null : ((string)rows[0][0]).Replace(" TEXT", "").Replace(" REAL", "");
         }
 
         /// <summary>INSERT without a column list skips an IDENTITY column in SQL Server: the other columns, if it has one.</summary>

@@ -179,7 +179,7 @@ namespace SqlServerStandIn
             });
             Reg("tsql_add", a => TSqlValues.Add(a[0], a[1], 1));
             Reg("tsql_sub", a => TSqlValues.Add(a[0], a[1], -1));
-            Reg("tsql_convert", a => TSqlValues.ConvertTo((string)a[0], a[1], a.Length > 2 && !N(a[2]) ? I(a[2]) : -1));
+            Reg("tsql_convert", a => TSqlValues.ConvertTo((string)a[0], a[1], a.Length > 2 && !N(a[2]) ? I(a[2]) : -1, a.Length > 3 ? S(a[3]) : null));
             Reg("tsql_dt", a =>
             {
                 DateTime d;

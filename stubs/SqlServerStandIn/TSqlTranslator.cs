@@ -45,14 +45,20 @@ namespace SqlServerStandIn
         private readonly HashSet<ColumnReferenceExpression> claimed = new HashSet<ColumnReferenceExpression>();
 
         private readonly Func<string, List<string>> tableColumns;
+        private readonly Func<string, string, string> columnType;
+        private readonly Dictionary<string, string> varTypes;
+        private readonly List<NamedTableReference> named = new List<NamedTableReference>();
 
         /// <summary>A PIVOT's columns and a query of the value column they take their type from.</summary>
         public readonly Dictionary<string, string> PivotCells = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
-        /// <summary>tableColumns: the column names of a table (or #temp table / table variable) that exists.</summary>
-        public TSqlTranslator(TSqlFragment script, Func<string, List<string>> tableColumns)
+        /// <summary>tableColumns: the column names of a table (or #temp table / table variable) that exists;
+        /// columnType: the declared T-SQL type of a table's column; varTypes: the types of the variables and parameters.</summary>
+        public TSqlTranslator(TSqlFragment script, Func<string, List<string>> tableColumns, Func<string, string, string> columnType, Dictionary<string, string> varTypes)
         {
             this.tableColumns = tableColumns;
+            this.columnType = columnType;
+            this.varTypes = varTypes;
             toks = script.ScriptTokenStream;
             script.Accept(this);
         }
@@ -170,22 +176,65 @@ namespace SqlServerStandIn
         private void CaseBranches(IEnumerable<ScalarExpression> thens, ScalarExpression other)
         {
             List<ScalarExpression> all = thens.Concat(other != null ? new[] { other } : new ScalarExpression[0]).ToList();
-            string number = all.Select(StaticType).Where(t => t != null && Array.IndexOf(NumberTypes, t.Split('(')[0]) >= 0).Aggregate((string)null, Wider);
-            if (number == null) return;
-            string type = number == "DECIMAL" || number == "NUMERIC" ? "FLOAT" : number;
+            Func<string> number = () => all.Select(TypeOf).Where(t => t != null && Array.IndexOf(NumberTypes, t.Split('(')[0]) >= 0).Aggregate((string)null, Wider);
             foreach (ScalarExpression x in all)
-                if ((StaticType(x) ?? "").Contains("CHAR")) Add(x, () => "tsql_convert('" + type + "', " + Render(x) + ")");
+                Add(x, () => (TypeOf(x) ?? "").Contains("CHAR") && number() != null ? "tsql_convert('" + number() + "', " + Render(x) + ")" : Render(x));
         }
 
-        /// <summary>The T-SQL type of an expression where the text alone tells it, else null.</summary>
-        private static string StaticType(ScalarExpression e)
+        /// <summary>The T-SQL type of an expression where its text and the declared types of columns and variables tell it, else null.</summary>
+        private string TypeOf(ScalarExpression e)
         {
-            if (e is ParenthesisExpression) return StaticType(((ParenthesisExpression)e).Expression);
-            if (e is UnaryExpression) return StaticType(((UnaryExpression)e).Expression);
+            if (e is ParenthesisExpression) return TypeOf(((ParenthesisExpression)e).Expression);
+            if (e is UnaryExpression) return TypeOf(((UnaryExpression)e).Expression);
+            if (e is ColumnReferenceExpression) return ColumnTypeOf((ColumnReferenceExpression)e);
+            string v = e is VariableReference ? Var(((VariableReference)e).Name) : null;
+            if (v != null) return varTypes.ContainsKey(v) ? varTypes[v] : null;
+            if (e is NumericLiteral) return "DECIMAL(38," + (((NumericLiteral)e).Value + ".").Split('.')[1].Length + ")"; // 1.50 is DECIMAL(3,2)
+            FunctionCall f = e as FunctionCall;
+            string fn = f == null || f.Parameters.Count == 0 ? "" : f.FunctionName.Value.ToUpperInvariant();
+            if (fn == "ISNULL" || fn == "ABS" || fn == "ROUND" || fn == "SUM" || fn == "MIN" || fn == "MAX") return TypeOf(f.Parameters[0]);
             BinaryExpression b = e as BinaryExpression;
-            string x = b == null ? null : StaticType(b.FirstExpression), y = b == null ? null : StaticType(b.SecondExpression);
-            if (b != null) return x == null || y == null ? null : Wider(x, y);
-            return HintType(e) ?? (e is IntegerLiteral ? "INT" : e is NumericLiteral ? "DECIMAL" : e is RealLiteral ? "FLOAT" : e is MoneyLiteral ? "MONEY" : e is StringLiteral ? "VARCHAR" : null);
+            if (b != null) return Arithmetic(b.BinaryExpressionType, TypeOf(b.FirstExpression), TypeOf(b.SecondExpression));
+            return HintType(e) ?? (e is IntegerLiteral ? "INT" : e is RealLiteral ? "FLOAT" : e is MoneyLiteral ? "MONEY" : e is StringLiteral ? "VARCHAR" : null);
+        }
+
+        /// <summary>The scale of a DECIMAL(p,s) / NUMERIC(p,s) (a bare DECIMAL has 0), else -1.</summary>
+        public static int Scale(string type)
+        {
+            string t = (type ?? "").ToUpperInvariant();
+            if (!t.StartsWith("DECIMAL") && !t.StartsWith("NUMERIC")) return -1;
+            return t.Contains(",") ? int.Parse(t.TrimEnd(')').Split(',')[1].Trim()) : 0;
+        }
+
+        /// <summary>x + y, x * y ...: the wider type; a DECIMAL's scale is the larger one (+, -) or their sum (*), unknown (/).</summary>
+        private static string Arithmetic(BinaryExpressionType op, string x, string y)
+        {
+            if (x == null || y == null) return null;
+            string w = Wider(x, y);
+            if (Scale(w) < 0) return w;
+            int a = Math.Max(Scale(x), 0), b = Math.Max(Scale(y), 0);
+            if (op == BinaryExpressionType.Add || op == BinaryExpressionType.Subtract) return "DECIMAL(38," + Math.Max(a, b) + ")";
+            return op == BinaryExpressionType.Multiply ? "DECIMAL(38," + (a + b) + ")" : null;
+        }
+
+        /// <summary>The declared type of a column: of the table its qualifier names, else of the statement's tables that have it, if they agree.</summary>
+        private string ColumnTypeOf(ColumnReferenceExpression c)
+        {
+            IList<Identifier> ids = c.MultiPartIdentifier == null ? null : c.MultiPartIdentifier.Identifiers;
+            if (ids == null) return null;
+            string col = ids.Last().Value, q = ids.Count > 1 ? ids[ids.Count - 2].Value : null;
+            List<string> tables = named.Where(n => q == null || q.Equals(n.Alias != null ? n.Alias.Value : BaseName(n), StringComparison.OrdinalIgnoreCase))
+                .Select(n => BaseName(n)).ToList();
+            if (tables.Count == 0 && q != null) tables.Add(q);
+            List<string> types = tables.Distinct(StringComparer.OrdinalIgnoreCase).Select(t => columnType(t, col)).Where(t => t != null).Distinct().ToList();
+            return types.Count == 1 ? types[0] : null;
+        }
+
+        /// <summary>A value written as text (a text column, RTRIM's argument): a number in the form of its type (DECIMAL(18,2): 1.00).</summary>
+        private string AsText(ScalarExpression x, string type)
+        {
+            string from = TypeOf(x);
+            return TSqlValues.IsNumberType(from) ? "tsql_convert('" + type + "', " + Render(x) + ", NULL, '" + from + "')" : Render(x);
         }
 
         public override void Visit(PrimaryExpression node)
@@ -202,6 +251,8 @@ namespace SqlServerStandIn
             string name = node.FunctionName.Value.ToUpperInvariant();
             StringLiteral lit = node.Parameters.Count > 0 ? node.Parameters[0] as StringLiteral : null;
             if (name == "ISNULL") Add(node, () => "ifnull(" + Render(node.Parameters[0]) + ", " + IsNullDefault(node.Parameters[0], node.Parameters[1]) + ")");
+            else if ((name == "RTRIM" || name == "LTRIM" || name == "UPPER" || name == "LOWER" || name == "LEN" || name == "SUBSTRING" || name == "REPLACE") && node.Parameters.Count > 0)
+                Add(node.Parameters[0], () => AsText(node.Parameters[0], "VARCHAR(MAX)"));
             else if (name == "SCOPE_IDENTITY") Add(node, () => "last_insert_rowid()");
             else if (name == "COUNT_BIG") Add(node.FunctionName, () => "count");
             else if (name == "OBJECT_ID") Add(node, () => "(SELECT object_id FROM (SELECT object_id, name FROM (" + SysObjects + ") UNION ALL " + TempObjects
@@ -228,8 +279,12 @@ namespace SqlServerStandIn
             return number && second is StringLiteral && ((StringLiteral)second).Value.Trim() == "" ? "0" : Render(second);
         }
 
-        private string Convert(string fn, DataTypeReference type, ScalarExpression value, ScalarExpression style) =>
-            fn + "('" + TypeText(type) + "', " + Render(value) + (style != null ? ", " + Render(style) : "") + ")";
+        /// <summary>tsql_convert(type, value, style, type of value): a number's type gives its form as text.</summary>
+        private string Convert(string fn, DataTypeReference type, ScalarExpression value, ScalarExpression style)
+        {
+            string from = TypeOf(value);
+            return fn + "('" + TypeText(type) + "', " + Render(value) + ", " + (style != null ? Render(style) : "NULL") + (TSqlValues.IsNumberType(from) ? ", '" + from + "'" : "") + ")";
+        }
 
         public override void Visit(ConvertCall node) => Add(node, () => Convert("tsql_convert", node.DataType, node.Parameter, node.Style));
         public override void Visit(CastCall node) => Add(node, () => Convert("tsql_convert", node.DataType, node.Parameter, null));
@@ -571,6 +626,7 @@ namespace SqlServerStandIn
 
         public override void Visit(NamedTableReference node)
         {
+            named.Add(node);
             string schema = node.SchemaObject.SchemaIdentifier == null ? null : node.SchemaObject.SchemaIdentifier.Value;
             string alias = node.Alias == null ? null : node.Alias.Value;
             if (schema != null && schema.Equals("INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase))

@@ -106,8 +106,27 @@ namespace SqlServerStandIn
             return n is double ? (long)Math.Truncate((double)n) : Convert.ToInt64(n, Inv);
         }
 
-        /// <summary>CONVERT / CAST to a T-SQL type written as text, e.g. "VARCHAR(10)", "DECIMAL(18,2)".</summary>
-        public static object ConvertTo(string type, object v, int style)
+        public static bool IsNumberType(string type)
+        {
+            string name = (type ?? "").Split('(')[0].Trim().ToUpperInvariant();
+            return name == "DECIMAL" || name == "NUMERIC" || name.EndsWith("MONEY") || name == "FLOAT" || name == "REAL";
+        }
+
+        /// <summary>A number as SQL Server writes it as text from its type: DECIMAL(18,2) 1206 as 1206.00, MONEY with 2 decimals,
+        /// FLOAT in at most 6 digits (4000, 1234.57, 1.23457e+006).</summary>
+        public static string NumberText(object v, string from)
+        {
+            string name = from.Split('(')[0].Trim().ToUpperInvariant();
+            int places = name.EndsWith("MONEY") ? 2 : TSqlTranslator.Scale(from);
+            double d = ToDouble(v);
+            if (places >= 0) return Math.Round(d, Math.Min(places, 15), MidpointRounding.AwayFromZero).ToString("F" + places, Inv);
+            string g = d.ToString("G6", Inv);
+            int e = g.IndexOf('E');
+            return e < 0 ? g : g.Substring(0, e) + "e" + (g[e + 1] == '-' ? "-" : "+") + g.Substring(e + 2).PadLeft(3, '0');
+        }
+
+        /// <summary>CONVERT / CAST to a T-SQL type written as text, e.g. "VARCHAR(10)", "DECIMAL(18,2)"; from: the value's type, if known.</summary>
+        public static object ConvertTo(string type, object v, int style, string from = null)
         {
             if (IsNull(v)) return null;
             string t = type.ToUpperInvariant();
@@ -120,6 +139,7 @@ namespace SqlServerStandIn
                 case "UNIQUEIDENTIFIER": case "XML":
                     // varbinary to text: its bytes read as characters (style 1 / 2: as hex digits)
                     string s = (v is double || v is long) && style == 1 ? Convert.ToDouble(v, Inv).ToString("#,0.00", Inv) // money style 1
+                        : (v is double || v is long) && IsNumberType(from) ? NumberText(v, from)
                         : !(v is byte[]) || style == 1 || style == 2 ? ToText(v, style)
                         : (name.StartsWith("N") ? System.Text.Encoding.Unicode : System.Text.Encoding.UTF8).GetString((byte[])v);
                     if (v is byte[] && style == 1) s = "0x" + s;
