@@ -230,6 +230,13 @@ namespace SqlServerStandIn
             return types.Count == 1 ? types[0] : null;
         }
 
+        /// <summary>A value written into a column: into a text column, a number as text in the form of its type.</summary>
+        private string Stored(string table, string column, ScalarExpression x)
+        {
+            string t = table == null ? null : columnType(table, column);
+            return t != null && (t.Contains("CHAR") || t.Contains("TEXT")) ? AsText(x, "NVARCHAR(MAX)") : Render(x);
+        }
+
         /// <summary>A value written as text (a text column, RTRIM's argument): a number in the form of its type (DECIMAL(18,2): 1.00).</summary>
         private string AsText(ScalarExpression x, string type)
         {
@@ -587,6 +594,21 @@ namespace SqlServerStandIn
             }
             foreach (ColumnReferenceExpression c in node.Columns)
                 Add(c, () => Br(c.MultiPartIdentifier.Identifiers.Last().Value));
+            // the values written into the columns: VALUES (...) rows, or the select list of INSERT ... SELECT
+            SelectInsertSource sel = node.InsertSource as SelectInsertSource;
+            QueryExpression q = sel == null ? null : sel.Select;
+            while (q is BinaryQueryExpression || q is QueryParenthesisExpression)
+                q = q is BinaryQueryExpression ? ((BinaryQueryExpression)q).FirstQueryExpression : ((QueryParenthesisExpression)q).QueryExpression;
+            List<IList<ScalarExpression>> rows = node.InsertSource is ValuesInsertSource ? ((ValuesInsertSource)node.InsertSource).RowValues.Select(r => r.ColumnValues).ToList()
+                : new List<IList<ScalarExpression>>();
+            if (q is QuerySpecification) rows.Add(((QuerySpecification)q).SelectElements.Select(e => e is SelectScalarExpression ? ((SelectScalarExpression)e).Expression : null).ToList());
+            foreach (IList<ScalarExpression> row in rows)
+                for (int i = 0; i < row.Count && i < node.Columns.Count; i++)
+                {
+                    ScalarExpression x = row[i];
+                    string col = node.Columns[i].MultiPartIdentifier.Identifiers.Last().Value;
+                    if (x != null) Add(x, () => Stored(BaseName(node.Target), col, x));
+                }
         }
 
         public override void Visit(SelectSetVariable node)
@@ -811,13 +833,14 @@ namespace SqlServerStandIn
         {
             TableReferenceWithAlias match = FindTarget(u.Target, u.FromClause);
             string alias = match == null ? null : Br(match.Alias != null ? match.Alias.Value : BaseName(match));
+            string table = BaseName(match == null ? u.Target : DerivedBase(match) ?? match);
             List<string> cols = new List<string>(), values = new List<string>();
             foreach (SetClause sc in u.SetClauses)
             {
                 AssignmentSetClause a = sc as AssignmentSetClause;
                 if (a == null || a.Column == null || a.Variable != null) throw NotEmulated("this SET clause of UPDATE");
                 string col = Br(a.Column.MultiPartIdentifier.Identifiers.Last().Value);
-                string v = Render(a.NewValue);
+                string v = Stored(table, a.Column.MultiPartIdentifier.Identifiers.Last().Value, a.NewValue);
                 string self = alias != null ? alias + "." + col : col;
                 if (a.AssignmentKind == AssignmentKind.AddEquals) v = "tsql_add(" + self + ", " + v + ")";
                 else if (a.AssignmentKind == AssignmentKind.SubtractEquals) v = "tsql_sub(" + self + ", " + v + ")";

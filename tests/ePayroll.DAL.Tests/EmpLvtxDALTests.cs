@@ -32,7 +32,7 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(1m, Convert.ToDecimal(r["ADJ_LEAVE"]));
             Assert.Equal(5m, Convert.ToDecimal(r["TAKEN_LEAVE"]));
             Assert.Equal(12m, Convert.ToDecimal(r["BAL_LEAVE"]));
-            Assert.Equal(1206m, Convert.ToDecimal(r["LEAVE_COST"]));
+            Assert.Equal("1206.00", r["LEAVE_COST"]); // CAST(CONVERT(decimal(18,2), ..) AS VARCHAR)
         }
     }
 }

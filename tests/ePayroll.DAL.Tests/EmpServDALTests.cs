@@ -52,6 +52,9 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(4, Convert.ToInt32(row["LEN_OF_SVS_YRS"]));
             Assert.Equal(2, Convert.ToInt32(row["LEN_OF_SVS_MTH"]));
             Assert.Equal("B2", dal.LoadDataByEmpNoAndPeriod("E1", "202402", dbconn).Rows[0]["JOB_BAND_CODE"]);
+            pro.Employee.Period.Value = "202403";
+            dal.InsertEmpServAll(pro, dbconn);
+            Assert.Equal("4000", dal.LoadDataByEmpNoAndPeriod("E1", "202403", dbconn).Rows[0]["OLD_SCALE"]); // the double 4000 as SQL Server writes it
         }
     }
 }

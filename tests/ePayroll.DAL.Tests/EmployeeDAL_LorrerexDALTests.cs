@@ -36,5 +36,21 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(DBNull.Value, row["EMP_PASS_CANCEL"]);
             Assert.Equal("A1", row["FUND_LEVY"]);
         }
+
+        [Fact]
+        public void UpdateEmpColWritesThePayParametersDecimalAsSqlServerWritesItAsText()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO) VALUES ('E1')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PAYITEM_MY (EMP_NO) VALUES ('E1')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO PAYPARA1 (DEDUCT_MID_CPF, DEDUCT_MID_SOCSO) VALUES ('Y', 1)");
+            EmployeeDAL dal = new EmployeeDAL();
+
+            dal.UpdateEmpCol(new Dictionary<string, object> { { "EMP_NO", "E1" } }, dbconn);
+
+            DataRow row = dal.GetEmpByEmpNo(dbconn, new Dictionary<string, object> { { "EMP_NO", "E1" } }).Rows[0];
+            Assert.Equal("Y", row["IS_MID_DEDUCT_EPF"]);
+            Assert.Equal("1.00", row["IS_MID_DEDUCT_SOCSO"]); // DECIMAL(18,2) into NVARCHAR
+        }
     }
 }
