@@ -14,24 +14,29 @@ namespace ePayroll.DAL.Tests
             DbConnect dbconn = StandInDatabase.Open();
             StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, MID_MTH_AMT) VALUES ('E1', 100)");
             StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, MID_MTH_AMT) VALUES ('E2', 20)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD, NEW_SALARY) VALUES ('E1', '202401', 5000)");
             DataTable dtReportDTL = new DataTable();
             foreach (string c in new string[] { "ColumnName", "TableName", "FieldType", "CodeFlag", "PeriodFrom", "PeriodTo" })
                 dtReportDTL.Columns.Add(c);
             dtReportDTL.Rows.Add("EMP_NO", "EMPLOYEE", "NVARCHAR", "0", "", "");
             dtReportDTL.Rows.Add("MID_MTH_AMT", "EMPLOYEE", "DECIMAL", "0", "", "");
+            dtReportDTL.Rows.Add("NEW_SALARY", "EMPSERV", "DECIMAL", "0", "", "");
             DataTable dtReportCode_M = new DataTable();
             foreach (string c in new string[] { "Code", "CodeType", "IS_SUM", "FIELDTYPE", "PAYCODE" })
                 dtReportCode_M.Columns.Add(c);
             dtReportCode_M.Rows.Add("EMP_NO", "EMP", "0", "", "");
             dtReportCode_M.Rows.Add("MID_MTH_AMT", "EMP", "0", "", "");
+            dtReportCode_M.Rows.Add("NEW_SALARY", "EMSV", "0", "", "");
             DataTable dtTableName = new DataTable();
             dtTableName.Columns.Add("TableName");
             dtTableName.Rows.Add("EMPLOYEE");
+            dtTableName.Rows.Add("EMPSERV");
             DataTable dtExclude = new DataTable();
             dtExclude.Columns.Add("GROUP");
             dtExclude.Columns.Add("EXCLUDEFROM");
             ReportWriter writer = new ReportWriter();
             writer.Groupby1 = writer.Groupby2 = writer.Groupby3 = writer.Groupby4 = string.Empty;
+            writer.PeriodFrom = "202401";
             Query query = new Query();
             query.WageQuery = "Q";
             ReportWriterDAL dal = new ReportWriterDAL();
@@ -41,6 +46,7 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(2, dt.Rows.Count);
             Assert.Equal("E1", dt.Rows[0]["EMP_NO"]);
             Assert.Equal(100m, System.Convert.ToDecimal(dt.Rows[0]["MID_MTH_AMT"]));
+            Assert.Equal("5000.00", dt.Rows[0]["NEW_SALARY"]); // HideWage's CAST(ISNULL([EMPSERV].[NEW_SALARY],0) AS VARCHAR)
             Assert.Equal("E2", dt.Rows[1]["EMP_NO"]);
             Assert.Equal(20m, System.Convert.ToDecimal(dt.Rows[1]["MID_MTH_AMT"]));
             Assert.Equal(120m, System.Convert.ToDecimal(dal.dtGTotal.Rows[0]["MID_MTH_AMT"]));
