@@ -48,6 +48,7 @@ namespace SqlServerStandIn
         private readonly Func<string, string, string> columnType;
         private readonly Dictionary<string, string> varTypes;
         private readonly List<NamedTableReference> named = new List<NamedTableReference>();
+        private readonly Dictionary<string, string> columnTypes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>A PIVOT's columns and a query of the value column they take their type from.</summary>
         public readonly Dictionary<string, string> PivotCells = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -57,7 +58,12 @@ namespace SqlServerStandIn
         public TSqlTranslator(TSqlFragment script, Func<string, List<string>> tableColumns, Func<string, string, string> columnType, Dictionary<string, string> varTypes)
         {
             this.tableColumns = tableColumns;
-            this.columnType = columnType;
+            this.columnType = (t, c) =>
+            {
+                string type;
+                if (!columnTypes.TryGetValue(t + "." + c, out type)) columnTypes[t + "." + c] = type = columnType(t, c);
+                return type;
+            };
             this.varTypes = varTypes;
             toks = script.ScriptTokenStream;
             script.Accept(this);
@@ -176,7 +182,7 @@ namespace SqlServerStandIn
         private void CaseBranches(IEnumerable<ScalarExpression> thens, ScalarExpression other)
         {
             List<ScalarExpression> all = thens.Concat(other != null ? new[] { other } : new ScalarExpression[0]).ToList();
-            Func<string> number = () => all.Select(TypeOf).Where(t => t != null && Array.IndexOf(NumberTypes, t.Split('(')[0]) >= 0).Aggregate((string)null, Wider);
+            Func<string> number = () => all.Select(TypeOf).Where(t => t != null && Array.IndexOf(NumberTypes, t.Split('(')[0].Trim().ToUpperInvariant()) >= 0).Aggregate((string)null, Wider);
             foreach (ScalarExpression x in all)
                 Add(x, () => (TypeOf(x) ?? "").Contains("CHAR") && number() != null ? "tsql_convert('" + number() + "', " + Render(x) + ")" : Render(x));
         }
@@ -601,7 +607,7 @@ namespace SqlServerStandIn
                 q = q is BinaryQueryExpression ? ((BinaryQueryExpression)q).FirstQueryExpression : ((QueryParenthesisExpression)q).QueryExpression;
             List<IList<ScalarExpression>> rows = node.InsertSource is ValuesInsertSource ? ((ValuesInsertSource)node.InsertSource).RowValues.Select(r => r.ColumnValues).ToList()
                 : new List<IList<ScalarExpression>>();
-            if (q is QuerySpecification) rows.Add(((QuerySpecification)q).SelectElements.Select(e => e is SelectScalarExpression ? ((SelectScalarExpression)e).Expression : null).ToList());
+            if (q is QuerySpecification && !((QuerySpecification)q).SelectElements.Any(e => e is SelectStarExpression)) rows.Add(((QuerySpecification)q).SelectElements.Select(e => e is SelectScalarExpression ? ((SelectScalarExpression)e).Expression : null).ToList());
             foreach (IList<ScalarExpression> row in rows)
                 for (int i = 0; i < row.Count && i < node.Columns.Count; i++)
                 {
@@ -698,6 +704,7 @@ namespace SqlServerStandIn
         public override void Visit(UpdateDeleteSpecificationBase node)
         {
             if (node.TopRowFilter != null) throw NotEmulated("TOP in UPDATE / DELETE");
+            // UPDATE alias ... FROM (SELECT .. FROM table ..) alias: the subquery also gives its table's rowid, as [__rid]
             TableReferenceWithAlias match = FindTarget(node.Target, node.FromClause);
             NamedTableReference t = match is QueryDerivedTable ? DerivedBase(match) : null;
             if (t == null) return;

@@ -106,6 +106,7 @@ namespace SqlServerStandIn
             return n is double ? (long)Math.Truncate((double)n) : Convert.ToInt64(n, Inv);
         }
 
+        /// <summary>A type whose numbers are written as text in a form of their own (see NumberText).</summary>
         public static bool IsNumberType(string type)
         {
             string name = (type ?? "").Split('(')[0].Trim().ToUpperInvariant();
