@@ -45,14 +45,26 @@ namespace SqlServerStandIn
         private readonly HashSet<ColumnReferenceExpression> claimed = new HashSet<ColumnReferenceExpression>();
 
         private readonly Func<string, List<string>> tableColumns;
+        private readonly Func<string, string, string> columnType;
+        private readonly Dictionary<string, string> varTypes;
+        private readonly List<NamedTableReference> named = new List<NamedTableReference>();
+        private readonly Dictionary<string, string> columnTypes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>A PIVOT's columns and a query of the value column they take their type from.</summary>
         public readonly Dictionary<string, string> PivotCells = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
-        /// <summary>tableColumns: the column names of a table (or #temp table / table variable) that exists.</summary>
-        public TSqlTranslator(TSqlFragment script, Func<string, List<string>> tableColumns)
+        /// <summary>tableColumns: the column names of a table (or #temp table / table variable) that exists;
+        /// columnType: the declared T-SQL type of a table's column; varTypes: the types of the variables and parameters.</summary>
+        public TSqlTranslator(TSqlFragment script, Func<string, List<string>> tableColumns, Func<string, string, string> columnType, Dictionary<string, string> varTypes)
         {
             this.tableColumns = tableColumns;
+            this.columnType = (t, c) =>
+            {
+                string type;
+                if (!columnTypes.TryGetValue(t + "." + c, out type)) columnTypes[t + "." + c] = type = columnType(t, c);
+                return type;
+            };
+            this.varTypes = varTypes;
             toks = script.ScriptTokenStream;
             script.Accept(this);
         }
@@ -95,16 +107,23 @@ namespace SqlServerStandIn
                         if (r.Last <= b && !active.Contains(r) && (best == null || r.Last > best.Last)) best = r;
                 if (best == null)
                 {
-                    sb.Append(toks[i].Text);
+                    Append(sb, toks[i].Text);
                     i++;
                     continue;
                 }
                 active.Add(best);
-                try { sb.Append(best.Render()); }
+                try { Append(sb, best.Render()); }
                 finally { active.Remove(best); }
                 i = best.Last + 1;
             }
             return sb.ToString();
+        }
+
+        /// <summary>T-SQL reads "!=0AND" as "0 AND"; SQLite needs the space.</summary>
+        private static void Append(StringBuilder sb, string text)
+        {
+            if (sb.Length > 0 && char.IsDigit(sb[sb.Length - 1]) && text.Length > 0 && char.IsLetter(text[0])) sb.Append(' ');
+            sb.Append(text);
         }
 
         private string Raw(TSqlFragment f) => string.Concat(toks.Skip(f.FirstTokenIndex).Take(f.LastTokenIndex - f.FirstTokenIndex + 1).Select(t => t.Text));
@@ -126,7 +145,9 @@ namespace SqlServerStandIn
         }
 
         // A number compared with text: SQL Server converts the text to the number (type precedence), SQLite
-        // only does so for a column of number affinity. Each side that is no column or literal goes through tsql_as.
+        // only does so for a column of number affinity. Each side that is no column or literal goes through tsql_as,
+        // and so does a column compared with a number (a text column's '5' is less than 21). What is compared with
+        // a date expression (CONVERT(DATE, ..), DATEADD, ..) is read as a date, through tsql_dt.
         public override void Visit(BooleanComparisonExpression node) => Compared(node.FirstExpression, node.SecondExpression);
 
         public override void Visit(BooleanTernaryExpression node)
@@ -142,10 +163,91 @@ namespace SqlServerStandIn
                 ScalarExpression x = p[0], other = p[1];
                 StringLiteral lit = x as StringLiteral;
                 bool truth = lit != null && (lit.Value.Equals("true", StringComparison.OrdinalIgnoreCase) || lit.Value.Equals("false", StringComparison.OrdinalIgnoreCase));
-                if (x is ColumnReferenceExpression || x is Literal && !truth || other is Literal || wrapped.Contains(x)) continue;
+                bool number = other is IntegerLiteral || other is NumericLiteral || other is RealLiteral || other is MoneyLiteral;
+                if (!wrapped.Contains(x) && IsDate(HintType(other) ?? ""))
+                {
+                    wrapped.Add(x); // compared with a date: '2024-03-05' is read as a date
+                    Add(x, () => "tsql_dt(" + Render(x) + ")");
+                }
+                if (wrapped.Contains(x) || !(x is ColumnReferenceExpression && number) && (x is ColumnReferenceExpression || x is Literal && !truth || other is Literal)) continue;
                 wrapped.Add(x);
                 Add(x, () => "tsql_as(" + Render(x) + ", " + Render(other) + ")");
             }
+        }
+
+        // A CASE has the type of its branch of highest precedence: THEN '' ELSE n + 1 END gives 0 for the ''.
+        public override void Visit(SearchedCaseExpression node) => CaseBranches(node.WhenClauses.Select(w => w.ThenExpression), node.ElseExpression);
+        public override void Visit(SimpleCaseExpression node) => CaseBranches(node.WhenClauses.Select(w => w.ThenExpression), node.ElseExpression);
+
+        private void CaseBranches(IEnumerable<ScalarExpression> thens, ScalarExpression other)
+        {
+            List<ScalarExpression> all = thens.Concat(other != null ? new[] { other } : new ScalarExpression[0]).ToList();
+            Func<string> number = () => all.Select(TypeOf).Where(t => t != null && Array.IndexOf(NumberTypes, t.Split('(')[0].Trim().ToUpperInvariant()) >= 0).Aggregate((string)null, Wider);
+            foreach (ScalarExpression x in all)
+                Add(x, () => (TypeOf(x) ?? "").Contains("CHAR") && number() != null ? "tsql_convert('" + number() + "', " + Render(x) + ")" : Render(x));
+        }
+
+        /// <summary>The T-SQL type of an expression where its text and the declared types of columns and variables tell it, else null.</summary>
+        private string TypeOf(ScalarExpression e)
+        {
+            if (e is ParenthesisExpression) return TypeOf(((ParenthesisExpression)e).Expression);
+            if (e is UnaryExpression) return TypeOf(((UnaryExpression)e).Expression);
+            if (e is ColumnReferenceExpression) return ColumnTypeOf((ColumnReferenceExpression)e);
+            string v = e is VariableReference ? Var(((VariableReference)e).Name) : null;
+            if (v != null) return varTypes.ContainsKey(v) ? varTypes[v] : null;
+            if (e is NumericLiteral) return "DECIMAL(38," + (((NumericLiteral)e).Value + ".").Split('.')[1].Length + ")"; // 1.50 is DECIMAL(3,2)
+            FunctionCall f = e as FunctionCall;
+            string fn = f == null || f.Parameters.Count == 0 ? "" : f.FunctionName.Value.ToUpperInvariant();
+            if (fn == "ISNULL" || fn == "ABS" || fn == "ROUND" || fn == "SUM" || fn == "MIN" || fn == "MAX") return TypeOf(f.Parameters[0]);
+            BinaryExpression b = e as BinaryExpression;
+            if (b != null) return Arithmetic(b.BinaryExpressionType, TypeOf(b.FirstExpression), TypeOf(b.SecondExpression));
+            return HintType(e) ?? (e is IntegerLiteral ? "INT" : e is RealLiteral ? "FLOAT" : e is MoneyLiteral ? "MONEY" : e is StringLiteral ? "VARCHAR" : null);
+        }
+
+        /// <summary>The scale of a DECIMAL(p,s) / NUMERIC(p,s) (a bare DECIMAL has 0), else -1.</summary>
+        public static int Scale(string type)
+        {
+            string t = (type ?? "").ToUpperInvariant();
+            if (!t.StartsWith("DECIMAL") && !t.StartsWith("NUMERIC")) return -1;
+            return t.Contains(",") ? int.Parse(t.TrimEnd(')').Split(',')[1].Trim()) : 0;
+        }
+
+        /// <summary>x + y, x * y ...: the wider type; a DECIMAL's scale is the larger one (+, -) or their sum (*), unknown (/).</summary>
+        private static string Arithmetic(BinaryExpressionType op, string x, string y)
+        {
+            if (x == null || y == null) return null;
+            string w = Wider(x, y);
+            if (Scale(w) < 0) return w;
+            int a = Math.Max(Scale(x), 0), b = Math.Max(Scale(y), 0);
+            if (op == BinaryExpressionType.Add || op == BinaryExpressionType.Subtract) return "DECIMAL(38," + Math.Max(a, b) + ")";
+            return op == BinaryExpressionType.Multiply ? "DECIMAL(38," + (a + b) + ")" : null;
+        }
+
+        /// <summary>The declared type of a column: of the table its qualifier names, else of the statement's tables that have it, if they agree.</summary>
+        private string ColumnTypeOf(ColumnReferenceExpression c)
+        {
+            IList<Identifier> ids = c.MultiPartIdentifier == null ? null : c.MultiPartIdentifier.Identifiers;
+            if (ids == null) return null;
+            string col = ids.Last().Value, q = ids.Count > 1 ? ids[ids.Count - 2].Value : null;
+            List<string> tables = named.Where(n => q == null || q.Equals(n.Alias != null ? n.Alias.Value : BaseName(n), StringComparison.OrdinalIgnoreCase))
+                .Select(n => BaseName(n)).ToList();
+            if (tables.Count == 0 && q != null) tables.Add(q);
+            List<string> types = tables.Distinct(StringComparer.OrdinalIgnoreCase).Select(t => columnType(t, col)).Where(t => t != null).Distinct().ToList();
+            return types.Count == 1 ? types[0] : null;
+        }
+
+        /// <summary>A value written into a column: into a text column, a number as text in the form of its type.</summary>
+        private string Stored(string table, string column, ScalarExpression x)
+        {
+            string t = table == null ? null : columnType(table, column);
+            return t != null && (t.Contains("CHAR") || t.Contains("TEXT")) ? AsText(x, "NVARCHAR(MAX)") : Render(x);
+        }
+
+        /// <summary>A value written as text (a text column, RTRIM's argument): a number in the form of its type (DECIMAL(18,2): 1.00).</summary>
+        private string AsText(ScalarExpression x, string type)
+        {
+            string from = TypeOf(x);
+            return TSqlValues.IsNumberType(from) ? "tsql_convert('" + type + "', " + Render(x) + ", NULL, '" + from + "')" : Render(x);
         }
 
         public override void Visit(PrimaryExpression node)
@@ -162,6 +264,8 @@ namespace SqlServerStandIn
             string name = node.FunctionName.Value.ToUpperInvariant();
             StringLiteral lit = node.Parameters.Count > 0 ? node.Parameters[0] as StringLiteral : null;
             if (name == "ISNULL") Add(node, () => "ifnull(" + Render(node.Parameters[0]) + ", " + IsNullDefault(node.Parameters[0], node.Parameters[1]) + ")");
+            else if ((name == "RTRIM" || name == "LTRIM" || name == "UPPER" || name == "LOWER" || name == "LEN" || name == "SUBSTRING" || name == "REPLACE") && node.Parameters.Count > 0)
+                Add(node.Parameters[0], () => AsText(node.Parameters[0], "VARCHAR(MAX)"));
             else if (name == "SCOPE_IDENTITY") Add(node, () => "last_insert_rowid()");
             else if (name == "COUNT_BIG") Add(node.FunctionName, () => "count");
             else if (name == "OBJECT_ID") Add(node, () => "(SELECT object_id FROM (SELECT object_id, name FROM (" + SysObjects + ") UNION ALL " + TempObjects
@@ -188,8 +292,12 @@ namespace SqlServerStandIn
             return number && second is StringLiteral && ((StringLiteral)second).Value.Trim() == "" ? "0" : Render(second);
         }
 
-        private string Convert(string fn, DataTypeReference type, ScalarExpression value, ScalarExpression style) =>
-            fn + "('" + TypeText(type) + "', " + Render(value) + (style != null ? ", " + Render(style) : "") + ")";
+        /// <summary>tsql_convert(type, value, style, type of value): a number's type gives its form as text.</summary>
+        private string Convert(string fn, DataTypeReference type, ScalarExpression value, ScalarExpression style)
+        {
+            string from = TypeOf(value);
+            return fn + "('" + TypeText(type) + "', " + Render(value) + ", " + (style != null ? Render(style) : "NULL") + (TSqlValues.IsNumberType(from) ? ", '" + from + "'" : "") + ")";
+        }
 
         public override void Visit(ConvertCall node) => Add(node, () => Convert("tsql_convert", node.DataType, node.Parameter, node.Style));
         public override void Visit(CastCall node) => Add(node, () => Convert("tsql_convert", node.DataType, node.Parameter, null));
@@ -492,6 +600,21 @@ namespace SqlServerStandIn
             }
             foreach (ColumnReferenceExpression c in node.Columns)
                 Add(c, () => Br(c.MultiPartIdentifier.Identifiers.Last().Value));
+            // the values written into the columns: VALUES (...) rows, or the select list of INSERT ... SELECT
+            SelectInsertSource sel = node.InsertSource as SelectInsertSource;
+            QueryExpression q = sel == null ? null : sel.Select;
+            while (q is BinaryQueryExpression || q is QueryParenthesisExpression)
+                q = q is BinaryQueryExpression ? ((BinaryQueryExpression)q).FirstQueryExpression : ((QueryParenthesisExpression)q).QueryExpression;
+            List<IList<ScalarExpression>> rows = node.InsertSource is ValuesInsertSource ? ((ValuesInsertSource)node.InsertSource).RowValues.Select(r => r.ColumnValues).ToList()
+                : new List<IList<ScalarExpression>>();
+            if (q is QuerySpecification && !((QuerySpecification)q).SelectElements.Any(e => e is SelectStarExpression)) rows.Add(((QuerySpecification)q).SelectElements.Select(e => e is SelectScalarExpression ? ((SelectScalarExpression)e).Expression : null).ToList());
+            foreach (IList<ScalarExpression> row in rows)
+                for (int i = 0; i < row.Count && i < node.Columns.Count; i++)
+                {
+                    ScalarExpression x = row[i];
+                    string col = node.Columns[i].MultiPartIdentifier.Identifiers.Last().Value;
+                    if (x != null) Add(x, () => Stored(BaseName(node.Target), col, x));
+                }
         }
 
         public override void Visit(SelectSetVariable node)
@@ -531,6 +654,7 @@ namespace SqlServerStandIn
 
         public override void Visit(NamedTableReference node)
         {
+            named.Add(node);
             string schema = node.SchemaObject.SchemaIdentifier == null ? null : node.SchemaObject.SchemaIdentifier.Value;
             string alias = node.Alias == null ? null : node.Alias.Value;
             if (schema != null && schema.Equals("INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase))
@@ -580,6 +704,13 @@ namespace SqlServerStandIn
         public override void Visit(UpdateDeleteSpecificationBase node)
         {
             if (node.TopRowFilter != null) throw NotEmulated("TOP in UPDATE / DELETE");
+            // UPDATE alias ... FROM (SELECT .. FROM table ..) alias: the subquery also gives its table's rowid, as [__rid]
+            TableReferenceWithAlias match = FindTarget(node.Target, node.FromClause);
+            NamedTableReference t = match is QueryDerivedTable ? DerivedBase(match) : null;
+            if (t == null) return;
+            IList<SelectElement> list = ((QuerySpecification)((QueryDerivedTable)match).QueryExpression).SelectElements;
+            int first = list[0].FirstTokenIndex, last = list.Last().LastTokenIndex;
+            Add(first, last, () => Br(t.Alias != null ? t.Alias.Value : t.SchemaObject.BaseIdentifier.Value) + ".rowid AS [__rid], " + RenderRange(first, last));
         }
 
         // ---- statements the command builds itself ----
@@ -654,8 +785,19 @@ namespace SqlServerStandIn
                 CollectTables(j.SecondTableReference, into);
             }
             else if (t is JoinParenthesisTableReference) CollectTables(((JoinParenthesisTableReference)t).Join, into);
-            else if (t is NamedTableReference || t is VariableTableReference) into.Add((TableReferenceWithAlias)t);
+            else if (t is NamedTableReference || t is VariableTableReference || DerivedBase(t) != null) into.Add((TableReferenceWithAlias)t);
         }
+
+        /// <summary>The one table of a subquery in FROM, (SELECT .. FROM table ..) alias, which UPDATE alias changes.</summary>
+        private static NamedTableReference DerivedBase(TableReference t)
+        {
+            QueryDerivedTable d = t as QueryDerivedTable;
+            QuerySpecification q = d == null ? null : d.QueryExpression as QuerySpecification;
+            return q == null || q.FromClause == null || q.FromClause.TableReferences.Count != 1 ? null : q.FromClause.TableReferences[0] as NamedTableReference;
+        }
+
+        /// <summary>The rowid of the target's row: a subquery gives its table's rowid as [__rid] (see Visit(UpdateDeleteSpecificationBase)).</summary>
+        private static string RowId(TableReferenceWithAlias match, string alias) => alias + (match is QueryDerivedTable ? ".[__rid]" : ".rowid");
 
         public string Insert(InsertStatement s, string columns)
         {
@@ -687,7 +829,7 @@ namespace SqlServerStandIn
 
         private string TargetName(TableReference t)
         {
-            NamedTableReference n = t as NamedTableReference;
+            NamedTableReference n = t as NamedTableReference ?? DerivedBase(t);
             if (n != null) return Render(n.SchemaObject);
             VariableTableReference v = t as VariableTableReference;
             if (v != null) return "temp." + Br(Var(v.Variable.Name));
@@ -698,13 +840,14 @@ namespace SqlServerStandIn
         {
             TableReferenceWithAlias match = FindTarget(u.Target, u.FromClause);
             string alias = match == null ? null : Br(match.Alias != null ? match.Alias.Value : BaseName(match));
+            string table = BaseName(match == null ? u.Target : DerivedBase(match) ?? match);
             List<string> cols = new List<string>(), values = new List<string>();
             foreach (SetClause sc in u.SetClauses)
             {
                 AssignmentSetClause a = sc as AssignmentSetClause;
                 if (a == null || a.Column == null || a.Variable != null) throw NotEmulated("this SET clause of UPDATE");
                 string col = Br(a.Column.MultiPartIdentifier.Identifiers.Last().Value);
-                string v = Render(a.NewValue);
+                string v = Stored(table, a.Column.MultiPartIdentifier.Identifiers.Last().Value, a.NewValue);
                 string self = alias != null ? alias + "." + col : col;
                 if (a.AssignmentKind == AssignmentKind.AddEquals) v = "tsql_add(" + self + ", " + v + ")";
                 else if (a.AssignmentKind == AssignmentKind.SubtractEquals) v = "tsql_sub(" + self + ", " + v + ")";
@@ -717,7 +860,7 @@ namespace SqlServerStandIn
                 return "UPDATE " + TargetName(u.Target) + " SET " + string.Join(", ", cols.Select((c, i) => c + " = " + values[i]))
                     + (u.FromClause != null ? " " + Render(u.FromClause) : "") + where;
             // T-SQL's UPDATE alias ... FROM table alias JOIN ...: the rows to change and their new values come from a query.
-            string sub = "SELECT " + alias + ".rowid AS [__rid]" + string.Concat(values.Select((v, i) => ", " + v + " AS [__v" + i + "]"))
+            string sub = "SELECT " + RowId(match, alias) + " AS [__rid]" + string.Concat(values.Select((v, i) => ", " + v + " AS [__v" + i + "]"))
                 + " " + Render(u.FromClause) + where;
             return "UPDATE " + TargetName(match) + " AS [__t] SET " + string.Join(", ", cols.Select((c, i) => c + " = [__s].[__v" + i + "]"))
                 + " FROM (" + sub + ") AS [__s] WHERE [__t].rowid = [__s].[__rid]";
@@ -745,7 +888,7 @@ namespace SqlServerStandIn
             if (match == null)
                 return "DELETE FROM " + TargetName(d.Target) + " WHERE EXISTS (SELECT 1 " + Render(d.FromClause) + where + ")";
             string alias = Br(match.Alias != null ? match.Alias.Value : BaseName(match));
-            return "DELETE FROM " + TargetName(match) + " WHERE rowid IN (SELECT " + alias + ".rowid " + Render(d.FromClause) + where + ")";
+            return "DELETE FROM " + TargetName(match) + " WHERE rowid IN (SELECT " + RowId(match, alias) + " " + Render(d.FromClause) + where + ")";
         }
 
         // ---- result typing: what SQL Server would report for expression columns ----
