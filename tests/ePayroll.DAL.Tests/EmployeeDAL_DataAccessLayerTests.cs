@@ -65,6 +65,9 @@ namespace ePayroll.DAL.Tests
             Assert.Single(december.Rows);
             Assert.Equal("E1", december.Rows[0]["EMP_NO"]);
             Assert.Equal(2000m, System.Convert.ToDecimal(december.Rows[0]["VARIANCE"]));
+            DataTable detail = dal.GetCPFMaxDetailReport(period, reportUtil, new Query(), emps, new List<Period> { new Period { Value = "202401" }, new Period { Value = "202412" } }, dbconn);
+            Assert.Single(detail.Rows);
+            Assert.Equal("202412", detail.Rows[0]["PERIOD"]);
         }
     }
 }
