@@ -121,6 +121,8 @@ namespace ePayroll.DAL.Tests
             DataTable types = dal.GetGLTypeOfGLCode(ref isSwap, refund, ref dbconn);
             Assert.Equal("2000", types.Rows[0]["GLCODE_DR"]);
             Assert.Equal("L", types.Rows[0]["GLCODE_DR_GLTYPE"]);
+            Assert.Equal("Salary payable", types.Rows[0]["GLCODE_DR_DESC"]);
+            Assert.Equal("Salary expense", types.Rows[0]["GLCODE_CR_DESC"]);
         }
     }
 }

@@ -377,8 +377,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             if (glObj.CODE == "CHEER" || glObj.CODE == "GB")
             {
                 if (IsSwap)
-                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC1.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
-                                         "DR_ACCOUNT GLCODE_CR, GC2.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
+                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC2.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
+                                         "DR_ACCOUNT GLCODE_CR, GC1.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
                                          "'' GLCODE, '' [GLCodeDesc], '' DEBIT_CREDIT, '' GLTYPE , '' LINE, '' LineDesc " +
                                          "FROM GLHEADER_NEW GHN " +
                                          "LEFT JOIN GLCODE GC1 " +
@@ -400,8 +400,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             else
             {
                 if (IsSwap)
-                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC1.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
-                                         "DR_ACCOUNT GLCODE_CR, GC2.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
+                    strSQL = "SELECT CATEGORY, CR_ACCOUNT GLCODE_DR, GC2.[DESC] GLCODE_DR_DESC, GC2.GLTYPE GLCODE_DR_GLTYPE, " +
+                                         "DR_ACCOUNT GLCODE_CR, GC1.[DESC] GLCODE_CR_DESC, GC1.GLTYPE GLCODE_CR_GLTYPE, " +
                                          "'' GLCODE, '' [GLCodeDesc], '' DEBIT_CREDIT, '' GLTYPE , '' LINE, '' LineDesc " +
                                          "FROM GLHEADER_NEW GHN " +
                                          "LEFT JOIN GLCODE GC1 " +
