@@ -47,6 +47,9 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(2200m, Convert.ToDecimal(dt.Rows[0]["CPFOWWAGE"]));
             Assert.Equal(200m, Convert.ToDecimal(dt.Rows[0]["CPFAWWAGE"]));
             Assert.Equal(100m, Convert.ToDecimal(dt.Rows[0]["ACTUAL_AW_PAID"]));
+            // RTRIM of a FLOAT amount writes it as SQL Server does: 1200, not 1200.0
+            DataTable pivot = new YTDEmployeeDAL().GetPivotYTD(new Query(), new List<Period> { from, to }, dbconn);
+            Assert.Equal("1200", pivot.Select("PERIOD = '202402'")[0]["CPFOWWAGE"]);
         }
 
         [Fact]
