@@ -1,4 +1,5 @@
--- The ePayroll tables that the DAL's jobs use, in their plainest working form (T-SQL).
+-- The ePayroll tables that the DAL's jobs use, and the database's own functions that their statements
+-- call (at the end), in their plainest working form (T-SQL).
 -- Each statement ends with GO on a line of its own; run them one by one through DbConnect.
 
 CREATE TABLE dbo.COUNTRIES
@@ -3642,4 +3643,51 @@ CREATE TABLE dbo.[E_IRAS]
     [TYPE] NVARCHAR(5) NULL,
     [REPORT] VARBINARY(MAX) NULL
 )
+GO
+
+-- The database's own functions that the DAL's statements call.
+
+-- The items of a comma-separated list (company codes, cycles, periods, employee numbers), each trimmed:
+-- X IN (SELECT * FROM dbo.GetCycle(@list)).
+CREATE FUNCTION dbo.GetCycle (@List NVARCHAR(MAX))
+RETURNS TABLE
+AS
+RETURN (SELECT LTRIM(RTRIM(value)) AS Item FROM STRING_SPLIT(@List, ','))
+GO
+
+CREATE FUNCTION dbo.Convert_IN (@List NVARCHAR(MAX))
+RETURNS TABLE
+AS
+RETURN (SELECT Item FROM dbo.GetCycle(@List))
+GO
+
+CREATE FUNCTION dbo.GetINValue (@List NVARCHAR(MAX))
+RETURNS TABLE
+AS
+RETURN (SELECT Item FROM dbo.GetCycle(@List))
+GO
+
+-- The date written in the form of the mask: YYYY / YY the year, MM the month, DD the day ('YYYYMM': 202402).
+CREATE FUNCTION dbo.fnFormatDate (@Datetime DATETIME, @FormatMask VARCHAR(32))
+RETURNS VARCHAR(32)
+AS
+BEGIN
+    RETURN FORMAT(@Datetime, REPLACE(REPLACE(UPPER(@FormatMask), 'YY', 'yy'), 'DD', 'dd'))
+END
+GO
+
+-- Each word with its first letter upper-case and the rest lower-case ('GROSS WAGE': Gross Wage).
+CREATE FUNCTION dbo.udf_TitleCase (@Text NVARCHAR(4000))
+RETURNS NVARCHAR(4000)
+AS
+BEGIN
+    DECLARE @Result NVARCHAR(4000) = LOWER(@Text), @i INT = 1
+    WHILE @i <= LEN(@Result)
+    BEGIN
+        IF @i = 1 OR SUBSTRING(@Result, @i - 1, 1) = ' '
+            SET @Result = STUFF(@Result, @i, 1, UPPER(SUBSTRING(@Result, @i, 1)))
+        SET @i = @i + 1
+    END
+    RETURN @Result
+END
 GO

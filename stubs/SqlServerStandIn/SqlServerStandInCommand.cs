@@ -63,6 +63,7 @@ namespace SqlServerStandIn
     {
         private readonly SqliteConnection conn;
         private readonly SqliteTransaction tx;
+        private readonly Dictionary<string, CreateFunctionStatement> functions;
         private readonly Dictionary<string, object> vars = new Dictionary<string, object>();
         private readonly Dictionary<string, string> varTypes = new Dictionary<string, string>();
         private readonly List<string> dropAtEnd = new List<string>();
@@ -71,14 +72,22 @@ namespace SqlServerStandIn
         private long rowCount;
         private long fetchStatus = -1;
         private int jump; // 1 after BREAK, 2 after CONTINUE, until the WHILE loop takes it
+        private object returned; // the value of a scalar function's RETURN
         private Dictionary<string, Cursor> cursors = new Dictionary<string, Cursor>();
         public readonly List<ResultSet> Results = new List<ResultSet>();
         public int RowsAffected = -1;
 
-        public StandInBatch(SqliteConnection conn, SqliteTransaction tx, SqliteParameterCollection parameters)
+        private StandInBatch(SqliteConnection conn, SqliteTransaction tx)
         {
+            SqlServerStandInConnection standIn = conn as SqlServerStandInConnection;
             this.conn = conn;
             this.tx = tx;
+            functions = standIn != null ? standIn.Functions : new Dictionary<string, CreateFunctionStatement>();
+            if (standIn != null) standIn.ActiveTransaction = tx;
+        }
+
+        public StandInBatch(SqliteConnection conn, SqliteTransaction tx, SqliteParameterCollection parameters) : this(conn, tx)
+        {
             foreach (SqliteParameter p in parameters)
             {
                 vars[TSqlTranslator.Var(p.ParameterName)] = ToSqlite(p.Value);
@@ -91,10 +100,8 @@ namespace SqlServerStandIn
         }
 
         /// <summary>The batch that EXEC runs: variables of its own (sp_executesql's parameters), the same cursors.</summary>
-        private StandInBatch(StandInBatch outer)
+        private StandInBatch(StandInBatch outer) : this(outer.conn, outer.tx)
         {
-            conn = outer.conn;
-            tx = outer.tx;
             cursors = outer.cursors;
             parameterized = true; // its #temp tables end with it
         }
@@ -119,7 +126,7 @@ namespace SqlServerStandIn
             using (StringReader reader = new StringReader(text ?? ""))
                 script = new TSql160Parser(true).Parse(reader, out errors);
             if (errors.Count > 0) throw new InvalidOperationException(errors[0].Message + " (line " + errors[0].Line + ")");
-            tr = new TSqlTranslator(script, TableColumns, ColumnType, varTypes);
+            tr = new TSqlTranslator(script, TableColumns, ColumnType, varTypes, functions);
             try
             {
                 foreach (TSqlBatch b in ((TSqlScript)script).Batches)
@@ -131,6 +138,23 @@ namespace SqlServerStandIn
                     try { Exec("DROP TABLE IF EXISTS " + t); }
                     catch (SqliteException) { }
             }
+        }
+
+        /// <summary>dbo.F(args), a scalar function of the database: its statements run with the arguments as its parameters, up to RETURN.</summary>
+        internal static object Call(SqlServerStandInConnection conn, string name, object[] args)
+        {
+            CreateFunctionStatement f = conn.Functions[name];
+            StandInBatch b = new StandInBatch(conn, conn.ActiveTransaction);
+            for (int i = 0; i < f.Parameters.Count; i++)
+            {
+                string p = TSqlTranslator.Var(f.Parameters[i].VariableName.Value), type = TSqlTranslator.TypeText(f.Parameters[i].DataType);
+                b.vars[p] = null;
+                b.varTypes[p] = type.EndsWith("CHAR") ? type + "(1)" : type;
+                b.Assign(p, i < args.Length ? args[i] : null);
+            }
+            b.tr = new TSqlTranslator(f.StatementList, b.TableColumns, b.ColumnType, b.varTypes, conn.Functions);
+            b.ExecList(f.StatementList.Statements);
+            return ToSqlite(TSqlValues.ConvertTo(TSqlTranslator.TypeText(((ScalarFunctionReturnType)f.ReturnType).DataType), b.returned, -1));
         }
 
         // ---- SQLite access ----
@@ -325,6 +349,7 @@ namespace SqlServerStandIn
                     try { return ExecList(t.TryStatements.Statements); }
                     catch (Exception ex) when (!(ex is NotSupportedException)) { return ExecList(t.CatchStatements.Statements); }
                 case ReturnStatement r:
+                    if (r.Expression != null) returned = Eval(r.Expression);
                     return false;
                 case DeclareVariableStatement dv:
                     foreach (DeclareVariableElement e in dv.Declarations)
@@ -374,6 +399,9 @@ namespace SqlServerStandIn
                     string table = ci.OnName.BaseIdentifier.Value;
                     Exec("CREATE " + (ci.Unique ? "UNIQUE " : "") + "INDEX " + Schema(table) + "." + TSqlTranslator.Br(ci.Name.Value) + " ON " + TSqlTranslator.Br(table) + " ("
                         + string.Join(", ", ci.Columns.Select(c => tr.Render(c.Column) + (c.SortOrder == SortOrder.Descending ? " DESC" : ""))) + ")");
+                    break;
+                case CreateFunctionStatement cf: // run from its definition where a statement calls it
+                    functions[cf.Name.BaseIdentifier.Value] = cf;
                     break;
                 case CreateViewStatement cv: // in dbo, so that it may name dbo's tables
                     Exec("CREATE VIEW dbo." + TSqlTranslator.Br(cv.SchemaObjectName.BaseIdentifier.Value) + " AS " + tr.Statement(cv.SelectStatement));

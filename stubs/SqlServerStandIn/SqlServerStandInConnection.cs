@@ -10,6 +10,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using Microsoft.Data.Sqlite;
+using Microsoft.SqlServer.TransactSql.ScriptDom;
 
 namespace SqlServerStandIn
 {
@@ -20,6 +21,12 @@ namespace SqlServerStandIn
         // The symmetric keys that the database opens for the session (ENCRYPTBYKEY / DECRYPTBYKEY): the stand-in
         // holds one AES key per key name, made at random when first named, for as long as the process runs.
         private static readonly Dictionary<Guid, byte[]> Keys = new Dictionary<Guid, byte[]>();
+
+        /// <summary>The functions that CREATE FUNCTION made in the database, by name.</summary>
+        internal readonly Dictionary<string, CreateFunctionStatement> Functions = new Dictionary<string, CreateFunctionStatement>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The transaction of the command that runs: the statements of a scalar function that it calls run in it.</summary>
+        internal SqliteTransaction ActiveTransaction;
 
         private static Guid KeyGuid(string name)
         {
@@ -101,6 +108,8 @@ namespace SqlServerStandIn
                     if (TSqlValues.TryDate(a, -1, out x) && TSqlValues.TryDate(b, -1, out y)) return x.CompareTo(y);
                 return string.CompareOrdinal(a, b);
             });
+            // dbo.F(..): a scalar function of the database, run from its definition (see StandInBatch.Call).
+            CreateFunction<object>("tsql_udf", a => StandInBatch.Call(this, S(a[0]), a.Skip(1).ToArray()), false);
             Reg("getdate", a => TSqlValues.Canon(DateTime.Now));
             Reg("year", a => N(a[0]) ? null : (object)(long)TSqlValues.ToDate(a[0]).Year);
             Reg("month", a => N(a[0]) ? null : (object)(long)TSqlValues.ToDate(a[0]).Month);

@@ -47,6 +47,8 @@ namespace SqlServerStandIn
         private readonly Func<string, List<string>> tableColumns;
         private readonly Func<string, string, string> columnType;
         private readonly Dictionary<string, string> varTypes;
+        private readonly IDictionary<string, CreateFunctionStatement> functions;
+        private readonly Dictionary<string, string> arguments;
         private readonly List<NamedTableReference> named = new List<NamedTableReference>();
         private readonly Dictionary<string, string> columnTypes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
@@ -54,9 +56,13 @@ namespace SqlServerStandIn
         public readonly Dictionary<string, string> PivotCells = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>tableColumns: the column names of a table (or #temp table / table variable) that exists;
-        /// columnType: the declared T-SQL type of a table's column; varTypes: the types of the variables and parameters.</summary>
-        public TSqlTranslator(TSqlFragment script, Func<string, List<string>> tableColumns, Func<string, string, string> columnType, Dictionary<string, string> varTypes)
+        /// columnType: the declared T-SQL type of a table's column; varTypes: the types of the variables and parameters;
+        /// functions: the database's functions by name; arguments: the SQL that stands for an inline function's parameters.</summary>
+        public TSqlTranslator(TSqlFragment script, Func<string, List<string>> tableColumns, Func<string, string, string> columnType, Dictionary<string, string> varTypes,
+            IDictionary<string, CreateFunctionStatement> functions, Dictionary<string, string> arguments = null)
         {
+            this.functions = functions;
+            this.arguments = arguments;
             this.tableColumns = tableColumns;
             this.columnType = (t, c) =>
             {
@@ -259,6 +265,16 @@ namespace SqlServerStandIn
         public override void Visit(FunctionCall node)
         {
             plain.Add(node.FunctionName);
+            MultiPartIdentifierCallTarget schema = node.CallTarget as MultiPartIdentifierCallTarget;
+            if (schema != null && schema.MultiPartIdentifier.Count == 1)
+            {
+                CreateFunctionStatement f;
+                if (!functions.TryGetValue(node.FunctionName.Value, out f) || !(f.ReturnType is ScalarFunctionReturnType))
+                    throw new InvalidOperationException("Cannot find either column \"" + schema.MultiPartIdentifier[0].Value + "\" or the user-defined function or aggregate \""
+                        + Raw(node.CallTarget) + "." + node.FunctionName.Value + "\", or the name is ambiguous.");
+                Add(node, () => "tsql_udf('" + f.Name.BaseIdentifier.Value + "'" + string.Concat(node.Parameters.Select(a => ", " + Render(a))) + ")");
+                return;
+            }
             if (node.CallTarget != null)
                 throw NotEmulated("user-defined function " + Raw(node.CallTarget) + "." + node.FunctionName.Value);
             string name = node.FunctionName.Value.ToUpperInvariant();
@@ -320,7 +336,7 @@ namespace SqlServerStandIn
 
         public override void Visit(BinaryLiteral node) => Add(node, () => "X'" + node.Value.Substring(2) + (node.Value.Length % 2 == 1 ? "0" : "") + "'");
 
-        public override void Visit(VariableReference node) => Add(node, () => Var(node.Name));
+        public override void Visit(VariableReference node) => Add(node, () => arguments != null && arguments.ContainsKey(Var(node.Name)) ? arguments[Var(node.Name)] : Var(node.Name));
 
         public override void Visit(StringLiteral node)
         {
@@ -680,9 +696,44 @@ namespace SqlServerStandIn
             Add(node, () => "temp." + Br(Var(node.Variable.Name)) + (node.Alias != null ? " AS " + Br(node.Alias.Value) : ""));
         }
 
+        // ---- functions in FROM ----
+
+        /// <summary>An inline table-valued function of the database (RETURNS TABLE AS RETURN (SELECT ..)): its query, the arguments in its parameters' places.</summary>
+        public override void Visit(SchemaObjectFunctionTableReference node)
+        {
+            CreateFunctionStatement f;
+            if (!functions.TryGetValue(node.SchemaObject.BaseIdentifier.Value, out f) || f.ReturnType is ScalarFunctionReturnType)
+                throw new InvalidOperationException("Invalid object name '" + Raw(node.SchemaObject) + "'.");
+            SelectFunctionReturnType inline = f.ReturnType as SelectFunctionReturnType;
+            if (inline == null) throw NotEmulated("multi-statement table-valued function " + Raw(node.SchemaObject));
+            Add(node, () =>
+            {
+                Dictionary<string, string> types = new Dictionary<string, string>(), values = new Dictionary<string, string>();
+                for (int i = 0; i < f.Parameters.Count; i++)
+                {
+                    string p = Var(f.Parameters[i].VariableName.Value);
+                    types[p] = TypeText(f.Parameters[i].DataType);
+                    values[p] = i < node.Parameters.Count ? "tsql_convert('" + types[p] + "', " + Render(node.Parameters[i]) + ")" : "NULL";
+                }
+                QueryExpression q = inline.SelectStatement.QueryExpression;
+                while (q is QueryParenthesisExpression) q = ((QueryParenthesisExpression)q).QueryExpression;
+                TSqlTranslator body = new TSqlTranslator(inline.SelectStatement, tableColumns, columnType, types, functions, values);
+                return "(" + body.Render(q) + ") AS " + Br(node.Alias != null ? node.Alias.Value : node.SchemaObject.BaseIdentifier.Value);
+            });
+        }
+
+        /// <summary>STRING_SPLIT(text, separator): the pieces of the text between the separators, as rows of a column value.</summary>
+        public override void Visit(GlobalFunctionTableReference node)
+        {
+            if (!node.Name.Value.Equals("STRING_SPLIT", StringComparison.OrdinalIgnoreCase) || node.Parameters.Count != 2) throw NotEmulated("table-valued function " + node.Name.Value);
+            Add(node, () => "(WITH RECURSIVE [__split](value, rest, sep) AS (SELECT NULL, tsql_convert('NVARCHAR(MAX)', " + Render(node.Parameters[0]) + ") || "
+                + Render(node.Parameters[1]) + ", " + Render(node.Parameters[1]) + " UNION ALL SELECT substr(rest, 1, instr(rest, sep) - 1), "
+                + "substr(rest, instr(rest, sep) + length(sep)), sep FROM [__split] WHERE rest <> '') SELECT value FROM [__split] WHERE value IS NOT NULL) AS "
+                + Br(node.Alias != null ? node.Alias.Value : node.Name.Value));
+        }
+
         // ---- what is not emulated: refused before anything in the command runs ----
 
-        public override void Visit(SchemaObjectFunctionTableReference node) { throw NotEmulated("table-valued function " + Raw(node.SchemaObject)); }
         public override void Visit(JsonForClause node) { throw NotEmulated("FOR JSON"); }
         public override void Visit(OutputClause node)
         {
@@ -697,7 +748,8 @@ namespace SqlServerStandIn
                 throw NotEmulated("EXEC of stored procedure " + Raw(node.ProcedureReference));
         }
         public override void Visit(MergeStatement node) { throw NotEmulated("MERGE"); }
-        public override void Visit(ProcedureStatementBodyBase node) { throw NotEmulated("CREATE PROCEDURE / FUNCTION / TRIGGER"); }
+        public override void Visit(ProcedureStatementBodyBase node) { throw NotEmulated("CREATE PROCEDURE / TRIGGER, ALTER FUNCTION"); }
+        public override void ExplicitVisit(CreateFunctionStatement node) { } // its statements are translated where it is called
         public override void Visit(GoToStatement node) { throw NotEmulated("GOTO"); }
         public override void Visit(WaitForStatement node) { throw NotEmulated("WAITFOR"); }
 
