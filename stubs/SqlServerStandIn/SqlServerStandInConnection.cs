@@ -135,6 +135,7 @@ namespace SqlServerStandIn
                 return start > s.Length ? 0L : (long)(s.IndexOf(S(a[0]), start, StringComparison.OrdinalIgnoreCase) + 1);
             });
             Reg("replicate", a => N(a[0]) || N(a[1]) ? null : new StringBuilder().Insert(0, S(a[0]), Math.Max(I(a[1]), 0)).ToString());
+            Reg("quotename", a => N(a[0]) ? null : "[" + S(a[0]).Replace("]", "]]") + "]");
             Reg("space", a => N(a[0]) ? null : new string(' ', Math.Max(I(a[0]), 0)));
             Reg("str", a =>
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
@@ -74,6 +75,23 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(new DateTime(2024, 3, 1), Convert.ToDateTime(dal.LoadDataByEmpNoAndPeriod("E1", "202403", dbconn).Rows[0]["PAYMENT_DATE"]));
             dal.UpdateEmpServ(pro, dbconn);
             Assert.Equal("OLD", dal.LoadDataByEmpNoAndPeriod("E1", "202403", dbconn).Rows[0]["OLD_COMPANY"]);
+        }
+
+        [Fact]
+        public void EmpservOfAnotherGLTypeReadsTheEmployeesOfTheListInThePeriod()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD, DEPARTMENT) VALUES ('E1', '202402', 'IT'), ('E2', '202402', 'HR'), ('E3', '202402', 'FIN'), ('E1', '202401', 'OLD')");
+            GL gl = new GL();
+            gl.GLTYPE = "C";
+            ReportUtility report = new ReportUtility();
+            report.EmpNo = "E1, E2";
+            Period period = new Period();
+            period.Value = "202402";
+
+            DataTable dt = new EmpServDAL().EMPSERV(gl, report, period, dbconn);
+
+            Assert.Equal(new[] { "IT", "HR" }, dt.Rows.Cast<DataRow>().Select(r => (string)r["DEPARTMENT"]).OrderByDescending(d => d));
         }
     }
 }

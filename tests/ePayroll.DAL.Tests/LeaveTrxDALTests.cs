@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
@@ -74,6 +75,24 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("F", dt.Rows[0]["C_L_TYPE"]);
             Assert.Equal(1m, Convert.ToDecimal(dt.Rows[0]["DAY"]));
             Assert.Equal(4m, Convert.ToDecimal(dt.Rows[0]["HOUR"]));
+        }
+
+        [Fact]
+        public void LeaveDayByYearSumsTheApprovedNSPLeaveOfTheLoginAndLastPeriodsByTheMonthOfItsDate()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO LEAV_TRX (ID, EMPCODE, [DATE], LEAVE_CODE, APPROVED, [DAY], [HOUR]) VALUES "
+                + "(1, 'E1', '2024-02-05', 'NSP', 'Y', 1, 0), (2, 'E1', '2024-02-06', 'NSP', 'Y', 0.5, NULL), (3, 'E1', '2024-01-20', 'NSP', 'Y', 1, 0.25), "
+                + "(4, 'E1', '2023-12-28', 'NSP', 'Y', 1, 0), (5, 'E1', '2024-02-07', 'NSP', 'N', 1, 0), (6, 'E1', '2024-02-08', 'AL', 'Y', 1, 0), (7, 'E2', '2024-02-05', 'NSP', 'Y', 1, 0)");
+            nsp leave = new nsp();
+            leave.EmpNo = "E1";
+            leave.LoginPeriod = "202402";
+            leave.LastPeriod = "202401";
+
+            DataTable dt = new LeaveTrxDAL().Get_Leave_Day_by_Year(leave, dbconn);
+
+            Assert.Equal(new[] { "202402", "202402", "202401" }, dt.Rows.Cast<DataRow>().Select(r => (string)r["TPERIOD"]));
+            Assert.Equal(new[] { 1m, 0.5m, 1.25m }, dt.Rows.Cast<DataRow>().Select(r => Convert.ToDecimal(r["DAY_COUNT"])));
         }
     }
 }

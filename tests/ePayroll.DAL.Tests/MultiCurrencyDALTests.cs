@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Xunit;
@@ -121,6 +122,26 @@ namespace ePayroll.DAL.Tests
             dt = new DataTable();
             dbconn.FillTable("SELECT * FROM TPAYSLIP", false, ref dt);
             Assert.Empty(dt.Rows);
+        }
+
+        [Fact]
+        public void PaySlipLeaveGivesTheWagesInTitleCaseAndTheLeaveOfTheCodesInTheList()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO) VALUES ('E1')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, AMT_EE, AMT_ER, TRIAL_RUN) VALUES "
+                + "('E1', '202401', 'M', 'GROSS_WAGE', 2900, 0, 'F'), ('E1', '202402', 'M', 'GROSS_WAGE', 3000, 0, 'F'), ('E1', '202402', 'M', 'NETT_WAGE', 2800, 0, 'F')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_LVTX (EMPCODE, LEAVE_CODE, [YEAR], [MONTH], TXENTITLE, TXTAKE, TXBALANCE) VALUES "
+                + "('E1', 'ANNU', 2024, 1, 14, 1, 13), ('E1', 'ANNU', 2024, 2, 14, 3, 11), ('E1', 'SICK', 2024, 2, 10, 2, 8)");
+            Dictionary<string, object> param = new Dictionary<string, object> { { "EmpList", "E1" }, { "Cycles", "M" }, { "LoginPeriod", "202402" }, { "Leave", "ANNU, MATE" } };
+
+            DataTable dt = new MultiCurrencyDAL().PaySlip_Get_Leave(dbconn, param);
+
+            Assert.Equal("", dbconn.ErrMsg);
+            Assert.Equal(new[] { "NETT PAY", "Gross Wage", "Annual Leave" }, dt.Rows.Cast<DataRow>().Select(r => (string)r["LEAVE_DESC"]));
+            Assert.Equal(5900m, System.Convert.ToDecimal(dt.Rows[1]["YTD"]));
+            Assert.Equal(2m, System.Convert.ToDecimal(dt.Rows[2]["CUR_MTH"]));
+            Assert.Equal(11m, System.Convert.ToDecimal(dt.Rows[2]["BALANCE"]));
         }
     }
 }
