@@ -146,15 +146,10 @@ namespace SqlServerStandIn
             CreateFunctionStatement f = conn.Functions[name];
             StandInBatch b = new StandInBatch(conn, conn.ActiveTransaction);
             for (int i = 0; i < f.Parameters.Count; i++)
-            {
-                string p = TSqlTranslator.Var(f.Parameters[i].VariableName.Value), type = TSqlTranslator.TypeText(f.Parameters[i].DataType);
-                b.vars[p] = null;
-                b.varTypes[p] = type.EndsWith("CHAR") ? type + "(1)" : type;
-                b.Assign(p, i < args.Length ? args[i] : null);
-            }
+                b.Declare(TSqlTranslator.Var(f.Parameters[i].VariableName.Value), f.Parameters[i].DataType, i < args.Length ? args[i] : null);
             b.tr = new TSqlTranslator(f.StatementList, b.TableColumns, b.ColumnType, b.varTypes, conn.Functions);
             b.ExecList(f.StatementList.Statements);
-            return ToSqlite(TSqlValues.ConvertTo(TSqlTranslator.TypeText(((ScalarFunctionReturnType)f.ReturnType).DataType), b.returned, -1));
+            return TSqlValues.ConvertTo(TSqlTranslator.TypeText(((ScalarFunctionReturnType)f.ReturnType).DataType), b.returned, -1);
         }
 
         // ---- SQLite access ----
@@ -239,6 +234,15 @@ namespace SqlServerStandIn
             if (id.Name.ValueExpression != null || !cursors.TryGetValue(id.Name.Identifier.Value.ToUpperInvariant(), out c))
                 throw new InvalidOperationException("A cursor with the name '" + tr.Render(id.Name) + "' does not exist.");
             return c;
+        }
+
+        /// <summary>DECLARE @name type: a CHAR type without a length holds one character.</summary>
+        private void Declare(string name, DataTypeReference dataType, object value)
+        {
+            string type = TSqlTranslator.TypeText(dataType);
+            vars[name] = null;
+            varTypes[name] = type.EndsWith("CHAR") ? type + "(1)" : type;
+            if (value != null) Assign(name, value);
         }
 
         private void Assign(string name, object value)
@@ -353,12 +357,7 @@ namespace SqlServerStandIn
                     return false;
                 case DeclareVariableStatement dv:
                     foreach (DeclareVariableElement e in dv.Declarations)
-                    {
-                        string name = TSqlTranslator.Var(e.VariableName.Value), type = TSqlTranslator.TypeText(e.DataType);
-                        vars[name] = null;
-                        varTypes[name] = type.EndsWith("CHAR") ? type + "(1)" : type;
-                        if (e.Value != null) Assign(name, Eval(e.Value));
-                    }
+                        Declare(TSqlTranslator.Var(e.VariableName.Value), e.DataType, e.Value != null ? Eval(e.Value) : null);
                     break;
                 case SetVariableStatement sv:
                     if (sv.CursorDefinition != null || sv.Expression == null) throw TSqlTranslator.NotEmulated("this SET statement");
