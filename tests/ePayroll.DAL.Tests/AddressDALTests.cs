@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -43,6 +44,22 @@ namespace ePayroll.DAL.Tests
             Assert.Single(byEmployee.Rows);
             Assert.Equal("Y", byEmployee.Rows[0]["IS_EPF_OLD"]);
             Assert.Equal(address.ID, byEmployee.Rows[0]["ADDRESSID"].ToString());
+        }
+
+        [Fact]
+        public void GetAddressDescribesTheDesignationOfEachCompanyInTheList()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO Addresses (CompanyCode, AddressType, Address1, Designation) VALUES ('KLX', 'C', 'Jalan KL', 'HRM'), ('PGX', 'C', 'Jalan Penang', 'FIN')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, CATEGORY, [DESC]) VALUES ('HRM', 'OCU', 'Human Resource Manager'), ('FIN', 'OCU', 'Finance Manager')");
+            Dictionary<string, object> param = new Dictionary<string, object> { { "COMPANYCODE", "KLX,PGX" } };
+
+            DataTable dt = new AddressDAL().GetAddress(dbconn, param, "Address");
+
+            Assert.Equal("", dbconn.ErrMsg);
+            Assert.Equal(2, dt.Rows.Count);
+            Assert.Equal("Human Resource Manager", dt.Select("COMPANYCODE = 'KLX'")[0]["DesignationDesc"]);
+            Assert.Equal("Finance Manager", dt.Select("COMPANYCODE = 'PGX'")[0]["DesignationDesc"]);
         }
     }
 }

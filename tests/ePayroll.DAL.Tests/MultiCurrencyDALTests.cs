@@ -143,5 +143,21 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(2m, System.Convert.ToDecimal(dt.Rows[2]["CUR_MTH"]));
             Assert.Equal(11m, System.Convert.ToDecimal(dt.Rows[2]["BALANCE"]));
         }
+
+        [Fact]
+        public void TTPaymentReportQueryEmpTrxTakesTheServiceRowOfTheReportsPeriodOnly()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, FCURR_CODE) VALUES ('E1', 'Ali', 'USD')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD) VALUES ('E1', '202405'), ('E1', '202406')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO BANKTRX (EMP_NO, TRXID, PERIOD, CYCLE, BANK_AMT, CURR_CODE) VALUES ('E1', 1, '202406', 'M', 1800, 'USD')");
+            Dictionary<string, object> param = new Dictionary<string, object> { { "Period", "202406" }, { "Cycle", "M,E" } };
+
+            DataTable dt = new MultiCurrencyDAL().TTPaymentReport_QueryEmpTrx(dbconn, param);
+
+            Assert.Equal("", dbconn.ErrMsg);
+            Assert.Single(dt.Rows);
+            Assert.Equal(1800m, System.Convert.ToDecimal(dt.Rows[0]["NETT_WAGE"]));
+        }
     }
 }

@@ -1060,7 +1060,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             if (GLObj.GLTYPE == "F")
                 sqlSelect = "SELECT EMP_NO,COST_CENTRE,DEPARTMENT,COMPANY,CATEGORY,DIVISION FROM EMPSERV WHERE EMP_NO IN (" + reportUtil.EmpNo + ") and PERIOD=@Period";
             else
-                sqlSelect = "SELECT EMP_NO,COST_CENTRE,DEPARTMENT,COMPANY,CATEGORY,DIVISION FROM EMPSERV WHERE EMP_NO IN ((SELECT * FROM dbo.[Convert_IN] ('" + reportUtil.EmpNo + "'))) and PERIOD=@Period";
+                sqlSelect = "SELECT EMP_NO,COST_CENTRE,DEPARTMENT,COMPANY,CATEGORY,DIVISION FROM EMPSERV WHERE EMP_NO IN (SELECT * FROM dbo.[Convert_IN] ('" + reportUtil.EmpNo + "')) and PERIOD=@Period";
 
             sqlSelect = sqlSelect.Replace("@", dbconn.ParamSyntax);
             dParams = new Dictionary<string, object>

@@ -230,7 +230,7 @@ SELECT
     RTRIM(dbo.TAXCAL_F.TAX_CATEGORY) AS TAX_CATEGORY, dbo.TAXCAL_F.F_Y, dbo.TAXCAL_F.F_K, dbo.TAXCAL_F.F_Y1, dbo.TAXCAL_F.F_K1, dbo.TAXCAL_F.F_Y2, dbo.TAXCAL_F.F_K2, dbo.TAXCAL_F.F_YT, dbo.TAXCAL_F.F_KT,
     dbo.TAXCAL_F.F_N, dbo.TAXCAL_F.F_D, dbo.TAXCAL_F.F_S, dbo.TAXCAL_F.F_DU, dbo.TAXCAL_F.F_SU, dbo.TAXCAL_F.F_C, dbo.TAXCAL_F.F_ELP, dbo.TAXCAL_F.F_LP1, dbo.TAXCAL_F.F_P,
     dbo.TAXCAL_F.F_M, dbo.TAXCAL_F.F_R, dbo.TAXCAL_F.F_B, ISNULL(CAST(dbo.TAXCAL_F.F_Z AS DECIMAL(18, 2)), 0) AS F_Z, dbo.TAXCAL_F.F_X, dbo.TAXCAL_F.GROSS_TAX_AMT, dbo.TAXCAL_F.CUR_ZAKAT_AMT, dbo.TAXCAL_F.NETT_TAX_AMT,
-    ((F_P - F_M) * F_R + (F_B) - (F_Z + F_X)) / (F_N + 1) AS CurrentValue,
+    ((F_P - F_M) * (F_R / 100) + (F_B) - (F_Z + F_X)) / (F_N + 1) AS CurrentValue,
     dbo.TAXCAL_F.NETT_TAX_AMT, ISNULL(dbo.TAXCAL_F.TAX_YEAR_AMT, 0) AS TAX_YEAR_AMT,
     CASE
         WHEN @IsHideWage = 'Y' THEN 'H'
