@@ -611,6 +611,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.ExecuteNonQuery(strSql, dbconn.dbTrans, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch(Exception ex)
             {
@@ -763,6 +767,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.ExecuteNonQuery(strSql, dbconn.dbTrans, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch(Exception ex)
             {
@@ -830,6 +838,10 @@ WHERE
             try
             {
                 dbconn.ExecuteNonQuery(strSql, dbconn.dbTrans, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch(Exception ex)
             {
