@@ -35,5 +35,19 @@ namespace ePayroll.DAL.Tests
             byNo.SearchParam = "E2";
             Assert.False(dal.HasRecord(dbconn, new List<Search> { byName, byNo }, "EMPLOYEE"));
         }
+
+        [Fact]
+        public void ExportToTableUpdateSetsASingleColumn()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            SQLDAL dal = new SQLDAL();
+            dal.exporttotable("EMP_NO,EMP_NAME", "'E1'^'ALI'^", "EMPLOYEE", dbconn);
+
+            dal.exporttotableUpdate(new string[] { "E1" }, new string[] { "EMP_NO" }, "[EMP_NAME]", "'BOB'^", "EMPLOYEE", dbconn);
+
+            DataTable dt = new DataTable();
+            dbconn.FillTable("SELECT EMP_NAME FROM EMPLOYEE", dbconn.dbTrans, dt);
+            Assert.Equal("BOB", dt.Rows[0]["EMP_NAME"]);
+        }
     }
 }

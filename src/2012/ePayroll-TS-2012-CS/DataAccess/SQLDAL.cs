@@ -192,7 +192,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             columnvalue = columnvalue.Substring(0, columnvalue.Length - 1); 
             string[] colarray = columname.Split(new char[] { ',' });
             string[] valarray = columnvalue.Split(new char[] { '^' });
-            if (colarray.Length > 0 && colarray.GetUpperBound(0) > 0)
+            if (colarray.Length > 0)
             {
                 for (int i = 0; i < colarray.Length; i++)
                 {
@@ -600,9 +600,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public void UpdateGlobalChange(GlobalChangeSchema obj, DbConnect dbconn)
         {
-            string Sql = @" UPDATE [" + obj.TABLE_NAME + @"]
- SET [" + obj.COLUMN_NAME + @"] = @COLUMN_VALUE
- WHERE [" + obj.EMP_NO_COLUMN + @"] = @KEY_VALUE";
+            string Sql = @" UPDATE [" + (obj.TABLE_NAME ?? string.Empty).Replace("]", "]]") + @"]
+ SET [" + (obj.COLUMN_NAME ?? string.Empty).Replace("]", "]]") + @"] = @COLUMN_VALUE
+ WHERE [" + (obj.EMP_NO_COLUMN ?? string.Empty).Replace("]", "]]") + @"] = @KEY_VALUE";
             Sql = Sql.Replace("@", dbconn.ParamSyntax);
             Dictionary<string, object> cmbParameters = new Dictionary<string, object>
             {
@@ -629,9 +629,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public void UpdateGlobalChange(GlobalChangeSchema obj, string ColumnName, DbConnect dbconn)
         {
-            string Sql = @" UPDATE [" + obj.TABLE_NAME + @"]
- SET [" + ColumnName + @"] = @COLUMN_VALUE
- WHERE [" + obj.EMP_NO_COLUMN + @"] = @KEY_VALUE";
+            string Sql = @" UPDATE [" + (obj.TABLE_NAME ?? string.Empty).Replace("]", "]]") + @"]
+ SET [" + (ColumnName ?? string.Empty).Replace("]", "]]") + @"] = @COLUMN_VALUE
+ WHERE [" + (obj.EMP_NO_COLUMN ?? string.Empty).Replace("]", "]]") + @"] = @KEY_VALUE";
             Sql = Sql.Replace("@", dbconn.ParamSyntax);
             Dictionary<string, object> cmbParameters = new Dictionary<string, object>
             {
