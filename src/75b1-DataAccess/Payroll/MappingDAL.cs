@@ -184,6 +184,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             {
                  
 			    dbconn.FillTable(SqlComm        ,dbconn.dbTrans                ,o           );
+			    if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+			    {
+				    throw(new Exception(dbconn.ErrMsg.Trim()));
+			    }
                               
             }
             catch (Exception ex)
