@@ -209,8 +209,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             {
                 string sqlQuery = "SELECT RTRIM(EMP_NO)EMP_NO,RTRIM(EMP_NAME)EMP_NAME FROM EMPLOYEE WHERE COMPANYCODE=@COMPANYCODE AND EMP_NO<>'' " + query.XQuery + query.UQuery + "\r\n AND (\r\n LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '1900-01-01' OR @Year <=YEAR(LAST_PAYMENT_DATE))";
                 Dictionary<string, object> param = new Dictionary<string, object>();
-                param.Add("Year", period.Year);
-                param.Add("COMPANYCODE", query.CompanyCode);
+                sqlQuery = sqlQuery.Replace("@", dbconn.ParamSyntax);
+                param.Add(dbconn.ParamSyntax + "Year", period.Year);
+                param.Add(dbconn.ParamSyntax + "COMPANYCODE", query.CompanyCode);
                 
                 dbconn.FillTable(sqlQuery, dbconn.dbTrans, dtResults, param);
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
