@@ -287,11 +287,11 @@ namespace DataAccess
             "    (\n" +
             "        SELECT EMPCODE, ISNULL(ABS(SUM(AMT_EE)), '') AS AMT_EE FROM dbo.P_HTRX WHERE PAYCODE = 'TOTAL_EPF' AND PERIOD = @LoginPeriod AND CYCLE IN (SELECT * FROM dbo.GetCycle(@CYCLE)) GROUP BY EMPCODE\n" +
             "    ) AS TOTALEPF ON dbo.EMPLOYEE.EMP_NO = TOTALEPF.EMPCODE\n" +
-            "    INNER JOIN\n" +
+            "    LEFT JOIN\n" +
             "    (\n" +
             "        SELECT EMPCODE, ISNULL(ABS(SUM(AMT_EE)), '') AS AMT_EE FROM dbo.P_HTRX WHERE PAYCODE = 'EPFVOL_EMP' AND PERIOD = @LoginPeriod AND CYCLE IN (SELECT * FROM dbo.GetCycle(@CYCLE)) GROUP BY EMPCODE\n" +
             "    ) AS EPFVOLEMPEE ON dbo.EMPLOYEE.EMP_NO = EPFVOLEMPEE.EMPCODE\n" +
-            "    INNER JOIN\n" +
+            "    LEFT JOIN\n" +
             "    (\n" +
             "        SELECT EMPCODE, ISNULL(ABS(SUM(AMT_ER)), '') AS AMT_ER FROM dbo.P_HTRX WHERE PAYCODE = 'EPFVOL_EMP' AND PERIOD = @LoginPeriod AND CYCLE IN (SELECT * FROM dbo.GetCycle(@CYCLE)) GROUP BY EMPCODE\n" +
             "    ) AS EPFVOLEMPER ON dbo.EMPLOYEE.EMP_NO = EPFVOLEMPER.EMPCODE\n" +
@@ -394,7 +394,7 @@ namespace DataAccess
             String sqlStmt = "" +
             "SET NOCOUNT ON;\n" +
             "\n" +
-            "SELECT * FROM EMP_BNK;\n" +
+            "SELECT * FROM ALLOWNCE;\n" +
             "\n" +
             "SET NOCOUNT OFF;";
 
@@ -444,7 +444,7 @@ namespace DataAccess
             "    ) AS D ON P.EMPCODE = D.EMPCODE\n" +
             "    LEFT JOIN\n" +
             "    (\n" +
-            "        SELECT EMPCODE, SUM(AMT_ER) AS TOTAL_EPF FROM dbo.P_HTRX WHERE dbo.P_HTRX.PAYCODE IN ('TOTAL_EPF') AND dbo.P_HTRX.PERIOD BETWEEN @Period1 AND @Period2 GROUP BY EMPCODE\n" +
+            "        SELECT EMPCODE, SUM(AMT_EE) AS TOTAL_EPF FROM dbo.P_HTRX WHERE dbo.P_HTRX.PAYCODE IN ('TOTAL_EPF') AND dbo.P_HTRX.PERIOD BETWEEN @Period1 AND @Period2 GROUP BY EMPCODE\n" +
             "    ) AS E ON P.EMPCODE = E.EMPCODE\n" +
             "WHERE\n" +
             "    P.PERIOD BETWEEN @Period1 AND @Period2 AND\n" +
@@ -651,7 +651,7 @@ namespace DataAccess
             "\t\t    WHERE P_HTRX.PERIOD = @LoginPeriod AND PAYCODE = 'SOCSO_EMP' \n" +
             "\t\t    GROUP BY EMPCODE \n" +
             "\t    )P_HTRX1 ON EMPLOYEE.EMP_NO = P_HTRX1.EMPCODE \n" +
-            "       LEFT JOIN ( SELECT * FROM EMPSERV WHERE USERID = 'SUPPORT')EMPSERV ON EMPSERV.EMP_NO = EMPLOYEE.EMP_NO \n" +
+            "       LEFT JOIN ( SELECT * FROM EMPSERV WHERE USERID = 'SUPPORT' AND PERIOD = @LoginPeriod)EMPSERV ON EMPSERV.EMP_NO = EMPLOYEE.EMP_NO \n" +
             "       LEFT JOIN ( SELECT * FROM EMP_PAYITEM_MY )EMP_PAYITEM_MY ON EMPLOYEE.EMP_NO = EMP_PAYITEM_MY.EMP_NO \n" +
             "       WHERE \n" +
             "           EMPLOYEE.COMPANY_CODE = @CompanyCode \n" +
@@ -732,7 +732,7 @@ namespace DataAccess
             "       ,ISNULL(SUM(P_HTRX.AMT_EE),0) AS  SUM_OF_AMOUNT\n" +
             "FROM\n" +
             "       EMPLOYEE\n" +
-            " LEFT JOIN ( SELECT * FROM EMPSERV)EMPSERV ON EMPLOYEE.EMP_NO = EMPSERV.EMP_NO\n" +
+            " LEFT JOIN ( SELECT * FROM EMPSERV WHERE PERIOD = @LoginPeriod)EMPSERV ON EMPLOYEE.EMP_NO = EMPSERV.EMP_NO\n" +
             " INNER JOIN ( SELECT * FROM P_HTRX WHERE PAYCODE='CP39A' AND PERIOD = @LoginPeriod AND P_HTRX.AMT_EE <> 0 )P_HTRX ON P_HTRX.EMPCODE = EMPSERV.EMP_NO\n" +
             " LEFT JOIN ( SELECT * FROM ALLOWNCE WHERE [YEAR] = @YEAR )ALLOWNCE ON ALLOWNCE.ALLOW_CODE = P_HTRX.PAYCODE  \n" +
             " GROUP BY \n" +
@@ -763,7 +763,7 @@ namespace DataAccess
             "       ,SUM(P_HTRX.AMT_EE) AS  SUM_OF_AMOUNT\n" +
             "FROM\n" +
             "       EMPLOYEE\n" +
-            " LEFT JOIN ( SELECT * FROM EMPSERV)EMPSERV ON EMPLOYEE.EMP_NO = EMPSERV.EMP_NO\n" +
+            " LEFT JOIN ( SELECT * FROM EMPSERV WHERE PERIOD = @LoginPeriod)EMPSERV ON EMPLOYEE.EMP_NO = EMPSERV.EMP_NO\n" +
             " INNER JOIN ( SELECT * FROM P_HTRX WHERE (PAYCODE='CP38A' ) AND PERIOD = @LoginPeriod )P_HTRX ON P_HTRX.EMPCODE = EMPSERV.EMP_NO\n" +
             " GROUP BY \n" +
             "    EMPLOYEE.EMP_NO\n" +
@@ -795,7 +795,7 @@ namespace DataAccess
             "       ,SUM(P_HTRX.AMT_EE) AS  SUM_OF_AMOUNT\n" +
             "FROM\n" +
             "       EMPLOYEE\n" +
-            " LEFT JOIN ( SELECT * FROM EMPSERV)EMPSERV ON EMPLOYEE.EMP_NO = EMPSERV.EMP_NO\n" +
+            " LEFT JOIN ( SELECT * FROM EMPSERV WHERE PERIOD = @LoginPeriod)EMPSERV ON EMPLOYEE.EMP_NO = EMPSERV.EMP_NO\n" +
             " INNER JOIN ( SELECT * FROM P_HTRX WHERE (PAYCODE='CP38A' OR PAYCODE='CP39A') AND PERIOD = @LoginPeriod )P_HTRX ON P_HTRX.EMPCODE = EMPSERV.EMP_NO\n" +
             " LEFT JOIN ( SELECT * FROM ALLOWNCE WHERE [YEAR] = @YEAR )ALLOWNCE ON ALLOWNCE.ALLOW_CODE = P_HTRX.PAYCODE\n" +
             " GROUP BY \n" +
@@ -849,7 +849,7 @@ namespace DataAccess
             "   EMPLOYEE \n" +
             "       INNER JOIN BANKTRX ON BANKTRX.EMP_NO = EMPLOYEE.EMP_NO \n" +
             "       INNER JOIN (SELECT * FROM EMP_BNK WHERE BANK_ID = '9999') EMP_BNK ON EMP_BNK.TRANSACTIONID = BANKTRX.TRXID AND BANKTRX.EMP_NO = EMP_BNK.EMP_NO \n" +
-            "       INNER JOIN EMPSERV ON  EMPSERV.EMP_NO = EMPLOYEE.EMP_NO\n" +
+            "       INNER JOIN EMPSERV ON  EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND EMPSERV.PERIOD = @PERIOD\n" +
             "       LEFT JOIN Settlement ON Settlement.BankCode = EMP_BNK.BANK_ID AND Settlement.BankBranch = EMP_BNK.BANK_BRANCH\n" +
             "   WHERE \n" +
             "       BANKTRX.PERIOD = @PERIOD \n" +
