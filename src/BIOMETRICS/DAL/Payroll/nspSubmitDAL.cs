@@ -101,11 +101,18 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {                  
             DataTable dt = new DataTable();
 
+            string[] empNos = AsText(nspObj.EmpFromTo).Split(new string[] { "','" }, StringSplitOptions.None);
+            string[] empParams = new string[empNos.Length];
+            for (int i = 0; i < empNos.Length; i++)
+            {
+                empParams[i] = dbconn.ParamSyntax + "EMP_NO" + i;
+            }
+
             string sql = @"SELECT EMP_NO,EMP_NAME,(F_CAT+F_CODE) AS FORMULA_CODE,
  CONVERT(VARCHAR,(select TOP 1 DATE from EMP_CLD WHERE EMP_CLD.EMP_NO=NSP_ESUBMIT.EMP_NO AND YEAR(DATE)=" + dbconn.ParamSyntax + @"YEAR AND MONTH(DATE)=" + dbconn.ParamSyntax + @"MONTH
  AND datename(dw,DATE)='Saturday' AND WORKCODE<>'O' ORDER BY DATE),103) AS DATE_SAT_OFF,
  REMARKS,F_CODE,F_CAT
- FROM NSP_ESUBMIT WHERE PERIOD=" + dbconn.ParamSyntax + @"PERIOD AND EMP_NO IN('"+nspObj.EmpFromTo+@"') AND EMPR_CODE=" + dbconn.ParamSyntax + "EMPR_CODE";                
+ FROM NSP_ESUBMIT WHERE PERIOD=" + dbconn.ParamSyntax + @"PERIOD AND EMP_NO IN(" + string.Join(",", empParams) + @") AND EMPR_CODE=" + dbconn.ParamSyntax + "EMPR_CODE";                
 
             param = new Dictionary<string, Object>()
             {
@@ -114,6 +121,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 { dbconn.ParamSyntax + "PERIOD", AsText(nspObj.LoginPeriod)},
                 { dbconn.ParamSyntax + "EMPR_CODE", AsText(nspObj.EmprCode)}
             };
+            for (int i = 0; i < empNos.Length; i++)
+            {
+                param.Add(empParams[i], empNos[i]);
+            }
 
             try
             {
