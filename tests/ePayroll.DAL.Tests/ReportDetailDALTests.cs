@@ -123,5 +123,26 @@ namespace ePayroll.DAL.Tests
             dbconn.FillTable("SELECT FIELDID, COLUMNMFLAG FROM REPORTDETAIL ORDER BY ID", dbconn.dbTrans, dt);
             Assert.Equal("1 0, 2 1, 3 0, 9 1", string.Join(", ", dt.Rows.Cast<DataRow>().Select(r => r[0] + " " + r[1])));
         }
+
+        [Fact]
+        public void GetQueryReportRunsANumericLikeCriterionAlonePlacedOrFirst()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, DEPARTMENT_CODE, AGE) VALUES ('E01', 'HR', 40), ('E02', 'HR', 25), ('E03', 'IT', 45)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD) VALUES ('E01', '202403'), ('E02', '202403'), ('E03', '202403')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO REPORTDTL (REPORTID, FIELDID, TABLENAME, COLUMNNAME, OPERATEFLAG, FIELDTYPE, FIELDVALUE, RELTYPE) VALUES (5, 1, 'EMPLOYEE', 'AGE', 'Like', 'INT', '4', ''), (6, 1, 'EMPLOYEE', 'AGE', 'Like', 'INT', '4', 'AND'), (6, 2, 'EMPLOYEE', 'DEPARTMENT_CODE', '=', 'NVARCHAR', 'HR', '')");
+            Period period = new Period();
+            period.Value = "202403";
+            ReportDetailDAL dal = new ReportDetailDAL();
+            ReportDetail both = NewDetail("1", "", "", "", "", "");
+            both.ReportMain.ID = 6;
+
+            DataTable single = dal.GetQueryReport(NewDetail("1", "", "", "", "", ""), period, dbconn).Tables[0];
+            DataTable first = dal.GetQueryReport(both, period, dbconn).Tables[0];
+
+            Assert.Equal(2, single.Rows.Count);
+            Assert.Single(first.Rows);
+            Assert.Equal("E01", first.Rows[0]["EMP_NO"]);
+        }
     }
 }

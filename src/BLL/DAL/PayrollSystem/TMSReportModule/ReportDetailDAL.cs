@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Globalization;
 using Lorrerex.DbUtil;
 
 using Lorrerex.eSolution.ePayroll.BO;
@@ -209,6 +210,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     bool bIsText = (strFieldType == "NVARCHAR" || strFieldType == "VARCHAR" || strFieldType == "CHAR" ||
                         strFieldType == "NCHAR" || strFieldType == "DATETIME");
                     bool bIsNullDate = (strFieldType == "DATETIME" && !string.IsNullOrEmpty(strFieldValue) && strFieldValue.ToUpper() == "NULL");
+                    CheckCriteria(strLeftFlag, strTableName, strColumnName, strOperateFlag, strRightFlag,
+                        (strFieldType == "INT" || strFieldType == "FLOAT") && strOperateFlag != "Like" ? strFieldValue : null);
 
                     if (idx == 0 && iCount == 1)
                     {
@@ -230,7 +233,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         {
                             if (string.IsNullOrEmpty(strFieldValue)) strFieldValue = "0";
                             if (strOperateFlag == "Like")
-                                sStatement = sStatement + " " + strColumn + " " + strOperateFlag + " '%" + strFieldValue + "%' " + strRightFlag + " " + strRelType + " ";
+                                sStatement = sStatement + " AND " + strColumn + " " + strOperateFlag + " '%" + strFieldValue + "%' " + strRightFlag + " " + strRelType + " ";
                             else
                                 sStatement = sStatement + " AND " + strColumn + " " + strOperateFlag + " " + strFieldValue + " " + strRightFlag + " " + strRelType + " ";
                         }
@@ -262,7 +265,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         {
                             if (string.IsNullOrEmpty(strFieldValue)) strFieldValue = "0";
                             if (strOperateFlag == "Like")
-                                sStatement = sStatement + " " + strColumn + " " + strOperateFlag + " '%" + strFieldValue + "%' " + strRightFlag + " " + strRelType + " ";
+                                sStatement = sStatement + " WHERE " + strColumn + " " + strOperateFlag + " '%" + strFieldValue + "%' " + strRightFlag + " " + strRelType + " ";
                             else
                                 sStatement = sStatement + " WHERE " + strColumn + " " + strOperateFlag + " " + strFieldValue + " " + strRightFlag + " " + strRelType + " ";
                         }
@@ -608,6 +611,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     string strRightFlag = (drwRDD["RightFlag"] != null && !string.IsNullOrEmpty(drwRDD["RightFlag"].ToString()) ? drwRDD["RightFlag"].ToString().Trim() : "");
                     string strRelType = (drwRDD["RelType"] != null && !string.IsNullOrEmpty(drwRDD["RelType"].ToString()) ? drwRDD["RelType"].ToString().Trim() : "");
                     if (strRelType == "---") strRelType = " ";
+                    CheckCriteria(strLeftFlag, "", strColumnName, strOperateFlag, strRightFlag,
+                        strFieldType != "NVARCHAR" && strFieldType != "VARCHAR" && strFieldType != "CHAR" && strFieldType != "NCHAR" && strFieldType != "DATETIME" && strOperateFlag != "Like" ? strFieldValue : null);
                     if (idx == 0 && iCount == 1)
                     {
                         if (strFieldType == "NVARCHAR" || strFieldType == "VARCHAR" ||
@@ -1108,6 +1113,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                             strFieldValue = (drwRD["FieldValue"] != null && !string.IsNullOrEmpty(drwRD["FieldValue"].ToString()) ? Convert.ToDateTime(drwRD["FieldValue"].ToString().Trim()).ToString("MM-dd-yyyy") : "01/01/1900");
 
                         strFieldValue = strFieldValue.Replace("'", "''");
+                        CheckCriteria(strLeftFlag, strTableName, strColumnName, strOperateFlag, strRightFlag,
+                            (strFieldType == "INT" || strFieldType == "FLOAT") && strOperateFlag != "Like" ? strFieldValue : null);
 
                         if (idx == 0 && iCount == 1)
                         {
@@ -1138,7 +1145,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                                 if (string.IsNullOrEmpty(strFieldValue)) strFieldValue = "0";
                                 if (strOperateFlag == "Like")
                                 {
-                                    sStatement = sStatement + " " + strLeftFlag + " " + strTableName + "." + strColumnName + " " + strOperateFlag +
+                                    sStatement = sStatement + " AND " + strLeftFlag + " " + strTableName + "." + strColumnName + " " + strOperateFlag +
                                     " " + "'%" + strFieldValue + "%'" + " " + strRightFlag + " " + strRelType + " ";
                                 }
                                 else
@@ -1191,7 +1198,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                                 if (string.IsNullOrEmpty(strFieldValue)) strFieldValue = "0";
                                 if (strOperateFlag == "Like")
                                 {
-                                    sStatement = sStatement + " " + strLeftFlag + " " + strTableName + "." + strColumnName + " " + strOperateFlag + " " + "'%" + strFieldValue + "%'" + " " + strRightFlag + " " + strRelType + " ";
+                                    sStatement = sStatement + " WHERE " + strLeftFlag + " " + strTableName + "." + strColumnName + " " + strOperateFlag + " " + "'%" + strFieldValue + "%'" + " " + strRightFlag + " " + strRelType + " ";
                                 }
                                 else
                                 {
@@ -2658,6 +2665,18 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             {
                 param = null;
             }
+        }
+        private static void CheckCriteria(string sLeftFlag, string sTableName, string sColumnName, string sOperateFlag, string sRightFlag, string sNumber)
+        {
+            bool bValid = sLeftFlag.Trim('(', ' ') == "" && sRightFlag.Trim(')', ' ') == "" &&
+                (sOperateFlag.Trim('=', '<', '>', '!') == "" || sOperateFlag.ToUpper() == "LIKE");
+            foreach (char c in sTableName + sColumnName)
+                bValid = bValid && (char.IsLetterOrDigit(c) || c == '_');
+            decimal dValue;
+            if (!string.IsNullOrEmpty(sNumber) && !decimal.TryParse(sNumber, NumberStyles.Float, CultureInfo.InvariantCulture, out dValue))
+                bValid = false;
+            if (!bValid)
+                throw new Exception("Invalid report criteria.");
         }
         #endregion
     }
