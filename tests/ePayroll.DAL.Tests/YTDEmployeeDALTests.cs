@@ -72,5 +72,43 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(200d, updated.CPFAWWAGE);
             Assert.Equal(60d, updated.ACTUAL_AW_PAID);
         }
+
+        [Fact]
+        public void ALoadOnTheSameObjectReadsTheNewRow()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            Ytd(dbconn, "E0", "202401", "LRX", 500);
+            Ytd(dbconn, "E1", "202401", "LRX", 1000);
+            YTDEmployeeDAL ytd = new YTDEmployeeDAL();
+            ytd.LoadByKey("E0", "202401", "1", dbconn);
+
+            Assert.True(ytd.LoadByKey("E1", "202401", "1", dbconn));
+
+            Assert.Equal(1000d, ytd.CPFOWWAGE);
+            Assert.Equal(1, ytd.RowCount);
+        }
+
+        [Fact]
+        public void TheCpfWagesGroupByTheSecondFieldWhenItIsTheOnlyOne()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            Ytd(dbconn, "E1", "202401", "LRX", 1000);
+            StandInDatabase.Execute(dbconn, "UPDATE EMPSERV SET DEPARTMENT = 'HR'");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, CATEGORY, [DESC]) VALUES ('HR', 'DEP', 'Human Resource')");
+            Cycle cycle = new Cycle();
+            cycle.sCycle = "1";
+            ReportUtility report = new ReportUtility();
+            report.GroupBy1 = "";
+            report.GroupBy2 = "DEP";
+            Period period = new Period();
+            period.Value = "202401";
+            Employee first = new Employee();
+            first.Value = "E1";
+
+            DataTable dt = new YTDEmployeeDAL().YTDEMPL(cycle, new Company(), report, new List<Period> { period, period }, new List<Employee> { first, first }, dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("HR (Human Resource)", dt.Rows[0]["GB1"]);
+        }
     }
 }

@@ -71,7 +71,12 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         }
         #endregion
-        private Dictionary<string, object> param;
+        private Dictionary<string, object> _param;
+        private Dictionary<string, object> param
+        {
+            get { return _param ?? (_param = new Dictionary<string, object>()); }
+            set { _param = value; }
+        }
 
         #region 变量
         private DataRow currentRow = null;
@@ -189,6 +194,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             param.Add("@PERIOD", PERIOD);
 
             dbconn.FillTable("SELECT ABS(CAST(PERIOD AS INT)-@PERIOD) AS DIFF, * FROM YTDEMPL WHERE EMP_CODE = @EMP_CODE ORDER BY DIFF;", false, ref dtbl, param);
+            dataSet.Tables.Clear();
             dataSet.Tables.Add(dtbl);
 
             if (dataSet.Tables[0].Rows.Count > 0)
@@ -222,6 +228,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             dbconn.FillTable("SELECT * FROM YTDEMPL WHERE EMP_CODE = @EMP_CODE AND PERIOD >= @PERIOD", false, ref dtblOut, param);
              
+            dataSet.Tables.Clear();
             dataSet.Tables.Add(dtblOut);
 
             if (dataSet.Tables[0].Rows.Count > 0)
@@ -397,6 +404,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     
                dbconn.FillTable("SELECT * FROM YTDEMPL WHERE EMP_CODE = @EMP_CODE AND PERIOD = @PERIOD AND CYCLE = @CYCLE;", false, ref dtbl, param);
              
+               dataSet.Tables.Clear();
                dataSet.Tables.Add(dtbl);
 
             if (dataSet.Tables[0].Rows.Count > 0)
@@ -1043,6 +1051,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             
             reportUtil.GroupBy1 = reportUtil.GroupBy1 == "COMPANY" ? "COM" : reportUtil.GroupBy1;
             reportUtil.GroupBy2 = reportUtil.GroupBy2 == "COMPANY" ? "COM" : reportUtil.GroupBy2;
+            if (NumOfGroup == 1 && string.IsNullOrEmpty(reportUtil.GroupBy1))
+                reportUtil.GroupBy1 = reportUtil.GroupBy2;
 
             string GroupColumn1 = DAL.EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
             string GroupColumn2 = DAL.EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy2));
