@@ -42,5 +42,20 @@ namespace ePayroll.DAL.Tests
             Assert.Single(dt.Rows);
             Assert.Equal("E1", dt.Rows[0]["emp_no"]);
         }
+
+        [Fact]
+        public void LoadTaxAmountEndsTheYearInTheMonthOfTheTermination()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, HIRED_DATE, TERMINATION_DATE) VALUES ('E1', '2020-01-01', '2024-04-15'), ('E2', '2020-01-01', NULL)");
+            Period period = new Period();
+            period.Value = "202412";
+            period.Year = "2024";
+
+            DataTable dt = new EmployeeDAL().LoadTaxAmountbyQueryandPeriod(new Query(), period, dbconn);
+
+            Assert.Equal(4, System.Convert.ToInt32(dt.Select("rowno = '0000001'")[0]["monthto"]));
+            Assert.Equal(12, System.Convert.ToInt32(dt.Select("rowno = '0000002'")[0]["monthto"]));
+        }
     }
 }

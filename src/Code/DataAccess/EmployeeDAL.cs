@@ -53,7 +53,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  WHERE T1.PAYCODE in (select allow_code from ALLOWNCE where YEAR= @year and IS_TAX=12) and T1.EMPCODE=EMPLOYEE.EMP_NO
  and PERIOD>=@year + '01' and PERIOD<= @year +'12')IsTaxTwelve,
  min(misc.NUMERIC1) as NUMERIC1, min(misc.NUMERIC2) as NUMERIC2, case when min(HIRED_DATE)<= @year +'-01-01' then '01' else datepart(M,min(HIRED_DATE)) end as monthfrom,
- case when min(termination_date)<=@year+ '-12-01' or min(termination_date) is null then '12' else datepart(M,min(termination_date)) end as monthto, datepart(M,min(HIRED_DATE)) as hiredmonth
+ case when min(termination_date)>=@year+ '-12-01' or min(termination_date) is null then '12' else datepart(M,min(termination_date)) end as monthto, datepart(M,min(HIRED_DATE)) as hiredmonth
  FROM EMPLOYEE
  left join EMPMISC misc on misc.EMP_NO=EMPLOYEE.EMP_NO
  where (LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD>=@year + '01'
