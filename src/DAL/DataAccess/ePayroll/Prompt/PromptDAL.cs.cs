@@ -108,6 +108,10 @@ AND ENABLED='1' AND TABLENAME IN ('EMPLOYEE','EMPMISC','EMPLOYMT','EMP_PROS') or
             strSql = strSql.Replace("@", dbconn.ParamSyntax);
                        
             bool CheckResult = dbconn.FillTable(strSql, dbconn.dbTrans, Model, param);
+            if (!CheckResult)
+            {
+                throw new Exception(dbconn.ErrMsg.ToString());
+            }
             return Model;            
         }
 
