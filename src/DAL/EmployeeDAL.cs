@@ -230,7 +230,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public int GetEmployeeFundLevyBlank(string EmpNo, DbConnect dbconn)
         {
-            string strSql = "SELECT EMP_NO FROM EMPLOYEE WHERE ISNULL(RTRIM(FUND_LEVY),'') ='' AND EMP_NO =@EMP_NO";
+            string strSql = "SELECT COUNT(EMP_NO) FROM EMPLOYEE WHERE ISNULL(RTRIM(FUND_LEVY),'') ='' AND EMP_NO =@EMP_NO";
             int intResult = 0;
             Dictionary<string, object> localParam = new Dictionary<string, object>
                         {
@@ -357,7 +357,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  EMG_CONTACT_RELATION, 
  EMG_TEL, 
  EMERGENCY_CONTACT, 
- EMERGENCY_CONTACT2 
+ EMERGENCY_CONTACT2, 
  EMG_ID, 
  EMG_ALIAS, 
  EMG_TEL2, 

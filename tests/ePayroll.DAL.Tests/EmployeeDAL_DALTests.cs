@@ -68,5 +68,16 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("E1", dt.Rows[0]["CODE"]);
             Assert.Equal("IR8A", dt.Rows[0]["IRAS"]);
         }
+
+        [Fact]
+        public void GetEmployeeFundLevyBlankCountsTheEmployeeWithoutAFundLevy()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, FUND_LEVY) VALUES ('E1', ''), ('E2', 'CDAC')");
+            EmployeeDAL dal = new EmployeeDAL();
+
+            Assert.Equal(1, dal.GetEmployeeFundLevyBlank("E1", dbconn));
+            Assert.Equal(0, dal.GetEmployeeFundLevyBlank("E2", dbconn));
+        }
     }
 }
