@@ -340,10 +340,15 @@ WHERE
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
                 }
-                dbconn.FillTable(sql_, dbconn.dbTrans, dt, param);
+                DataTable dtNew = new DataTable();
+                dbconn.FillTable(sql_, dbconn.dbTrans, dtNew, param);
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
+                }
+                if (dt.Rows.Count == 0)
+                {
+                    dt = dtNew;
                 }
             }
             catch (Exception exp)

@@ -38,7 +38,7 @@ namespace ePayroll.DAL.Tests
             dal.UpdateByFK_LV(Promote(null, "C", "2", new DateTime(2024, 4, 1)), dbconn);
 
             DataTable dt = dal.LoadByEmpNo(Promote("E1", null, null, default(DateTime)), dbconn);
-            Assert.Equal(4, dt.Rows.Count);
+            Assert.Equal(2, dt.Rows.Count);
             DataRow a = dt.Select("FK_LV = '1'")[0];
             Assert.Equal("A", a["LEAVE_SCHEME"]);
             Assert.Equal(new DateTime(2024, 3, 1), Convert.ToDateTime(a["EFFECTIVE_DATE"]));
@@ -50,7 +50,7 @@ namespace ePayroll.DAL.Tests
             dal.DeleteByFK_LV(Promote(null, null, "3", default(DateTime)), dbconn);
             Assert.Equal(2, NewTable(dbconn).Rows.Count);
             dal.DeleteByScheme(Promote("E1", "C", null, default(DateTime)), dbconn);
-            Assert.Equal(2, dal.LoadByEmpNo(Promote("E1", null, null, default(DateTime)), dbconn).Rows.Count);
+            Assert.Equal(1, dal.LoadByEmpNo(Promote("E1", null, null, default(DateTime)), dbconn).Rows.Count);
             dal.Delete(Promote("E1", null, null, default(DateTime)), dbconn);
             Assert.Empty(dal.LoadByEmpNo(Promote("E1", null, null, default(DateTime)), dbconn).Rows);
             Assert.Empty(NewTable(dbconn).Rows);
