@@ -310,7 +310,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             {
                 param.Add(dbconn.ParamSyntax+_field, obj.CREATION_DATE);
                 _qry = _qry.Replace("{mycolumn}", "," + _field);
-                _qry = _qry.Replace("{mycolumnval}", ",@" + _field);
+                _qry = _qry.Replace("{mycolumnval}", "," + dbconn.ParamSyntax + _field);
             }
             else
             {
