@@ -79,5 +79,23 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("EMPLOYEE.EMP_NO", row["FirstSortBy"]);
             Assert.Equal("1", row["rdo"]);
         }
+
+        [Fact]
+        public void CopyAndInsertCopiesTheGivenReportUnderTheNextId()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO ReportMain (REPORTID, REPORTNAME, QUERYSTRING) VALUES (4, 'PAYLIST', 'Q4')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO ReportMain (REPORTID, REPORTNAME, QUERYSTRING) VALUES (7, 'BANKLIST', 'Q7')");
+            ReportMainDAL dal = new ReportMainDAL();
+
+            int newId = dal.CopyAndInsertAndReturnReportID(4, "ADMIN", "T", false, dbconn);
+
+            Assert.Equal(8, newId);
+            ReportMain report = new ReportMain();
+            report.ID = newId;
+            DataRow row = dal.GetReportMainByReportID(report, dbconn).Rows[0];
+            Assert.Equal("PAYLIST", row["REPORTNAME"]);
+            Assert.Equal("Q4", row["QUERYSTRING"]);
+        }
     }
 }
