@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Lorrerex.DbUtil;
 using System.Data;
+using System.Globalization;
 using Lorrerex.eSolution.ePayroll.BO;
 namespace Lorrerex.eSolution.ePayroll.DAL
 {
@@ -77,12 +78,12 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public void Update(Monetary monetary, DbConnect dbconn)
         {
             string strSql = "UPDATE AllList SET ";
-            if (Math.Abs(monetary.Bank.Amount - 0d) > double.Epsilon) strSql += "[BANKAMT]=" + monetary.Bank.Amount;
-            if (Math.Abs(monetary.CashAmount - 0d) > double.Epsilon) strSql += ",[CASHAMT]=" + monetary.CashAmount;
-            if (Math.Abs(monetary.ChequeAmount - 0d) > double.Epsilon) strSql += ",[CHEQAMT]=" + monetary.ChequeAmount;
-            if (Math.Abs(monetary.TtAmount - 0d) > double.Epsilon) strSql += ",[TTAMT]=" + monetary.TtAmount;
-            if (Math.Abs(monetary.NegativeAmount - 0d) > double.Epsilon) strSql += ",[NEGATIVEAMT]=" + monetary.NegativeAmount;
-            if (Math.Abs(monetary.TotalAmount - 0d) > double.Epsilon) strSql += ",[TOTALAMT]=" + monetary.TotalAmount;
+            if (Math.Abs(monetary.Bank.Amount - 0d) > double.Epsilon) strSql += "[BANKAMT]=" + monetary.Bank.Amount.ToString(CultureInfo.InvariantCulture);
+            if (Math.Abs(monetary.CashAmount - 0d) > double.Epsilon) strSql += ",[CASHAMT]=" + monetary.CashAmount.ToString(CultureInfo.InvariantCulture);
+            if (Math.Abs(monetary.ChequeAmount - 0d) > double.Epsilon) strSql += ",[CHEQAMT]=" + monetary.ChequeAmount.ToString(CultureInfo.InvariantCulture);
+            if (Math.Abs(monetary.TtAmount - 0d) > double.Epsilon) strSql += ",[TTAMT]=" + monetary.TtAmount.ToString(CultureInfo.InvariantCulture);
+            if (Math.Abs(monetary.NegativeAmount - 0d) > double.Epsilon) strSql += ",[NEGATIVEAMT]=" + monetary.NegativeAmount.ToString(CultureInfo.InvariantCulture);
+            if (Math.Abs(monetary.TotalAmount - 0d) > double.Epsilon) strSql += ",[TOTALAMT]=" + monetary.TotalAmount.ToString(CultureInfo.InvariantCulture);
             strSql = strSql.Replace("@", dbconn.ParamSyntax);
             if (strSql == "UPDATE AllList SET ") return;
             strSql = strSql.Replace("SET ,", "SET ");

@@ -1,4 +1,5 @@
 using System.Data;
+using System.Globalization;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
@@ -39,6 +40,34 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(1000.5m, dt.Rows[0]["BANKAMT"]);
             Assert.Equal(200m, dt.Rows[0]["CASHAMT"]);
             Assert.Equal(1200.5m, dt.Rows[0]["TOTALAMT"]);
+        }
+
+        [Fact]
+        public void UpdateStoresTheAmountsUnderACommaDecimalCulture()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO) VALUES ('E01')");
+            AllListDAL dal = new AllListDAL();
+            Monetary monetary = new Monetary();
+            monetary.Bank.Employee.No = "E01";
+            monetary.Bank.Employee.EmployeeCostCentre.Add(new EmployeeCostCentre());
+            dal.Insert(monetary, dbconn);
+            monetary.Bank.Amount = 1000.5;
+            monetary.TotalAmount = 1200.25;
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                dal.Update(monetary, dbconn);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            DataTable dt = dal.Load(dbconn);
+
+            Assert.Equal(1000.5m, dt.Rows[0]["BANKAMT"]);
+            Assert.Equal(1200.25m, dt.Rows[0]["TOTALAMT"]);
         }
     }
 }
