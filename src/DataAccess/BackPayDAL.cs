@@ -71,6 +71,7 @@ Where
             {
                 param = new Dictionary<string, object>();
                 dbconn.ExecuteStoredProcedure("BackPay_GetGroupExcludeFrom", dt, param);
+                if (!String.IsNullOrEmpty(dbconn.ErrMsg.Trim())) throw new Exception(dbconn.ErrMsg.Trim());
                 return dt;
             }
             catch (Exception ex)
