@@ -252,7 +252,7 @@ CB.[ID]=@ID";
             param = new Dictionary<string, Object>
             {
                 { dbconn.ParamSyntax + "CompanyCode", companybank.Company.Code},
-                {dbconn.ParamSyntax + "Country",companybank.Company.CompanyCountry.Country.Code}
+                {dbconn.ParamSyntax + "Country",companybank.Company.CompanyCountry.Country.Name}
 
             };
             try

@@ -84,17 +84,15 @@ namespace ePayroll.DAL.Tests
         public void LoadSinglebyCompanyCodeandCountryFillsTheBankOrSaysNone()
         {
             DbConnect dbconn = OpenWithBanks();
-            StandInDatabase.Execute(dbconn, "INSERT INTO Companies_Banks (Bank_ID, Bank_Branch, CompanyCode, AccountNumber, Country) VALUES ('MBB', 'KL01', 'LRX', '111', 'MY')");
             CompanyBankDAL dal = new CompanyBankDAL();
-            CompanyBank companybank = new CompanyBank();
-            companybank.Company.Code = "LRX";
-            companybank.Company.CompanyCountry.Country.Code = "MY";
+            dal.Insert(NewCompanyBank("LRX", "MBB", "111"), dbconn);
+            CompanyBank companybank = NewCompanyBank("LRX", null, null);
 
             Assert.True(dal.LoadSinglebyCompanyCodeandCountry(ref companybank, dbconn));
             Assert.Equal("MBB", companybank.Bank.Bank_ID);
             Assert.Equal("111", companybank.AccountNo);
 
-            companybank.Company.CompanyCountry.Country.Code = "SG";
+            companybank.Company.CompanyCountry.Country.Name = "SINGAPORE";
             Assert.False(dal.LoadSinglebyCompanyCodeandCountry(ref companybank, dbconn));
         }
 
