@@ -52,13 +52,30 @@ namespace ePayroll.DAL.Tests
             ReportUtility util = new ReportUtility();
             util.Company = "SAMHSACSHR";
 
-            DataTable dt = new TranningDAL().LoadData_EmployeeTranningResignation(new Period(), Employees(""), util, dbconn);
+            DataTable dt = new TranningDAL().LoadData_EmployeeTranningResignation(new Period(), Employees("'E1'"), util, dbconn);
 
             Assert.Single(dt.Rows);
             Assert.Equal("E1", dt.Rows[0]["EMP_NO"]);
             Assert.Equal("MBA", dt.Rows[0]["DESCRIPTION"]);
             Assert.Equal(new System.DateTime(2025, 12, 31), System.Convert.ToDateTime(dt.Rows[0]["BOND_ENDDATE"]));
             Assert.Equal(15000m, System.Convert.ToDecimal(dt.Rows[0]["SPONSER"]));
+        }
+
+        [Fact]
+        public void ForSAMHSACSHROnlyTheListedEmployeesBondsAreGiven()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, TERMINATION_DATE) VALUES ('E1', '2024-06-30')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, TERMINATION_DATE) VALUES ('E2', '2024-06-30')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO LRN_TRANS (EMP_NO, COURSE_CODE) VALUES ('E1', 'MBA')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO LRN_TRANS (EMP_NO, COURSE_CODE) VALUES ('E2', 'CPA')");
+            ReportUtility util = new ReportUtility();
+            util.Company = "SAMHSACSHR";
+
+            DataTable dt = new TranningDAL().LoadData_EmployeeTranningResignation(new Period(), Employees("'E2'"), util, dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("CPA", dt.Rows[0]["DESCRIPTION"]);
         }
     }
 }
