@@ -52,10 +52,19 @@ case when ENDDATE is null then null else " + Query.Decrypt("AMT", dbconn.IsEncry
 from EMP_ALW,EMPLOYEE 
 where EMPLOYEE.EMP_NO=EMP_ALW.EMP_NO
 and " + Query.Decrypt("AMT", dbconn.IsEncrypt) + @" <0
-AND EMPLOYEE.EMP_NO in (" + emplst[0].Value + ")";
+AND EMPLOYEE.EMP_NO in (";
+            param = new Dictionary<string, object>();
+            string[] empNos = emplst[0].Value.Split(',');
+            for (int i = 0; i < empNos.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + "EMP_NO" + i;
+                sqltxt += (i > 0 ? "," : "") + pname;
+                param.Add(pname, empNos[i].Trim().Trim('\'').Replace("''", "'"));
+            }
+            sqltxt += ")";
             try
             {
-                dbconn.FillTable(sqltxt, dbconn.dbTrans, ref dt);
+                dbconn.FillTable(sqltxt, dbconn.dbTrans, ref dt, param);
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
