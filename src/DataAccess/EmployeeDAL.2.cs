@@ -81,6 +81,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {
             DataTable dt = new DataTable();
             string newsalary = Query.Decrypt("NEW_SALARY", dbconn.IsEncrypt);
+            string[] empNos = emplst[0].Value.Split(',');
+            string empParams = string.Empty;
+            for (int i = 0; i < empNos.Length; i++)
+                empParams += (i > 0 ? "," : "") + "@EMP_NO" + i;
 
             string sqlcmd = "select EMP_NO,EMP_NAME,PHOTOGRAPH,ADDR1,ADDR2,ADDR3,POSTAL_CODE,MOBILE_PHONE,DOB," +
                                 Environment.NewLine + "(select AGE from EMPSERV where EMPSERV.EMP_NO=EMPLOYEE.EMP_NO and PERIOD=@period)AGE," +
@@ -96,11 +100,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         Environment.NewLine + "ELSE CAST(convert(decimal(18,2)," + newsalary + " ) as VARCHAR) END FROM EMPSERV WHERE PERIOD=@period AND EMPSERV.EMP_NO=EMPLOYEE.EMP_NO) "+
                         Environment.NewLine + "ELSE (SELECT CAST(convert(decimal(18,2), ISNULL( " + newsalary + " ,0) ) AS VARCHAR) FROM EMPSERV WHERE PERIOD=@period AND EMPSERV.EMP_NO=EMPLOYEE.EMP_NO)END) SALARY " +
                         Environment.NewLine + "from EMPLOYEE " +
-                        Environment.NewLine + "WHERE EMPLOYEE.EMP_NO in (" + emplst[0].Value + ")";
+                        Environment.NewLine + "WHERE EMPLOYEE.EMP_NO in (" + empParams + ")";
 
             sqlcmd = sqlcmd.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<string, object> { { dbconn.ParamSyntax + "period", period.Value }, { dbconn.ParamSyntax + "WageQuery", query.WageQuery ?? "" } };
+            for (int i = 0; i < empNos.Length; i++)
+                param.Add(dbconn.ParamSyntax + "EMP_NO" + i, empNos[i].Trim().Trim('\'').Replace("''", "'"));
             try
             {
                 dbconn.FillTable(sqlcmd, dbconn.dbTrans, ref dt, param);
@@ -127,7 +133,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             reportUtil.GroupBy1 = reportUtil.GroupBy1 == "COMPANY" ? "COM" : reportUtil.GroupBy1;
             reportUtil.GroupBy2 = reportUtil.GroupBy2 == "COMPANY" ? "COM" : reportUtil.GroupBy2;
 
-            var groupby1_field = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
+            var groupby1_field = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1 ?? ""));
             var groupby2_field = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy2));
 
             string newsalary = Query.Decrypt("EMPSERV.NEW_SALARY", dbconn.IsEncrypt);
@@ -139,7 +145,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             if (isGroup == 1)
             {
-                reportUtil.GroupBy1 = reportUtil.GroupBy1 != "" ? reportUtil.GroupBy1.Trim() : reportUtil.GroupBy2.Trim();
+                reportUtil.GroupBy1 = !string.IsNullOrEmpty(reportUtil.GroupBy1) ? reportUtil.GroupBy1.Trim() : reportUtil.GroupBy2.Trim();
+                groupby1_field = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
 
                 sqlcmd = sqlcmd + (reportUtil.ReportName == "Cost_Center_Allocation"
                     ? " RTRIM(COSTCTR." + groupby1_field + ") + ' (' + (SELECT DISTINCT RTRIM([DESC]) FROM CODE WHERE CODE=COSTCTR." + groupby1_field + " AND  CATEGORY= @GROUPBY1) +')'  GB1, " + Environment.NewLine
@@ -221,14 +228,15 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             reportUtil.GroupBy1 = reportUtil.GroupBy1 == "COMPANY" ? "COM" : reportUtil.GroupBy1;
             reportUtil.GroupBy2 = reportUtil.GroupBy2 == "COMPANY" ? "COM" : reportUtil.GroupBy2;
 
-            var groupby1_field = PHtrxDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
+            var groupby1_field = PHtrxDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1 ?? ""));
             var groupby2_field = PHtrxDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy2));
 
             string sqlcmd = @"select EMPCODE,SUM(HOUR)HOUR,P_HTRX.PAYCODE,[DESC],SUM(AMT_EE)AMT_EE,SUM(AMT_ER)AMT_ER,TRANSTYPE, P_HTRX.PAYCODE PAYCODE_SORT " + Environment.NewLine;
 
             if (isGroup == 1)
             {
-                reportUtil.GroupBy1 = reportUtil.GroupBy1 != "" ? reportUtil.GroupBy1.Trim() : reportUtil.GroupBy2.Trim();
+                reportUtil.GroupBy1 = !string.IsNullOrEmpty(reportUtil.GroupBy1) ? reportUtil.GroupBy1.Trim() : reportUtil.GroupBy2.Trim();
+                groupby1_field = PHtrxDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
                 sqlcmd = sqlcmd + @",RTRIM(P_HTRX." + groupby1_field + @") + ' (' + " + Environment.NewLine +
                     "(SELECT RTRIM([DESC]) FROM CODE WHERE CODE=P_HTRX." + groupby1_field + " AND  CATEGORY= @GROUPBY1) + ')'  GB1 " + Environment.NewLine;
 
@@ -294,14 +302,15 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             reportUtil.GroupBy1 = reportUtil.GroupBy1 == "COMPANY" ? "COM" : reportUtil.GroupBy1;
             reportUtil.GroupBy2 = reportUtil.GroupBy2 == "COMPANY" ? "COM" : reportUtil.GroupBy2;
 
-            var groupby1_field = PHtrxDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
+            var groupby1_field = PHtrxDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1 ?? ""));
             var groupby2_field = PHtrxDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy2));
 
             string sqlcmd = @"select SUM(AMT_EE)AMT_EE,B.[DESC],IS_FUND " + Environment.NewLine;
 
             if (isGroup == 1)
             {
-                reportUtil.GroupBy1 = reportUtil.GroupBy1 != "" ? reportUtil.GroupBy1.Trim() : reportUtil.GroupBy2.Trim();
+                reportUtil.GroupBy1 = !string.IsNullOrEmpty(reportUtil.GroupBy1) ? reportUtil.GroupBy1.Trim() : reportUtil.GroupBy2.Trim();
+                groupby1_field = PHtrxDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
                 sqlcmd = sqlcmd + @",RTRIM(P_HTRX." + groupby1_field + @")  " +
                         "+' (' +(SELECT RTRIM([DESC]) FROM CODE WHERE CODE=P_HTRX." + groupby1_field + " AND  CATEGORY= @GROUPBY1) +')'  GB1 " + Environment.NewLine;
             }

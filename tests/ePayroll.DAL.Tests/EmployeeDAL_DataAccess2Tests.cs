@@ -102,5 +102,27 @@ namespace ePayroll.DAL.Tests
 
             Assert.Equal("LRX (Lorrerex)", dt.Rows[0]["GB1"]);
         }
+
+        [Fact]
+        public void OpenTrxTableByFilterGroupsByTheSecondGroupingWhenTheFirstIsEmpty()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO) VALUES ('E1')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, CATEGORY, [DESC]) VALUES ('HR', 'DEP', 'Human Resource')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, CYCLE, AMT_EE, TRANSTYPE, DEPARTMENT) VALUES ('E1', '202401', 'TRN', 'M', 100, 'ALLOW', 'HR')");
+            Period from = new Period();
+            from.Value = "202401";
+            Employee emp = new Employee();
+            emp.Value = "E1";
+            Cycle cycle = new Cycle();
+            cycle.sCycle = "M";
+            ReportUtility reportUtil = new ReportUtility();
+            reportUtil.GroupBy1 = "";
+            reportUtil.GroupBy2 = "DEP";
+
+            DataTable dt = new EmployeeDAL().OpenTrxTableByFilter(new Period(), cycle, reportUtil, new List<Employee> { emp, emp }, new List<Period> { from, from }, new Query(), dbconn);
+
+            Assert.Equal("HR (Human Resource)", dt.Rows[0]["GB1"]);
+        }
     }
 }
