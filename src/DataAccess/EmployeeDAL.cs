@@ -23,7 +23,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 @"ELSE (SELECT RTRIM([DESC]) FROM CODE WHERE CODE=EMPSERV." + OldValue + @" and CATEGORY='" + reportutil.GroupBy2 + "'  ) END) +')' " + reportutil.GroupBy2.Trim() + Environment.NewLine +
                 @"from EMPLOYEE,EMPSERV " + Environment.NewLine +
                 @"where EMPLOYEE.EMP_NO = EMPSERV.EMP_NO and PERIOD in ('" + periodlist[0].Value + "','" + periodlist[1].Value + "') " + Environment.NewLine +
-                company.Code + Environment.NewLine + query.XQuery + Environment.NewLine + query.UQuery + Environment.NewLine + query.QueryParamTRX + Environment.NewLine +
+                @"and EMPLOYEE.COMPANYCODE = '" + company.Code.Replace("'", "''") + "' " + Environment.NewLine + query.XQuery + Environment.NewLine + query.UQuery + Environment.NewLine + query.QueryParamTRX + Environment.NewLine +
                 @"order by EMPLOYEE.EMP_NO,EMPSERV.PERIOD";
 
             #region Execution Process

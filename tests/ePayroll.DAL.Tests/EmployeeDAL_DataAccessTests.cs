@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -56,6 +57,32 @@ namespace ePayroll.DAL.Tests
             Assert.Single(dt.Rows);
             Assert.Equal("PERM", dt.Rows[0]["CODE"]);
             Assert.Equal("Permanent", dt.Rows[0]["DESC"]);
+        }
+
+        [Fact]
+        public void OpenStaffMovementListsTheServiceRowsOfTheCompanysStaff()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, CATEGORY, [DESC]) VALUES ('HR', 'DEP', 'Human Resource')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, CATEGORY, [DESC]) VALUES ('EX', 'CAT', 'Executive')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, COMPANYCODE) VALUES ('E1', 'LRX')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, COMPANYCODE) VALUES ('E2', 'OTHER')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD, DEPARTMENT, CATEGORY) VALUES ('E1', '202401', 'HR', 'EX')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD, DEPARTMENT, CATEGORY) VALUES ('E2', '202401', 'HR', 'EX')");
+            Company company = new Company();
+            company.Code = "LRX";
+            ReportUtility reportutil = new ReportUtility();
+            reportutil.GroupBy1 = "DEP";
+            reportutil.GroupBy2 = "CAT";
+            Period period = new Period();
+            period.Value = "202401";
+
+            DataTable dt = new EmployeeDAL().OpenStaffMovement(company, reportutil, new Query(), period, new List<Period> { period, period }, dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("E1", dt.Rows[0]["EMP_NO"]);
+            Assert.Equal("HR (Human Resource)", dt.Rows[0]["DEP"]);
+            Assert.Equal("EX (Executive)", dt.Rows[0]["CAT"]);
         }
     }
 }
