@@ -30,5 +30,24 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("MBB", fields.Rows[0]["CODE"]);
             Assert.Equal(string.Empty, dbconn.ErrMsg);
         }
+
+        [Fact]
+        public void GetSumsEachTransferOnceWhenEmployerBanksShareABranch()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, ER_BANK_CODE) VALUES ('E1', 'Ali', 'ER1')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO) VALUES ('E1', 'MBB', 'KL01', '5140')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD) VALUES ('E1', '202401')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT) VALUES ('E1', '202401', 'M', 'MBB', '5140', 1000)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO BANKMASTER (BANK_ID, BANK_BRANCH) VALUES ('MBB', 'KL01')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYER_BANK (ER_BANK_CODE, BANK_ID, BANK_BRANCH) VALUES ('ER1', 'MBB', 'KL01')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYER_BANK (ER_BANK_CODE, BANK_ID, BANK_BRANCH) VALUES ('ER1', 'CIMB', 'KL01')");
+            Dictionary<string, object> param = new Dictionary<string, object> { { "Period", "202401" }, { "Cycle", "M" }, { "EmployerBank", "ER1" }, { "Query", "" } };
+
+            DataTable dt = new IBGFileTransferDAL().Get(dbconn, param);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal(1000m, System.Convert.ToDecimal(dt.Rows[0]["TRAN_AMT"]));
+        }
     }
 }
