@@ -228,6 +228,8 @@ Values
             string query = @"SELECT COUNT(*) FROM MIDMTH_PAYROLL
  WHERE DEPARTMENT_CODE=@DEPARTMENT_CODE AND BENEFIT=@BENEFIT ";
 
+            query = query.Replace("@", dbconn.ParamSyntax);
+
             param = new Dictionary<string, object>
             {
                 {dbconn.ParamSyntax + "DEPARTMENT_CODE" , obj.DEPARTMENT_CODE }
