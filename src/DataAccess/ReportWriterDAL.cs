@@ -250,7 +250,15 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
             }
 
-            if (itemReportWriter.Groupby1 != string.Empty && itemReportWriter.Groupby2 != string.Empty)
+            if (itemReportWriter.Groupby1 != string.Empty && itemReportWriter.Groupby2 != string.Empty && itemReportWriter.Groupby3 != string.Empty && itemReportWriter.Groupby4 != string.Empty)
+            {
+                SelectQuery += ", GB1, GB2, GB3, GB4";
+            }
+            else if (itemReportWriter.Groupby1 != string.Empty && itemReportWriter.Groupby2 != string.Empty && itemReportWriter.Groupby3 != string.Empty)
+            {
+                SelectQuery += ", GB1, GB2, GB3";
+            }
+            else if (itemReportWriter.Groupby1 != string.Empty && itemReportWriter.Groupby2 != string.Empty)
             {
                 SelectQuery += ", GB1, GB2";
             }
@@ -328,7 +336,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             for (int DR = 0; DR < dtReportDTL.Rows.Count; DR++)
             {
                 string ColumnName = dtReportDTL.Rows[DR]["ColumnName"].ToString().Trim();
-                isTOTAL_BONUS = ColumnName.ToUpper() == "TOTAL_BONUS" ? true : false;
+                isTOTAL_BONUS = isTOTAL_BONUS || ColumnName.ToUpper() == "TOTAL_BONUS";
                 string TableName = dtReportDTL.Rows[DR]["TableName"].ToString().Trim();
                 string FieldType = dtReportDTL.Rows[DR]["FieldType"].ToString().Trim();
                 string CodeFlag = dtReportDTL.Rows[DR]["CodeFlag"].ToString().Trim();
@@ -916,6 +924,10 @@ FROM #TEMP
                         }
                     }
                 }
+                criteria = criteria.TrimEnd(',', '\r', '\n');
+                criteria_output = criteria_output.TrimEnd(',', '\r', '\n');
+                criteria_Where = criteria_Where.TrimEnd('\r', '\n');
+                if (criteria_Where.EndsWith("and")) criteria_Where = criteria_Where.Substring(0, criteria_Where.Length - 3);
                 SelectQuery = this.SelectQuery + FromQuery + JoinQuery + WhereQuery + GroupByQuery + OrderByQuery + criteria + Interim_table + criteria_Where;
                 param = new Dictionary<string, object>();
                 if (!dbconn.OpenTable(SelectQuery, ref dtGTotal,param)) throw new System.Exception(dbconn.ErrMsg + "\r\nReport ID is : " + itemReportWriter.ReportId + "\r\nGTotal Query is below:\r\n" + SelectQuery);

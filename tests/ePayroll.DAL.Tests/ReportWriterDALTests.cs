@@ -52,5 +52,43 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(120m, System.Convert.ToDecimal(dal.dtGTotal.Rows[0]["MID_MTH_AMT"]));
             Assert.Equal(120m, System.Convert.ToDecimal(dal.dtEMPTRAXSUM.Rows[0]["MID_MTH_AMT"]));
         }
+
+        [Fact]
+        public void SelectResultTotalsTheNumericColumnsWhenTheLastColumnIsText()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, MID_MTH_AMT) VALUES ('E1', 'Ali', 100)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, MID_MTH_AMT) VALUES ('E2', 'Siti', 20)");
+            DataTable dtReportDTL = new DataTable();
+            foreach (string c in new string[] { "ColumnName", "TableName", "FieldType", "CodeFlag", "PeriodFrom", "PeriodTo" })
+                dtReportDTL.Columns.Add(c);
+            dtReportDTL.Rows.Add("EMP_NO", "EMPLOYEE", "NVARCHAR", "0", "", "");
+            dtReportDTL.Rows.Add("MID_MTH_AMT", "EMPLOYEE", "DECIMAL", "0", "", "");
+            dtReportDTL.Rows.Add("EMP_NAME", "EMPLOYEE", "NVARCHAR", "0", "", "");
+            DataTable dtReportCode_M = new DataTable();
+            foreach (string c in new string[] { "Code", "CodeType", "IS_SUM", "FIELDTYPE", "PAYCODE" })
+                dtReportCode_M.Columns.Add(c);
+            dtReportCode_M.Rows.Add("EMP_NO", "EMP", "0", "", "");
+            dtReportCode_M.Rows.Add("MID_MTH_AMT", "EMP", "0", "", "");
+            dtReportCode_M.Rows.Add("EMP_NAME", "EMP", "0", "", "");
+            DataTable dtTableName = new DataTable();
+            dtTableName.Columns.Add("TableName");
+            dtTableName.Rows.Add("EMPLOYEE");
+            DataTable dtExclude = new DataTable();
+            dtExclude.Columns.Add("GROUP");
+            dtExclude.Columns.Add("EXCLUDEFROM");
+            ReportWriter writer = new ReportWriter();
+            writer.Groupby1 = writer.Groupby2 = writer.Groupby3 = writer.Groupby4 = string.Empty;
+            writer.PeriodFrom = "202401";
+            Query query = new Query();
+            query.WageQuery = "Q";
+            ReportWriterDAL dal = new ReportWriterDAL();
+
+            DataTable dt = dal.SelectResult(new Period(), writer, query, dtReportDTL, dtReportCode_M, dtTableName, dtExclude, dbconn);
+
+            Assert.Equal(2, dt.Rows.Count);
+            Assert.Equal(120m, System.Convert.ToDecimal(dal.dtGTotal.Rows[0]["MID_MTH_AMT"]));
+            Assert.Equal(120m, System.Convert.ToDecimal(dal.dtEMPTRAXSUM.Rows[0]["MID_MTH_AMT"]));
+        }
     }
 }
