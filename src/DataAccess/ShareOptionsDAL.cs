@@ -117,6 +117,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     " ,[COMPANYCODE]) \r\n" +
                     " VALUES(@EMP_NO,@YEAR,@GRPID,@TYPE,@RCB_NO,@COMPY_NAME,@DATE_SOG,@DATE_ESO,@PRICE_SO,@MKT_VAL_SOG," +
                     "@MKT_VAL_ESO,@NUM_SHARE_ACQ,@EESOP,@CSOP,@GROSS_NQTE,@GROSS_SOG,@REMARK1,@REMARK2,@SHARE_TYPE,@ERIS,@COMPANYCODE)";
+            strInsert = strInsert.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<String, Object> 
                 {
