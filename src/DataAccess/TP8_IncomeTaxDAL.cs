@@ -139,7 +139,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public DataTable Load_Daftar_Bukti_PPh_2126(Linkobject linkObj, DbConnect dbconn)
         {
-            string sqlString = " SELECT  CASE \r\n WHEN(CONVERT(ROWNUM(), SQL_INTEGER) > 9)\r\n THEN RIGHT('0000' + CAST(ROWNUM()AS SQL_CHAR(2)), 6) \r\n ELSE RIGHT('00000' + CAST(ROWNUM()AS SQL_CHAR(1)), 6) \r\n END AS NOMOR2,''AS NOMOR,"
+            string sqlString = " SELECT  CASE \r\n WHEN(CONVERT(ROWNUM(), SQL_INTEGER) > 9)\r\n THEN RIGHT('0000' + CAST(ROWNUM()AS SQL_VARCHAR(6)), 6) \r\n ELSE RIGHT('00000' + CAST(ROWNUM()AS SQL_CHAR(1)), 6) \r\n END AS NOMOR2,''AS NOMOR,"
                             + " INCOME_TAX_AC_NO as NPWP,EMP_NAME,EMPLOYEE.EMP_NO,"
                             + " \r\n CASE TENURE_SERV\r\n WHEN 'NONE' THEN ''"
                             + "\r\n ELSE ISNULL(TENURE_SERV,'')"
@@ -158,7 +158,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                             + "" + (linkObj.UQuery == "" ? "" : "\r\n " + linkObj.UQuery + "") + ""
                             + "" + (linkObj.XQuery == "" ? "" : "\r\n " + linkObj.XQuery + "") + ""
 
-                            + "\r\n GROUP BY INCOME_TAX_AC_NO, EMP_NAME, EMPLOYEE.EMP_NO, TENURE_SERV, GROSS_WAGE, AMOUNT, KODENEGARA \r\n"
+                            + "\r\n GROUP BY INCOME_TAX_AC_NO, EMP_NAME, EMPLOYEE.EMP_NO, TENURE_SERV, KODENEGARA \r\n"
                             + " HAVING SUM (GROSS_WAGE)>0 ORDER BY EMP_NAME";
             sqlString = sqlString.Replace("@", dbconn.ParamSyntax);
             Dictionary<String, Object> param = new Dictionary<String, Object>
