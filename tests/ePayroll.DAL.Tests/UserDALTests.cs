@@ -66,5 +66,21 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("S1", dt.Rows[0]["SESSIONID"]);
             Assert.NotEqual(DBNull.Value, dt.Rows[0]["LASTACTIVEDATETIME"]);
         }
+
+        [Fact]
+        public void TheDepartmentsUsersAreThoseOfTheGivenProfile()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, DEPARTMENT_CODE) VALUES ('E1', 'HR'), ('E2', 'HR')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO USER_PROFILE (ID, USERID, USER_NAME) VALUES (1, 'ALI', 'Ali'), (2, 'BOB', 'Bob')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO USER_ACCESS_PROFILE (USERID, EMP_NO) VALUES ('ALI', 'E1'), ('BOB', 'E2')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO GROUP_PROFILE (PROFILE_ID, GROUP_ID) VALUES ('DEFAULT', 'G1'), ('SG', 'G2')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO GROUP_USER_PROFILE (PROFILE_ID, USERID, GROUP_ID, IS_ACTIVE) VALUES ('DEFAULT', 'ALI', 'G1', '1'), ('SG', 'BOB', 'G2', '1')");
+
+            DataTable dt = new UserDAL().GetUserIdAndNameByDepartment("SG", "E1", dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("BOB", dt.Rows[0]["USERID"]);
+        }
     }
 }
