@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Text.RegularExpressions;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 
@@ -13,6 +14,14 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public BonusDueAWSDAL()
         {
+        }
+
+        private static string EscapeInList(string values)
+        {
+            if (values == null) return values;
+            string[] items = Regex.Split(values, "'\\s*,\\s*'");
+            for (int k = 0; k < items.Length; k++) items[k] = items[k].Replace("'", "''");
+            return string.Join("','", items);
         }
 
         public int Insert(BonusDue obj, DbConnect dbconn)
@@ -202,8 +211,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string sqlCmd = "SELECT AUTOID,EMPLOYEE.EMP_NO,EMPLOYEE.EMP_NAME,EMPLOYEE.EMP_TYPE,(SELECT [DESC] FROM CODE WHERE CATEGORY = 'ETT' AND CODE = EMPLOYEE.EMP_TYPE)EMP_TYPE_DESC, WORK_PAID_PERIOD,TOTAL_WAGE,BONUS_DUE_AMT,IS_PAYMENT,BONUS_CODE,AWS_DATE,CYCLE,PERIOD,NEXT_AWS_DATE,CAREERID \r\n"
             + " FROM BONUS_AWS B, EMPLOYEE \r\n WHERE B.PERIOD = @PERIOD \r\n AND B.CYCLE = @CYCLE \r\n AND EMPLOYEE.EMP_NO = B.EMP_NO \r\n AND EMPLOYEE.EMP_NO <> '' " 
             + (filter.Query.XQuery + filter.Query.UQuery) + (filter.EmploymentType != "HRRT" ? " AND EMPLOYEE.OCCUPATION_CODE <> 'M-TITE' " : "")
-            + (GetMTITE ? " AND EMPLOYEE.OCCUPATION_CODE = 'M-TITE' AND EMPLOYEE.EMP_TYPE = 'MRRT'" : " AND EMPLOYEE.EMP_TYPE IN ('" + filter.EmploymentType + "')") + "\r\n "
-            + (filter.IsPayment == "''" ? "" : " AND IS_PAYMENT IN (" + filter.IsPayment + ")");
+            + (GetMTITE ? " AND EMPLOYEE.OCCUPATION_CODE = 'M-TITE' AND EMPLOYEE.EMP_TYPE = 'MRRT'" : " AND EMPLOYEE.EMP_TYPE IN ('" + EscapeInList(filter.EmploymentType) + "')") + "\r\n "
+            + (filter.IsPayment == "''" ? "" : " AND IS_PAYMENT IN ('" + EscapeInList(filter.IsPayment.Trim().Trim('\'')) + "')");
 
             sqlCmd = sqlCmd.Replace("@", dbconn.ParamSyntax);
 
@@ -240,8 +249,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string sqlCmd = "SELECT  AUTOID,EMPLOYEE.EMP_NO,EMPLOYEE.EMP_NAME,(SELECT [DESC] FROM CODE WHERE CATEGORY = 'ETT' AND CODE = EMPLOYEE.EMP_TYPE)EMP_TYPE, WORK_PAID_PERIOD,TOTAL_WAGE,BONUS_DUE_AMT,IS_PAYMENT,BONUS_CODE,AWS_DATE,CYCLE,PERIOD,NEXT_AWS_DATE,CAREERID \r\n"
             + " FROM BONUS_AWS B, EMPLOYEE \r\n WHERE B.PERIOD = @PERIOD \r\n AND B.CYCLE = @CYCLE \r\n AND EMPLOYEE.EMP_NO = B.EMP_NO \r\n AND EMPLOYEE.DEPARTMENT_CODE =@DEPARTMENT_CODE \r\n AND EMPLOYEE.EMP_NO <> '' "
             + (filter.Query.XQuery + filter.Query.UQuery) + (filter.EmploymentType != "HRRT" ? " AND EMPLOYEE.OCCUPATION_CODE <> 'M-TITE' " : "")
-            + (GetMTITE ? " AND EMPLOYEE.OCCUPATION_CODE = 'M-TITE' AND EMPLOYEE.EMP_TYPE = 'MRRT'" : "AND EMPLOYEE.EMP_TYPE IN ('" + filter.EmploymentType + "')") + "\r\n "
-            + (filter.IsPayment == "''" ? "" : " AND IS_PAYMENT IN (" + filter.IsPayment + ")");
+            + (GetMTITE ? " AND EMPLOYEE.OCCUPATION_CODE = 'M-TITE' AND EMPLOYEE.EMP_TYPE = 'MRRT'" : "AND EMPLOYEE.EMP_TYPE IN ('" + EscapeInList(filter.EmploymentType) + "')") + "\r\n "
+            + (filter.IsPayment == "''" ? "" : " AND IS_PAYMENT IN ('" + EscapeInList(filter.IsPayment.Trim().Trim('\'')) + "')");
 
             sqlCmd = sqlCmd.Replace("@", dbconn.ParamSyntax);
 
@@ -448,9 +457,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable GetTransactionByEligibleHourlyRatedEmployee(FilterBy obj, DbConnect dbconn)
         {
             String sqlCmd = "\r\n  SELECT ROW_NUMBER() OVER (PARTITION BY e.EMP_NO ORDER BY e.EMP_NO,p.PERIOD ASC,p.CYCLE DESC) ID,SUM(p.AMT_EE)AMT_EE, \r\n p.PERIOD,e.EMP_NO,p.CYCLE \r\n" 
-            + " FROM dbo.P_HTRX p, EMPLOYEE e" + "\r\n WHERE  p.CYCLE IN ('E','M') \r\n AND p.PAYCODE IN ('" + obj.IsBonusCode 
+            + " FROM dbo.P_HTRX p, EMPLOYEE e" + "\r\n WHERE  p.CYCLE IN ('E','M') \r\n AND p.PAYCODE IN ('" + EscapeInList(obj.IsBonusCode) 
             + "') \r\n AND p.PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD \r\n AND p.EMPCODE = e.EMP_NO  \r\n"
-            + " AND e.EMP_NO = e.EMP_NO \r\n AND e.EMP_NO in ('" + obj.EmpNo + "') \r\n GROUP BY p.PERIOD,e.EMP_NO,p.CYCLE \r\n order by e.EMP_NO,ID  ";
+            + " AND e.EMP_NO = e.EMP_NO \r\n AND e.EMP_NO in ('" + EscapeInList(obj.EmpNo) + "') \r\n GROUP BY p.PERIOD,e.EMP_NO,p.CYCLE \r\n order by e.EMP_NO,ID  ";
 
             sqlCmd = sqlCmd.Replace("@", dbconn.ParamSyntax);
 
@@ -497,8 +506,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable GetTransactionByEligibleMonthlyRateEmployee(FilterBy obj, DbConnect dbconn)
         {
             String sqlCmd = " SELECT SUM(AMT_EE) AMT_EE,EMPCODE EMP_NO,COUNT(PERIOD)WORK_PAID_PERIOD FROM P_HTRX \r\n" 
-            + " WHERE EMPCODE IN ('" + obj.EmpNo 
-            + "') \r\n AND PAYCODE IN ('" + obj.IsBonusCode 
+            + " WHERE EMPCODE IN ('" + EscapeInList(obj.EmpNo) 
+            + "') \r\n AND PAYCODE IN ('" + EscapeInList(obj.IsBonusCode) 
             + "') \r\n AND PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD \r\n" 
             + " GROUP BY EMPCODE";
 
@@ -546,9 +555,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
 
             sqlCmd = "\r\n  SELECT ROW_NUMBER() OVER (PARTITION BY e.EMP_NO ORDER BY e.EMP_NO ,p.PERIOD ASC,p.CYCLE DESC) ID,SUM(p.AMT_EE)AMT_EE, \r\n p.PERIOD,e.EMP_NO,p.CYCLE \r\n" 
-            + " FROM dbo.P_HTRX p, EMPLOYEE e" + "\r\n WHERE  p.CYCLE IN ('E','M') \r\n AND p.PAYCODE IN ('" + obj.IsBonusCode 
+            + " FROM dbo.P_HTRX p, EMPLOYEE e" + "\r\n WHERE  p.CYCLE IN ('E','M') \r\n AND p.PAYCODE IN ('" + EscapeInList(obj.IsBonusCode) 
             + "') \r\n AND p.PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD \r\n AND p.EMPCODE = e.EMP_NO  \r\n"
-            + " AND e.EMP_NO = e.EMP_NO \r\n AND e.EMP_NO in ('" + obj.EmpNo + "') \r\n GROUP BY p.PERIOD,e.EMP_NO,p.CYCLE \r\n order by e.EMP_NO,ID  ";
+            + " AND e.EMP_NO = e.EMP_NO \r\n AND e.EMP_NO in ('" + EscapeInList(obj.EmpNo) + "') \r\n GROUP BY p.PERIOD,e.EMP_NO,p.CYCLE \r\n order by e.EMP_NO,ID  ";
 
             sqlCmd = sqlCmd.Replace("@", dbconn.ParamSyntax);
 
