@@ -48,6 +48,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             };
 
             string sql = "SELECT * FROM LORREVEX_PERIOD WHERE EMPTYPE=@EMPTYPE";                
+            sql = sql.Replace("@", dbconn.ParamSyntax);
 
             try
             {
