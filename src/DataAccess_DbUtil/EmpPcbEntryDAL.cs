@@ -148,6 +148,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             "\nBEGIN CATCH" +
             "\n    IF(@@TRANCOUNT > 0)" +
             "\n        ROLLBACK TRAN;" +
+            "\n    DECLARE @ErrMsg NVARCHAR(4000) = ERROR_MESSAGE();" +
+            "\n    RAISERROR('%s', 16, 1, @ErrMsg);" +
             "\nEND CATCH";
 
             dbconn.ExecuteNonQuery(strSql, false, param);
@@ -889,6 +891,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             "\nBEGIN CATCH" +
             "\n    IF(@@TRANCOUNT > 0)" +
             "\n        ROLLBACK TRAN;" +
+            "\n    DECLARE @ErrMsg NVARCHAR(4000) = ERROR_MESSAGE();" +
+            "\n    RAISERROR('%s', 16, 1, @ErrMsg);" +
             "\nEND CATCH";
 
             dbconn.ExecuteNonQuery(strSql, false, param);

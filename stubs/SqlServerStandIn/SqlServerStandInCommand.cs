@@ -351,7 +351,11 @@ namespace SqlServerStandIn
                     return ExecList(b.StatementList.Statements);
                 case TryCatchStatement t:
                     try { return ExecList(t.TryStatements.Statements); }
-                    catch (Exception ex) when (!(ex is NotSupportedException)) { return ExecList(t.CatchStatements.Statements); }
+                    catch (Exception ex) when (!(ex is NotSupportedException))
+                    {
+                        if (conn is SqlServerStandInConnection) ((SqlServerStandInConnection)conn).ErrorMessage = ex.Message;
+                        return ExecList(t.CatchStatements.Statements);
+                    }
                 case ReturnStatement r:
                     if (r.Expression != null) returned = Eval(r.Expression);
                     return false;

@@ -28,6 +28,9 @@ namespace SqlServerStandIn
         /// <summary>The transaction of the command that runs: the statements of a scalar function that it calls run in it.</summary>
         internal SqliteTransaction ActiveTransaction;
 
+        /// <summary>ERROR_MESSAGE(): the message of the error that the innermost CATCH block took.</summary>
+        internal string ErrorMessage;
+
         private static Guid KeyGuid(string name)
         {
             Guid id = new Guid(MD5.HashData(Encoding.UTF8.GetBytes(name.ToUpperInvariant())));
@@ -111,6 +114,7 @@ namespace SqlServerStandIn
             // dbo.F(..): a scalar function of the database, run from its definition (see StandInBatch.Call).
             CreateFunction<object>("tsql_udf", a => StandInBatch.Call(this, S(a[0]), a.Skip(1).ToArray()), false);
             Reg("getdate", a => TSqlValues.Canon(DateTime.Now));
+            CreateFunction<object>("error_message", a => ErrorMessage, false);
             Reg("year", a => N(a[0]) ? null : (object)(long)TSqlValues.ToDate(a[0]).Year);
             Reg("month", a => N(a[0]) ? null : (object)(long)TSqlValues.ToDate(a[0]).Month);
             Reg("day", a => N(a[0]) ? null : (object)(long)TSqlValues.ToDate(a[0]).Day);

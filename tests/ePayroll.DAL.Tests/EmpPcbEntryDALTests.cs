@@ -90,5 +90,17 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(1, header["SER_YEAR"]);
             Assert.Equal(0, header["SER_MONTH"]);
         }
+
+        [Fact]
+        public void ASaveThatTheTableRefusesLeavesItsErrorInErrMsg()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            Dictionary<string, object> param = TaxCal("202401", 1000m, 50m);
+            param["REMARKS"] = new string('x', 201);
+
+            new EmpPcbEntryDAL().TaxCalF_Save(dbconn, param);
+
+            Assert.Contains("truncated", dbconn.ErrMsg);
+        }
     }
 }
