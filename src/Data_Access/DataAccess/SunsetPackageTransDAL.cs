@@ -189,7 +189,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public int ChekDuplicate(Sunset obj, DbConnect dbconn)
         {
             int flag = 0;
-            string sql = "SELECT COUNT(AUTOID) FROM SUNSET_TRANS WHERE ALLOW_CODE=@ALLOW_CODE " +
+            string sql = "SELECT COUNT(*) FROM SUNSET_SETUP WHERE ALLOW_CODE=@ALLOW_CODE " +
                 " AND EMPLOYMENT_TYPE=@EMPLOYMENT_TYPE AND SCHEME=@SCHEME AND TIER=@TIER ";
             sql = sql.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>   {
