@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
@@ -37,6 +38,23 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(DBNull.Value, rows.Rows[0]["CONFIRM_DUE_DATE"]);
             Assert.Equal(DBNull.Value, rows.Rows[1]["PROBATION_PRD"]);
             Assert.Equal(new DateTime(2022, 1, 1), Convert.ToDateTime(rows.Rows[1]["EFFECTIVE_DATE"]));
+        }
+
+        [Fact]
+        public void TheAgeFromTheDateOfBirthHoldsUnderACultureWithDotsInDates()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                double age = new ImportModuleDAL().GET_AGE_DOB(new DateTime(1990, 6, 15), "202406");
+
+                Assert.Equal(34, age);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

@@ -155,7 +155,7 @@ WHERE ID=@ID";
             double year = 0;
             try
             {
-                DOB = DateTime.ParseExact(DOB.ToString("dd/MM/yyyy"), "d/M/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                DOB = DateTime.ParseExact(DOB.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture), "d/M/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 year = Convert.ToInt32(PERIOD.Substring(4, 2)) + Convert.ToInt32(PERIOD.Substring(0, 4)) * 12 - (Convert.ToDateTime(DOB).Year * 12 + Convert.ToDateTime(DOB).Month);
                 year = year / 12;
             }
