@@ -91,8 +91,7 @@ Values
 @CYCLE,
 @EMP_NO,
 @USER_ID
-)";
-            sSQL = sSQL.Replace("@", dbconn.ParamSyntax);
+)".Replace("@", dbconn.ParamSyntax);
             this.param = new Dictionary<string, object>
                     {
                             {  dbconn.ParamSyntax + "PERIOD", obj.Period},
