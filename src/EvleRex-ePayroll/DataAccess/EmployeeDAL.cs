@@ -152,14 +152,15 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                   ",RTRIM(P_HTRX." + Gb2 + ")  +' (' +(SELECT RTRIM([DESC]) FROM CODE WHERE CODE=P_HTRX." + Gb2 + " AND  CATEGORY= @GroupBy2) +')'  GB2 \r\n";
             }
 
+            Dictionary<string, object> inParams = new Dictionary<string, object>();
             sql = sql +
                    "FROM P_HTRX,EMPLOYEE left outer join EMPSERV on EMPLOYEE.EMP_NO=EMPSERV.EMP_NO\r\n" +
                    "where P_HTRX.EMPCODE = EMPLOYEE.EMP_NO and P_HTRX.PERIOD=EMPSERV.PERIOD \r\n" +
                    "and P_HTRX.PAYCODE in ('GROSS_WAGE','CPFEMP','FWL','SDF') \r\n" +
-                   "and P_HTRX.Period in (" + period.Value + ")\r\n" +
-                   "and P_HTRX.Cycle in('" + cycle.sCycle + "')\r\n" +
-                   "and P_HTRX.DEPARTMENT IN (" + department.Code + ") \r\n";
-            if (!string.IsNullOrEmpty(reportUtil.EmpNo)) sql = sql + "and P_HTRX.EMPCODE in (" + reportUtil.EmpNo + ")\r\n";
+                   "and P_HTRX.Period in (" + BuildInParams(period.Value, "InPeriod", dbconn, inParams) + ")\r\n" +
+                   "and P_HTRX.Cycle in(" + BuildInParams("'" + cycle.sCycle + "'", "InCycle", dbconn, inParams) + ")\r\n" +
+                   "and P_HTRX.DEPARTMENT IN (" + BuildInParams(department.Code, "InDept", dbconn, inParams) + ") \r\n";
+            if (!string.IsNullOrEmpty(reportUtil.EmpNo)) sql = sql + "and P_HTRX.EMPCODE in (" + BuildInParams(reportUtil.EmpNo, "InEmp", dbconn, inParams) + ")\r\n";
             string sqlCond = query.WageQuery;
             string strHqc = query.WQuery;
             if (sqlCond == "Y") sql += " and EMPLOYEE.EMP_NO='' \r\n";
@@ -220,6 +221,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 {dbconn.ParamSyntax+"GroupBy1",reportUtil.GroupBy1 ?? string.Empty}, 
                 {dbconn.ParamSyntax+"GroupBy2",reportUtil.GroupBy2 ?? string.Empty}
             };
+            foreach (KeyValuePair<string, object> kv in inParams) param[kv.Key] = kv.Value;
             try
             {
                 dbconn.FillTable(sql, dbconn.dbTrans, tmpObj, param);
@@ -234,6 +236,21 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             }
 
             return tmpObj;
+        }
+
+        private string BuildInParams(string list, string name, DbConnect dbconn, Dictionary<string, object> target)
+        {
+            List<string> names = new List<string>();
+            string[] items = (list ?? string.Empty).Split(',');
+            for (int i = 0; i < items.Length; i++)
+            {
+                string v = items[i].Trim();
+                if (v.Length >= 2 && v.StartsWith("'") && v.EndsWith("'")) v = v.Substring(1, v.Length - 2).Replace("''", "'");
+                string n = dbconn.ParamSyntax + name + i;
+                target[n] = v;
+                names.Add(n);
+            }
+            return string.Join(",", names.ToArray());
         }
 
         public DataTable LoadManPowerReport(Period period, ReportUtility reportUtil, Profile profile, Query query, DbConnect dbconn)
