@@ -1060,7 +1060,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             if (GLObj.GLTYPE == "F")
                 sqlSelect = "SELECT EMP_NO,COST_CENTRE,DEPARTMENT,COMPANY,CATEGORY,DIVISION FROM EMPSERV WHERE EMP_NO IN (" + reportUtil.EmpNo + ") and PERIOD=@Period";
             else
-                sqlSelect = "SELECT EMP_NO,COST_CENTRE,DEPARTMENT,COMPANY,CATEGORY,DIVISION FROM EMPSERV WHERE EMP_NO IN (SELECT * FROM dbo.[Convert_IN] ('" + reportUtil.EmpNo + "')) and PERIOD=@Period";
+                sqlSelect = "SELECT EMP_NO,COST_CENTRE,DEPARTMENT,COMPANY,CATEGORY,DIVISION FROM EMPSERV WHERE EMP_NO IN (SELECT * FROM dbo.[Convert_IN] ('" + reportUtil.EmpNo.Replace("'", "''") + "')) and PERIOD=@Period";
 
             sqlSelect = sqlSelect.Replace("@", dbconn.ParamSyntax);
             dParams = new Dictionary<string, object>
@@ -1647,6 +1647,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         }
         public DataTable GetdtEmployees(DbConnect dbconn, string sLockingPeriod, Lorrerex.eSolution.ePayroll.BO.nsp nspObj, string xquery, string uQuery, string HideWage)
         {
+            string[] empNos = (nspObj.EmpFromTo ?? "").Split(new string[] { "','" }, StringSplitOptions.None);
+            Dictionary<string, object> empParams = new Dictionary<string, object>();
+            for (int i = 0; i < empNos.Length; i++)
+            {
+                empParams.Add(dbconn.ParamSyntax + "EMP_NO" + i, empNos[i]);
+            }
+
             string sql = "SELECT" + (nspObj.Method == "1" ? "" : " DISTINCT") + @"
  EMPLOYEE.EMP_NO, EMPLOYEE.EMP_NAME, 
   (SELECT TOP 1 CODE.[DESC] FROM CODE WHERE CODE=EMPLOYEE.OCCUPATION_CODE AND CATEGORY='OCU') OCCUPATION_CODE, EMPLOYEE.NEW_IC, 
@@ -1668,13 +1675,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  (nspObj.Method == "1" ? @"
  AND PERIOD='" + sLockingPeriod + @"' " : @"
  WHERE EMPSERV.PERIOD='" + sLockingPeriod + "' AND LEAVE_CODE='NSP'") + @"
- AND EMPLOYEE.EMP_NO IN ('" + nspObj.EmpFromTo + @"') AND EMPLOYEE.SEX = 'M'" + xquery + @"
+ AND EMPLOYEE.EMP_NO IN (" + string.Join(",", empParams.Keys) + @") AND EMPLOYEE.SEX = 'M'" + xquery + @"
 " + uQuery + @"
 " + HideWage + @"
 ORDER BY EMPLOYEE.EMP_NO";
             
             DataTable dtEmp = new DataTable();
-            dbconn.FillTable(sql, dbconn.dbTrans, ref dtEmp);
+            dbconn.FillTable(sql, dbconn.dbTrans, ref dtEmp, empParams);
             return (dtEmp);
         }
     }
