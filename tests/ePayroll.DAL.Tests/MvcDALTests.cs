@@ -73,5 +73,28 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(1200m, dt.Rows[0]["NEW_SALARY"]);
             Assert.Equal("LRX", dt.Rows[0]["COMPANYCODE"]);
         }
+
+        [Fact]
+        public void LoadEmployeeKFCMvcTakesTheCategoryAmountOfTheProfile()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, TERMINATION_STATUS) VALUES ('E1', 'AC')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PROS (EMP_NO, CAREERID, CATEGORY, COMPANYCODE, NEW_SALARY, PAY_EFFECTIVE_DATE) VALUES ('E1', '1', 'C1', 'LRX', 1000, '2024-01-01')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYMT (EMP_NO, TENURE_SERV, EFFECTIVE_DATE) VALUES ('E1', 'T1', '2024-01-01')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO Companies_Countries (CompanyCode, Country, PROFILECODE) VALUES ('LRX', 'MY', 'P1')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO TORMENEX_MVC (PROFILECODE, MVC_CODE, CODETYPE, MVC_AMT) VALUES ('P2', 'C1', 'C', 70)");
+            MvcDAL dal = new MvcDAL();
+            InsertMvc(dal, dbconn, "T1", "T", "100");
+            InsertMvc(dal, dbconn, "C1", "C", "50");
+            Profile profile = new Profile();
+            profile.Code = "P1";
+            profile.Country.Code = "MY";
+
+            DataTable dt = dal.LoadEmployeeKFCMVC(profile, dbconn);
+
+            Assert.Equal("", dbconn.ErrMsg);
+            Assert.Single(dt.Rows);
+            Assert.Equal(50m, dt.Rows[0]["MVC_AMT"]);
+        }
     }
 }
