@@ -123,7 +123,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         { dbconn.ParamSyntax + "CYCLE" , obj.Cycle},
                         { dbconn.ParamSyntax + "QUERY" , obj.Xquery + obj.Uquery},
                     };
-            strSQLExec = strSQLExec.Replace("{QUERY}", param["@QUERY"].ToString());
+            strSQLExec = strSQLExec.Replace("{QUERY}", param[dbconn.ParamSyntax + "QUERY"].ToString());
             try
             {
                 dbconn.FillTable(strSQLExec, dbconn.dbTrans, dt, param);
