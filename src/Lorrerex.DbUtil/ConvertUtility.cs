@@ -9,7 +9,7 @@ namespace Lorrerex.DbUtil
         /// </summary>
         public static string ConvertDateToLocalizeString(DateTime date)
         {
-            return date.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+            return date.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }
