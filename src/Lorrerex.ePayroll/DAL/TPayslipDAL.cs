@@ -17,7 +17,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public bool ClearE_Payslip(ReportUtility reportUtil, Period period, Query query, DbConnect dbconn)
         {
             string sSql = string.Empty;
-            sSql = "DELETE FROM TPAYSLIP WHERE PERIOD = '" + period.Value + "' AND CYCLE='" + reportUtil.EPayCycle + "'\r\n AND EMPCODE IN ('" + reportUtil.EmpNo + "')";
+            sSql = "DELETE FROM TPAYSLIP WHERE PERIOD = '" + SqlText(period.Value) + "' AND CYCLE='" + SqlText(reportUtil.EPayCycle) + "'\r\n AND EMPCODE IN ('" + reportUtil.EmpNo + "')";
             
             try
             {
@@ -41,7 +41,12 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public bool GenerateEPayslip(ReportUtility reportUtil, Period period, DbConnect dbconn)
         {
-            return dbconn.ExecuteNonQuery("INSERT INTO TPAYSLIP(EMPCODE,PERIOD,CYCLE,USERID,TPAYSLIP) values('" + reportUtil.EmpNo + "','" + period.Value + "','" + reportUtil.EPayCycle + "','" + reportUtil.UserID + "'," + reportUtil.sPdfData + ")", false);
+            return dbconn.ExecuteNonQuery("INSERT INTO TPAYSLIP(EMPCODE,PERIOD,CYCLE,USERID,TPAYSLIP) values('" + SqlText(reportUtil.EmpNo) + "','" + SqlText(period.Value) + "','" + SqlText(reportUtil.EPayCycle) + "','" + SqlText(reportUtil.UserID) + "'," + reportUtil.sPdfData + ")", false);
+        }
+
+        private static string SqlText(object value)
+        {
+            return System.Convert.ToString(value).Replace("'", "''");
         }
 
         public DataTable SelectEpayslipEMP(ReportUtility reportUtil, Period period, Query query, DbConnect dbconn)
