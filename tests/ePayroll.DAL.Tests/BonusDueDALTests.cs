@@ -67,5 +67,44 @@ namespace ePayroll.DAL.Tests
             Assert.Single(dt.Rows);
             Assert.Equal("BONUS", dt.Rows[0]["BONU_CODE"]);
         }
+
+        [Fact]
+        public void UpdateCareerBonusDateByCareerIDChangesTheCareerRowOfTheBonus()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PROS (CAREERID, EMP_NO, AWS_DATE) VALUES ('1', 'E02', '2023-12-31'), ('7', 'E01', '2023-12-31')");
+            BonusDue bonus = new BonusDue();
+            bonus.AUTOID = "1";
+            bonus.CAREERID = "7";
+            bonus.AWS_DATE = "2024-12-31";
+            bonus.NEXT_AWS_DATE = "2025-12-31";
+
+            new BonusDueDAL().UpdateCareerBonusDateByCareerID(bonus, dbconn);
+
+            DataTable dt = new DataTable();
+            dbconn.FillTable("SELECT AWS_DATE FROM EMP_PROS ORDER BY CAREERID", null, dt);
+            Assert.Equal(new DateTime(2023, 12, 31), dt.Rows[0]["AWS_DATE"]);
+            Assert.Equal(new DateTime(2024, 12, 31), dt.Rows[1]["AWS_DATE"]);
+        }
+
+        [Fact]
+        public void DeleteByPeriodAndIsPayOfMSKeepsTheOtherDepartmentsOccupationRows()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_TYPE, DEPARTMENT_CODE, OCCUPATION_CODE) VALUES ('E01', 'MRRT', 'HR', 'CLK'), ('E02', 'HRRT', 'IT', 'M-TITE')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO BONUS_DUE (EMP_NO, PERIOD, IS_PAYMENT) VALUES ('E01', '202412', 'N'), ('E02', '202412', 'N')");
+            FilterBy filter = new FilterBy();
+            filter.Period.Value = "202412";
+            filter.Department = "HR";
+            filter.EmploymentType = "MS";
+            filter.IsPayment = "N";
+
+            new BonusDueDAL().DeleteByPeriodAndIsPay(filter, dbconn);
+
+            DataTable dt = new DataTable();
+            dbconn.FillTable("SELECT EMP_NO FROM BONUS_DUE", null, dt);
+            Assert.Single(dt.Rows);
+            Assert.Equal("E02", dt.Rows[0]["EMP_NO"]);
+        }
     }
 }

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Text.RegularExpressions;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.Class;
@@ -18,6 +19,14 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public const string tablename = "BONUS_DUE";
         public BonusDueDAL()
         {
+        }
+
+        private static string EscapeInList(string values)
+        {
+            if (values == null) return values;
+            string[] items = Regex.Split(values, "'\\s*,\\s*'");
+            for (int k = 0; k < items.Length; k++) items[k] = items[k].Replace("'", "''");
+            return string.Join("','", items);
         }
 
         public DataTable Load(DbConnect dbconn)
@@ -254,7 +263,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                                " SET    LAST_AWS_DATE=AWS_DATE, AWS_DATE=@AWS_DATE,NEXT_AWS_DATE=@NEXT_AWS_DATE WHERE CAREERID=@CAREERID";
 
             sqlUpdate = sqlUpdate.Replace("@", dbconn.ParamSyntax);
-            param = new Dictionary<string, object> { {dbconn.ParamSyntax + "CAREERID",obj.AUTOID},
+            param = new Dictionary<string, object> { {dbconn.ParamSyntax + "CAREERID",obj.CAREERID},
                                                      {dbconn.ParamSyntax + "AWS_DATE",obj.AWS_DATE},
                                                      {dbconn.ParamSyntax + "NEXT_AWS_DATE",obj.NEXT_AWS_DATE}
             };
@@ -315,9 +324,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                                + filter.Query.XQuery 
                                + filter.Query.UQuery
                                + (GetMTITE ? " AND EMPLOYEE.OCCUPATION_CODE = 'M-TITE' AND EMPLOYEE.EMP_TYPE = 'MRRT'" :
-                                            " AND EMPLOYEE.EMP_TYPE IN ('" + filter.EmploymentType + "')")
+                                            " AND EMPLOYEE.EMP_TYPE IN ('" + EscapeInList(filter.EmploymentType) + "')")
                                + "\r\n "
-                               + (filter.IsPayment == "''" ? "" : " AND IS_PAYMENT IN (" + filter.IsPayment + ")");
+                               + (filter.IsPayment == "''" ? "" : " AND IS_PAYMENT IN ('" + EscapeInList(filter.IsPayment.Trim().Trim('\'')) + "')");
 
 
             sqlSelect = sqlSelect.Replace("@", dbconn.ParamSyntax);
@@ -359,9 +368,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                                + filter.Query.UQuery
                                + (filter.EmploymentType != "HRRT" ? " AND EMPLOYEE.OCCUPATION_CODE <> 'M-TITE' " : "")
                                + (GetMTITE ? " AND EMPLOYEE.OCCUPATION_CODE = 'M-TITE' AND EMPLOYEE.EMP_TYPE = 'MRRT'" :
-                                            "AND EMPLOYEE.EMP_TYPE IN ('" + filter.EmploymentType + "')")
+                                            "AND EMPLOYEE.EMP_TYPE IN ('" + EscapeInList(filter.EmploymentType) + "')")
                                + "\r\n "
-                               + (filter.IsPayment == "''" ? "" : " AND IS_PAYMENT IN (" + filter.IsPayment + ")");
+                               + (filter.IsPayment == "''" ? "" : " AND IS_PAYMENT IN ('" + EscapeInList(filter.IsPayment.Trim().Trim('\'')) + "')");
 
 
             sqlSelect = sqlSelect.Replace("@", dbconn.ParamSyntax);
@@ -491,7 +500,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 {
                     sqlDELETE = "DELETE FROM BONUS_DUE WHERE EMP_NO IN \r\n" +
                           " (SELECT EMP_NO FROM EMPLOYEE WHERE DEPARTMENT_CODE = @DEPARTMENT_CODE\r\n" +
-                          " AND EMP_TYPE IN ('" + empMRTType + "')  OR OCCUPATION_CODE ='M-TITE') AND PERIOD = @PERIOD AND IS_PAYMENT =@IS_PAYMENT ";
+                          " AND (EMP_TYPE IN ('" + empMRTType + "')  OR OCCUPATION_CODE ='M-TITE')) AND PERIOD = @PERIOD AND IS_PAYMENT =@IS_PAYMENT ";
                 }
             }
 
@@ -713,11 +722,11 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                              + " p.PERIOD,e.EMP_NO,p.CYCLE \r\n"
                              + " FROM dbo.P_HTRX p, EMPLOYEE e\r\n"
                              + " WHERE  p.CYCLE IN ('E','M') \r\n"
-                             + " AND p.PAYCODE IN ('" + obj.IsBonusCode + "') \r\n"
+                             + " AND p.PAYCODE IN ('" + EscapeInList(obj.IsBonusCode) + "') \r\n"
                              + " AND p.PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD \r\n"
                              + " AND p.EMPCODE = e.EMP_NO  \r\n"
                              + " AND e.EMP_NO = e.EMP_NO \r\n"
-                             + " AND e.EMP_NO in ('" + obj.EmpNo + "') \r\n"
+                             + " AND e.EMP_NO in ('" + EscapeInList(obj.EmpNo) + "') \r\n"
                              + " GROUP BY p.PERIOD,e.EMP_NO,p.CYCLE \r\n"
                              + " order by e.EMP_NO,ID  ";
 
@@ -759,8 +768,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable GetTransactionByEligibleMonthlyRateEmployee(FilterBy obj, DbConnect dbconn)
         {
             string sqlSelect = " SELECT SUM(AMT_EE) AMT_EE,EMPCODE EMP_NO,COUNT(PERIOD)WORK_PAID_PERIOD FROM P_HTRX \r\n"
-                             + " WHERE EMPCODE IN ('" + obj.EmpNo + "') \r\n"
-                             + " AND PAYCODE IN ('" + obj.IsBonusCode + "') \r\n"
+                             + " WHERE EMPCODE IN ('" + EscapeInList(obj.EmpNo) + "') \r\n"
+                             + " AND PAYCODE IN ('" + EscapeInList(obj.IsBonusCode) + "') \r\n"
                              + " AND PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD \r\n"
                              + " GROUP BY EMPCODE";
 
@@ -809,11 +818,11 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                              + " p.PERIOD,e.EMP_NO,p.CYCLE \r\n"
                              + " FROM dbo.P_HTRX p, EMPLOYEE e\r\n"
                              + " WHERE  p.CYCLE IN ('E','M') \r\n"
-                             + " AND p.PAYCODE IN ('" + obj.IsBonusCode + "') \r\n"
+                             + " AND p.PAYCODE IN ('" + EscapeInList(obj.IsBonusCode) + "') \r\n"
                              + " AND p.PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD \r\n"
                              + " AND p.EMPCODE = e.EMP_NO  \r\n"
                              + " AND e.EMP_NO = e.EMP_NO \r\n"
-                             + " AND e.EMP_NO in ('" + obj.EmpNo + "') \r\n"
+                             + " AND e.EMP_NO in ('" + EscapeInList(obj.EmpNo) + "') \r\n"
                              + " GROUP BY p.PERIOD,e.EMP_NO,p.CYCLE \r\n"
                              + " order by e.EMP_NO,ID  ";
 
@@ -899,12 +908,12 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                              + " p.PERIOD,e.EMP_NO,p.CYCLE \r\n"
                              + " FROM dbo.P_HTRX p, EMPLOYEE e, BONUS_DUE b \r\n"
                              + " WHERE  p.CYCLE IN ('E','M') \r\n"
-                             + " AND p.PAYCODE IN ('" + obj.IsBonusCode + "') \r\n"
+                             + " AND p.PAYCODE IN ('" + EscapeInList(obj.IsBonusCode) + "') \r\n"
                              + " AND p.PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD \r\n"
                              + " AND p.EMPCODE = e.EMP_NO  \r\n"
                              + " AND e.EMP_NO = b.EMP_NO \r\n"
                              + " AND e.EMP_NO = e.EMP_NO \r\n"
-                             + " AND e.EMP_NO in ('" + obj.EmpNo + "') \r\n"
+                             + " AND e.EMP_NO in ('" + EscapeInList(obj.EmpNo) + "') \r\n"
                              + " AND b.CYCLE = @CYCLE \r\n"
                              + " AND b.PERIOD = @PERIOD \r\n"
                              + " AND b.IS_PAYMENT = @IS_PAYMENT \r\n"
