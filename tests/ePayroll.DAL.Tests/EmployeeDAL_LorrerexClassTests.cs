@@ -68,5 +68,19 @@ namespace ePayroll.DAL.Tests
             Assert.Single(dt.Rows);
             Assert.Equal(4000m, System.Convert.ToDecimal(dt.Rows[0]["AMT_EE"]));
         }
+
+        [Fact]
+        public void LoadManPowerbyQueryandPeriodShowsThePassportOfAnEmployeeWithoutAnIC()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, NEW_IC, PASSPORT_NO) VALUES ('E1', 'Ali', '2024-03-04', NULL, 'P123')");
+            Period period = new Period();
+            period.Value = "202403";
+
+            DataTable dt = new EmployeeDAL().LoadManPowerbyQueryandPeriod(new Query(), period, dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("P123", dt.Rows[0]["NEW_IC"]);
+        }
     }
 }

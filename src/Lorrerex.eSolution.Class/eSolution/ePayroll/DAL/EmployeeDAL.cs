@@ -23,7 +23,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {
              System.Data.DataTable dt = new System.Data.DataTable();           
             string select = @"select row_number() over(order by emp_no) as rownum,EMP_NO,income_tax_ac_no as kpj,EMP_NAME,MAIDEN_NAME,employee.SEX,DOBCTRY,DOB,MARITAL_STATUS,
- case when (NEW_IC = null OR NEW_IC='' OR NEW_IC='NONE') then PASSPORT_NO else NEW_IC end NEW_IC ,SURNAME,RTRIM(ADDR1) + ' ' + RTRIM(ADDR2) + ' ' + RTRIM(ADDR3) as addr,TEL_NO,
+ case when (NEW_IC is null OR NEW_IC='' OR NEW_IC='NONE') then PASSPORT_NO else NEW_IC end NEW_IC ,SURNAME,RTRIM(ADDR1) + ' ' + RTRIM(ADDR2) + ' ' + RTRIM(ADDR3) as addr,TEL_NO,
  SPOUSE_NAME,'' as spouse_sex,c1.*,c2.*,c3.*,'' as clinic,'' as dental,'' as birth_clinic, EMPLOYEE.LOCATION_CODE 
  FROM EMPLOYEE  outer apply
  (select Child_Name1,Child_Sex1,Child_Birth1 from( select ROW_NUMBER() over(order by birth_date desc) rownum, NAME as Child_Name1,SEX as Child_Sex1,BIRTH_DATE as Child_Birth1 from Family where (RELATIONSHIP='SON' OR RELATIONSHIP='DAUGHTER') and employee.EMP_NO=EMP_CODE)as e where rownum=1)as c1 outer apply
