@@ -82,7 +82,7 @@ namespace ePayroll.DAL.Tests
         {
             DbConnect dbconn = StandInDatabase.Open();
             StandInDatabase.Execute(dbconn, "INSERT INTO LEAV_TRX (ID, EMPCODE, [DATE], LEAVE_CODE, APPROVED, [DAY], [HOUR]) VALUES "
-                + "(1, 'E1', '2024-02-05', 'NSP', 'Y', 1, 0), (2, 'E1', '2024-02-06', 'NSP', 'Y', 0.5, NULL), (3, 'E1', '2024-01-20', 'NSP', 'Y', 1, 0.25), "
+                + "(1, 'E1', '2024-02-05', 'NSP', 'Y', 1, 0), (2, 'E1', '2024-02-06', 'NSP', 'Y', 0.5, NULL), (3, 'E1', '2024-01-20', 'NSP', 'Y', 1, 2), "
                 + "(4, 'E1', '2023-12-28', 'NSP', 'Y', 1, 0), (5, 'E1', '2024-02-07', 'NSP', 'N', 1, 0), (6, 'E1', '2024-02-08', 'AL', 'Y', 1, 0), (7, 'E2', '2024-02-05', 'NSP', 'Y', 1, 0)");
             nsp leave = new nsp();
             leave.EmpNo = "E1";

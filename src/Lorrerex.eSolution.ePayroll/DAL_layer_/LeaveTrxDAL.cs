@@ -217,7 +217,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 DataTable dt = new DataTable();
 
                 string strSQL = @" SELECT DISTINCT ID,TPERIOD,EMPCODE,SUM(DAY_COUNT)DAY_COUNT FROM(
- SELECT EMPCODE, SUM(DAY) + SUM(ISNULL([HOUR], 0))AS DAY_COUNT, ID,
+ SELECT EMPCODE, SUM(DAY) + SUM(ISNULL([HOUR], 0))/8 AS DAY_COUNT, ID,
  DATE,
  dbo.fnFormatDate(Dateadd(Month, Datediff(Month, 0, DATEADD(m, 0, convert(datetime, (DATE), 103))), 0), 'YYYYMM') AS TPERIOD
  FROM LEAV_TRX WHERE
