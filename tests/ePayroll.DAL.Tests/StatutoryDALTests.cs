@@ -34,6 +34,23 @@ namespace ePayroll.DAL.Tests
         }
 
         [Fact]
+        public void LoadbyCompanyFindsTheRowsOfTheCompanysCountryName()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO Statutory_Codes (CODE, Country) VALUES ('CFUND_NO', 'MALAYSIA')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO STATUTORY (TRANSVALUE, COMPANYCODE, TRANSTYPE, Country) VALUES ('001234', 'LRX', 'CFUND_NO', 'MALAYSIA')");
+            Company company = new Company();
+            company.Code = "LRX";
+            company.CompanyCountry.Country.Code = "MY";
+            company.CompanyCountry.Country.Name = "MALAYSIA";
+
+            DataTable dt = new StatutoryDAL().LoadbyCompany(company, dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("001234", dt.Rows[0]["TRANSVALUE"]);
+        }
+
+        [Fact]
         public void UpdateOfTheEPFRatesAlsoUpdatesSDFAndPaypara1()
         {
             DbConnect dbconn = StandInDatabase.Open();

@@ -264,7 +264,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             param = new Dictionary<string, object>()
             {
                             {dbconn.ParamSyntax + "CompanyCode", company.Code },
-                            {dbconn.ParamSyntax + "COUNTRY", company.CompanyCountry.Country.Code },
+                            {dbconn.ParamSyntax + "COUNTRY", company.CompanyCountry.Country.Name },
             };
             try
             {
