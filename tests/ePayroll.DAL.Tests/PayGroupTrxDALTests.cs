@@ -58,5 +58,21 @@ namespace ePayroll.DAL.Tests
             dal.DeletePGRP_TRXByYearAndPayGroup(february, dbconn);
             Assert.Empty(dal.GetMinMaxDateByPayGroupAndYear(february, dbconn).Select("START_DATE IS NOT NULL"));
         }
+
+        [Fact]
+        public void GetPayGroupDateFindsThePeriodWithoutAMidDate()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            PayGroupTrxDAL dal = new PayGroupTrxDAL();
+            PayGroup march = NewPeriod("202403", 3);
+            dal.Insert(march, dbconn);
+            march.MidDate = DateTime.MinValue;
+            dal.UpdatePayGroupWeekly2(march, dbconn);
+            PayGroup loaded = NewPeriod("202403", 12);
+
+            Assert.True(dal.GetPayGroupDatebyPaygroupandPeriod(ref loaded, dbconn));
+            Assert.Equal(DateTime.MinValue, loaded.MidDate);
+            Assert.Equal(new DateTime(2024, 3, 28), loaded.EndDate);
+        }
     }
 }

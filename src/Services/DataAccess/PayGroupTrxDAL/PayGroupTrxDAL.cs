@@ -467,9 +467,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
 				if (dtb.Rows.Count > 0)
 				{
-					paygroup.StartDate = Convert.ToDateTime(dtb.Rows[0]["START_DATE"]);
-					paygroup.MidDate = Convert.ToDateTime(dtb.Rows[0]["MID_DATE"]);
-					paygroup.EndDate = Convert.ToDateTime(dtb.Rows[0]["END_DATE"]);
+					paygroup.StartDate = dtb.Rows[0]["START_DATE"] == DBNull.Value ? DateTime.MinValue : Convert.ToDateTime(dtb.Rows[0]["START_DATE"]);
+					paygroup.MidDate = dtb.Rows[0]["MID_DATE"] == DBNull.Value ? DateTime.MinValue : Convert.ToDateTime(dtb.Rows[0]["MID_DATE"]);
+					paygroup.EndDate = dtb.Rows[0]["END_DATE"] == DBNull.Value ? DateTime.MinValue : Convert.ToDateTime(dtb.Rows[0]["END_DATE"]);
+					return true;
 
 				}
 
