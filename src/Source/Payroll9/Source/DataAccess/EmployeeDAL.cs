@@ -441,7 +441,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             DataTable dt = new DataTable();
             try 
             { 
-                    string sql = @"SELECT " + obj.COLUMN_NAME + " FROM " + obj.TABLE_NAME + " WHERE EMP_NO=@EMP_NO";
+                    string sql = @"SELECT [" + (obj.COLUMN_NAME ?? string.Empty).Replace("]", "]]") + "] FROM [" + (obj.TABLE_NAME ?? string.Empty).Replace("]", "]]") + "] WHERE EMP_NO=@EMP_NO";
                 
                     sql = sql.Replace("@", dbconn.ParamSyntax);
 
