@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -64,6 +65,24 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(1, Convert.ToInt32(byCode.Rows[0]["AMT"]));
             Assert.Single(byCompany.Rows);
             Assert.Equal(1, Convert.ToInt32(byCompany.Rows[0]["AMT"]));
+        }
+
+        [Fact]
+        public void GetRowCountbyDatesandCodeandQueryandFundlevysCountsTheEmployeesOfTheListedLevies()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, OCCUPATION_CODE, HIRED_DATE, FUND_LEVY) VALUES ('E1', 'CLK', '2023-01-02', 'A1'), ('E2', 'CLK', '2023-01-02', 'B2')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, CATEGORY, APY_MSG) VALUES ('CLK', 'OCU', 'Y')");
+            Code code = new Code();
+            code.ApyMsg = "Y";
+            code.Category.Code = "OCU";
+            FundLevy levy = new FundLevy();
+            levy.Code = "A1";
+            List<DateTime> dates = new List<DateTime> { new DateTime(2024, 1, 31), new DateTime(2024, 1, 1) };
+
+            int count = new EmployeeDAL().GetRowCountbyDatesandCodeandQueryandFundlevys(dates, code, new Query(), new List<FundLevy> { levy }, dbconn);
+
+            Assert.Equal(1, count);
         }
     }
 }

@@ -285,12 +285,12 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             var result = new DataTable();
             var cond="";
             int count = 0;
-            var strsql = "Select COUNT(distinct EMP_NO)  from EMPLOYEE left join CODE on Occupation_Code=CODECode Where  "+
+            var strsql = "Select COUNT(distinct EMP_NO)  from EMPLOYEE left join CODE on Occupation_Code=CODE.Code Where  "+
                 " ((isnull(TERMINATION_DATE ,0) = 0) "+ 
-                " or  (  and TERMINATION_DATE >=  @DateAt) "+
-                " or  ( and TERMINATION_DATE >  @Date2) "+
+                " or  (  TERMINATION_DATE >=  @DateAt) "+
+                " or  ( TERMINATION_DATE >  @Date2) "+
                 " ) and HIRED_DATE <= @DateAt AND Employee.EMP_NO<> '' " + query.UQuery + query.XQuery +
-                " and APY_MSG = @APY_MSG and CODE.category=@Category and FUND_LEVY in {Condition} ";
+                " and APY_MSG = @APY_MSG and CODE.category=@Category {Condition} ";
 
             param = new Dictionary<string, object>
             {
@@ -307,7 +307,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 {
                     if (i == 0)
                     {
-                        cond = "(";
+                        cond = " and (";
                     }
                     cond += "EMPLOYEE.FUND_LEVY=@FUND_LEVY" + i;
                     if (fundlevys.Count == i + 1)
@@ -500,7 +500,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 if (dbconn.dbDataSet.Tables["DesignTemp"].Rows.Count == 0)
                     return "";
                 DataRow drRow = dbconn.dbDataSet.Tables["DesignTemp"].Rows[0];
-                return drRow["TERMINATION_DATE"].ToString().Trim().Substring(0, 10);
+                return Convert.ToDateTime(drRow["TERMINATION_DATE"]).ToShortDateString();
                
             }
             catch (Exception exc)
