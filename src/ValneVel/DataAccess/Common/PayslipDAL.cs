@@ -976,7 +976,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     dbconn.FillTable(xSQL, dbconn.dbTrans, dtSDFFWL, param);
                     if (xDS.Tables.Contains("dtSDFFWL")) xDS.Tables.Remove("dtSDFFWL");
                     xDS.Tables.Add(dtSDFFWL);
-                    foreach (DataRow DRow in dbconn.dbDataSet.Tables["dtSDFFWL"].Rows)
+                    foreach (DataRow DRow in xDS.Tables["dtSDFFWL"].Rows)
                     {
                         xSQL = "INSERT INTO PAYSLIP_CYB(USERID, PERIOD, EMP_NO, [DESC], CUR_AMT) VALUES(@USERID, @Period, @EMP_NO, @DESC, " + DRow["AMT_EE"].ToString() + ")";
                         xSQL = xSQL.Replace("@", dbconn.ParamSyntax);
@@ -1694,7 +1694,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
                 if (hireY != atY)
                 {
-                    if (string.Compare(hireM, atM) > 0)
+                    if (Convert.ToInt32(hireM) > Convert.ToInt32(atM))
                     {
                         atY = (Convert.ToInt32(atY) - 1).ToString();
                     }
