@@ -66,5 +66,17 @@ namespace ePayroll.DAL.Tests
             Assert.Single(dt.Rows);
             Assert.Equal("CC2", dt.Rows[0]["CCODE"]);
         }
+
+        [Fact]
+        public void GetAllCostCentreAndDescKeepsACostCentreWhoseCodeIsAlsoInAnEarlierCategory()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('HR', 'Human resources', 'DEP'), ('HR', 'HR cost', 'CST'), ('IT', 'IT cost', 'CST')");
+
+            DataTable dt = new CodeDAL().GetAllCostCentreAndDesc(dbconn);
+
+            Assert.Equal(2, dt.Rows.Count);
+            Assert.Equal("HR cost", dt.Rows[0]["DESCRIPTION"]);
+        }
     }
 }

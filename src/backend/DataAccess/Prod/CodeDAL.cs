@@ -2103,7 +2103,7 @@ Values
 
         public DataTable GetAllCostCentreAndDesc(DbConnect dbconn)
         {
-            string cmd = @"SELECT C.CODE COST_CENTRE, C.[DESC] DESCRIPTION FROM CODE C INNER JOIN (SELECT CODE, MIN(ID)AS ID FROM CODE GROUP BY CODE) P  ON C.CODE = P.CODE AND C.ID = P.ID WHERE CATEGORY = 'CST' ORDER BY C.CODE";
+            string cmd = @"SELECT C.CODE COST_CENTRE, C.[DESC] DESCRIPTION FROM CODE C INNER JOIN (SELECT CODE, MIN(ID)AS ID FROM CODE WHERE CATEGORY = 'CST' GROUP BY CODE) P  ON C.CODE = P.CODE AND C.ID = P.ID WHERE CATEGORY = 'CST' ORDER BY C.CODE";
             DataTable dt = new DataTable();
             try
             {
