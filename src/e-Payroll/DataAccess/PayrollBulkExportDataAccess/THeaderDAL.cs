@@ -67,6 +67,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.ExecuteNonQuery(sqlCmd, dbconn.dbTrans, param);
+                if (!String.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                    throw new Exception(dbconn.ErrMsg.Trim());
             }
             catch (Exception excp)
             {
