@@ -61,5 +61,22 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("Acme", dt.Select("COMPANYCODE = 'ACME'")[0]["COMPANYNAME"]);
             Assert.Equal("Beta", dt.Select("COMPANYCODE = 'BETA'")[0]["COMPANYNAME"]);
         }
+
+        [Fact]
+        public void LoadUnionListingReportGroupedOnlyByTheSecondGroupingListsItsMembers()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, SEX, COMPANYCODE, DEPARTMENT_CODE) VALUES ('E1', 'Ali', 'M', 'ACME', 'HR')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT) VALUES ('E1', '202403', 'ACME', 'HR')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, AMT_EE, COMPANY, DEPARTMENT) VALUES ('E1', '202403', '1', 'UNION', 12, 'ACME', 'HR')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('HR', 'Human Resource', 'DEP')");
+            ReportUtility reportUtil = new ReportUtility { GroupBy1 = "", GroupBy2 = "DEP", Company = "ACME", DepFrom = "HR", EmpFrom = "E1", Paycode = "UNION", OrderBy = "EMP_NO" };
+
+            DataTable dt = new EmployeeDAL().LoadUnionListingReport(new Period { Value = "202403" }, new Cycle { sCycle = "1" }, reportUtil, new Query(), dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("HR (Human Resource)", dt.Rows[0]["GB2"]);
+            Assert.Equal(12m, System.Convert.ToDecimal(dt.Rows[0]["AMT_EE"]));
+        }
     }
 }

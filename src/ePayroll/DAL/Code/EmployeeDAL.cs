@@ -462,7 +462,7 @@ AND (EFFECTIVE_DATE=(SELECT MAX(EFFECTIVE_DATE) FROM EMPLOYMT T1 WHERE T1.EMP_NO
 SUM(" + Query.Decrypt("AMT_EE", dbconn.IsEncrypt) + @") AMT_EE,
 " + (!string.IsNullOrEmpty(reportUtil.GroupBy1) ? "RTRIM(ESERV." + col1 + @") + ' ('+ (select RTRIM(C.[DESC]) from code C where CODE=ESERV." + col1 + @" and CATEGORY=@GroupBy1) +')' GB1,
 " : "'' GB1, \r\n") +
-(!string.IsNullOrEmpty(reportUtil.GroupBy2) ? "RTRIM(ESERV." + col2 + @") + ' ('+ (select RTRIM(C.[DESC]) from code C where CODE=ESERV." + col2 + @" and CATEGORY=@GroupBy2) +')' GB2\r\n" : "'' GB2 \r\n") +
+(!string.IsNullOrEmpty(reportUtil.GroupBy2) ? "RTRIM(ESERV." + col2 + @") + ' ('+ (select RTRIM(C.[DESC]) from code C where CODE=ESERV." + col2 + " and CATEGORY=@GroupBy2) +')' GB2\r\n" : "'' GB2 \r\n") +
 @"FROM EMPLOYEE,EMPSERV ESERV,P_HTRX P 
 where EMPLOYEE.EMP_NO=ESERV.EMP_NO 
 and EMPLOYEE.EMP_NO=P.EMPCODE 
@@ -486,7 +486,7 @@ and CYCLE IN ('" + cycle.sCycle + @"')
             strQry += @"group by EMPLOYEE.EMP_NO,EMP_NAME,RACE_CODE,SEX" + (!string.IsNullOrEmpty(reportUtil.GroupBy1) ? ",ESERV." + col1 : "") +
             (!string.IsNullOrEmpty(reportUtil.GroupBy2) ? ",ESERV." + col2 : "") + @"
 )A
-" + (!string.IsNullOrEmpty(reportUtil.GroupBy1) ? "WHERE GB1 IS NOT NULL " : "") + (!string.IsNullOrEmpty(reportUtil.GroupBy2) ? "AND GB2 IS NOT NULL \r\n"
+" + (!string.IsNullOrEmpty(reportUtil.GroupBy1) ? "WHERE GB1 IS NOT NULL " : "") + (!string.IsNullOrEmpty(reportUtil.GroupBy2) ? (!string.IsNullOrEmpty(reportUtil.GroupBy1) ? "AND" : "WHERE") + " GB2 IS NOT NULL \r\n"
             : "\r\n") + "ORDER BY " + reportUtil.OrderBy;
             strQry = strQry.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>();
