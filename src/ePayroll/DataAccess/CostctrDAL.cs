@@ -50,6 +50,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             };
 
             bool ret = dbconn.FillTable(strComm, dbconn.dbTrans, dt, param);
+            if (!ret)
+                throw new Exception(dbconn.ErrMsg.Trim());
             return dt;
         }
     }
