@@ -187,6 +187,11 @@ UNION SELECT RTRIM(CODE)CODE,RTRIM([DESC]) [DESC] FROM Code WHERE CATEGORY='CST'
             try
             {
                 bool success = dbconn.ExecuteNonQuery(strComm, false, param);
+
+                if (string.IsNullOrEmpty(dbconn.ErrMsg.Trim()) == false)
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch (Exception ex)
             {
