@@ -120,5 +120,24 @@ namespace ePayroll.DAL.Tests
 
             Assert.Equal(140m, System.Convert.ToDecimal(dt.Rows[0]["SUM_OT_AMT"]));
         }
+
+        [Fact]
+        public void Pcb22CountsTheTaxOfAPeriodOnceWhateverTheNumberOfItsPayLines()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], IS_TAX) VALUES ('ARREARS', 2024, 22), ('BACKPAY', 2024, 22)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE) VALUES ('E1', '202401', 'ARREARS', 300), ('E1', '202401', 'BACKPAY', 200), ('E1', '202402', 'ARREARS', 100)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO TAXCAL (EMPCODE, PERIOD, B_PCB_WAGE, B_FINAL_TAX, TOTAL_TAX) VALUES ('E1', '202401', 500, 50, 60), ('E1', '202402', 100, 10, 12)");
+            Dictionary<string, object> param = new Dictionary<string, object>
+            {
+                { dbconn.ParamSyntax + "Period1", "202401" }, { dbconn.ParamSyntax + "Period3", "202403" }, { dbconn.ParamSyntax + "LoginYear", 2024 }
+            };
+
+            DataRow row = new IncomeTaxReportDAL().GetPCB22(dbconn, param).Rows[0];
+
+            Assert.Equal(600m, System.Convert.ToDecimal(row["B_PCB_WAGE"]));
+            Assert.Equal(60m, System.Convert.ToDecimal(row["B_TAX"]));
+            Assert.Equal(72m, System.Convert.ToDecimal(row["B_TAX2"]));
+        }
     }
 }
