@@ -159,5 +159,19 @@ namespace ePayroll.DAL.Tests
             Assert.Single(dt.Rows);
             Assert.Equal(1800m, System.Convert.ToDecimal(dt.Rows[0]["NETT_WAGE"]));
         }
+
+        [Fact]
+        public void PaySlipLeaveOfJanuaryTakesTheLeaveTakenSoFarAsThisMonths()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO) VALUES ('E1')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_LVTX (EMPCODE, LEAVE_CODE, [YEAR], [MONTH], TXENTITLE, TXTAKE, TXBALANCE) VALUES ('E1', 'ANNU', 2024, 1, 14, 2, 12)");
+            Dictionary<string, object> param = new Dictionary<string, object> { { "EmpList", "E1" }, { "Cycles", "M" }, { "LoginPeriod", "202401" }, { "Leave", "ANNU" } };
+
+            DataTable dt = new MultiCurrencyDAL().PaySlip_Get_Leave(dbconn, param);
+
+            Assert.Equal("Annual Leave", dt.Rows[0]["LEAVE_DESC"]);
+            Assert.Equal(2m, System.Convert.ToDecimal(dt.Rows[0]["CUR_MTH"]));
+        }
     }
 }
