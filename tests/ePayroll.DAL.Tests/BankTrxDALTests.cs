@@ -100,5 +100,25 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(1150m, System.Convert.ToDecimal(mbb["NETT_WAGE"]));
             Assert.Equal("KL1", mbb["BANK_BRANCH"]);
         }
+
+        [Fact]
+        public void LoadBankExportDetailForSWASortedByBankGivesTheRowsUnsorted()
+        {
+            DbConnect dbconn = OpenWithTransactions();
+            Period period = new Period();
+            period.Value = "202403";
+            Company company = new Company();
+            company.Code = "LRX";
+            Cycle cycle = new Cycle();
+            cycle.sCycle = " IN ('1')";
+            BankExport bankExport = new BankExport();
+            bankExport.Code = "SWA";
+            ReportUtility reportUtility = new ReportUtility();
+            reportUtility.Sort = 2;
+
+            System.Data.DataTable dt = new BankTrxDAL().LoadBankExportDetail(bankExport, new Query(), cycle, period, company, reportUtility, dbconn);
+
+            Assert.Equal(2, dt.Rows.Count);
+        }
     }
 }

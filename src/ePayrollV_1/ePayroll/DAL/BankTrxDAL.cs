@@ -459,7 +459,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 #endregion
 
                 #region SqlString
-                string sqlstr = "SELECT BANKTRX.[PERIOD], BANKTRX.[EMP_NO] AS EMPCODE, SUM(BANKTRX.TRAN_AMT) AS [NETT_WAGE], \r\n" +
+                string sqlstr = "SELECT BANKTRX.[PERIOD], BANKTRX.[EMP_NO] AS EMPCODE, SUM(" + Query.Decrypt("BANKTRX.TRAN_AMT", dbconn.IsEncrypt) + ") AS [NETT_WAGE], \r\n" +
                                 " EMPLOYEE.[EMP_NAME], EMPLOYEE.[EMP_NO], EMPLOYEE.[PAY_GROUP], EMPLOYEE.[NEW_IC], EMPLOYEE.[INCOME_TAX_AC_NO], EMPLOYEE.[DEPARTMENT_CODE], \r\n" +
                                 " (SELECT TOP 1 EMP_BNK.[REFERENCE_NO] FROM EMP_BNK WHERE EMP_BNK.BANK_ID=BANKTRX.BANK_ID AND EMP_BNK.BANK_AC_NO=BANKTRX.BANK_AC_NO AND EMP_BNK.EMP_NO=BANKTRX.EMP_NO) AS [REFERENCE_NO], \r\n" +
                                 " EMPLOYEE.[COST_CENTRE_CODE], EMPLOYEE.[IS_SOCSO_OLD], EMPLOYEE.[PR_APPROVE_DATE], EMPLOYEE.[FUND_LEVY], \r\n" +
@@ -472,7 +472,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                                 "FROM EMPLOYEE, BANKTRX \r\n";
                 sqlstr += company.Code != "ALL" ? "WHERE (EMPLOYEE.COMPANYCODE=@CompanyCode) \r\n" : "WHERE 1=1 \r\n";
                 
-                sqlstr += "AND BANKTRX.TRAN_AMT !=0" +
+                sqlstr += "AND " + Query.Decrypt("BANKTRX.TRAN_AMT", dbconn.IsEncrypt) + " !=0 \r\n" +
                          "AND BANKTRX.EMP_NO = EMPLOYEE.EMP_NO \r\n" +
                          "AND BANKTRX.PERIOD=@Period \r\n" +
                          "AND BANKTRX.CYCLE" + cycle.sCycle + " \r\n" +
@@ -482,7 +482,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                          "         EMPLOYEE.[EMP_NAME], EMPLOYEE.[EMP_NO], EMPLOYEE.[PAY_GROUP], EMPLOYEE.[NEW_IC], EMPLOYEE.[INCOME_TAX_AC_NO], \r\n" +
                          "         EMPLOYEE.[DEPARTMENT_CODE], EMPLOYEE.[COST_CENTRE_CODE], EMPLOYEE.[IS_SOCSO_OLD], EMPLOYEE.[PR_APPROVE_DATE], EMPLOYEE.[FUND_LEVY], \r\n" +
                          "         EMPLOYEE.[INC_DATE], EMPLOYEE.[TERMINATION_DATE], EMPLOYEE.[LAST_PAYMENT_DATE], EMPLOYEE.[HIRED_DATE], COMPANYCODE \r\n" +
-                         "ORDER BY " + strSortQuery;
+                         (string.IsNullOrEmpty(strSortQuery) ? "" : "ORDER BY " + strSortQuery);
                 param = new Dictionary<string, object>()
                     {
                         {dbconn.ParamSyntax+"Period",period.Value},
