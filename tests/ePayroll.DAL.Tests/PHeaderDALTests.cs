@@ -91,5 +91,19 @@ namespace ePayroll.DAL.Tests
             dal.DeleteTemplateTableByTemplateID(new TEMPLATE_TABLE { TABLE_NAME = "EMPLOYEE" }, dbconn);
             Assert.Empty(dal.LoadTemplateTable(new TEMPLATE_TABLE { TABLE_NAME = "EMPLOYEE" }, dbconn).Rows);
         }
+
+        [Fact]
+        public void UpdateTemplateTableSavesTheDescriptionOfThatTablesColumnOnly()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            PHeaderDAL dal = new PHeaderDAL();
+            dal.InsertTemplateTable(new TEMPLATE_TABLE { TABLE_NAME = "EMPLOYEE", TABLE_COLUMN = "EMP_NO", COLUMN_DESC = "Employee No" }, dbconn);
+            dal.InsertTemplateTable(new TEMPLATE_TABLE { TABLE_NAME = "EMP_BNK", TABLE_COLUMN = "EMP_NO", COLUMN_DESC = "Employee" }, dbconn);
+
+            dal.UpdateTemplateTable(new TEMPLATE_TABLE { TABLE_NAME = "EMPLOYEE", TABLE_COLUMN = "EMP_NO", COLUMN_DESC = "Staff No" }, dbconn);
+
+            Assert.Equal("Staff No", dal.LoadTemplateTableByTable("EMPLOYEE", dbconn).Rows[0]["CODESHOW"]);
+            Assert.Equal("Employee", dal.LoadTemplateTableByTable("EMP_BNK", dbconn).Rows[0]["CODESHOW"]);
+        }
     }
 }

@@ -379,12 +379,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public void UpdateTemplateTable(TEMPLATE_TABLE obj, DbConnect dbconn)
         {
-            string sql = "Update PTEMPLATETABLE Set TABLE_NAME=@TABLE_NAME where CODE=@CODE";
+            string sql = "Update PTEMPLATETABLE Set CODESHOW=@CODESHOW where TABLE_NAME=@TABLE_NAME AND CODE=@CODE";
             sql = sql.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>()
             {
                 {dbconn.ParamSyntax+"CODE",obj.TABLE_COLUMN},
                 {dbconn.ParamSyntax+"TABLE_NAME",obj.TABLE_NAME},
+                {dbconn.ParamSyntax+"CODESHOW",obj.COLUMN_DESC},
             };
 
             try
