@@ -86,5 +86,25 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("2024-03-05 10:11:12", new AuditDAL().GetAuditDetailByHeaderID(header, dbconn).Rows.Cast<DataRow>().Single()["DATE"]);
             Assert.Equal(new DateTime(2024, 3, 5, 10, 11, 12), new AuditDAL().GetAuditDetail(new Query(), util, dbconn).Rows.Cast<DataRow>().Single()["DATECREATED"]);
         }
+
+        [Fact]
+        public void GetAuditHeaderAllWithNoPageListsTheHeadersOfEveryGrade()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DEPARTMENT_CODE, JOB_GRADE_CODE) VALUES ('E01', 'ALI', 'HR', 'R1'), ('E02', 'BEE', 'HR', 'G1')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO AUDITDTL_LORREVEX (DATECREATED, EMP_NO, STATUS) VALUES ('2024-03-05 10:00:00', 'E01', 'P'), ('2024-03-05 11:00:00', 'E02', 'P')");
+            AuditMainHeader header = new AuditMainHeader();
+            header.ReportUtil.EmpFrom = "E01";
+            header.ReportUtil.EmpTo = "E02";
+            header.ReportUtil.DEPFROMTO = "HR";
+            header.ReportUtil.startDate = header.ReportUtil.endDate = new DateTime(2024, 3, 5);
+            header.ReportUtil.Status = "ALL";
+
+            DataTable dt = new AuditDAL().GetAuditHeaderAll(header, dbconn);
+
+            Assert.Equal(2, dt.Rows.Count);
+            header.Page = "PM";
+            Assert.Equal("E01", new AuditDAL().GetAuditHeaderAll(header, dbconn).Rows.Cast<DataRow>().Single()["EMP_NO"]);
+        }
     }
 }

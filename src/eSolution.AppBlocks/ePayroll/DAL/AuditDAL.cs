@@ -633,7 +633,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             + " WHERE A.EMP_NO = EMPLOYEE.EMP_NO \r\n"
             + " AND EMPLOYEE.EMP_NO BETWEEN @EMPFROM AND @EMPTO AND EMPLOYEE.DEPARTMENT_CODE IN('" + obj.ReportUtil.DEPFROMTO + "' )\r\n"
             + " AND CONVERT(DATE, DATECREATED) BETWEEN @DATEFROM AND @DATETO " + (obj.ReportUtil.Status == "ALL" ? "" : " AND A.STATUS = @STATUS ") + obj.XQuery + obj.UQuery + "\r\n"
-            + " )A WHERE A.JOB_GRADE_CODE IN (" + strPQuery + ")";
+            + " )A" + (strPQuery == "" ? "" : " WHERE A.JOB_GRADE_CODE IN (" + strPQuery + ")");
 
             strSql = strSql.Replace("@", dbconn.ParamSyntax);
 
