@@ -39,5 +39,24 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(3150m, dt.Rows[0]["NEW_SALARY"]);
             Assert.Equal(150m, dt.Rows[0]["WAGE_INC_AMT"]);
         }
+
+        [Fact]
+        public void DeleteIDAndPeriodDeletesTheCareersIncrementsOfThosePeriodsOnly()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO SALARY_INC (CAREERID, PERIOD, NEW_SALARY) VALUES (7, '202403', 3150), (7, '202503', 3300), (8, '202403', 2800)");
+            FilterBy filter = new FilterBy();
+            filter.Idstring = "7";
+            filter.FromPeriod = "202401";
+            filter.ToPeriod = "202412";
+
+            new AnnualIncrementDAL().DeleteIDAndPeriod(filter, dbconn);
+
+            DataTable dt = new DataTable();
+            dbconn.FillTable("SELECT CAREERID, PERIOD FROM SALARY_INC ORDER BY CAREERID", dbconn.dbTrans, dt);
+            Assert.Equal(2, dt.Rows.Count);
+            Assert.Equal("202503", dt.Rows[0]["PERIOD"]);
+            Assert.Equal(8, Convert.ToInt32(dt.Rows[1]["CAREERID"]));
+        }
     }
 }

@@ -201,7 +201,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         else
           this.param.Add(name, (object) id);
       }
-      string sql = "DELETE\r\n FROM SALARY_INC\r\n WHERE\r\n CAREERID  IN (" + string.Join(",", names) + ") ";
+      this.param.Add(dbconn.ParamSyntax + "FROMPERIOD", (object) obj.FromPeriod);
+      this.param.Add(dbconn.ParamSyntax + "TOPERIOD", (object) obj.ToPeriod);
+      string sql = "DELETE\r\n FROM SALARY_INC\r\n WHERE\r\n CAREERID  IN (" + string.Join(",", names) + ") \r\n AND PERIOD >= " + dbconn.ParamSyntax + "FROMPERIOD \r\n AND PERIOD <= " + dbconn.ParamSyntax + "TOPERIOD ";
       try
       {
         dbconn.ExecuteNonQuery(sql, dbconn.dbTrans, this.param);
