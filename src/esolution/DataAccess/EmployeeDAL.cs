@@ -86,12 +86,12 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable GetBankTrxTableByGB1(Cycle cycle, Period period,
             ReportUtility reportUtil, Query query, List<Employee> emplst, DbConnect dbconn)
         {
+            reportUtil.GroupBy1 = reportUtil.GroupBy1 != "" ? reportUtil.GroupBy1.Trim() : reportUtil.GroupBy2.Trim();
             reportUtil.GroupBy1 = reportUtil.GroupBy1 == "COMPANY" ? "COM" : reportUtil.GroupBy1;
             string sGroupBy = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
 
             string sSql = reportUtil.ReportName != "Payroll" ? "select BANKTRX.EMP_NO,BANKTRX.PERIOD,CYCLE,BANKTRX.TRAN_AMT,BANKTRX.BANK_ID \r\n" :
                                                                    "select BANKTRX.EMP_NO,BANKTRX.PERIOD,SUM(BANKTRX.TRAN_AMT) TRAN_AMT,BANKTRX.BANK_ID \r\n";
-            reportUtil.GroupBy1 = reportUtil.GroupBy1 != "" ? reportUtil.GroupBy1.Trim() : reportUtil.GroupBy2.Trim();
             sSql += ", RTRIM(EMPSERV." + sGroupBy + ") + ' (' + (SELECT RTRIM([DESC]) FROM CODE WHERE CODE=EMPSERV." + sGroupBy + " AND  CATEGORY= '" + reportUtil.GroupBy1 + "') +')'  GB1 \r\n" +
                         "from EMPLOYEE,BANKTRX,EMPSERV \r\n" +
                         "where EMPLOYEE.EMP_NO=BANKTRX.EMP_NO and BANKTRX.EMP_NO=EMPSERV.EMP_NO and BANKTRX.PERIOD=EMPSERV.PERIOD \r\n" +
@@ -173,11 +173,11 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public DataTable GetEmpCountbyGB1(string empstatus, Period period, Query query, ReportUtility reportUtil, List<Employee> emplst, List<Department> deplst, DbConnect dbconn)
         {
+            reportUtil.GroupBy1 = reportUtil.GroupBy1 != "" ? reportUtil.GroupBy1.Trim() : reportUtil.GroupBy2.Trim();
             reportUtil.GroupBy1 = reportUtil.GroupBy1 == "COMPANY" ? "COM" : reportUtil.GroupBy1;
             string sGroupBy = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
 
             string sSql = "select count(EMPLOYEE.EMP_NO) mycount";
-            reportUtil.GroupBy1 = reportUtil.GroupBy1 != "" ? reportUtil.GroupBy1.Trim() : reportUtil.GroupBy2.Trim();
             sSql += ", RTRIM(EMPSERV." + sGroupBy + ") + ' (' + (SELECT RTRIM([DESC]) FROM CODE WHERE CODE=EMPSERV." + sGroupBy + " AND  CATEGORY= '" + reportUtil.GroupBy1 + "') +')'  GB1 \r\n" +
                             "from EMPLOYEE,EMPSERV \r\n" +
                             "where EMPLOYEE.EMP_NO=EMPSERV.EMP_NO \r\n" +
