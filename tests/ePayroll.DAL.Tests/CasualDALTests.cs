@@ -44,5 +44,38 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("CO1", r["COMPANYCODE"]);
             Assert.Equal("V1", dt.Select("ID = 1")[0]["VOUCHER"]);
         }
+
+        [Fact]
+        public void TransactionListingByDepartmentAddsUpEqualHoursAndAmounts()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('E1', 'Ali')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('D1', 'Dept One', 'DEP')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CASUAL (EMPCODE, PERIOD, CYCLE, BATCHNO, DEPARTMENT_CODE, SECTION_CODE, [HOUR], AMOUNT) VALUES ('E1', '202401', '1', 'B1', 'D1', 'S1', 8, 80), ('E1', '202401', '1', 'B1', 'D1', 'S1', 8, 80)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, AMT_EE, AMT_ER, TRIAL_RUN) VALUES ('E1', '202401', '1', 'NETT_WAGE', 160, 0, 'F')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, TRAN_AMT) VALUES ('E1', '202401', '1', 'CASH', 160)");
+            Casual c = new Casual { PERIOD = "'202401'", CYCLE = "'1'", BATCHNO = "'B1'", DEPARTMENT_CODE = "'D1'", SECTION_CODE = "'S1'" };
+
+            DataTable dt = new CasualDAL().LoadTransactionListingReportByDepartment(c, dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal(16m, Convert.ToDecimal(dt.Rows[0]["HOUR"]));
+            Assert.Equal(160m, Convert.ToDecimal(dt.Rows[0]["AMOUNT"]));
+        }
+
+        [Fact]
+        public void UpdateCompanyCodeByEmpNoTakesTheEmployeesOfAQuotedList()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, COMPANY_CODE) VALUES ('E1', 'CO1'), ('E2', 'CO2')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CASUAL (EMPCODE, PERIOD, BATCHNO) VALUES ('E1', '202401', 'B1'), ('E2', '202401', 'B1')");
+
+            new CasualDAL().UpdateCompanyCodeByEmpNo(new Casual { EMPCODE = "'E1','E2'", PERIOD = "202401", BATCHNO = "B1" }, dbconn);
+
+            DataTable dt = new DataTable();
+            dbconn.FillTable("SELECT COMPANYCODE FROM CASUAL ORDER BY EMPCODE", dbconn.dbTrans, dt);
+            Assert.Equal("CO1", dt.Rows[0]["COMPANYCODE"]);
+            Assert.Equal("CO2", dt.Rows[1]["COMPANYCODE"]);
+        }
     }
 }
