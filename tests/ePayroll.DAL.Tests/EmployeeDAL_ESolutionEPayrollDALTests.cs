@@ -41,16 +41,39 @@ namespace ePayroll.DAL.Tests
         }
 
         [Fact]
-        public void GetDailyRateOfASalariedEmployeeByDefaultDividesTheSalaryByLastMonthsWorkingDays()
+        public void GetDailyRateOfASalariedEmployeeByDefaultDividesTheSalaryByThisMonthsWorkingDays()
         {
             DbConnect dbconn = StandInDatabase.Open();
             StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PROS (EMP_NO, PAY_EFFECTIVE_DATE, NEW_SALARY, ID) VALUES ('E1', '2024-01-01', 2600, 1)");
             StandInDatabase.Execute(dbconn, "INSERT INTO PGRP_TRX (PAY_GROUP, PERIOD, WORK_DAY1, WORK_DAY2) VALUES ('G1', '202402', '13', '13')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO PGRP_TRX (PAY_GROUP, PERIOD, WORK_DAY1, WORK_DAY2) VALUES ('G1', '202403', '12', '13')");
             Employee employee = new Employee();
             employee.No = "E1";
             employee.Period.Year = "2024";
             employee.Period.Value = "202403";
             employee.PayGroup.Code = "G1";
+            employee.PayType.Code = "S";
+            IDbTransaction tran = dbconn.dbConn.BeginTransaction();
+
+            double rate = new EmployeeDAL().GetDailyRate(employee, "MALAYSIA", "P1", dbconn.dbConn, tran);
+
+            Assert.Equal(104, rate);
+        }
+
+        [Fact]
+        public void GetDailyRateWithThePayGroupsUserDefinedDaysFormulaDividesTheSalaryByThoseDays()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PROS (EMP_NO, PAY_EFFECTIVE_DATE, NEW_SALARY, ID) VALUES ('E1', '2024-01-01', 2600, 1)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, COMPANYCODE) VALUES ('E1', 'ACME')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO Companies_Countries (CompanyCode, Country, PROFILECODE) VALUES ('ACME', 'MALAYSIA', 'P1')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO PAYPARA1 (PROFILECODE, CODE16) VALUES ('P1', '26')");
+            Employee employee = new Employee();
+            employee.No = "E1";
+            employee.Period.Year = "2024";
+            employee.Period.Value = "202403";
+            employee.PayGroup.Code = "G1";
+            employee.PayGroup.DailyRateFormula = "12";
             employee.PayType.Code = "S";
             IDbTransaction tran = dbconn.dbConn.BeginTransaction();
 

@@ -111,14 +111,14 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             if ((tbl != null) && (tbl.Rows.Count > 0))
             {
-                objCp.WORKDAYFHALF = tbl.Rows[0]["WORK_DAY1"].ToString() == string.Empty ? 0 : Convert.ToDouble(tbl.Rows[0]["WORK_DAY1"]);
-                objCp.WORKDAYSHALF = tbl.Rows[0]["WORK_DAY2"].ToString() == string.Empty ? 0 : Convert.ToDouble(tbl.Rows[0]["WORK_DAY2"]);
+                double lastWorkDayFHalf = tbl.Rows[0]["WORK_DAY1"].ToString() == string.Empty ? 0 : Convert.ToDouble(tbl.Rows[0]["WORK_DAY1"]);
+                double lastWorkDaySHalf = tbl.Rows[0]["WORK_DAY2"].ToString() == string.Empty ? 0 : Convert.ToDouble(tbl.Rows[0]["WORK_DAY2"]);
                 //return last month working day
-                objCp.NLMTHDAY = objCp.WORKDAYFHALF + objCp.WORKDAYSHALF;
+                objCp.NLMTHDAY = lastWorkDayFHalf + lastWorkDaySHalf;
             }
 
 
-            objCp.IFORMULA = (PayGroupChkObj.DailyRateFormula != string.Empty) ? Convert.ToInt16(PayGroupChkObj.DailyRateFormula) : 2;
+            objCp.IFORMULA = (empobj.PayGroup.DailyRateFormula != string.Empty) ? Convert.ToInt16(empobj.PayGroup.DailyRateFormula) : 2;
 
             objCp.PERIOD.Value = PayGroupChkObj.Period.Value;
 
@@ -177,7 +177,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     {
                         throw new Exception("Month/Days User Defined Days is required. Please set in Global Setup Page.");
                     }
-                    dailyRate = PayPara1DALObj.GetUserDefinedDays(empobj, dbconn);
+                    dailyRate = UserDefinedDaysFormula(objCp);
                 }
 
             }
@@ -449,7 +449,7 @@ E.RACE_CODE, E.HIRED_DATE, E.TERMINATION_DATE, E.OCCUPATION_CODE FROM dbo.EMPLOY
             string sSql = @"SET NOCOUNT ON;
 
 SELECT '' AS Id, RTRIM(EMP_NO) AS EMP_NO, RTRIM(EMP_NAME) AS EMP_NAME, ISNULL(RTRIM(NEW_IC), '') AS NEW_IC, ISNULL(RTRIM(OLD_IC), '') AS OLD_IC, ISNULL(RTRIM(SOCSO_AC_NO), '') AS SOCSO_AC_NO, HIRED_DATE, TERMINATION_DATE, ISNULL(dbo.EMPLOYEE.SEX, '') AS SEX, ISNULL(dbo.EMPLOYEE.MARITAL_STATUS, '') AS MARITAL_STATUS FROM dbo.EMPLOYEE " + "\n\n";
-            if (param.Keys.Contains("SortBy") && !string.IsNullOrEmpty(param["SortBy"].ToString()) && Regex.IsMatch(param["SortBy"].ToString(), @"^[\w\s,\.\[\]]+$"))
+            if (param != null && param.Keys.Contains("SortBy") && !string.IsNullOrEmpty(param["SortBy"].ToString()) && Regex.IsMatch(param["SortBy"].ToString(), @"^[\w\s,\.\[\]]+$"))
                 sSql = sSql + " ORDER BY " + param["SortBy"].ToString() + "; \n\n";
             sSql = sSql + @" SET NOCOUNT OFF;";
 
