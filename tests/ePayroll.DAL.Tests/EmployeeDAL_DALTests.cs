@@ -79,5 +79,17 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(1, dal.GetEmployeeFundLevyBlank("E1", dbconn));
             Assert.Equal(0, dal.GetEmployeeFundLevyBlank("E2", dbconn));
         }
+
+        [Fact]
+        public void GetEmployeeAddressByEmpNoGivesTheEmergencyContactsIdBesideTheSecondContact()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMERGENCY_CONTACT2, EMG_ID) VALUES ('E1', 'SITI', '800101-01-5555')");
+
+            DataRow row = new EmployeeDAL().GetEmployeeAddressByEmpNo("E1", dbconn).Rows[0];
+
+            Assert.Equal("800101-01-5555", row["EMG_ID"]);
+            Assert.Equal("SITI", row["EMERGENCY_CONTACT2"]);
+        }
     }
 }

@@ -64,5 +64,22 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(110m, System.Convert.ToDecimal(dt.Rows[0]["WKS"]));
             Assert.Equal("F", dt.Rows[0]["IS_PAYMENT"]);
         }
+
+        [Fact]
+        public void ChekDuplicateCountsTheSetupOfTheAllowanceTypeSchemeAndTier()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO SUNSET_SETUP (ALLOW_CODE, EMPLOYMENT_TYPE, SCHEME, TIER, AMOUNT) VALUES ('SUN', 'P', 'L', '2', 300)");
+            Sunset sunset = new Sunset();
+            sunset.ALLOW_CODE = "SUN";
+            sunset.EMPLOYMENT_TYPE = "P";
+            sunset.SCHEME = "L";
+            sunset.TIER = "2";
+            SunsetPackageTransDAL dal = new SunsetPackageTransDAL();
+
+            Assert.Equal(1, dal.ChekDuplicate(sunset, dbconn));
+            sunset.TIER = "3";
+            Assert.Equal(0, dal.ChekDuplicate(sunset, dbconn));
+        }
     }
 }
