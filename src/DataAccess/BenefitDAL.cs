@@ -21,10 +21,19 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 QUANTITY,ISSUED_DATE,RETURN_DATE,AMOUNT from BENEFIT,EMPLOYEE 
 where EMPLOYEE.EMP_NO=BENEFIT.EMP_CODE
 and (RETURN_DATE>TERMINATION_DATE OR RETURN_DATE is null) 
-AND EMPLOYEE.EMP_NO in (" + emplst[0].Value + ")";
+AND EMPLOYEE.EMP_NO in (";
+            param = new Dictionary<string, object>();
+            string[] empNos = emplst[0].Value.Split(',');
+            for (int i = 0; i < empNos.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + "EMP_NO" + i;
+                strsql += (i > 0 ? "," : "") + pname;
+                param.Add(pname, empNos[i].Trim().Trim('\'').Replace("''", "'"));
+            }
+            strsql += ")";
             try
             {
-                dbconn.FillTable(strsql, dbconn.dbTrans, ref dt);
+                dbconn.FillTable(strsql, dbconn.dbTrans, ref dt, param);
                 if (!String.IsNullOrEmpty(dbconn.ErrMsg.Trim())) throw new Exception(dbconn.ErrMsg.Trim());
             }
             catch (Exception ex)

@@ -1206,6 +1206,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             List<Employee> emplst, ReportUtility reportUtil, DbConnect dbconn)
         {
             DataTable DataLeaveResult = new System.Data.DataTable();
+            string[] empNos = emplst[0].Value.Split(',');
+            string empParams = string.Empty;
+            for (int i = 0; i < empNos.Length; i++)
+                empParams += (i > 0 ? "," : "") + "@EMP_NO" + i;
 
             String SQLStmt = "SELECT * INTO #EMP_LVTX FROM Emp_LVTX WHERE LEAVE_CODE='ANNU' AND [YEAR]=LEFT(@period,4) AND [MONTH]=RIGHT(@period,2) " +
                 " SELECT A.EMP_NO,A.YTDEntl_LEAVE,BF_LEAVE,ADJ_LEAVE,TAKEN_LEAVE,BAL_LEAVE, " +
@@ -1228,7 +1232,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 " FROM EMPLOYEE,#EMP_LVTX " +
                 " WHERE EMPLOYEE.EMP_NO=#EMP_LVTX.EMPCODE" +
                 " AND LEAVE_CODE='ANNU' and [YEAR]=LEFT(@period,4) and [MONTH]=RIGHT(@period,2)" +
-                " AND EMPLOYEE.EMP_NO in (" + emplst[0].Value + "))A";
+                " AND EMPLOYEE.EMP_NO in (" + empParams + "))A";
 
             SQLStmt = SQLStmt.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string,object>
@@ -1237,6 +1241,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 {dbconn.ParamSyntax + "WageQuery", query.WageQuery ?? string.Empty},
                 {dbconn.ParamSyntax + "Formula", reportUtil.Formula ?? string.Empty}
                 };
+            for (int i = 0; i < empNos.Length; i++)
+                param.Add(dbconn.ParamSyntax + "EMP_NO" + i, empNos[i].Trim().Trim('\'').Replace("''", "'"));
 
             try
             {

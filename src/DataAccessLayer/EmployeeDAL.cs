@@ -287,6 +287,10 @@ AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL)
         public DataTable GetCPFMaxSummaryReport(Period period, ReportUtility reportutil, Query query, List<Employee> emplst, List<Period> periodlst, DbConnect dbconn)
         {
             DataTable dt = new DataTable();
+            string[] empNos = emplst[0].Value.Split(',');
+            string empParams = string.Empty;
+            for (int i = 0; i < empNos.Length; i++)
+                empParams += (i > 0 ? "," : "") + "@EMP_NO" + i;
             string sql = @"SELECT EMPLOYEE.EMP_NO,EMPLOYEE.EMP_NAME,YTDEMPL.PERIOD, CONVERT(VARCHAR(20),ISNULL(EMPLOYEE.HIRED_DATE,''),103) HIRED_DATE,
 SUM(YTDEMPL.CPFAWWAGE) AS CPFAWWAGE, SUM(YTDEMPL.CPFOWWAGE) AS CPFOWWAGE,SUM(YTDEMPL.EMPLOYEECPF) AS EMPLOYEECPF, 
 SUM(YTDEMPL.EMPLOYERCPF) AS EMPLOYERCPF, SUM(YTDEMPL.ACTUAL_AW_PAID) AS ACTUAL_AW_PAID, CONVERT(VARCHAR(20), 
@@ -327,7 +331,7 @@ COALESCE((SELECT P.IS_MALAYSIA_PAYROLL FROM PAYPARA1 P INNER JOIN COMPANIES_COUN
 (SELECT CASE WHEN RIGHT(PERIOD,2)='12' AND TERMINATION_DATE='1900-01-01' THEN (SELECT CASE WHEN ACTUAL_AW_PAID <> CPFMAX THEN ACTUAL_AW_PAID-CPFMAX ELSE 0.00 END) 
         ELSE 0.00 END) VARIANCE 
 FROM EMPLOYEE, YTDEMPL, CPFMAX 
-WHERE EMPLOYEE.EMP_NO IN (" + emplst[0].Value + @") 
+WHERE EMPLOYEE.EMP_NO IN (" + empParams + @") 
 AND EMPLOYEE.EMP_NO = YTDEMPL.EMP_CODE AND YTDEMPL.PERIOD >= @Fromperiod AND YTDEMPL.PERIOD  <= @Toperiod 
 AND CPFMAX.EMPCODE = EMPLOYEE.EMP_NO AND CPFMAX.[YEAR] = @Year " + "\r\n";
             if (query.WageQuery == "Q")
@@ -338,6 +342,8 @@ AND CPFMAX.EMPCODE = EMPLOYEE.EMP_NO AND CPFMAX.[YEAR] = @Year " + "\r\n";
 ORDER BY EMPLOYEE.EMP_NAME,YTDEMPL.PERIOD;";
             sql = sql.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>() { { dbconn.ParamSyntax + "Country", reportutil.Country }, { dbconn.ParamSyntax + "Startperiod", periodlst[0].Value }, { dbconn.ParamSyntax + "Fromperiod", periodlst[1].Value},{ dbconn.ParamSyntax + "Toperiod", periodlst[1].Value}, {dbconn.ParamSyntax + "Year", period.Year }};
+            for (int i = 0; i < empNos.Length; i++)
+                param.Add(dbconn.ParamSyntax + "EMP_NO" + i, empNos[i].Trim().Trim('\'').Replace("''", "'"));
             dbconn.FillTable(sql, dbconn.dbTrans, dt, param);
             return dt;
         }
@@ -345,6 +351,10 @@ ORDER BY EMPLOYEE.EMP_NAME,YTDEMPL.PERIOD;";
         public DataTable GetCPFMaxDetailReport(Period period, ReportUtility reportutil, Query query, List<Employee> emplst, List<Period> periodlst, DbConnect dbconn)
         {
             DataTable dt = new DataTable();
+            string[] empNos = emplst[0].Value.Split(',');
+            string empParams = string.Empty;
+            for (int i = 0; i < empNos.Length; i++)
+                empParams += (i > 0 ? "," : "") + "@EMP_NO" + i;
             string sql = @"SELECT EMPLOYEE.EMP_NO,EMPLOYEE.EMP_NAME,YTDEMPL.PERIOD, CONVERT(VARCHAR(20),ISNULL(EMPLOYEE.HIRED_DATE,''),103) HIRED_DATE, 
 SUM(YTDEMPL.CPFAWWAGE) AS CPFAWWAGE, SUM(YTDEMPL.CPFOWWAGE) AS CPFOWWAGE, 
 SUM(YTDEMPL.EMPLOYEECPF) AS EMPLOYEECPF, SUM(YTDEMPL.EMPLOYERCPF) AS EMPLOYERCPF, 
@@ -356,7 +366,7 @@ WHERE C.COUNTRY=@Country AND C.COMPANYCODE=EMPLOYEE.COMPANYCODE), 'F') IS_MALAYS
 AND EMP_NO=EMPLOYEE.EMP_NO  ORDER BY EMP_NO, PAY_EFFECTIVE_DATE DESC, CAREERID DESC)  NEW_SALARY, 0.00 YTDOW, 
 0.00 YTDAW, 0.00 ACCUMAW, 0.00 YTDOWLIMIT, 0.00 ADVCPFWAGE, 0.00 CPFWAGE, 0.00 CPFMAX, 0.00 VARIANCE 
 FROM EMPLOYEE, YTDEMPL, CPFMAX 
-WHERE EMPLOYEE.EMP_NO IN (" + emplst[0].Value + @") 
+WHERE EMPLOYEE.EMP_NO IN (" + empParams + @") 
 AND EMPLOYEE.EMP_NO = YTDEMPL.EMP_CODE 
 AND YTDEMPL.PERIOD >= @Startperiod AND YTDEMPL.PERIOD  <= @Toperiod 
 AND CPFMAX.EMPCODE = EMPLOYEE.EMP_NO 
@@ -372,6 +382,8 @@ AND CPFMAX.[YEAR] = @Year " + "\r\n";
 ";
             sql = sql.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>() { { dbconn.ParamSyntax + "Country", reportutil.Country }, { dbconn.ParamSyntax + "Startperiod", periodlst[0].Value }, { dbconn.ParamSyntax + "Fromperiod", periodlst[0].Value }, { dbconn.ParamSyntax + "Toperiod", periodlst[1].Value }, {dbconn.ParamSyntax + "Year", period.Year }};
+            for (int i = 0; i < empNos.Length; i++)
+                param.Add(dbconn.ParamSyntax + "EMP_NO" + i, empNos[i].Trim().Trim('\'').Replace("''", "'"));
             dbconn.FillTable(sql, dbconn.dbTrans, dt, param);
             return dt;
         }
