@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ePayroll.DAL.Tests
 {
-    public class EmployeeDAL_DataAccess2Tests
+    public class EmployeeDAL_DataAccessReportsTests
     {
         [Fact]
         public void OpenTrxTableByFilterSumsThePayOfTheEmployeeRangeByPaycodeAndGroup()

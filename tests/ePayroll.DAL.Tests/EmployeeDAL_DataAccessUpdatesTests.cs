@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ePayroll.DAL.Tests
 {
-    public class EmployeeDAL_DataAccess3Tests
+    public class EmployeeDAL_DataAccessUpdatesTests
     {
         [Fact]
         public void UpdateTerminateEmployeeSetsTheTerminationOfThatEmployee()

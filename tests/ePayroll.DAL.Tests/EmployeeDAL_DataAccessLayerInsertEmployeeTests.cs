@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ePayroll.DAL.Tests
 {
-    public class EmployeeDAL_DataAccessLayer2Tests
+    public class EmployeeDAL_DataAccessLayerInsertEmployeeTests
     {
         [Fact]
         public void InsertEmployeeLorrevexSavesTheEmployeeWithTheTaxStatusOfIndonesiaAndGivesItsID()

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ePayroll.DAL.Tests
 {
-    public class EmployeeDAL_DataAccess4Tests
+    public class EmployeeDAL_DataAccessEmployeeNumbersTests
     {
         private static Employee NewEmployee(string no, string nric)
         {
