@@ -45,43 +45,43 @@ namespace Lorrerex.eSolution.ePayroll.DAL
       {
         {
           dbconn.ParamSyntax + "NEW_SALARY",
-          (object) obj.NEW_SALARY
+          obj.NEW_SALARY
         },
         {
           dbconn.ParamSyntax + "EFFECTIVE_DATE",
-          (object) obj.EFFECTIVE_DATE
+          obj.EFFECTIVE_DATE
         },
         {
           dbconn.ParamSyntax + "PROGRESSION_DATE",
-          (object) obj.PROGRESSION_DATE
+          obj.PROGRESSION_DATE
         },
         {
           dbconn.ParamSyntax + "AUTOID",
-          (object) obj.AUTOID
+          obj.AUTOID
         },
         {
           dbconn.ParamSyntax + "COMPUTED_SALARY",
-          (object) obj.COMPUTED_SALARY
+          obj.COMPUTED_SALARY
         },
         {
           dbconn.ParamSyntax + "WAGE_INC_AMT",
-          (object) obj.WAGE_INC_AMT
+          obj.WAGE_INC_AMT
         },
         {
           dbconn.ParamSyntax + "SALARY_WAGE_MAX",
-          (object) obj.SALARY_WAGE_MAX
+          obj.SALARY_WAGE_MAX
         },
         {
           dbconn.ParamSyntax + "SALARY_WAGE_MIN",
-          (object) obj.SALARY_WAGE_MIN
+          obj.SALARY_WAGE_MIN
         },
         {
           dbconn.ParamSyntax + "P_BONUS",
-          (object) obj.P_BONUS
+          obj.P_BONUS
         },
         {
           dbconn.ParamSyntax + "PB_RATING",
-          (object) obj.PB_RATING
+          obj.PB_RATING
         }
       };
       try
@@ -110,61 +110,61 @@ namespace Lorrerex.eSolution.ePayroll.DAL
       {
         {
           dbconn.ParamSyntax + "CAREERID",
-          (object) obj.CAREERID
+          obj.CAREERID
         },
         {
           dbconn.ParamSyntax + "NEW_SALARY",
-          (object) obj.NEW_SALARY
+          obj.NEW_SALARY
         },
         {
           dbconn.ParamSyntax + "OLD_SALARY",
-          (object) obj.OLD_SALARY
+          obj.OLD_SALARY
         },
         {
           dbconn.ParamSyntax + "WAGE_INC_AMT",
-          (object) obj.WAGE_INC_AMT
+          obj.WAGE_INC_AMT
         },
         {
           dbconn.ParamSyntax + "COMPUTED_SALARY",
-          (object) obj.COMPUTED_SALARY
+          obj.COMPUTED_SALARY
         },
         {
           dbconn.ParamSyntax + "SALARY_WAGE_MAX",
-          (object) obj.SALARY_WAGE_MAX
+          obj.SALARY_WAGE_MAX
         },
         {
           dbconn.ParamSyntax + "SALARY_WAGE_MIN",
-          (object) obj.SALARY_WAGE_MIN
+          obj.SALARY_WAGE_MIN
         },
         {
           dbconn.ParamSyntax + "P_BONUS",
-          (object) obj.P_BONUS
+          obj.P_BONUS
         },
         {
           dbconn.ParamSyntax + "PERIOD",
-          (object) obj.PERIOD
+          obj.PERIOD
         },
         {
           dbconn.ParamSyntax + "NOWPR",
-          (object) obj.NOWPR
+          obj.NOWPR
         },
         {
           dbconn.ParamSyntax + "PB_RATING",
-          (object) obj.PB_RATING
+          obj.PB_RATING
         }
       };
       if (obj.ANNU_INC_DATE == new DateTime())
-        this.param.Add(dbconn.ParamSyntax + "ANNU_INC_DATE", (object) DBNull.Value);
+        this.param.Add(dbconn.ParamSyntax + "ANNU_INC_DATE", DBNull.Value);
       else
-        this.param.Add(dbconn.ParamSyntax + "ANNU_INC_DATE", (object) obj.ANNU_INC_DATE);
+        this.param.Add(dbconn.ParamSyntax + "ANNU_INC_DATE", obj.ANNU_INC_DATE);
       if (obj.EFFECTIVE_DATE == new DateTime())
-        this.param.Add(dbconn.ParamSyntax + "EFFECTIVE_DATE", (object) DBNull.Value);
+        this.param.Add(dbconn.ParamSyntax + "EFFECTIVE_DATE", DBNull.Value);
       else
-        this.param.Add(dbconn.ParamSyntax + "EFFECTIVE_DATE", (object) obj.EFFECTIVE_DATE);
+        this.param.Add(dbconn.ParamSyntax + "EFFECTIVE_DATE", obj.EFFECTIVE_DATE);
       if (obj.PROGRESSION_DATE == new DateTime())
-        this.param.Add(dbconn.ParamSyntax + "PROGRESSION_DATE", (object) DBNull.Value);
+        this.param.Add(dbconn.ParamSyntax + "PROGRESSION_DATE", DBNull.Value);
       else
-        this.param.Add(dbconn.ParamSyntax + "PROGRESSION_DATE", (object) obj.PROGRESSION_DATE);
+        this.param.Add(dbconn.ParamSyntax + "PROGRESSION_DATE", obj.PROGRESSION_DATE);
       try
       {
         dbconn.ExecuteNonQuery(newValue, dbconn.dbTrans, this.param);
@@ -197,12 +197,12 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         int number;
         names.Add(name);
         if (int.TryParse(id, out number))
-          this.param.Add(name, (object) number);
+          this.param.Add(name, number);
         else
-          this.param.Add(name, (object) id);
+          this.param.Add(name, id);
       }
-      this.param.Add(dbconn.ParamSyntax + "FROMPERIOD", (object) obj.FromPeriod);
-      this.param.Add(dbconn.ParamSyntax + "TOPERIOD", (object) obj.ToPeriod);
+      this.param.Add(dbconn.ParamSyntax + "FROMPERIOD", obj.FromPeriod);
+      this.param.Add(dbconn.ParamSyntax + "TOPERIOD", obj.ToPeriod);
       string sql = "DELETE\r\n FROM SALARY_INC\r\n WHERE\r\n CAREERID  IN (" + string.Join(",", names) + ") \r\n AND PERIOD >= " + dbconn.ParamSyntax + "FROMPERIOD \r\n AND PERIOD <= " + dbconn.ParamSyntax + "TOPERIOD ";
       try
       {
@@ -228,15 +228,15 @@ namespace Lorrerex.eSolution.ePayroll.DAL
       {
         {
           dbconn.ParamSyntax + "EMPLOYMENT_TYPE",
-          (object) obj.EmploymentType
+          obj.EmploymentType
         },
         {
           dbconn.ParamSyntax + "FROMPERIOD",
-          (object) obj.FromPeriod
+          obj.FromPeriod
         },
         {
           dbconn.ParamSyntax + "TOPERIOD",
-          (object) obj.ToPeriod
+          obj.ToPeriod
         }
       };
       DataTable dataTable = new DataTable();
@@ -265,19 +265,19 @@ namespace Lorrerex.eSolution.ePayroll.DAL
       {
         {
           dbconn.ParamSyntax + "DEPARTMENT",
-          (object) obj.Department
+          obj.Department
         },
         {
           dbconn.ParamSyntax + "EMPLOYMENT_TYPE",
-          (object) obj.EmploymentType
+          obj.EmploymentType
         },
         {
           dbconn.ParamSyntax + "FROMPERIOD",
-          (object) obj.FromPeriod
+          obj.FromPeriod
         },
         {
           dbconn.ParamSyntax + "TOPERIOD",
-          (object) obj.ToPeriod
+          obj.ToPeriod
         }
       };
       DataTable dataTable = new DataTable();
@@ -306,7 +306,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
       {
         {
           dbconn.ParamSyntax + "AUTOID",
-          (object) ID
+          ID
         }
       };
       DataTable dataTable = new DataTable();
@@ -335,11 +335,11 @@ namespace Lorrerex.eSolution.ePayroll.DAL
       {
         {
           dbconn.ParamSyntax + "INCR_ID",
-          (object) NewID
+          NewID
         },
         {
           dbconn.ParamSyntax + "CAREERID",
-          (object) ID
+          ID
         }
       };
       try
@@ -366,15 +366,15 @@ namespace Lorrerex.eSolution.ePayroll.DAL
       {
         {
           dbconn.ParamSyntax + "NOWPR",
-          (object) NoWPR
+          NoWPR
         },
         {
           dbconn.ParamSyntax + "CAREERID",
-          (object) ID
+          ID
         },
         {
           dbconn.ParamSyntax + "NewID",
-          (object) NewCareerID
+          NewCareerID
         }
       };
       try
@@ -401,7 +401,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
       {
         {
           dbconn.ParamSyntax + "CAREERID",
-          (object) careerID
+          careerID
         }
       };
       try
@@ -428,7 +428,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
       {
         {
           dbconn.ParamSyntax + "CAREERID",
-          (object) careerID
+          careerID
         }
       };
       try
@@ -455,11 +455,11 @@ namespace Lorrerex.eSolution.ePayroll.DAL
       {
         {
           dbconn.ParamSyntax + "FROMPERIOD",
-          (object) obj.FromPeriod
+          obj.FromPeriod
         },
         {
           dbconn.ParamSyntax + "TOPERIOD",
-          (object) obj.ToPeriod
+          obj.ToPeriod
         }
       };
       DataTable dataTable = new DataTable();
@@ -488,7 +488,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
       {
         {
           dbconn.ParamSyntax + "PERIOD",
-          (object) Period
+          Period
         }
       };
       DataTable dataTable = new DataTable();
