@@ -231,6 +231,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public int GetEmployeeFundLevyBlank(string EmpNo, DbConnect dbconn)
         {
             string strSql = "SELECT COUNT(EMP_NO) FROM EMPLOYEE WHERE ISNULL(RTRIM(FUND_LEVY),'') ='' AND EMP_NO =@EMP_NO";
+            strSql = strSql.Replace("@", dbconn.ParamSyntax);
             int intResult = 0;
             Dictionary<string, object> localParam = new Dictionary<string, object>
                         {
@@ -518,6 +519,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.ExecuteNonQuery(strSql, dbconn.dbTrans, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                    throw new Exception(dbconn.ErrMsg.Trim());
             }
             catch (Exception ex)
             {

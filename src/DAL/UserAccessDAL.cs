@@ -105,6 +105,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {
             DataTable dt = new DataTable();
             string SQL = "SELECT WAGE_QUERY_TEXT,ACCESS_QUERY_TEXT FROM USER_ACCESS_PROFILE WHERE USERID = @USERID";
+            SQL = SQL.Replace("@", dbconn.ParamSyntax);
             try
             {
                 param = new Dictionary<String, Object>();
@@ -151,6 +152,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {
             DataTable dt = new DataTable();
             string sql = "SELECT IS_CLAIM_ADMIN FROM USER_ACCESS_PROFILE WHERE USERID = @USERID";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
             try
             {
                 param = new Dictionary<String, Object>();
@@ -288,6 +290,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {
             DataTable dt = new DataTable();
             string sql = "SELECT USERID FROM USER_ACCESS_PROFILE WHERE EMP_NO = @EMP_NO  AND USERID <>@USERID";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
             try
             {
                 param = new Dictionary<String, Object>();
@@ -341,6 +344,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             DataTable dt = new DataTable();
             string sql = "SELECT UP.USERID,REPORTID,UAP.ACCESS_QUERY FROM USER_PROFILE UP,USER_ACCESS_PROFILE UAP WHERE SUPERVISOR = @USERID \r\n" +
                 " AND UP.USERID = UAP.USERID ";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
             try
             {
                 param = new Dictionary<String, Object>();
@@ -356,6 +360,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             DataTable dt = new DataTable();
             string sql = "SELECT UP.USERID,REPORTID,UAP.ACCESS_QUERY FROM USER_PROFILE UP,USER_ACCESS_PROFILE UAP WHERE UP.USERID = @USERID \r\n" +
                 " AND UP.USERID = UAP.USERID";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
             try
             {
                 param = new Dictionary<String, Object>();
@@ -371,6 +376,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {
             DataTable dt = new DataTable();
             string sql = "SELECT EDIT_BLIST FROM USER_ACCESS_PROFILE WHERE USERID = @USERID ";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
             try
             {
                 param = new Dictionary<String, Object>();
@@ -409,6 +415,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
               " AND COLUMNNAME ='DEPARTMENT_CODE' \r\n" +
               " AND UAP.EMP_NO =@EMP_NO \r\n" +
               " AND RD.FIELDVALUE = @FIELDVALUE";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
             try
             {
                 param = new Dictionary<String, Object>();

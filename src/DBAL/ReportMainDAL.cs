@@ -21,7 +21,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public void Insert(ReportMain ReportObj, DbConnect dbconn)
         {
             string query = "INSERT INTO ReportMain ([REPORTID], [REPORTNAME], [REPORTDESCR], [REPORTTYPE], [SELECTION], [USERID], [ISSHARED]) VALUES (@REPORTID, @REPORTNAME, @REPORTDESCR, @REPORTTYPE, @SELECTION, @USERID, @ISSHARED); ";
-            query.Replace("@", dbconn.ParamSyntax);
+            query = query.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<string, object>();
             param.Add(dbconn.GetParamSyntax() + "REPORTID", ReportObj.ID);
@@ -280,7 +280,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string query = "INSERT INTO ReportMain ([REPORTID], [REPORTNAME], [REPORTDESCR], [REPORTTYPE], [SELECTION], [USERID], [ISSHARED], [FPERIODFROM], [FPERIODTO], [FCYCLE]) VALUES ((Select ISNULL(MAX(REPORTID)+1,1) from ReportMain), @REPORTNAME, @REPORTDESCR, @REPORTTYPE, @SELECTION, @USERID, @ISSHARED, @FPERIODFROM, @FPERIODTO, @FCYCLE);  Select MAX(reportid)from ReportMain;";
             int iReportID = 0;
             
-            query.Replace("@", dbconn.ParamSyntax);
+            query = query.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>();
             param.Add(dbconn.ParamSyntax + "UserID", ReportObj.User.UserID);
             param.Add(dbconn.ParamSyntax + "ReportName", ReportObj.Name);
@@ -315,6 +315,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             strScript += "AND (USERID = @UserId OR ISSHARED='1')\r\n";
             strScript += "AND SELECTION <> 'XQUERY' ORDER BY ReportName";
 
+            strScript = strScript.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>();
             param.Add(dbconn.ParamSyntax + "UserID", ReportObj.User.UserID);
 
@@ -363,7 +364,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string sSQL = "INSERT INTO ReportMain ([REPORTID], [REPORTNAME], [REPORTDESCR], [REPORTTYPE], [SELECTION], [USERID], [ISSHARED]) VALUES (@REPORTID, @REPORTNAME, @REPORTDESCR, @REPORTTYPE, @SELECTION, @USERID, @ISSHARED); ";
 
 
-            sSQL.Replace("@", dbconn.ParamSyntax);
+            sSQL = sSQL.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<string, object>();
             param.Add(dbconn.GetParamSyntax() + "REPORTID", obj.REPORTID);
@@ -578,7 +579,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string sSQL = "INSERT INTO ReportMain ([REPORTID], [REPORTNAME], [REPORTDESCR], [REPORTTYPE], [USERID], [QUERYSTRING],[SEQUENCE]) VALUES (@REPORTID, @REPORTNAME, @REPORTDESCR, @REPORTTYPE, @USERID,@QUERYSTRING,@SEQUENCE); ";
 
 
-            sSQL.Replace("@", dbconn.ParamSyntax);
+            sSQL = sSQL.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<string, object>();
             param.Add(dbconn.GetParamSyntax() + "REPORTID", obj.REPORTID);
@@ -656,6 +657,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {
             DataTable dt = new DataTable();
             String strCmd = "SELECT  ReportId, ReportDescr ReportDescription \r\n FROM ReportMain WHERE Selection='XQUERY' \r\n AND (IsShared='1' OR (IsShared=0 AND USERID= @USERID)) AND ReportType = 'Q' AND ReportName <> ''\r\n ORDER BY USERID, ReportName ";
+            strCmd = strCmd.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>();
             param.Add(dbconn.ParamSyntax + "USERID", UserID);
             try
@@ -705,6 +707,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {
             DataTable dt = new DataTable();
             String strCmd = "\r\n SELECT * FROM REPORTMAIN WHERE REPORTTYPE IN('T','F') \r\n AND (USERID=@USERID OR ISSHARED='1') \r\n AND SELECTION<>'XQUERY' ORDER BY ReportName ";
+            strCmd = strCmd.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>();
             param.Add(dbconn.ParamSyntax + "USERID", obj.USERID);
             try
@@ -730,6 +733,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             DataTable dt = new DataTable();
             String strCmd = "SELECT DISTINCT(PERIOD) PERIOD FROM PGRP_TRX\r\n WHERE LEFT(PERIOD,4)= @YEAR ORDER BY PERIOD ";
+            strCmd = strCmd.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>();
             param.Add(dbconn.ParamSyntax + "YEAR", obj.PERIOD.Substring(0, 4));
             try
@@ -755,6 +759,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             DataTable dt = new DataTable();
 
             String strCmd = "SELECT * FROM REPORTMAIN  WHERE REPORTID = @REPORTID ";
+            strCmd = strCmd.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>();
             param.Add(dbconn.ParamSyntax + "REPORTID", obj.ID);
             try
@@ -780,7 +785,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string sSQL = "INSERT INTO ReportMain ([REPORTID], [REPORTNAME], [REPORTDESCR], [REPORTTYPE], [SELECTION], [USERID], [ISSHARED],FPERIODFROM,FPERIODTO,FCYCLE) VALUES (@REPORTID, @REPORTNAME, @REPORTDESCR, @REPORTTYPE, @SELECTION, @USERID, @ISSHARED,@FPERIODFROM,@FPERIODTO,@FCYCLE); ";
 
 
-            sSQL.Replace("@", dbconn.ParamSyntax);
+            sSQL = sSQL.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<string, object>();
             param.Add(dbconn.GetParamSyntax() + "REPORTID", obj.ReportMain.ID);
@@ -878,6 +883,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             DataTable dt = new DataTable();
             String strCmd = "Select FirstGroupBy,SecondGroupBy,ThirdGroupBy,ForthGroupBy,FirstSortBy,SecondSortBy,ThirdSortBy,ForthSortBy,rdo FROM ReportMain Where ReportId=@REPORTID";
 
+            strCmd = strCmd.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>();
             param.Add(dbconn.ParamSyntax + "REPORTID", obj.ReportID);
             try
@@ -912,7 +918,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 sScript = "INSERT INTO  ReportMain (REPORTID,USERID,REPORTNAME,REPORTDESCR,REPORTTYPE,ISSHARED,SELECTION,QUERYSTRING) output inserted.ReportId \r\n SELECT (SELECT MAX(REPORTID)+1 FROM REPORTMAIN),@USERID,REPORTNAME,REPORTDESCR,@REPORTTYPE,'0',SELECTION,QUERYSTRING FROM  ReportMain\r\n WHERE REPORTID = @REPORTID ";
             }
 
-            sScript.Replace("@", dbconn.ParamSyntax);
+            sScript = sScript.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>();
             param.Add(dbconn.GetParamSyntax() + "REPORTID", ReportID);
             param.Add(dbconn.GetParamSyntax() + "USERID", UserID);
@@ -941,7 +947,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string reportname = string.Empty;
 
             string sScript = "SELECT ReportName FROM REPORTMAIN WHERE ReportId = @ReportId";
-            sScript.Replace("@", dbconn.ParamSyntax);
+            sScript = sScript.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<string, object>();
             param.Add(dbconn.GetParamSyntax() + "REPORTID", reportid);

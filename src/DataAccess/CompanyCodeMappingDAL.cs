@@ -19,6 +19,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbConn.FillTable(sqlCommand, false, ref dt);
+                if (!string.IsNullOrEmpty(dbConn.ErrMsg.Trim()))
+                    throw new Exception(dbConn.ErrMsg.Trim());
             }
             catch (Exception ex)
             {
@@ -63,6 +65,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbConn.FillTable(sqlCommand, false, ref dt, param);
+                if (!string.IsNullOrEmpty(dbConn.ErrMsg.Trim()))
+                    throw new Exception(dbConn.ErrMsg.Trim());
             }
             catch (Exception ex)
             {

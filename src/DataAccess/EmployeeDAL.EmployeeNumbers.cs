@@ -303,6 +303,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 param = new Dictionary<string, object>() { { dbconn.ParamSyntax + "EMP_NO", EmpNo } };
 
                 bool success = dbconn.ExecuteScalar(sql, dbconn.dbTrans, ref NewIC, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                    throw new Exception(dbconn.ErrMsg.Trim());
                  
             }
             catch (Exception ex)

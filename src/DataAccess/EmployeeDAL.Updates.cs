@@ -135,6 +135,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             };
             try { dbconn.ExecuteStoredProcedure("GL_FULLTIME_SELECT_EMPLOYEE", dt, param); }
             catch (Exception ex) { throw ex; }
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                throw new Exception(dbconn.ErrMsg.Trim());
             return dt;
         }
         #endregion

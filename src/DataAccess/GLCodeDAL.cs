@@ -60,6 +60,7 @@ END,
         {
             DataTable dt = new DataTable();
             string query = "SELECT * FROM " + tablename + " WHERE GLCODE = @" + tablename + " ORDER BY GLCODE";
+            query = query.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>
             {
                 {dbconn.ParamSyntax + tablename, reportUtil.Condition}
@@ -263,6 +264,7 @@ END,
         {
             DataTable dt = new DataTable();
             string query = "SELECT * FROM " + tablename + " WHERE GLCODE = @" + tablename + " ORDER BY GLCODE";
+            query = query.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>
             {
                 {dbconn.ParamSyntax + tablename, glObj.GLCODE}

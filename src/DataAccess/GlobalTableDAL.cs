@@ -22,6 +22,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  FROM GTABLE LEFT JOIN CATEGORYTABLE
  ON FIELD_NAME = CODE_COMPLETE1 OR FIELD_NAME = CODE_COMPLETE2
  WHERE TABLE_NAME=@TABLE_NAME";
+            queryStat = queryStat.Replace("@", dbconn.ParamSyntax);
             
 
             param = new Dictionary<string, object>

@@ -473,6 +473,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  )A 
  GROUP BY DOCNAME,PERIOD,CYCLE ";
 
+            sql = sql.Replace("@", dbconn.ParamSyntax);
+
             param = new Dictionary<string, object>(){                   
                     {dbconn.ParamSyntax+"USERID",UserID}
                 };

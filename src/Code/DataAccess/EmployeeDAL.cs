@@ -475,6 +475,10 @@ isnull(" + BO.Query.Decrypt("phback.AMT_EE", dbconn.IsEncrypt) + @",0) as Back,M
             try
             {
                 dbconn.ExecuteScalar(qry, true, ref amt);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch (Exception ex)
             {

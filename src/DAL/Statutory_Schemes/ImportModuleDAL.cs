@@ -245,6 +245,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         "AND PERIOD = @" + "PERIOD " +
         ")A " +
         "WHERE A.EMP_NO=EMPSERV.EMP_NO AND EMPSERV.PERIOD=A.PERIOD ";
+            _qry = _qry.Replace("@", dbconn.ParamSyntax);
             Dictionary<string, object> _param = new Dictionary<string, object>(){{dbconn.ParamSyntax+"EMP_NO", EMPNO},
        {dbconn.ParamSyntax+"PERIOD", PERIOD}};
             try

@@ -79,6 +79,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             strSql += "\r\n WHERE [YEAR]=@YEAR-1 ";
             strSql += "\r\n SELECT 1 END ";
             strSql += "\r\n ELSE SELECT 0 END ";
+            strSql = strSql.Replace("@", dbconn.ParamSyntax);
             try
             {
 
@@ -171,6 +172,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             strSql += "\r\n  SELECT COUNT(*) AS[ROWCOUNT] FROM CPFNEW2 WHERE [YEAR]=@YEAR;      ";
             strSql += "\r\n END ";
 
+            strSql = strSql.Replace("@", dbconn.ParamSyntax);
             try
             {
 

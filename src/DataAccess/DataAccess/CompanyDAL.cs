@@ -648,6 +648,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             }
 
             sql += ")A Group by CompanyName";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
 
             DataTable dataTable = new DataTable();
             param = new Dictionary<string, object>()

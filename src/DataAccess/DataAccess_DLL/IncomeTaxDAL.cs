@@ -232,6 +232,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  END 
  SELECT COUNT(*) AS[ROWCOUNT] FROM  INCOMETB WHERE [YEAR]= @YEAR 
  END ";
+            cmdText = cmdText.Replace("@", dbconn.ParamSyntax);
 
             try
             {
@@ -265,6 +266,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  FROM  INCOMETB 
  WHERE [YEAR] = @YEAR AND COMPANY_CODE='NONE' 
  END ";
+            cmdText = cmdText.Replace("@", dbconn.ParamSyntax);
 
             try
             {

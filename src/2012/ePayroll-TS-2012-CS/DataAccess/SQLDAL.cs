@@ -448,6 +448,11 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  ORDER BY TABLE_NAME";
 
                 bool b = dbconn.FillTable(strSql, dbconn.dbTrans, ref dt);
+
+                if (!String.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch (System.Exception e)
             {

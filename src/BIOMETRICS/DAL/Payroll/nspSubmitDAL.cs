@@ -129,6 +129,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.FillTable(sql, dbconn.dbTrans, ref dt, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             finally
             {

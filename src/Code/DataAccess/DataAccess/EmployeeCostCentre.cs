@@ -501,6 +501,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 DataTable dt = new DataTable();
 
                 dbconn.FillTable(sqlCmd, dbconn.dbTrans, dt, pivotParam);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
                 return dt;
             }
             catch (Exception ex)

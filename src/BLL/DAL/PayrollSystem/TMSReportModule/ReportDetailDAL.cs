@@ -34,6 +34,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     strSQL = "DELETE FROM REPORTDETAIL WHERE REPORTID=@REPORTID";
                 else
                     strSQL = "DELETE FROM REPORTDTL WHERE REPORTID=@REPORTID";
+                strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
                 bResult = dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, param);
 
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
@@ -584,7 +585,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             param.Add(DbConn.GetParamSyntax() + "ID", ReportObj.ID);
 
             String strSQl = "select * from ReportDtl where ReportId=@ID";
-            strSQl.Replace("@", DbConn.GetParamSyntax());
+            strSQl = strSQl.Replace("@", DbConn.GetParamSyntax());
             try
             {
 
@@ -1560,6 +1561,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             DataTable dtbResult = new DataTable();
 
             string strSQL = "SELECT DISTINCT TableName FROM ReportDTL WHERE ReportId = @ReportID";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<string, object>
             {
@@ -1592,6 +1594,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     "VALUES ( @REPORTID,@USERID,@FIELDID,@TABLENAME,@LEFTFLAG, " +
                     "@COLUMNNAME,@COLUMNDESCR,@HEADER,@OPERATEFLAG, " +
                     "@FIELDTYPE,@FIELDVALUE,@RIGHTFLAG,@RELTYPE,@COLUMNMFLAG,@DELFLAG,@CODETYPE,@USERSQL)";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>()
             {
                 {dbconn.ParamSyntax+"REPORTID",obj.REPORTID},
@@ -1872,7 +1875,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             string strSQL = "INSERT INTO REPORTDETAIL ([REPORTID], [FIELDID], [USERID], [COLUMNNAME], [HEADER]) VALUES (@REPORTID, @FIELDID, @USERID, @COLUMNNAME, @HEADER); ";
 
-            strSQL.Replace("@", dbconn.ParamSyntax);
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>();
             param.Add(dbconn.GetParamSyntax() + "REPORTID", obj.REPORTID);
             param.Add(dbconn.GetParamSyntax() + "FIELDID", obj.FIELDID);
@@ -1906,6 +1909,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             "FROM REPORTDETAIL " +
             " WHERE REPORTID = @REPORTID AND DELFLAG='0' " +
             " ORDER BY FIELDID";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>
             {
                 {dbconn.ParamSyntax+"REPORTID",obj.ID}
@@ -2105,6 +2109,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             int iResult = 0;
             string strSQL = "SELECT COUNT(COLUMNMFLAG) FROM REPORTDETAIL WHERE REPORTID=@REPORTID "+
             "AND COLUMNNAME=@COLUMNNAME AND TABLENAME=@TABLENAME";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>
             {
                 {dbconn.ParamSyntax+"COLUMNNAME",ColumnName},
@@ -2137,6 +2142,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string strSQL = "SELECT RTRIM(COLUMNDESCR) AS COLUMNNAME,RTRIM(TABLENAME)+'.'+ RTRIM(COLUMNNAME) AS TABLENAME FROM REPORTDETAIL " +
             " WHERE REPORTID = @REPORTID AND DELFLAG='0' " +
             " ORDER BY FIELDID";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>
             {
                 {dbconn.ParamSyntax+"REPORTID",ReportID}
@@ -2226,6 +2232,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {
             DataTable dtbResult = new DataTable();
             string strSQL = "SELECT TABLENAME,COLUMNNAME,USERSQL FROM ReportDTL WHERE REPORTID=@REPORTID AND USERSQL IS NOT NULL AND USERSQL<>'' ";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>
             {
                 {dbconn.ParamSyntax+"REPORTID",ReportID}
@@ -2257,7 +2264,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             "\r\n RIGHTFLAG,CODEFLAG,RELTYPE,CODETYPE,USERSQL) " +
             "\r\n SELECT @NEWREPORTID,FIELDID, @USERID,TABLENAME,LEFTFLAG,COLUMNNAME,COLUMNDESCR,HEADER,OPERATEFLAG,FIELDTYPE,FIELDVALUE, " +
             "\r\n RIGHTFLAG,CODEFLAG,RELTYPE,CODETYPE,@USERSQL \r\n  FROM  REPORTDETAIL WHERE REPORTID = @REPORTID";
-            strSQL.Replace("@", dbconn.ParamSyntax);
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>();
             param.Add(dbconn.GetParamSyntax() + "REPORTID", oldReportID);
             param.Add(dbconn.GetParamSyntax() + "NEWREPORTID", newReportID);
@@ -2317,6 +2324,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             DataTable dtbResult = new DataTable();
 
             string strSQL = "SELECT * FROM REPORTDETAIL WHERE REPORTID=@REPORTID ORDER BY USERSQL DESC, FIELDID";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>
             {
                 {dbconn.ParamSyntax+"REPORTID",ID}
@@ -2398,6 +2406,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             DataTable dtbResult = new DataTable();
             DataTable dtbCount = new DataTable();
             string strSQL = "SELECT * FROM REPORTDETAIL WHERE UserID=@UserID AND USERSQL = @USERSQL ORDER BY USERSQL DESC, FIELDID DESC";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>
             {
                 {dbconn.ParamSyntax+"USERSQL",ParentID},
@@ -2413,6 +2422,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 }
 
                 strSQL = "SELECT * FROM REPORTDETAIL WHERE UserID=@UserID";
+                strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
                 dbconn.FillTable(strSQL, dbconn.dbTrans, ref dtbCount, param);
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
@@ -2518,6 +2528,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             DataTable dtbResult = new DataTable();
 
             string strSQL = "SELECT * FROM REPORTDETAIL WHERE USERID=@USERID ORDER BY USERSQL DESC, FIELDID";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
            
             param = new Dictionary<string, object>
             {
@@ -2634,6 +2645,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             string strSQL = "UPDATE REPORTDETAIL SET COLUMNNAME=@COLUMNNAME, COLUMNDESCR = @Header, HEADER=@Header WHERE TABLENAME = 'P_HTRX' AND COLUMNNAME = @OLDCOLUMNNAME ";
             string QuerySQL = "UPDATE ReportDTL SET COLUMNNAME=@COLUMNNAME, COLUMNDESCR = @Header, HEADER=@Header WHERE TABLENAME = 'P_HTRX' AND COLUMNNAME = @OLDCOLUMNNAME ";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
+            QuerySQL = QuerySQL.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>
             {
                 {dbconn.ParamSyntax+"COLUMNNAME",ColumnName},

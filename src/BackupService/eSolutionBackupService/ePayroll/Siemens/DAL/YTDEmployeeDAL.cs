@@ -194,6 +194,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             param.Add("@PERIOD", PERIOD);
 
             dbconn.FillTable("SELECT ABS(CAST(PERIOD AS INT)-@PERIOD) AS DIFF, * FROM YTDEMPL WHERE EMP_CODE = @EMP_CODE ORDER BY DIFF;", false, ref dtbl, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw (new Exception(dbconn.ErrMsg.Trim()));
+            }
             dataSet.Tables.Clear();
             dataSet.Tables.Add(dtbl);
 
@@ -227,6 +231,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             param.Add("@PERIOD", PERIOD);          
 
             dbconn.FillTable("SELECT * FROM YTDEMPL WHERE EMP_CODE = @EMP_CODE AND PERIOD >= @PERIOD", false, ref dtblOut, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw (new Exception(dbconn.ErrMsg.Trim()));
+            }
              
             dataSet.Tables.Clear();
             dataSet.Tables.Add(dtblOut);
@@ -403,6 +411,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                param.Add("@CYCLE",CYCLE );
                     
                dbconn.FillTable("SELECT * FROM YTDEMPL WHERE EMP_CODE = @EMP_CODE AND PERIOD = @PERIOD AND CYCLE = @CYCLE;", false, ref dtbl, param);
+               if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+               {
+                   throw (new Exception(dbconn.ErrMsg.Trim()));
+               }
              
                dataSet.Tables.Clear();
                dataSet.Tables.Add(dtbl);
