@@ -1271,6 +1271,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string CP38_CODE = string.Empty;
             string SQLCmd = "SELECT CP38_CODE FROM PAYPARA1 WHERE [PROFILECODE]='" + (sProfileCode ?? string.Empty).Replace("'", "''") + "'";
             dbconn.ExecuteScalar(SQLCmd,true,ref CP38_CODE);         
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
             return CP38_CODE;
         }
         /// <summary>
@@ -1284,6 +1288,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string otnsp = string.Empty;
             string SQLCmd = "SELECT OT_NSP FROM PAYPARA1 WHERE [PROFILECODE]='" + reportUtil.profilecode.Trim().Replace("'", "''") + "'";
             dbconn.ExecuteScalar(SQLCmd, true, ref otnsp);          
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
             return otnsp;
         }
         /// <summary>
@@ -1297,6 +1305,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string shfnsp = string.Empty;
             string SQLCmd = "SELECT SHF_NSP FROM PAYPARA1 WHERE [PROFILECODE]='" + reportUtil.profilecode.Trim().Replace("'", "''") + "'";
             dbconn.ExecuteScalar(SQLCmd, true, ref shfnsp);          
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
             return shfnsp;
         }
         /// <summary>
@@ -1310,6 +1322,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string restnsp = string.Empty;
             string SQLCmd = "SELECT REST_NSP FROM PAYPARA1 WHERE [PROFILECODE]='" + reportUtil.profilecode.Trim().Replace("'", "''") + "'";
             dbconn.ExecuteScalar(SQLCmd, true, ref restnsp);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
             return restnsp;
         }
 
@@ -1324,6 +1340,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             int nspformula=0;
             string SQLCmd = "SELECT NSP_FORMULA FROM PAYPARA1 WHERE [PROFILECODE]='" + reportUtil.profilecode.Trim().Replace("'", "''") + "'";
             dbconn.ExecuteScalar(SQLCmd, true, ref nspformula);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
             return nspformula;
         }
 
@@ -1544,6 +1564,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {
             DataTable dt = new DataTable();
             string SQLCmd = @"SELECT EXTRA_CODE1,EXTRA_CODE2,EXTRA_CODE3,EXTRA_CODE4,EXTRA_CODE5,EXTRA_CODE6,EXTRA_CODE7 FROM PAYPARA1 WHERE PROFILECODE=@PROFILECODE";
+            SQLCmd = SQLCmd.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>();
             param.Add(dbconn.ParamSyntax + "PROFILECODE", ProfileCode);
             try

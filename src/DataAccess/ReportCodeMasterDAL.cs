@@ -301,6 +301,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     " WHERE TABLE_NAME = 'EMPSERV' AND COLUMN_NAME = M.CODE), 10) [LENGTH] "+
                     " FROM REPORTCODE_M M WHERE CODETYPE = 'EMSV' AND COUNTRY = @COUNTRY AND ISUSING = '1' "+
                     " ORDER BY TABLENAME, CODE";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
 
 
 
@@ -335,6 +336,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                             " AND (ISSHARED=1 " +
                             "OR (ISSHARED=0 AND (USERID=@USERID OR USERID=(SELECT EMP_NO FROM USER_ACCESS_PROFILE U WHERE U.USERID=@USERID)))) "+
                             "ORDER BY REPORTNAME";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
 
             DataTable tbl = new DataTable();
 
@@ -372,6 +374,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         
                         "OPERATEFLAG, FIELDTYPE, FIELDVALUE, RIGHTFLAG, CODEFLAG, RELTYPE, WIDTH, UserSQL, CYCLE, PERIODFROM, PERIODTO," +
                         "DELFLAG,CODETYPE,USERSQL FROM REPORTDETAIL WHERE REPORTID=@REPORTID ORDER BY FIELDID";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
 
             DataTable tbl = new DataTable();
 
@@ -422,6 +425,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             else
             {
                 string strSQL = "SELECT CATEGORY FROM CODE WHERE [CODE_COMPLETE1]= @CODE_COMPLETE1 OR [CODE_COMPLETE2]=@CODE_COMPLETE2";
+                strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
 
                 param.Add(dbconn.GetParamSyntax() + "CODE_COMPLETE1", obj.COLUMNNAME);
                 param.Add(dbconn.GetParamSyntax() + "CODE_COMPLETE2", obj.COLUMNNAME);
@@ -489,6 +493,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                             " CODETYPE = @CODETYPE AND " +
                             "COUNTRY=@COUNTRY " +
                             "AND M.ISUSING='1' ORDER BY [DESCRIPTION] ";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
                             
             DataTable tbl = new DataTable();
 
@@ -521,6 +526,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             DataTable dtTable = new DataTable();
             string strCodeType = string.Empty;
             string strSQL = "SELECT CATEGORY FROM CODE WHERE [CODE_COMPLETE1]= @CODE_COMPLETE1 OR [CODE_COMPLETE2]=@CODE_COMPLETE2";
+            strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
 
             param.Add(dbconn.GetParamSyntax() + "CODE_COMPLETE1", ColumnName);
             param.Add(dbconn.GetParamSyntax() + "CODE_COMPLETE2", ColumnName);

@@ -426,6 +426,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string sql = @"SELECT DISTINCT UP.ID,UP.USERID,[USER_NAME], PW_EXPIRY_DATE,SUPERVISOR FROM dbo.USER_PROFILE UP,dbo.GROUP_USER_PROFILE GUP,GROUP_PROFILE GP 
                            WHERE UP.USERID = GUP.USERID  AND GP.GROUP_ID = GUP.GROUP_ID  AND GP.PROFILE_ID = GUP.PROFILE_ID AND GP.PROFILE_ID = @PROFILE_ID AND GUP.IS_ACTIVE ='1' 
                            ORDER BY UP.[USER_NAME] ";
+            sql = sql.Replace("@", dbConn.ParamSyntax);
             try
             {
 
@@ -455,6 +456,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string sql = @"SELECT DISTINCT UP.ID,UP.USERID,[USER_NAME],SUPERVISOR,GUP.GROUP_ID,(SELECT [DESCRIPTION] FROM GROUP_PROFILE_MASTER WHERE GROUP_ID = GUP.GROUP_ID)GROUP_DESC FROM dbo.USER_PROFILE UP,dbo.GROUP_USER_PROFILE GUP,GROUP_PROFILE GP 
                            WHERE UP.USERID = GUP.USERID  AND GP.GROUP_ID = GUP.GROUP_ID  AND GP.PROFILE_ID = GUP.PROFILE_ID AND GP.PROFILE_ID = @PROFILE_ID AND GUP.IS_ACTIVE ='1' 
                            ORDER BY UP.[USER_NAME] ";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
 
             try
             {
@@ -757,6 +759,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string sql = @"SELECT DISTINCT UP.ID,UP.USERID,[USER_NAME], PW_EXPIRY_DATE,GUP.HIERARCHY,UP.SUPERVISOR  FROM dbo.USER_PROFILE UP,dbo.GROUP_USER_PROFILE GUP,GROUP_PROFILE GP 
                            WHERE UP.USERID = GUP.USERID  AND GP.GROUP_ID = GUP.GROUP_ID  AND GP.PROFILE_ID = GUP.PROFILE_ID 
                            AND GP.PROFILE_ID = @PROFILE_ID AND GUP.IS_ACTIVE ='1' " + (userID=="SUPPORT"? "" : " AND ISNULL(GUP.HIERARCHY,0) > (SELECT ISNULL(HIERARCHY,0)  FROM GROUP_USER_PROFILE WHERE USERID = @USERID) ");
+            sql = sql.Replace("@", dbConn.ParamSyntax);
             try
             {
 
@@ -788,6 +791,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string sql = @"SELECT DISTINCT UP.ID,UP.USERID,[USER_NAME],GUP.HIERARCHY,UP.SUPERVISOR,GUP.GROUP_ID,(SELECT [DESCRIPTION] FROM GROUP_PROFILE_MASTER WHERE GROUP_ID = GUP.GROUP_ID)GROUP_DESC  FROM dbo.USER_PROFILE UP,dbo.GROUP_USER_PROFILE GUP,GROUP_PROFILE GP 
                            WHERE UP.USERID = GUP.USERID  AND GP.GROUP_ID = GUP.GROUP_ID  AND GP.PROFILE_ID = GUP.PROFILE_ID 
                            AND GP.PROFILE_ID = @PROFILE_ID AND GUP.IS_ACTIVE ='1'"+ (UserID.Trim().ToUpper() == "SUPPORT" || UserID.Trim() == "LORREVEX_IS" ? "" : "AND GUP.PARENT_ID =@PARENT_ID") + (UserID.Trim().ToUpper() == "SUPPORT" || UserID.Trim() == "LORREVEX_IS" ? "" : " AND ISNULL(GUP.HIERARCHY,0) > (SELECT ISNULL(HIERARCHY,0)  FROM GROUP_USER_PROFILE WHERE USERID = @USERID) ");
+            sql = sql.Replace("@", dbconn.ParamSyntax);
 
             try
             {
@@ -821,6 +825,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string sql = @"SELECT DISTINCT UP.ID,UP.USERID,[USER_NAME],GUP.HIERARCHY,UP.SUPERVISOR,GUP.GROUP_ID,(SELECT [DESCRIPTION] FROM GROUP_PROFILE_MASTER WHERE GROUP_ID = GUP.GROUP_ID)GROUP_DESC  FROM dbo.USER_PROFILE UP,dbo.GROUP_USER_PROFILE GUP,GROUP_PROFILE GP 
                            WHERE UP.USERID = GUP.USERID  AND GP.GROUP_ID = GUP.GROUP_ID  AND GP.PROFILE_ID = GUP.PROFILE_ID 
                            AND GP.PROFILE_ID = @PROFILE_ID AND GUP.GROUP_ID <> 'HELPDESK'";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
             try
             {
 
@@ -854,6 +859,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                            WHERE UP.USERID = GUP.USERID  AND GP.GROUP_ID = GUP.GROUP_ID 
                            AND GUP.IS_ACTIVE ='1' 
                            AND ISNULL(GUP.HIERARCHY,0) >= (SELECT ISNULL(HIERARCHY,0)  FROM GROUP_USER_PROFILE WHERE USERID = @USERID) ";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
             try
             {
 
@@ -884,6 +890,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             string sql = @"SELECT PARENT_ID FROM GROUP_USER_PROFILE 
                            WHERE USERID = @USERID AND IS_ACTIVE ='1' AND PROFILE_ID=@PROFILE_ID";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
             try
             {
 
@@ -992,6 +999,7 @@ SET NOCOUNT OFF;";
                            WHERE 
                            UP.USERID = GUP.USERID 
                            AND UP.USERID = @USERID";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
 
             try
             {
@@ -1017,6 +1025,7 @@ SET NOCOUNT OFF;";
         {
             DataTable dt = new DataTable();
             string sql = "SELECT USERID FROM User_Profile WHERE SUPERVISOR = @USERID";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
 
             try
             {
@@ -1198,6 +1207,7 @@ SET NOCOUNT OFF;";
                            AND GP.PROFILE_ID = @PROFILE_ID AND GUP.IS_ACTIVE ='1' 
                            AND ISNULL(GUP.HIERARCHY,0) > (SELECT ISNULL(HIERARCHY,0)  FROM GROUP_USER_PROFILE WHERE USERID = @USERID)
                            AND UAP.USERID = UP.USERID AND E.EMP_NO = UAP.EMP_NO AND E.DEPARTMENT_CODE = (SELECT DEPARTMENT_CODE FROM EMPLOYEE WHERE EMP_NO = @EMP_NO)";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
 
             try
             {
@@ -1237,6 +1247,7 @@ SET NOCOUNT OFF;";
                            AND E.EMP_NO = UAP.EMP_NO 
                            AND E.DEPARTMENT_CODE = (SELECT DEPARTMENT_CODE FROM EMPLOYEE WHERE EMP_NO = @EMP_NO) 
 						   ORDER BY UP.[USER_NAME] ";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
 
             try
             {
@@ -1269,6 +1280,7 @@ SET NOCOUNT OFF;";
                            WHERE UAP.USERID = GUP.USERID 
                            AND GUP.PROFILE_ID = @PROFILE_ID 
                            AND UAP.USERID = @USERID ";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
 
             try
             {

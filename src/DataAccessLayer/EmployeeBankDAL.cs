@@ -870,6 +870,7 @@ Values
         public int GetEmployeePercentIsNotEqual100(string EmpNo, DbConnect dbconn)
         {
             string strsql = @"SELECT RTRIM(EMP_NO)EMP_NO FROM EMP_BNK WHERE EMP_NO = @EMP_NO  GROUP BY EMP_NO HAVING SUM(PERCENT_) <> 100 AND SUM(PERCENT_) >0";
+            strsql = strsql.Replace("@", dbconn.ParamSyntax);
 
             int ReturnValue = 0;
 

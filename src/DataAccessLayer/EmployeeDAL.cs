@@ -65,6 +65,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 sql = sql.Replace("@", dbconn.ParamSyntax);
                 param = new Dictionary<string, object> { { dbconn.ParamSyntax + "EMP_NO", employee.No } };
                 bool sucess = dbconn.FillTable(sql, dbconn.dbTrans, ref dt, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                    throw new Exception(dbconn.ErrMsg.Trim());
             }
             catch (Exception ex)
             {
@@ -84,6 +86,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 sql = sql.Replace("@", dbconn.ParamSyntax);
                 param = new Dictionary<string, object> { { dbconn.ParamSyntax + "NEW_IC", employee.Nric } };
                 bool sucess = dbconn.FillTable(sql, dbconn.dbTrans, ref dt, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                    throw new Exception(dbconn.ErrMsg.Trim());
             }
             catch (Exception ex)
             {
@@ -281,6 +285,8 @@ AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL)
             param = new Dictionary<string, object> { { dbconn.ParamSyntax + "period",  periodlst[0].Value.Trim() }, { dbconn.ParamSyntax + "cycle", cycle.sCycle },
             { dbconn.ParamSyntax + "EMP_FROM", emplst[0].Value.Trim() }, { dbconn.ParamSyntax + "EMP_TO", emplst[1].Value.Trim() } };
             dbconn.FillTable(sql, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                throw new Exception(dbconn.ErrMsg.Trim());
             return dt;
         }
 
@@ -345,6 +351,8 @@ ORDER BY EMPLOYEE.EMP_NAME,YTDEMPL.PERIOD;";
             for (int i = 0; i < empNos.Length; i++)
                 param.Add(dbconn.ParamSyntax + "EMP_NO" + i, empNos[i].Trim().Trim('\'').Replace("''", "'"));
             dbconn.FillTable(sql, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                throw new Exception(dbconn.ErrMsg.Trim());
             return dt;
         }
 
@@ -385,6 +393,8 @@ AND CPFMAX.[YEAR] = @Year " + "\r\n";
             for (int i = 0; i < empNos.Length; i++)
                 param.Add(dbconn.ParamSyntax + "EMP_NO" + i, empNos[i].Trim().Trim('\'').Replace("''", "'"));
             dbconn.FillTable(sql, dbconn.dbTrans, dt, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                throw new Exception(dbconn.ErrMsg.Trim());
             return dt;
         }
 

@@ -210,6 +210,7 @@ FROM CATEGORYTABLE";
             string ret = string.Empty;
             param = new Dictionary<string, object>();
             string SqlComm = @"SELECT CATEGORY FROM CODE WHERE [CODE_COMPLETE1]= @CODE_COMPLETE1 OR [CODE_COMPLETE2]=@CODE_COMPLETE2";
+            SqlComm = SqlComm.Replace("@", dbconn.ParamSyntax);
             param.Add(dbconn.GetParamSyntax() + "CODE_COMPLETE1", ColumnName);
             param.Add(dbconn.GetParamSyntax() + "CODE_COMPLETE2", ColumnName);
             

@@ -26,6 +26,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbConn.FillTable(strSql, false, ref data, param);
+                if (!string.IsNullOrEmpty(dbConn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbConn.ErrMsg.Trim());
+                }
             }
             catch (Exception ex)
             {
@@ -150,6 +154,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 try
                 {
                     dbConn.FillTable(strSql, false, ref data, param);
+                    if (!string.IsNullOrEmpty(dbConn.ErrMsg.Trim()))
+                    {
+                        throw new Exception(dbConn.ErrMsg.Trim());
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -161,6 +169,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 try
                 {
                     dbConn.FillTable(strSql, false, ref data);
+                    if (!string.IsNullOrEmpty(dbConn.ErrMsg.Trim()))
+                    {
+                        throw new Exception(dbConn.ErrMsg.Trim());
+                    }
                 }
                 catch (Exception ex)
                 {

@@ -217,6 +217,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                             "order by " + reportUtil.OrderBy;
             }
 
+            sql = sql.Replace("@", dbconn.ParamSyntax);
+
             param = new Dictionary<string, object> { 
                 {dbconn.ParamSyntax+"GroupBy1",reportUtil.GroupBy1 ?? string.Empty}, 
                 {dbconn.ParamSyntax+"GroupBy2",reportUtil.GroupBy2 ?? string.Empty}
@@ -337,6 +339,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             sql = sql + "Group by " + (reportUtil.ReportType == "D" ? "EMP_NO,EMP_NAME," : "") + "Department,GB1,GB2\r\n";
             sql = sql + "Order by GB1,GB2";
 
+            sql = sql.Replace("@", dbconn.ParamSyntax);
+
             param = new Dictionary<string, object> { 
                 {dbconn.ParamSyntax+"Period",period.Value}, 
                 {dbconn.ParamSyntax+"Year",period.Year}, 
@@ -347,6 +351,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 {dbconn.ParamSyntax+"GroupBy2",reportUtil.GroupBy2 ?? string.Empty}
             };
             bool ok = dbconn.FillTable(sql, false,ref tmpObj, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            { throw new Exception(dbconn.ErrMsg.Trim()); }
             return tmpObj;
         }
         public DataTable GetManPowerSubCount(Period period, ReportUtility reportUtil, Profile profile, Query query, DbConnect dbconn)
@@ -411,6 +417,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             sql = sql + "Group by GB1,GB2\r\n";
             sql = sql + "Order by GB1,GB2";
 
+            sql = sql.Replace("@", dbconn.ParamSyntax);
+
             param = new Dictionary<string, object> { 
                 {dbconn.ParamSyntax+"Period",period.Value}, 
                 {dbconn.ParamSyntax+"Year",period.Year}, 
@@ -421,6 +429,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 {dbconn.ParamSyntax+"GroupBy2",reportUtil.GroupBy2 ?? string.Empty}
             };
             bool ok = dbconn.FillTable(sql, false,ref tmpObj, param);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            { throw new Exception(dbconn.ErrMsg.Trim()); }
             return tmpObj;
         }
     }

@@ -706,6 +706,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 bool executed = DBObj.ExecuteStoredProcedure("SP_GET_SALARYVARIANCE", ref dt, dParams);
+                if (string.IsNullOrEmpty(DBObj.ErrMsg.Trim()) == false)
+                {
+                    throw (new Exception(DBObj.ErrMsg.Trim()));
+                }
                 dt.TableName = "dtMain";
             }
             finally
@@ -738,6 +742,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             sqlSelect += "FROM EMPLOYEE INNER JOIN EMPSERV ON EMPLOYEE.EMP_NO = EMPSERV.EMP_NO WHERE EMPLOYEE.EMP_NO IS NOT NULL ";
             sqlSelect += FILTER_QUERY;
             sqlSelect += orderbyquery;
+            sqlSelect = sqlSelect.Replace("@", dbconn.ParamSyntax);
             dbconn.FillTable(sqlSelect, dbconn.dbTrans, dt, dParams);
             if (string.IsNullOrEmpty(dbconn.ErrMsg.Trim()) == false)
             {
@@ -1413,6 +1418,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public void DeleteForNextYearByEmpNoAndPeriod(Employee obj, DbConnect dbconn)
         {
             string sql = "DELETE FROM EMPSERV WHERE PERIOD > @PERIOD AND EMP_NO = @EMP_NO";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
             dParams = new Dictionary<string, object>
                 {
                     {dbconn.ParamSyntax + "EMP_NO", obj.No},
@@ -1439,6 +1445,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public void DeleteEmpServByPeriodFromTo(string PERIOD1, string PERIOD2, string EMPCODE, DbConnect dbconn)
         {
             string sql = "DELETE EMPSERV WHERE PERIOD BETWEEN @PERIOD1 AND @PERIOD2 AND EMP_NO = @EMPCODE";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
             dParams = new Dictionary<string, object>
                 {
                     {dbconn.ParamSyntax + "EMPCODE", EMPCODE},
@@ -1565,6 +1572,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                      "AND PERIOD = @PERIOD \r\n" +
                      ")A \r\n" +
                      "WHERE A.EMP_NO=EMPSERV.EMP_NO AND EMPSERV.PERIOD=A.PERIOD ";
+            sqlUpdate = sqlUpdate.Replace("@", dbconn.ParamSyntax);
             dParams = new Dictionary<string, object>
                 {
                     {dbconn.ParamSyntax + "EMP_NO", EMPNO},
@@ -1595,6 +1603,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 "\r\n\t\t\t\tRIGHT('0' + RTRIM(MONTH(HIRED_DATE)),2) " +
                 "\r\n\t\t\t\tFROM EMPLOYEE WHERE EMP_NO = @EMP_NO)" +
                 "\r\n AND EMP_NO = @EMP_NO ";
+            sqlUpdate = sqlUpdate.Replace("@", dbconn.ParamSyntax);
             dParams = new Dictionary<string, object>
                 {
                     {dbconn.ParamSyntax + "EMP_NO", EMP_NO}
@@ -1682,6 +1691,10 @@ ORDER BY EMPLOYEE.EMP_NO";
             
             DataTable dtEmp = new DataTable();
             dbconn.FillTable(sql, dbconn.dbTrans, ref dtEmp, empParams);
+            if (string.IsNullOrEmpty(dbconn.ErrMsg.Trim()) == false)
+            {
+                throw (new Exception(dbconn.ErrMsg.Trim()));
+            }
             return (dtEmp);
         }
     }

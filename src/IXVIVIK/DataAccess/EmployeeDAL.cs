@@ -35,6 +35,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  OR (EMPLOYEE.TERMINATION_DATE = '' OR EMPLOYEE.TERMINATION_DATE IS NULL OR EMPLOYEE.TERMINATION_DATE = '01/01/1900' OR EMPLOYEE.TERMINATION_DATE > CONVERT(datetime, @PERIOD + '01', 103)))";
 
             strSQLExec += "ORDER BY EMPLOYEE." + reportUtil.OrderBy + "\r\n";
+            strSQLExec = strSQLExec.Replace("@", dbconn.ParamSyntax);
             //parameter
             param = new Dictionary<string, object>()
             {                
@@ -45,6 +46,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.FillTable(strSQLExec, false, ref Table, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch (Exception exp)
             {

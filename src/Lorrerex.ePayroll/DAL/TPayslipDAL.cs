@@ -65,6 +65,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.OpenTable(sSql, dtEmp, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                    throw new System.Exception(dbconn.ErrMsg.Trim());
                 return dtEmp;
             }
             catch (System.Exception ex)

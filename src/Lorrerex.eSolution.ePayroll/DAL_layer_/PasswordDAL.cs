@@ -109,6 +109,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 };
 
                 dbconn.FillTable(ssql, dbconn.dbTrans, ref dt, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                    throw new Exception(dbconn.ErrMsg.Trim());
                 if (dt.Rows.Count > 0)
                 {
                     return str = dt.Rows[0]["USER_PW"].ToString();
@@ -144,6 +146,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 };
 
                 dbconn.FillTable(ssql, dbconn.dbTrans, ref dt, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                    throw new Exception(dbconn.ErrMsg.Trim());
 
                 if (dt.Rows.Count > 0)
                 {

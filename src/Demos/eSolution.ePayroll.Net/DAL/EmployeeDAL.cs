@@ -25,6 +25,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.ExecuteNonQuery(sql, dbconn.dbTrans, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch (Exception e)
             {
@@ -54,6 +58,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.ExecuteNonQuery(sql, dbconn.dbTrans, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch (Exception e)
             {
@@ -275,6 +283,7 @@ INNER JOIN dbo.EMPLOYEE ON dbo.EMP_PAYITEM_MY.EMP_NO = dbo.EMPLOYEE.EMP_NO WHERE
   [NOTICE_PRD]=@NOTICE_PRD,
   [LASTUPDATEDATE] = @LASTUPDATEDATE 
    WHERE  [EMP_NO] = @EMP_NO ";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<string, object>
             {

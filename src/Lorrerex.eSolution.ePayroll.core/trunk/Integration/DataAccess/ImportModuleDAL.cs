@@ -148,6 +148,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public void DELETE_EMPSERV_NEXT_BY_EMP_NO_AND_PERIOD(EMPLOYEE_OBJ obj, DbConnect dbconn)
         {
             string query = "DELETE FROM EMPSERV WHERE PERIOD > @PERIOD AND EMP_NO = @EMP_NO";
+            query = query.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<string, object> {
                 { dbconn.ParamSyntax + "EMP_NO", obj.EMP_NO },
@@ -172,6 +173,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public void DELETE_EMPSERV_BY_PERIOD_RANGE(string PERIOD1, string PERIOD2, string EMPCODE, DbConnect dbconn)
         {
             string query = "DELETE EMPSERV WHERE PERIOD BETWEEN @PERIOD1 AND @PERIOD2 AND EMP_NO = @EMPCODE";
+            query = query.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<string, object> {
                 { dbconn.ParamSyntax + "EMPCODE", EMPCODE },
@@ -424,6 +426,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public void DELETE_EMPSERV_PERIOD_FROM_TO_EMP_NO(EMPPROS_OBJ obj, DbConnect dbconn)
         {
             string query = "DELETE EMPSERV WHERE PERIOD BETWEEN @PERIOD1 AND @PERIOD2 AND EMP_NO = @EMPCODE";
+            query = query.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<string, object> {
                 { dbconn.ParamSyntax + "EMPCODE", obj.EMP_NO },
@@ -549,6 +552,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public Int32 GET_EMPPROS_BY_KEY(EMPPROS_KEY obj, DbConnect dbconn)
         {
             string sqlstr ="SELECT COUNT(EMP_NO)FROM EMP_PROS \r\n WHERE EMP_NO=@EMP_NO AND CODE=@CODE AND PROGRESSION_DATE = @PROGRESSION_DATE AND PAY_EFFECTIVE_DATE = @PAY_EFFECTIVE_DATE"; Int32 count=0;
+            sqlstr = sqlstr.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>
             {
                {dbconn.ParamSyntax + "EMP_NO", obj.EMP_NO} 
