@@ -164,6 +164,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.FillTable(stringCmd, dbconn.dbTrans, ref dt, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                    throw new Exception(dbconn.ErrMsg.Trim());
             }
             catch (Exception ex)
             {
@@ -219,6 +221,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.FillTable(stringCmd, dbconn.dbTrans, ref dt, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                    throw new Exception(dbconn.ErrMsg.Trim());
             }
             catch (Exception ex)
             {
@@ -522,6 +526,7 @@ Query.Decrypt("NEW_SALARY", dbconn.IsEncrypt) + " NEW_SALARY," +
         public void DeleteCostCtrByID(int ID, DbConnect dbconn)
         {
             string stringCmd = @"DELETE COSTCTR WHERE ID=@ID";            
+            stringCmd = stringCmd.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object> { { dbconn.ParamSyntax + "ID", ID } };
             try
             {

@@ -79,6 +79,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         + " SELECT COUNT(*) AS[ROWCOUNT] FROM PayGroupDetails WHERE [YEAR]=@YEAR;\r\n "
                         + " END";
 
+            sql = sql.Replace("@", dbconn.ParamSyntax);
             try
             {
                 dbconn.ExecuteScalar(sql, dbconn.dbTrans, ref rowCount, param);

@@ -374,6 +374,7 @@ AND
                            " END " +
                            " SELECT COUNT(*) AS[ROWCOUNT] FROM  FW_LEVY WHERE [YEAR]=@YEAR; " + 
                            " END ";
+            sqlnew = sqlnew.Replace("@", dbconn.ParamSyntax);
                 
             try
             {

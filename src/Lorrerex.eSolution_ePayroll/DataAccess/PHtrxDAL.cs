@@ -585,6 +585,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             double dTotAmtee = 0;
 
             dbconn.ExecuteScalar(Sql, true, ref dTotAmtee, sqlParam);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
 
             return dTotAmtee;
         }
@@ -606,6 +610,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             double dTotAmtee = 0;
 
             dbconn.ExecuteScalar(Sql, true, ref dTotAmtee, sqlParam);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
 
             return dTotAmtee;
         }
@@ -625,6 +633,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             DataTable dtTotAmtee = new DataTable();
             dbconn.FillTable(Sql, true, ref dtTotAmtee, sqlParam);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
 
             return dtTotAmtee;
         }
@@ -644,6 +656,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             DataTable dtTotAmtee = new DataTable();
             dbconn.FillTable(Sql, true, ref dtTotAmtee, sqlParam);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
 
             return dtTotAmtee;
         }
@@ -665,6 +681,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             DataTable dtTotAmtee = new DataTable();
             dbconn.FillTable(Sql, true, ref dtTotAmtee, sqlParam);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
 
             return dtTotAmtee;
         }
@@ -683,6 +703,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             double dTotAmtee = 0;
 
             dbconn.ExecuteScalar(Sql, true, ref dTotAmtee, sqlParam);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
 
             return dTotAmtee;
         }
@@ -701,6 +725,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             };
 
             dbconn.ExecuteScalar(Sql, true, ref dTotAmtee, sqlParam);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
 
             return dTotAmtee;
         }
@@ -720,6 +748,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             };
 
             dbconn.ExecuteScalar(sql, true, ref i, sqlParam);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
 
             return i;
         }
@@ -765,6 +797,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             };
             try { 
                 dbconn.ExecuteStoredProcedure("SP_SELECTTRANSACTION_FULLTIME", ref dt, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch (Exception ex) { throw ex; }
            
@@ -819,7 +855,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     {dbconn.ParamSyntax + "PERIOD", obj.Period},
                     {dbconn.ParamSyntax + "CPFREFERENCE", obj.CpfReference}
                 };
-            try { dbconn.ExecuteStoredProcedure("SP_REUPDATE_EMP_STATUS_EMPSERV_TBL", param); }
+            try { 
+                dbconn.ExecuteStoredProcedure("SP_REUPDATE_EMP_STATUS_EMPSERV_TBL", param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
+            }
             catch (Exception ex) { throw ex; }
         }
 
@@ -2408,6 +2450,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.ExecuteStoredProcedure("SP_Get_LeaveAmount", dt, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch (Exception ex)
             {
@@ -2747,11 +2793,11 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             };
             try { 
                 DataTable dt = new DataTable();
+                dbconn.ExecuteStoredProcedure("SP_CUSTOMIZE_PAYROLL_SUMMARY_REPORT", dt, param); 
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
                 }
-                dbconn.ExecuteStoredProcedure("SP_CUSTOMIZE_PAYROLL_SUMMARY_REPORT", dt, param); 
                 return dt;
             } catch (Exception ex) { throw ex; }
         }
@@ -2794,6 +2840,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbConn.FillTable(SqlStr, false, ref dt, param);
+                if (!string.IsNullOrEmpty(dbConn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbConn.ErrMsg.Trim());
+                }
             }
             catch (Exception e)
             {
@@ -2807,6 +2857,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             DataTable dt = new DataTable();
 
             String sql = "SELECT * FROM " + MiscDAL.RemoveAllKeyValue(PHtrxDAL.tablename) + " WHERE PERIOD=@PERIOD AND CYCLE=@CYCLE AND EMPCODE=@EMPCODE";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<String, object> {
                 {dbconn.ParamSyntax + "PERIOD", Period},
@@ -2833,6 +2884,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                          "AND RTRIM(ALLOWNCE.ALLOW_CODE) = P_HTRX.PAYCODE \n" +
                          "AND [YEAR] = @YEAR \n" +
                          "AND IS_GROSS = 'D'";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<String, object> {
                 {dbconn.ParamSyntax + "PERIOD",Period},
                 {dbconn.ParamSyntax + "CYCLE",Cycle},
@@ -2923,6 +2975,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbConn.FillTable(sql, false, ref dt, sqlParam);
+                if (!string.IsNullOrEmpty(dbConn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbConn.ErrMsg.Trim());
+                }
             }
             catch (Exception e)
             {
@@ -2937,6 +2993,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             String sql = "SELECT EMPCODE,PERIOD, AMT_EE  FROM P_HTRX WHERE \n " +
                          "PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD AND CYCLE = @CYCLE AND PAYCODE = @PAYCODE ";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<String, object> {
                 {dbconn.ParamSyntax + "FROMPERIOD", obj.FromPeriod},

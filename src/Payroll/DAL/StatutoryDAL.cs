@@ -745,6 +745,7 @@ FROM
         MAX(TRANSVALUE)
         FOR TRANSTYPE IN (ASB_NO, CFUND_NO, CPTPTN_NO, CSOCSO_NO, CTABUNG_HAJI_AC, CZAKAT_NO, FORM_E)
     ) PIV;";
+            sqlSelect = sqlSelect.Replace("@", dbconn.ParamSyntax);
 
             Dictionary<string, object> countryParam = new Dictionary<string, object>()
             {
@@ -885,6 +886,7 @@ FROM
             DataTable result = new DataTable();
 
             string sqlSelect = "SELECT * FROM EPF WHERE EPF_AGE_TYPE= @AgeRange AND [YEAR] = @LoginYear";
+            sqlSelect = sqlSelect.Replace("@", dbconn.ParamSyntax);
 
             if (param == null)
                 param = new Dictionary<string, object>();
@@ -915,6 +917,7 @@ FROM
             DataTable result = new DataTable();
 
             string sqlSelect = "SELECT SDF,SDF_MAX,SDF_MIN FROM SDF\r\n WHERE @PERIOD BETWEEN PeriodStart AND PeriodEnd";
+            sqlSelect = sqlSelect.Replace("@", dbconn.ParamSyntax);
 
             Dictionary<string, object> periodParam = new Dictionary<string, object>()
             {

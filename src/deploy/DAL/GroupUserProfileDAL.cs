@@ -200,6 +200,7 @@ WHERE
         {
             DataTable dt = new DataTable();
             string sql = "SELECT HIERARCHY FROM GROUP_User_Profile WHERE USERID=@USERID";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
             try
             {
                 param = new Dictionary<string, object>
@@ -253,6 +254,7 @@ WHERE
         {
             DataTable dt = new DataTable();
             string sql = "SELECT PARENT_ID FROM GROUP_User_Profile WHERE USERID = @USERID AND IS_ACTIVE ='1' AND PROFILE_ID=@PROFILE_ID";
+            sql = sql.Replace("@", dbconn.ParamSyntax);
             try
             {
                 param = new Dictionary<string, object>

@@ -241,6 +241,7 @@ Values
         {
             DataTable dt = new DataTable();
             string sqls = "SELECT ID,[DATE] FROM EMP_CLD WHERE EMP_NO = @EMP_NO AND [DATE] BETWEEN @DATE1 and @DATE2";
+            sqls = sqls.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<string, object> { 
                 {dbconn.ParamSyntax + "EMP_NO"   , EmpNo},
@@ -274,6 +275,7 @@ Values
         {
             DataTable dt = new DataTable();
             string sqls = "SELECT EMP_NO FROM EMP_CLD WHERE EMP_NO=@EMP_NO AND [DATE] = @DATE ";
+            sqls = sqls.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<string, object> { 
                 {dbconn.ParamSyntax + "EMP_NO"   , EmpNo},
@@ -304,6 +306,7 @@ Values
 
             DataTable dt = new DataTable();
             string sqls = "SELECT DATE,WORKCODE,ID FROM EMP_CLD_TEMP WHERE PAY_GROUP = @PAY_GROUP AND [DATE] BETWEEN @DATE1 and @DATE2";
+            sqls = sqls.Replace("@", dbconn.ParamSyntax);
             
             param = new Dictionary<string, object> { 
                 {dbconn.ParamSyntax + "PAY_GROUP"   , PayGroup},
@@ -336,6 +339,7 @@ Values
 
             DataTable dt = new DataTable();
             string sqls = "SELECT COUNT(ID) ID FROM EMP_CLD_TEMP WHERE PAY_GROUP = @PAY_GROUP AND [DATE] BETWEEN @DATE1 and @DATE2";
+            sqls = sqls.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<string, object> { 
                 {dbconn.ParamSyntax + "PAY_GROUP"   , PayGroup},
@@ -366,6 +370,7 @@ Values
         {
             DataTable dt = new DataTable();
             string sqls = "SELECT EMP_NO,[DATE],WORKCODE,SHIFT,ID FROM EMP_CLD WHERE EMP_NO IN (@EMP_NO) AND [DATE] >= @DATE1";
+            sqls = sqls.Replace("@", dbconn.ParamSyntax);
 
             param = new Dictionary<string, object> {                   
                 {dbconn.ParamSyntax + "EMP_NO"   , EmpNo},

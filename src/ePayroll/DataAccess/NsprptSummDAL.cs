@@ -35,6 +35,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             };
 
             dbconn.ExecuteNonQuery(strWhere, false, param);
+            if (string.IsNullOrEmpty(dbconn.ErrMsg.Trim()) == false)
+            {
+                throw new Exception(dbconn.ErrMsg.Trim());
+            }
         }
 
         public DataTable Select(Period period, ReportUtility reportUtil, int iNumberMonths, DbConnect dbconn)

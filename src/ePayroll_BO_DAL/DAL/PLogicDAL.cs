@@ -106,6 +106,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.FillTable(sql, dbconn.dbTrans, dt);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch (Exception ex)
             {
@@ -129,6 +133,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.FillTable(sql, dbconn.dbTrans, dt, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch (Exception ex)
             {

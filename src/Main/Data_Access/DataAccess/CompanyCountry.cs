@@ -226,6 +226,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             try
             {
                 dbconn.ExecuteScalar(sqlCommText, true, ref ProfileCode);
+                if (String.IsNullOrEmpty(dbconn.ErrMsg.Trim()) != true)
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
                 return ProfileCode;
             }
             catch (Exception ex)

@@ -1100,6 +1100,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             param = new Dictionary<string, object>();
             param.Add(dbconn.ParamSyntax + "Year", period.Year);
 
+            xSQL = xSQL.Replace("@", dbconn.ParamSyntax);
             dbconn.ExecuteNonQuery(xSQL, false, param);
             if (!reportUtil.PrintChecking && company.Name == "TORMENEX")
             {
@@ -1115,6 +1116,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             param = new Dictionary<string, object>();
             param.Add(dbconn.ParamSyntax + "Year", period.Year);
 
+            xSQL = xSQL.Replace("@", dbconn.ParamSyntax);
             dbconn.ExecuteNonQuery(xSQL, false, param);
 
             xSQL = "UPDATE PAYSLIP SET AMT2=0 WHERE DESC1<>'' AND AMT2 IS NULL";

@@ -112,6 +112,7 @@ WHERE
 [CODE]=@code
 AND
 [CATEGORY]=@category";
+            cmd = cmd.Replace("@", dbconn.ParamSyntax);
             string description = "";
             param = new Dictionary<string, object>()
 			{
@@ -150,6 +151,7 @@ Code_Complete1 = @Code_Complete1
 or
 Code_Complete2=@Code_Complete2
 )";
+            cmd = cmd.Replace("@", dbconn.ParamSyntax);
             string description = "";
             param = new Dictionary<string, object>()
 			{
@@ -179,6 +181,7 @@ Code_Complete2=@Code_Complete2
         public string GetPayGroupByCategory(Code code, DbConnect dbconn)
         {
             string cmd = "SELECT PAYGROUP FROM CODE WHERE CODE=@CODE AND CATEGORY='CAT'";
+            cmd = cmd.Replace("@", dbconn.ParamSyntax);
             string paygroup = "";
 
             param = new Dictionary<string, object>()
@@ -1626,6 +1629,8 @@ and
 
             DataTable dt = new DataTable();
             dbconn.FillTable(cmd, false, ref dt, ddlParam);
+            if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                throw new Exception(dbconn.ErrMsg.Trim());
             return dt;
         }
 

@@ -29,6 +29,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         };
 
                 dbconn.FillTable(sqlstr, false, ref result, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new System.Exception(dbconn.ErrMsg.Trim());
+                }
 
                 return result;
             }
@@ -483,6 +487,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                          "         EMPLOYEE.[DEPARTMENT_CODE], EMPLOYEE.[COST_CENTRE_CODE], EMPLOYEE.[IS_SOCSO_OLD], EMPLOYEE.[PR_APPROVE_DATE], EMPLOYEE.[FUND_LEVY], \r\n" +
                          "         EMPLOYEE.[INC_DATE], EMPLOYEE.[TERMINATION_DATE], EMPLOYEE.[LAST_PAYMENT_DATE], EMPLOYEE.[HIRED_DATE], COMPANYCODE \r\n" +
                          (string.IsNullOrEmpty(strSortQuery) ? "" : "ORDER BY " + strSortQuery);
+                sqlstr = sqlstr.Replace("@", dbconn.ParamSyntax);
                 param = new Dictionary<string, object>()
                     {
                         {dbconn.ParamSyntax+"Period",period.Value},
@@ -518,6 +523,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     {dbconn.ParamSyntax+"Period",period.Value}
                 };
                 dbconn.FillTable(sqlstr, false, ref dt, param);
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new System.Exception(dbconn.ErrMsg.Trim());
+                }
                 #endregion
 
                 return dt;

@@ -119,6 +119,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable LoadOldValueByKey(BO.Audit audit, DbConnect dbconn)
         {
             string strSql = "SELECT * FROM " + audit.TableName + " WHERE " + audit.Key_Column + " = @KEYVALUE";
+            strSql = strSql.Replace("@", dbconn.ParamSyntax);
             param = new Dictionary<string, object>() { { dbconn.ParamSyntax + "KEYVALUE", audit.Key_Value } };
             DataTable dt = new DataTable();
 

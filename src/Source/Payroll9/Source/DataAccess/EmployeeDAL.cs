@@ -400,6 +400,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     param = new Dictionary<string, object>() { { dbconn.ParamSyntax + "EMP_NO", EmpNo } };
                 
                     bool ret = dbconn.FillTable(sql, dbconn.dbTrans, ref dt, param);                
+                    if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                    {
+                        throw new Exception(dbconn.ErrMsg.Trim());
+                    }
             }
             catch (Exception ex)
             {
@@ -423,6 +427,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     param = new Dictionary<string, object>() { { dbconn.ParamSyntax + "NEW_IC", NewIC } };
                 
                     bool ret = dbconn.FillTable(sql, dbconn.dbTrans, ref dt, param);                
+                    if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                    {
+                        throw new Exception(dbconn.ErrMsg.Trim());
+                    }
             }
             catch (Exception ex)
             {
@@ -448,6 +456,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     param = new Dictionary<string, object>() { { dbconn.ParamSyntax + "EMP_NO", obj.EMP_NO_VALUE } };
                 
                     bool ret = dbconn.FillTable(sql, dbconn.dbTrans, ref dt, param);                
+                    if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                    {
+                        throw new Exception(dbconn.ErrMsg.Trim());
+                    }
             }
             catch (Exception ex)
             {
@@ -471,6 +483,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 param = new Dictionary<string, object>() { { dbconn.ParamSyntax + "EMP_NO", EmpNo } };
                 
                 bool ret = dbconn.FillTable(sql, dbconn.dbTrans, ref dt, param);                
+                if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
+                {
+                    throw new Exception(dbconn.ErrMsg.Trim());
+                }
             }
             catch (Exception ex)
             {

@@ -66,6 +66,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
      FOR [DESC] IN 
      (MIN_1,MID_1,MAX_1,MIN_2,MID_2,MAX_2,MIN_3,MID_3,MAX_3,MIN_4,MID_4,MAX_4)  
  ) [PVT]  ORDER BY CODEDESC";
+            sqlStr = sqlStr.Replace("@", dbconn.ParamSyntax);
             try
             {
                 dbconn.FillTable(sqlStr, dbconn.dbTrans, ref tbl, param);
@@ -129,6 +130,7 @@ Min(value)
 FOR [desc] IN 
 (MIN_1,MID_1,Max_1,MIN_2,MID_2,Max_2,MIN_3,MID_3,Max_3,MIN_4,MID_4,Max_4) 
 ) [pvt] order by CODEDESC";
+            sqlStr = sqlStr.Replace("@", dbconn.ParamSyntax);
             try
             {
                 dbconn.FillTable(sqlStr, dbconn.dbTrans, ref tbl, param);
@@ -175,6 +177,7 @@ FOR [desc] IN
         LEFT JOIN [WAGE_MATRIX_D] D ON D.WAGE_ID=H.WAGE_ID 
  WHERE C.MAP_CODE1 = @MAPCODE AND C.MAP_TYPE ='ETT_OCU'  order by CODEDESC ";
 
+            sqlStr = sqlStr.Replace("@", dbconn.ParamSyntax);
             try
             {
                 dbconn.FillTable(sqlStr, dbconn.dbTrans, ref tbl, param);
@@ -775,6 +778,7 @@ WHERE
      FOR [DESC] IN   
      (MIN_1,MID_1,MAX_1,MIN_2,MID_2,MAX_2,MIN_3,MID_3,MAX_3,MIN_4,MID_4,MAX_4)    
  ) [PVT]  ORDER BY CODEDESC  ";
+            sqlStr = sqlStr.Replace("@", dbconn.ParamSyntax);
             try
             {
                 dbconn.FillTable(sqlStr, dbconn.dbTrans, ref tbl, param);
@@ -840,6 +844,7 @@ WHERE
      FOR [DESC] IN   
      (MIN_1,MID_1,MAX_1,MIN_2,MID_2,MAX_2,MIN_3,MID_3,MAX_3,MIN_4,MID_4,MAX_4)    
  ) [PVT]  ORDER BY CODEDESC  ";
+            sqlStr = sqlStr.Replace("@", dbconn.ParamSyntax);
             try
             {
                 dbconn.FillTable(sqlStr, dbconn.dbTrans, ref tbl, param);
