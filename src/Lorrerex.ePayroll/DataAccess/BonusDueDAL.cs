@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Text.RegularExpressions;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.Class;
@@ -19,14 +18,6 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public const string tablename = "BONUS_DUE";
         public BonusDueDAL()
         {
-        }
-
-        private static string EscapeInList(string values)
-        {
-            if (values == null) return values;
-            string[] items = Regex.Split(values, "'\\s*,\\s*'");
-            for (int k = 0; k < items.Length; k++) items[k] = items[k].Replace("'", "''");
-            return string.Join("','", items);
         }
 
         public DataTable Load(DbConnect dbconn)
@@ -324,9 +315,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                                + filter.Query.XQuery 
                                + filter.Query.UQuery
                                + (GetMTITE ? " AND EMPLOYEE.OCCUPATION_CODE = 'M-TITE' AND EMPLOYEE.EMP_TYPE = 'MRRT'" :
-                                            " AND EMPLOYEE.EMP_TYPE IN ('" + EscapeInList(filter.EmploymentType) + "')")
+                                            " AND EMPLOYEE.EMP_TYPE IN ('" + BonusDueAWSDAL.EscapeInList(filter.EmploymentType) + "')")
                                + "\r\n "
-                               + (filter.IsPayment == "''" ? "" : " AND IS_PAYMENT IN ('" + EscapeInList(filter.IsPayment.Trim().Trim('\'')) + "')");
+                               + (filter.IsPayment == "''" ? "" : " AND IS_PAYMENT IN ('" + BonusDueAWSDAL.EscapeInList(filter.IsPayment.Trim().Trim('\'')) + "')");
 
 
             sqlSelect = sqlSelect.Replace("@", dbconn.ParamSyntax);
@@ -368,9 +359,9 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                                + filter.Query.UQuery
                                + (filter.EmploymentType != "HRRT" ? " AND EMPLOYEE.OCCUPATION_CODE <> 'M-TITE' " : "")
                                + (GetMTITE ? " AND EMPLOYEE.OCCUPATION_CODE = 'M-TITE' AND EMPLOYEE.EMP_TYPE = 'MRRT'" :
-                                            "AND EMPLOYEE.EMP_TYPE IN ('" + EscapeInList(filter.EmploymentType) + "')")
+                                            "AND EMPLOYEE.EMP_TYPE IN ('" + BonusDueAWSDAL.EscapeInList(filter.EmploymentType) + "')")
                                + "\r\n "
-                               + (filter.IsPayment == "''" ? "" : " AND IS_PAYMENT IN ('" + EscapeInList(filter.IsPayment.Trim().Trim('\'')) + "')");
+                               + (filter.IsPayment == "''" ? "" : " AND IS_PAYMENT IN ('" + BonusDueAWSDAL.EscapeInList(filter.IsPayment.Trim().Trim('\'')) + "')");
 
 
             sqlSelect = sqlSelect.Replace("@", dbconn.ParamSyntax);
@@ -722,11 +713,11 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                              + " p.PERIOD,e.EMP_NO,p.CYCLE \r\n"
                              + " FROM dbo.P_HTRX p, EMPLOYEE e\r\n"
                              + " WHERE  p.CYCLE IN ('E','M') \r\n"
-                             + " AND p.PAYCODE IN ('" + EscapeInList(obj.IsBonusCode) + "') \r\n"
+                             + " AND p.PAYCODE IN ('" + BonusDueAWSDAL.EscapeInList(obj.IsBonusCode) + "') \r\n"
                              + " AND p.PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD \r\n"
                              + " AND p.EMPCODE = e.EMP_NO  \r\n"
                              + " AND e.EMP_NO = e.EMP_NO \r\n"
-                             + " AND e.EMP_NO in ('" + EscapeInList(obj.EmpNo) + "') \r\n"
+                             + " AND e.EMP_NO in ('" + BonusDueAWSDAL.EscapeInList(obj.EmpNo) + "') \r\n"
                              + " GROUP BY p.PERIOD,e.EMP_NO,p.CYCLE \r\n"
                              + " order by e.EMP_NO,ID  ";
 
@@ -768,8 +759,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable GetTransactionByEligibleMonthlyRateEmployee(FilterBy obj, DbConnect dbconn)
         {
             string sqlSelect = " SELECT SUM(AMT_EE) AMT_EE,EMPCODE EMP_NO,COUNT(PERIOD)WORK_PAID_PERIOD FROM P_HTRX \r\n"
-                             + " WHERE EMPCODE IN ('" + EscapeInList(obj.EmpNo) + "') \r\n"
-                             + " AND PAYCODE IN ('" + EscapeInList(obj.IsBonusCode) + "') \r\n"
+                             + " WHERE EMPCODE IN ('" + BonusDueAWSDAL.EscapeInList(obj.EmpNo) + "') \r\n"
+                             + " AND PAYCODE IN ('" + BonusDueAWSDAL.EscapeInList(obj.IsBonusCode) + "') \r\n"
                              + " AND PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD \r\n"
                              + " GROUP BY EMPCODE";
 
@@ -818,11 +809,11 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                              + " p.PERIOD,e.EMP_NO,p.CYCLE \r\n"
                              + " FROM dbo.P_HTRX p, EMPLOYEE e\r\n"
                              + " WHERE  p.CYCLE IN ('E','M') \r\n"
-                             + " AND p.PAYCODE IN ('" + EscapeInList(obj.IsBonusCode) + "') \r\n"
+                             + " AND p.PAYCODE IN ('" + BonusDueAWSDAL.EscapeInList(obj.IsBonusCode) + "') \r\n"
                              + " AND p.PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD \r\n"
                              + " AND p.EMPCODE = e.EMP_NO  \r\n"
                              + " AND e.EMP_NO = e.EMP_NO \r\n"
-                             + " AND e.EMP_NO in ('" + EscapeInList(obj.EmpNo) + "') \r\n"
+                             + " AND e.EMP_NO in ('" + BonusDueAWSDAL.EscapeInList(obj.EmpNo) + "') \r\n"
                              + " GROUP BY p.PERIOD,e.EMP_NO,p.CYCLE \r\n"
                              + " order by e.EMP_NO,ID  ";
 
@@ -908,12 +899,12 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                              + " p.PERIOD,e.EMP_NO,p.CYCLE \r\n"
                              + " FROM dbo.P_HTRX p, EMPLOYEE e, BONUS_DUE b \r\n"
                              + " WHERE  p.CYCLE IN ('E','M') \r\n"
-                             + " AND p.PAYCODE IN ('" + EscapeInList(obj.IsBonusCode) + "') \r\n"
+                             + " AND p.PAYCODE IN ('" + BonusDueAWSDAL.EscapeInList(obj.IsBonusCode) + "') \r\n"
                              + " AND p.PERIOD BETWEEN @FROMPERIOD AND @TOPERIOD \r\n"
                              + " AND p.EMPCODE = e.EMP_NO  \r\n"
                              + " AND e.EMP_NO = b.EMP_NO \r\n"
                              + " AND e.EMP_NO = e.EMP_NO \r\n"
-                             + " AND e.EMP_NO in ('" + EscapeInList(obj.EmpNo) + "') \r\n"
+                             + " AND e.EMP_NO in ('" + BonusDueAWSDAL.EscapeInList(obj.EmpNo) + "') \r\n"
                              + " AND b.CYCLE = @CYCLE \r\n"
                              + " AND b.PERIOD = @PERIOD \r\n"
                              + " AND b.IS_PAYMENT = @IS_PAYMENT \r\n"

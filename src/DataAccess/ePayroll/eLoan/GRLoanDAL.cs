@@ -16,7 +16,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {
         }
 
-        private static string EscapeInList(string values)
+        internal static string EscapeInList(string values)
         {
             if (values == null) return values;
             string[] items = Regex.Split(values, "'\\s*,\\s*'");
