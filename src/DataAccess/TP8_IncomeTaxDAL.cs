@@ -214,7 +214,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                     break;
                 case "Q":
                     sql = sql + "\r\n and EMPLOYEE.EMP_NO not in (select EMP_NO from \r\n"
-                        + " EMPLOYEE where EMP_NO<>'' " + linkobj.WageQuery + ")";
+                        + " EMPLOYEE where EMP_NO<>'' " + linkobj.WQuery + ")";
                     break;
             }
             sql = sql + "\r\n where LAST_PAYMENT_DATE is NULL or\r\n"

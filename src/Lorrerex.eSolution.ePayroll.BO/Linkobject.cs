@@ -11,6 +11,7 @@ namespace Lorrerex.eSolution.ePayroll.BO
         public string Period { get; set; }
         public string UQuery { get; set; } = string.Empty;
         public string WageQuery { get; set; } = string.Empty;
+        public string WQuery { get; set; } = string.Empty;
         public string XQuery { get; set; } = string.Empty;
     }
 }

@@ -85,11 +85,11 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             }
         }
 
-        public void DeleteByID(WageHeader obj, DbConnect dbconn)
+        public void DeleteByID(WageDetails obj, DbConnect dbconn)
         {
             string sql = "DELETE\r\nFROM WAGE_MATRIX_D\r\nWHERE\r\n[ID] = @ID";
             sql = sql.Replace("@", dbconn.ParamSyntax);
-            param = new Dictionary<string, object>() { {dbconn.ParamSyntax + "ID", obj.WAGE_ID}};
+            param = new Dictionary<string, object>() { {dbconn.ParamSyntax + "ID", obj.ID}};
 
             try
             {

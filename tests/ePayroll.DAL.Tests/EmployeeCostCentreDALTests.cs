@@ -42,5 +42,28 @@ namespace ePayroll.DAL.Tests
             split.Periodend = "202412";
             Assert.Equal("202401", dal.CheckAllocate(split, dbconn).Rows[0]["PERIOD"]);
         }
+
+        [Fact]
+        public void UpdateOfAnAllowanceWritesTheAllowanceRowAndLeavesTheSplitsAlone()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO ALLOWNCE (ID, ALLOW_CODE, [DESC], [YEAR]) VALUES (7, 'TRN', 'Transport', 2024)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO COSTCTR (EMPCODE, PERIOD, COST_CENTRE, D_PERCENT) VALUES ('E1', '202401', 'CC1', 100)");
+            Allowance allowance = new Allowance();
+            allowance.AutoID = "7";
+            allowance.Code = "TRN";
+            allowance.Desc = "Travel";
+            allowance.Tax = "1";
+
+            new EmployeeCostCentreDAL().Update(allowance, dbconn);
+
+            DataTable dt = new DataTable();
+            dbconn.FillTable("SELECT [DESC], IS_TAX FROM ALLOWNCE WHERE ID = 7", false, ref dt);
+            Assert.Equal("Travel", dt.Rows[0]["DESC"]);
+            Assert.Equal(1, Convert.ToInt32(dt.Rows[0]["IS_TAX"]));
+            DataTable split = new DataTable();
+            dbconn.FillTable("SELECT COST_CENTRE FROM COSTCTR", false, ref split);
+            Assert.Equal("CC1", split.Rows[0]["COST_CENTRE"]);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -38,6 +39,32 @@ namespace ePayroll.DAL.Tests
             LinkToken token = new LinkToken();
             token.User = "ADMIN";
             Assert.Equal("C:\\TP8", dal.getUserAccess(token, dbconn).Rows[0]["FILEPATH"]);
+        }
+
+        [Fact]
+        public void GrossWageAndIncoByTenureLeaveOutTheEmployeesOfTheWageQueryWhenItsFlagIsQ()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            foreach (string emp in new string[] { "E1", "E2" })
+            {
+                StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO) VALUES ('" + emp + "')");
+                StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYMT (EMP_NO, TENURE_SERV) VALUES ('" + emp + "', 'T1')");
+                StandInDatabase.Execute(dbconn, "INSERT INTO P_DTRXAW (EMPCODE, PERIOD, ALLW_DED_CODE, AMOUNT) VALUES ('" + emp + "', '202406', 'INCO', -10)");
+            }
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CPF_WAGE, GROSS_WAGE) VALUES ('E1', '202406', 1000, 1000)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CPF_WAGE, GROSS_WAGE) VALUES ('E2', '202406', 2000, 2000)");
+            Linkobject link = new Linkobject();
+            link.Period = "202406";
+            link.WageQuery = "Q";
+            link.WQuery = " AND EMP_NO = 'E2'";
+            Code tenure = new Code();
+            tenure.CODE = "T1";
+
+            DataRow row = new TP8_IncomeTaxDAL().LoadGrossWageandIncobyTenureServiceandQueryandPeriod(tenure, link, dbconn).Rows[0];
+
+            Assert.Equal(1, Convert.ToInt32(row["employeecount"]));
+            Assert.Equal(1000m, Convert.ToDecimal(row["GrossWage"]));
+            Assert.Equal(10m, Convert.ToDecimal(row["Inco"]));
         }
     }
 }

@@ -29,8 +29,9 @@ namespace ePayroll.DAL.Tests
             tier.TIER = "T1";
             tier.MAX_AMT = "2500";
             dal.Update(tier, dbconn);
-            WageHeader second = new WageHeader();
-            second.WAGE_ID = "2";
+            WageDetails second = new WageDetails();
+            second.ID = "2";
+            second.WAGE_ID = "1";
             dal.DeleteByID(second, dbconn);
             FilterLORREVEX filter = new FilterLORREVEX();
             filter.EmploymentType = "P";

@@ -105,7 +105,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
         public void Update(Allowance allowance, DbConnect dbconn)
         {
-            string sqlCmd = "UPDATE COSTCTR\n" +
+            string sqlCmd = "UPDATE ALLOWNCE\n" +
                           " SET\n" +
                           "[ALLOW_CODE] = @AllowCode,\n" +
                           "[DESC] = @Desc,\n" +
