@@ -51,5 +51,22 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("Abu", saved.Rows[0]["MAIDEN_NAME"]);
             Assert.Equal(new byte[] { 9 }, saved.Rows[0]["PHOTOGRAPH"]);
         }
+
+        [Fact]
+        public void TMSThriftLoanListsTheLoansOfAPreQuotedEmployeeListHoldingAnApostrophe()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, COMPANY_CODE, DEPARTMENT_CODE) VALUES ('E1', 'Ali', 'ACME', 'ACME', 'HR'), ('O''NEIL', 'Neil', 'BETA', 'BETA', 'HR'), ('E3', 'Chan', 'ACME', 'ACME', 'HR')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT) VALUES ('E1', '202403', 'ACME', 'HR'), ('O''NEIL', '202403', 'BETA', 'HR'), ('E3', '202403', 'ACME', 'HR')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO THRIFTLOAN (EMP_NO, SUBSCRIPT, LOAN, INTEREST, DEPOSIT, [TOTAL]) VALUES ('E1', 10, 100, 1, 5, 116), ('O''NEIL', 20, 200, 2, 6, 228), ('E3', 30, 300, 3, 7, 340)");
+            ReportUtility reportUtil = new ReportUtility { GroupBy1 = "", GroupBy2 = "", Company = "ACME','BETA", DepFrom = "HR", EmpFrom = "E1','O'NEIL", OrderBy = "EMP_NO" };
+
+            DataTable dt = new EmployeeDAL().TMSThriftLoan(new Period { Value = "202403" }, reportUtil, new Query(), dbconn);
+
+            Assert.Equal(2, dt.Rows.Count);
+            Assert.Equal("E1", dt.Rows[0]["EMP_NO"]);
+            Assert.Equal("O'NEIL", dt.Rows[1]["EMP_NO"]);
+            Assert.Equal(228m, System.Convert.ToDecimal(dt.Rows[1]["TOTAL"]));
+        }
     }
 }
