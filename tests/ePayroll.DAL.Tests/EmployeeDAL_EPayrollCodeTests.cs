@@ -31,6 +31,18 @@ namespace ePayroll.DAL.Tests
         }
 
         [Fact]
+        public void GetEmployeeStatusByPeriodCountsAListedEmployeeWhoseNumberHoldsAnApostrophe()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, HIRED_DATE, TERMINATION_DATE, LAST_PAYMENT_DATE) VALUES ('E1', '2020-01-01', NULL, NULL), ('O''NEIL', '2020-01-01', NULL, NULL)");
+            Casual casual = new Casual { EMPCODE = "'E1','O'NEIL'", BEGINDDATE = "2024-03-01", ENDDATE = "2024-03-31" };
+
+            DataRow row = new EmployeeDAL().GetEmployeeStatusByPeriod(casual, dbconn).Rows[0];
+
+            Assert.Equal(2, System.Convert.ToInt32(row["ACTIVE"]));
+        }
+
+        [Fact]
         public void LoadEmpNoAndNameForEmailPayslipWithNoCompanyOrGroupListsThoseWithAPayslip()
         {
             DbConnect dbconn = StandInDatabase.Open();
@@ -77,6 +89,22 @@ namespace ePayroll.DAL.Tests
             Assert.Single(dt.Rows);
             Assert.Equal("HR (Human Resource)", dt.Rows[0]["GB2"]);
             Assert.Equal(12m, System.Convert.ToDecimal(dt.Rows[0]["AMT_EE"]));
+        }
+
+        [Fact]
+        public void LoadUnionListingReportListsThePreQuotedEmployeesOfAnApostropheName()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, SEX, COMPANYCODE, DEPARTMENT_CODE) VALUES ('E1', 'Ali', 'M', 'ACME', 'HR'), ('O''NEIL', 'Neil', 'M', 'BETA', 'HR')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, DEPARTMENT) VALUES ('E1', '202403', 'ACME', 'HR'), ('O''NEIL', '202403', 'BETA', 'HR')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, AMT_EE, COMPANY, DEPARTMENT) VALUES ('E1', '202403', '1', 'UNION', 12, 'ACME', 'HR'), ('O''NEIL', '202403', '2', 'UNION', 15, 'BETA', 'HR')");
+            ReportUtility reportUtil = new ReportUtility { GroupBy1 = "", GroupBy2 = "", Company = "ACME','BETA", DepFrom = "HR", EmpFrom = "E1','O'NEIL", Paycode = "UNION", OrderBy = "EMP_NO" };
+
+            DataTable dt = new EmployeeDAL().LoadUnionListingReport(new Period { Value = "202403" }, new Cycle { sCycle = "1','2" }, reportUtil, new Query(), dbconn);
+
+            Assert.Equal(2, dt.Rows.Count);
+            Assert.Equal("O'NEIL", dt.Rows[1]["EMP_NO"]);
+            Assert.Equal(15m, System.Convert.ToDecimal(dt.Rows[1]["AMT_EE"]));
         }
     }
 }
