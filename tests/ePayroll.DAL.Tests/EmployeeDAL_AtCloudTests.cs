@@ -43,5 +43,21 @@ namespace ePayroll.DAL.Tests
             DataTable passes = dal.LoadEmpNoNameAndEPass(new Query(), dbconn);
             Assert.Equal("S1234567", passes.Select("EMP_NO = 'E1'")[0]["E_PASS"]);
         }
+
+        [Fact]
+        public void GetEIrasByYearReadsTheFormsOfAPreQuotedEmployeeListHoldingAnApostrophe()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('E1', 'Ali'), ('O''NEIL', 'Neil'), ('E3', 'Chan')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO E_IRAS (EMPNO, [YEAR], [TYPE], REPORT) VALUES ('E1', 2024, '1', 0x01), ('O''NEIL', 2024, '2', 0x02), ('O''NEIL', 2024, '3', 0x03), ('E3', 2024, '1', 0x04)");
+            EIrasItems items = new EIrasItems { EMPNO = "'E1','O'NEIL'", TYPE = "1','2" };
+            items.Period.Year = "2024";
+
+            DataTable dt = new EmployeeDAL().GetEIrasByYear(items, dbconn);
+
+            Assert.Equal(2, dt.Rows.Count);
+            Assert.Equal("IR8S", dt.Select("EMP_NO = 'O''NEIL'")[0]["IRAS"]);
+            Assert.Equal("IR8A", dt.Select("EMP_NO = 'E1'")[0]["IRAS"]);
+        }
     }
 }

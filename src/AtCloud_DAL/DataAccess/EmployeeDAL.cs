@@ -31,10 +31,17 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                              {dbconn.ParamSyntax+"YEAR",obj.Period.Year}
 
                          };
+         string[] empNos = obj.EMPNO.Split(',');
+         string empParams = string.Empty;
+         for (int i = 0; i < empNos.Length; i++)
+         {
+             empParams += (i > 0 ? "," : "") + "@EMPNO" + i;
+             param.Add(dbconn.ParamSyntax + "EMPNO" + i, empNos[i].Trim().Trim('\'').Replace("''", "'"));
+         }
 
          try
          {
-             sql = sql.Replace("{condition}", obj.EMPNO);
+             sql = sql.Replace("{condition}", empParams);
              sql = sql.Replace("@", dbconn.ParamSyntax);
 
              dbconn.FillTable(sql, dbconn.dbTrans, ref dt, param);
