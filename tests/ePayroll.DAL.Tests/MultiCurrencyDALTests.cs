@@ -173,5 +173,80 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("Annual Leave", dt.Rows[0]["LEAVE_DESC"]);
             Assert.Equal(2m, System.Convert.ToDecimal(dt.Rows[0]["CUR_MTH"]));
         }
+
+        [Fact]
+        public void PaySlipReadsTakeAnEmployeeNumberWithAnApostropheAndAPreQuotedCycleList()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, PAY_GROUP, MESSAGE1, FCURR_CODE) VALUES ('O''NEIL', 'Neil', 'LRX', 'PG', 'Hi', 'USD')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD) VALUES ('O''NEIL', '202401')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO PGRP_TRX (PAY_GROUP, PERIOD, START_DATE, END_DATE, WEEKNUMBER) VALUES ('PG', '202401', '2024-01-01', '2024-01-31', '0')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, TRIAL_RUN, EXCHANGE_RATE, SCURR_CODE) VALUES "
+                + "('O''NEIL', '202401', 'M', 'BASIC', 'WAGES', 3000, 0, 'F', 1, 'MYR'), ('O''NEIL', '202401', 'M', 'CPFEMP', 'WAGES', -600, 510, 'F', 1, 'MYR'), "
+                + "('O''NEIL', '202401', 'E', 'GROSS_WAGE', 'WAGES', 3000, 0, 'F', 1, 'MYR'), ('O''NEIL', '202401', 'E', 'NETT_WAGE', 'WAGES', 2400, 0, 'F', 1, 'MYR')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_BNK (EMP_NO, TRANSACTIONID, RECEIVER_BANK_NAME) VALUES ('O''NEIL', '1', 'Maybank')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO BANKTRX (EMP_NO, TRXID, PERIOD, CYCLE, BANK_AC_NO, TRAN_AMT, BANK_AMT) VALUES ('O''NEIL', 1, '202401', 'E', '111', 2400, 2400)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_LVTX (EMPCODE, LEAVE_CODE, [YEAR], [MONTH], TXENTITLE, TXTAKE, TXBALANCE) VALUES ('O''NEIL', 'ANNU', 2024, 1, 14, 2, 12)");
+            Dictionary<string, object> param = new Dictionary<string, object>
+            {
+                { "EmpList", "O'NEIL" }, { "Cycles", "M','E" }, { "LoginPeriod", "202401" }, { "PayCycle", "M" }, { "CompanyCode", "LRX" }, { "Query", "" }, { "PayslipMsg", "0" }, { "Leave", "ANNU" }
+            };
+            MultiCurrencyDAL dal = new MultiCurrencyDAL();
+
+            DataTable dt = dal.PaySlip_Get(dbconn, param);
+            Assert.Equal("", dbconn.ErrMsg);
+            Assert.Equal("BASIC SALARY", dt.Rows.Cast<DataRow>().Single()["PAYCODE"]);
+            DataTable total = dal.PaySlip_Get_Total(dbconn, param);
+            Assert.Equal("", dbconn.ErrMsg);
+            Assert.Equal(3000m, System.Convert.ToDecimal(total.Rows[0]["GrossSalary"]));
+            Assert.Equal(-600m, System.Convert.ToDecimal(total.Rows[0]["EmployeeCPF"]));
+            DataTable cur = dal.PaySlip_Get_Total_Cur(dbconn, param);
+            Assert.Equal("", dbconn.ErrMsg);
+            Assert.Equal("MYR", cur.Rows[0]["GROSS_WAGE_SCURR"]);
+            Assert.Equal(2400m, System.Convert.ToDecimal(dal.PaySlip_Get_Bank(dbconn, param).Rows[0]["TRAN_AMT"]));
+            Assert.Equal("", dbconn.ErrMsg);
+            Assert.Equal("Hi", dal.PaySlip_Get_Message(dbconn, param).Rows[0]["MESSAGE1"]);
+            Assert.Equal("", dbconn.ErrMsg);
+            DataTable leave = dal.PaySlip_Get_Leave(dbconn, param);
+            Assert.Equal("", dbconn.ErrMsg);
+            Assert.Equal(new[] { "NETT PAY", "Gross Wage", "Employee CPF", "Employer CPF", "Annual Leave" }, leave.Rows.Cast<DataRow>().Select(r => (string)r["LEAVE_DESC"]));
+        }
+
+        [Fact]
+        public void TPaySlipClearTakesAnEmployeeNumberWithAnApostropheAndAPreQuotedCycleList()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO) VALUES ('O''NEIL'), ('E2')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO TPAYSLIP (EMPCODE, PERIOD, CYCLE) VALUES ('O''NEIL', '202401', 'M'), ('E2', '202401', 'E'), ('E3', '202401', 'M')");
+            MultiCurrencyDAL dal = new MultiCurrencyDAL();
+
+            dal.PaySlip_TPaySlip_Clear(dbconn, new Dictionary<string, object> { { "ClearMethod", "2" }, { "LoginPeriod", "202401" }, { "PayCycle", "M" }, { "EmpList", "O'NEIL" } });
+            Assert.Equal("", dbconn.ErrMsg);
+            dal.PaySlip_TPaySlip_Clear(dbconn, new Dictionary<string, object> { { "ClearMethod", "1" }, { "LoginPeriod", "202401" }, { "PayCycle", "M','E" }, { "XQUERY", " AND EMPLOYEE.EMP_NO = 'E2'" } });
+            Assert.Equal("", dbconn.ErrMsg);
+
+            DataTable dt = new DataTable();
+            dbconn.FillTable("SELECT EMPCODE FROM TPAYSLIP", false, ref dt);
+            Assert.Equal("E3", dt.Rows.Cast<DataRow>().Single()["EMPCODE"]);
+        }
+
+        [Fact]
+        public void PivotMultiCurrencyReportTakesAPreQuotedCycleListAndTheCallersQuery()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, FCURR_CODE) VALUES ('E1', 'Ali', 'LRX', 'USD'), ('E2', 'Abu', 'OTH', 'USD')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, PERIOD) VALUES ('E1', '202401'), ('E2', '202401')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES "
+                + "('E1', '202401', 'M', 'BASIC', 'WAGES', 3000, 0), ('E1', '202401', 'E', 'CPFEMP', 'WAGES', -600, 510), ('E1', '202401', 'X', 'NETT_WAGE', 'WAGES', 2400, 0), ('E2', '202401', 'M', 'BASIC', 'WAGES', 100, 0)");
+            Dictionary<string, object> param = new Dictionary<string, object>
+            {
+                { "CYCLE", "M','E" }, { "PERIODFROM", "202401" }, { "PERIODTO", "202401" }, { "EXCODE", "X" }, { "Query", " AND EMPLOYEE.COMPANYCODE = 'LRX'" }
+            };
+
+            DataTable dt = new MultiCurrencyDAL().PivotMultiCurrencyReport_Get(dbconn, param);
+
+            Assert.Equal("", dbconn.ErrMsg);
+            Assert.Equal(new[] { "1-BASIC", "4-CPFEMPEE", "4-CPFEMPER" }, dt.Rows.Cast<DataRow>().Select(r => (string)r["PAYCODE"]));
+        }
     }
 }

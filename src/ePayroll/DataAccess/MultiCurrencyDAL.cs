@@ -221,6 +221,23 @@ SET NOCOUNT OFF;";
             if (param["Cycles"].ToString().Contains("E") && param["Cycles"].ToString().Contains("M")) strMonth = "T";
             else strMonth = "F";
 
+            string strEmp = string.Empty;
+            string[] empNos = param["EmpList"].ToString().Split(',');
+            for (int i = 0; i < empNos.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + "EMP_NO" + i;
+                strEmp += (i > 0 ? "," : "") + pname;
+                param[pname] = empNos[i].Trim().Trim('\'').Replace("''", "'");
+            }
+            string strCycle = string.Empty;
+            string[] cycles = param["Cycles"].ToString().Split(',');
+            for (int i = 0; i < cycles.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + "CYCLE" + i;
+                strCycle += (i > 0 ? "," : "") + pname;
+                param[pname] = cycles[i].Trim().Trim('\'').Replace("''", "'");
+            }
+
             string query =
                 @"/*
 PAYCODE Sequence is
@@ -288,12 +305,12 @@ ISNULL(
 WHERE
     dbo.EMPLOYEE.EMP_NO = dbo.EMPSERV.EMP_NO AND
     dbo.EMPLOYEE.EMP_NO = dbo.P_HTRX.EMPCODE AND
-    dbo.EMPLOYEE.EMP_NO IN('" + param["EmpList"].ToString().Trim() + @"') AND
-    dbo.P_HTRX.CYCLE IN ('" + param["Cycles"].ToString().Trim() + @"') AND
+    dbo.EMPLOYEE.EMP_NO IN(" + strEmp + @") AND
+    dbo.P_HTRX.CYCLE IN (" + strCycle + @") AND
     dbo.P_HTRX.PERIOD = @LoginPeriod AND
     dbo.EMPSERV.PERIOD = @LoginPeriod AND
     (AMT_EE <> 0 OR AMT_ER <> 0) AND
-    dbo.EMPLOYEE.EMP_NO IN (SELECT DISTINCT RTRIM(EMPCODE) FROM dbo.P_HTRX WHERE PERIOD = @LoginPeriod AND dbo.P_HTRX.CYCLE IN ('" + param["Cycles"].ToString().Trim() + @"') AND PAYCODE IN ('TOTAL_DEDUCTION', 'GROSS_WAGE', 'TOTAL_NPL', 'NETT_WAGE') AND AMT_EE <> 0) AND
+    dbo.EMPLOYEE.EMP_NO IN (SELECT DISTINCT RTRIM(EMPCODE) FROM dbo.P_HTRX WHERE PERIOD = @LoginPeriod AND dbo.P_HTRX.CYCLE IN (" + strCycle + @") AND PAYCODE IN ('TOTAL_DEDUCTION', 'GROSS_WAGE', 'TOTAL_NPL', 'NETT_WAGE') AND AMT_EE <> 0) AND
     TRIAL_RUN<>'T' AND 
     ((dbo.P_HTRX.TRANSTYPE = 'WAGES' AND dbo.P_HTRX.PAYCODE IN ('BASIC', 'EPF_EMP', 'SOCSO_EMP')) OR dbo.P_HTRX.TRANSTYPE IN ('ALLOW', 'OVERTIME','ABSENT','NPL_DAY','NPL_HOUR','RESTDAY','SHIFT')) AND dbo.P_HTRX.PAYCODE NOT IN ('PCB', 'CDAC', 'MOSQ', 'SINDA', 'EUCF') AND
     dbo.EMPLOYEE.COMPANYCODE = @CompanyCode
@@ -310,6 +327,22 @@ SET NOCOUNT OFF;";
 
         public DataTable PaySlip_Get_Total(DbConnect dbconn, Dictionary<string, object> param)
         {
+            string strEmp = string.Empty;
+            string[] empNos = param["EmpList"].ToString().Split(',');
+            for (int i = 0; i < empNos.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + "EMP_NO" + i;
+                strEmp += (i > 0 ? "," : "") + pname;
+                param[pname] = empNos[i].Trim().Trim('\'').Replace("''", "'");
+            }
+            string strCycle = string.Empty;
+            string[] cycles = param["Cycles"].ToString().Split(',');
+            for (int i = 0; i < cycles.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + "CYCLE" + i;
+                strCycle += (i > 0 ? "," : "") + pname;
+                param[pname] = cycles[i].Trim().Trim('\'').Replace("''", "'");
+            }
 
             string query =
                 @"SET NOCOUNT ON;
@@ -333,12 +366,12 @@ SELECT
 FROM
     dbo.P_HTRX
 WHERE
-    dbo.P_HTRX.CYCLE IN ('" + param["Cycles"].ToString().Trim() + @"') AND
+    dbo.P_HTRX.CYCLE IN (" + strCycle + @") AND
     dbo.P_HTRX.PERIOD = @LoginPeriod AND
     (AMT_EE <> 0 OR AMT_ER <> 0) AND
     dbo.P_HTRX.TRIAL_RUN<>'T' AND     dbo.P_HTRX.PAYCODE IN ('GROSS_WAGE', 'EPF_EMP', 'SOCSO_EMP', 'CPFEMP', 'NETT_WAGE', 'CDAC', 'SINDA', 'MOSQ', 'EUCF')
 
-    AND EMPCODE IN('" + param["EmpList"].ToString().Trim() + @"') 
+    AND EMPCODE IN(" + strEmp + @") 
  GROUP BY EMPCODE,PAYCODE,EXCHANGE_RATE
  SELECT EMPCODE, ISNULL(GrossSalary, 0) AS GrossSalary, ISNULL(EmployeeCPF, 0) AS EmployeeCPF, ISNULL(EmployeeCPF_F, 0) AS EmployeeCPF_F, ISNULL(EmployerCPF, 0) AS EmployerCPF, ISNULL(EmployerCPF_F, 0) AS EmployerCPF_F, ISNULL(CPF_Ex, 0) AS CPF_Ex, ISNULL(EmployeeEPF, 0) AS EmployeeEPF, ISNULL(EmployerEPF, 0) AS EmployerEPF, ISNULL(EmployerEPF_F, 0) AS EmployerEPF_F, ISNULL(EPF_Ex, 0) AS EPF_Ex, ISNULL(EmployeeSOCSO, 0) AS EmployeeSOCSO, ISNULL(EmployerSOCSO, 0) AS EmployerSOCSO, ISNULL(EmployerSOCSO_F, 0) AS EmployerSOCSO_F, ISNULL(SOCSO_Ex, 0) AS SOCSO_Ex, ISNULL(NetSalary, 0) AS NetSalary,
 --ISNULL(CDAC, 0) + ISNULL(SINDA, 0) + ISNULL(MOSQ, 0) + ISNULL(EUCF, 0) AS 'Contribution',
@@ -439,6 +472,22 @@ SET NOCOUNT OFF;";
 
         public DataTable PaySlip_Get_Total_Cur(DbConnect dbconn, Dictionary<string, object> param)
         {
+            string strEmp = string.Empty;
+            string[] empNos = param["EmpList"].ToString().Split(',');
+            for (int i = 0; i < empNos.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + "EMP_NO" + i;
+                strEmp += (i > 0 ? "," : "") + pname;
+                param[pname] = empNos[i].Trim().Trim('\'').Replace("''", "'");
+            }
+            string strCycle = string.Empty;
+            string[] cycles = param["Cycles"].ToString().Split(',');
+            for (int i = 0; i < cycles.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + "CYCLE" + i;
+                strCycle += (i > 0 ? "," : "") + pname;
+                param[pname] = cycles[i].Trim().Trim('\'').Replace("''", "'");
+            }
             string query =
                 @"SET NOCOUNT ON;
 DECLARE @TBL TABLE
@@ -458,12 +507,12 @@ SELECT
 FROM
     dbo.P_HTRX
 WHERE
-    dbo.P_HTRX.CYCLE IN ('" + param["Cycles"].ToString().Trim() + @"') AND
+    dbo.P_HTRX.CYCLE IN (" + strCycle + @") AND
     dbo.P_HTRX.PERIOD = @LoginPeriod AND
     (AMT_EE <> 0 OR AMT_ER <> 0) AND
     dbo.P_HTRX.PAYCODE IN ('GROSS_WAGE', 'EPF_EMP', 'SOCSO_EMP', 'CPFEMP', 'NETT_WAGE', 'CDAC', 'SINDA', 'MOSQ', 'EUCF')
 
-    AND EMPCODE IN('" + param["EmpList"].ToString().Trim() + @"')
+    AND EMPCODE IN(" + strEmp + @")
 SELECT * FROM
 (
 SELECT EMPCODE, PAYCODE, FCURR_CODE FROM @TBL WHERE PAYCODE IN ('CPFEMP', 'EPF_EMP', 'SOCSO_EMP')
@@ -526,6 +575,22 @@ PIVOT
 
         public DataTable PaySlip_Get_Bank(DbConnect dbconn, Dictionary<string, object> param)
         {
+            string strEmp = string.Empty;
+            string[] empNos = param["EmpList"].ToString().Split(',');
+            for (int i = 0; i < empNos.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + "EMP_NO" + i;
+                strEmp += (i > 0 ? "," : "") + pname;
+                param[pname] = empNos[i].Trim().Trim('\'').Replace("''", "'");
+            }
+            string strCycle = string.Empty;
+            string[] cycles = param["Cycles"].ToString().Split(',');
+            for (int i = 0; i < cycles.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + "CYCLE" + i;
+                strCycle += (i > 0 ? "," : "") + pname;
+                param[pname] = cycles[i].Trim().Trim('\'').Replace("''", "'");
+            }
             string query =
                 @"SET NOCOUNT ON;
 
@@ -536,9 +601,9 @@ SELECT RTRIM(dbo.BANKTRX.EMP_NO) AS EMPCODE,
  EX_RATE, RTRIM(dbo.BANKTRX.CURR_CODE) AS CURR_CODE, BANKTRX.BANK_ID,
  SUM(BANK_AMT)BANK_AMT FROM EMP_BNK
  INNER JOIN BANKTRX ON BANKTRX.EMP_NO = EMP_BNK.EMP_NO AND BANKTRX.TRXID = EMP_BNK.TRANSACTIONID
- WHERE EMP_BNK.EMP_NO IN ('" + param["EmpList"].ToString().Trim() + @"')
+ WHERE EMP_BNK.EMP_NO IN (" + strEmp + @")
  AND PERIOD = @LoginPeriod
- AND BANKTRX.CYCLE IN ('" + param["Cycles"].ToString().Trim() + @"') AND TRAN_AMT <> 0
+ AND BANKTRX.CYCLE IN (" + strCycle + @") AND TRAN_AMT <> 0
  GROUP BY BANKTRX.EMP_NO, BANKTRX.BANK_ID, BANKTRX.BANK_AC_NO,
  EMP_BNK.RECEIVER_BANK_NAME, BANKTRX.EX_RATE, BANKTRX.CURR_CODE
  SET NOCOUNT OFF;";
@@ -551,13 +616,21 @@ SELECT RTRIM(dbo.BANKTRX.EMP_NO) AS EMPCODE,
 
         public DataTable PaySlip_Get_Message(DbConnect dbconn, Dictionary<string, object> param)
         {
+            string strEmp = string.Empty;
+            string[] empNos = param["EmpList"].ToString().Split(',');
+            for (int i = 0; i < empNos.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + "EMP_NO" + i;
+                strEmp += (i > 0 ? "," : "") + pname;
+                param[pname] = empNos[i].Trim().Trim('\'').Replace("''", "'");
+            }
             string query =
                 @"SET NOCOUNT ON;
 
  SELECT EMP_NO,
  CASE WHEN @PayslipMsg = '0' THEN EMPLOYEE.MESSAGE1 ELSE (SELECT TOP 1 P.PAY_MESSAGE1 FROM PAYPARA1 P WHERE PROFILECODE = 'DEFAULT')END AS MESSAGE1,
  CASE WHEN @PayslipMsg = '0' THEN EMPLOYEE.MESSAGE2 ELSE (SELECT TOP 1 P.PAY_MESSAGE2 FROM PAYPARA1 P WHERE PROFILECODE = 'DEFAULT') END AS MESSAGE2
- FROM EMPLOYEE WHERE EMP_NO IN('" + param["EmpList"].ToString().Trim() + @"');SET NOCOUNT OFF;";
+ FROM EMPLOYEE WHERE EMP_NO IN(" + strEmp + @");SET NOCOUNT OFF;";
 
             DataTable ds = new DataTable();
             dbconn.FillTable(query, false, ref ds, param);
@@ -578,6 +651,22 @@ SELECT RTRIM(dbo.BANKTRX.EMP_NO) AS EMPCODE,
 
         public DataTable PaySlip_Get_Leave(DbConnect dbconn, Dictionary<string, object> param)
         {
+            string strEmp = string.Empty;
+            string[] empNos = param["EmpList"].ToString().Split(',');
+            for (int i = 0; i < empNos.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + "EMP_NO" + i;
+                strEmp += (i > 0 ? "," : "") + pname;
+                param[pname] = empNos[i].Trim().Trim('\'').Replace("''", "'");
+            }
+            string strCycle = string.Empty;
+            string[] cycles = param["Cycles"].ToString().Split(',');
+            for (int i = 0; i < cycles.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + "CYCLE" + i;
+                strCycle += (i > 0 ? "," : "") + pname;
+                param[pname] = cycles[i].Trim().Trim('\'').Replace("''", "'");
+            }
             string query =
                 @"DECLARE @TBLLEAVE AS TABLE (ID INT,EMPCODE VARCHAR(20),[LEAVE_DESC] NVARCHAR(150),ENTITLE FLOAT,[CUR_MTH] FLOAT,[YTD] FLOAT, BALANCE FLOAT)
  INSERT INTO @TBLLEAVE
@@ -590,7 +679,7 @@ SELECT RTRIM(dbo.BANKTRX.EMP_NO) AS EMPCODE,
  AND LEAVE_CODE = O.LEAVE_CODE AND EMPCODE = O.EMPCODE), 0), 0) AS CUR_MTH,
  O.TXTAKE AS YTD, O.TXBALANCE AS BALANCE FROM EMP_LVTX AS O WHERE O.[YEAR] = LEFT(@LoginPeriod, 4)AND O.[MONTH] = RIGHT(@LoginPeriod, 2)
  AND O.LEAVE_CODE IN (SELECT* FROM dbo.GetINValue(@Leave))
- AND EMPCODE IN('" + param["EmpList"].ToString().Trim() + @"')
+ AND EMPCODE IN(" + strEmp + @")
  SELECT ID,EMPCODE,[DESC]LEAVE_DESC,ENTITLE,CONVERT(DECIMAL(18,2),[CURRENT]) [CUR_MTH],CONVERT(DECIMAL(18,2),[YEARLY]) [YTD],CONVERT(DECIMAL(18,2),[BALANCE])[BALANCE] FROM 
  (select CASE WHEN PAYCODE = 'NETT_WAGE' THEN 1
  WHEN PAYCODE = 'GROSS_WAGE' THEN 2
@@ -608,8 +697,8 @@ SELECT RTRIM(dbo.BANKTRX.EMP_NO) AS EMPCODE,
  0.0[BALANCE]
  from P_HTRX, EMPLOYEE
  where P_HTRX.EMPCODE = EMPLOYEE.EMP_NO
- and EMPCODE IN('" + param["EmpList"].ToString().Trim() + @"')
- and PERIOD = @LoginPeriod AND CYCLE IN('" + param["Cycles"].ToString() + @"')
+ and EMPCODE IN(" + strEmp + @")
+ and PERIOD = @LoginPeriod AND CYCLE IN(" + strCycle + @")
  and paycode IN('NETT_WAGE', 'GROSS_WAGE', 'CPF_WAGE', 'CPFEMP')
  and TRIAL_RUN <> 'T'
  group by EMPCODE,PAYCODE,TRIAL_RUN
@@ -621,8 +710,8 @@ SELECT RTRIM(dbo.BANKTRX.EMP_NO) AS EMPCODE,
  0.0 [BALANCE]
  from P_HTRX, EMPLOYEE
  where P_HTRX.EMPCODE=EMPLOYEE.EMP_NO
- and EMPCODE IN('" + param["EmpList"].ToString().Trim() + @"')
- and PERIOD = @LoginPeriod AND CYCLE IN('" + param["Cycles"].ToString() + @"')
+ and EMPCODE IN(" + strEmp + @")
+ and PERIOD = @LoginPeriod AND CYCLE IN(" + strCycle + @")
  and paycode IN('CPFEMP')
  and TRIAL_RUN<> 'T'
  group by EMPCODE, PAYCODE, TRIAL_RUN
@@ -652,18 +741,34 @@ SET NOCOUNT OFF;";
         public void PaySlip_TPaySlip_Clear(DbConnect dbconn, Dictionary<string, object> param)
         {
             string query = string.Empty;
+            string strCycle = string.Empty;
+            string[] cycles = param["PayCycle"].ToString().Split(',');
+            for (int i = 0; i < cycles.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + "CYCLE" + i;
+                strCycle += (i > 0 ? "," : "") + pname;
+                param[pname] = cycles[i].Trim().Trim('\'').Replace("''", "'");
+            }
 
             if (param["ClearMethod"].ToString().Trim() == "1")
             {
                 query =
-                    @"DELETE FROM TPAYSLIP WHERE PERIOD = @LoginPeriod AND CYCLE IN ('" + param["PayCycle"] + @"')
+                    @"DELETE FROM TPAYSLIP WHERE PERIOD = @LoginPeriod AND CYCLE IN (" + strCycle + @")
  AND EMPCODE IN (SELECT EMPCODE FROM TPAYSLIP,EMPLOYEE WHERE TPAYSLIP.EMPCODE=EMPLOYEE.EMP_NO " + param["XQUERY"] + ")";
             }
             else
             {
+                string strEmp = string.Empty;
+                string[] empNos = param["EmpList"].ToString().Split(',');
+                for (int i = 0; i < empNos.Length; i++)
+                {
+                    string pname = dbconn.ParamSyntax + "EMP_NO" + i;
+                    strEmp += (i > 0 ? "," : "") + pname;
+                    param[pname] = empNos[i].Trim().Trim('\'').Replace("''", "'");
+                }
                 query =
-                    @"DELETE FROM TPAYSLIP WHERE PERIOD = @LoginPeriod AND CYCLE IN ('" + param["PayCycle"] + @"')
- AND EMPCODE IN ('" + param["EmpList"].ToString().Trim() + @"')";
+                    @"DELETE FROM TPAYSLIP WHERE PERIOD = @LoginPeriod AND CYCLE IN (" + strCycle + @")
+ AND EMPCODE IN (" + strEmp + @")";
             }
 
             try
@@ -682,6 +787,14 @@ SET NOCOUNT OFF;";
 
         public DataTable PivotMultiCurrencyReport_Get(DbConnect dbconn, Dictionary<string, object> param)
         {
+            string strCycle = string.Empty;
+            string[] cycles = param["CYCLE"].ToString().Split(',');
+            for (int i = 0; i < cycles.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + "CYCLE" + i;
+                strCycle += (i > 0 ? "," : "") + pname;
+                param[pname] = cycles[i].Trim().Trim('\'').Replace("''", "'");
+            }
             string query =
                 @"SET NOCOUNT ON;
 
@@ -743,7 +856,7 @@ FROM
     LEFT JOIN dbo.EXRATE AS E ON RTRIM(EMPLOYEE.FCURR_CODE) = RTRIM(E.CURR) AND E.EXCODE = @EXCODE AND E.PERIOD = EMPSERV.PERIOD -- Joined with EMPLOYEE table AS 'E'
     LEFT JOIN dbo.EXRATE AS P ON RTRIM(P_HTRX.FCURR_CODE) = RTRIM(P.CURR) AND P.EXCODE = @EXCODE AND P.PERIOD = P_HTRX.PERIOD -- Joined with P_HTRX table AS 'P'
 WHERE
-    P_HTRX.PERIOD BETWEEN @PERIODFROM AND @PERIODTO AND EMPSERV.PERIOD BETWEEN @PERIODFROM AND @PERIODTO AND CYCLE IN ('" + param["CYCLE"].ToString() + @"') AND PAYCODE NOT IN ('CPFEMP', 'EPF_EMP', 'ANLV_BAL', 'BASICNVC', 'NVC', 'TOTAL_GROSS_WAGE')
+    P_HTRX.PERIOD BETWEEN @PERIODFROM AND @PERIODTO AND EMPSERV.PERIOD BETWEEN @PERIODFROM AND @PERIODTO AND CYCLE IN (" + strCycle + @") AND PAYCODE NOT IN ('CPFEMP', 'EPF_EMP', 'ANLV_BAL', 'BASICNVC', 'NVC', 'TOTAL_GROSS_WAGE')
     " + param["Query"].ToString() + @"
 
 UNION
@@ -770,7 +883,7 @@ FROM
     INNER JOIN dbo.EMPSERV ON dbo.EMPLOYEE.EMP_NO = dbo.EMPSERV.EMP_NO AND P_HTRX.PERIOD=EMPSERV.PERIOD
     LEFT JOIN dbo.EXRATE ON RTRIM(EMPLOYEE.FCURR_CODE) = RTRIM(dbo.EXRATE.CURR) AND dbo.EXRATE.EXCODE = @EXCODE AND dbo.EXRATE.PERIOD = EMPSERV.PERIOD
 WHERE
-    P_HTRX.PERIOD BETWEEN @PERIODFROM AND @PERIODTO AND EMPSERV.PERIOD BETWEEN @PERIODFROM AND @PERIODTO AND CYCLE IN ('" + param["CYCLE"].ToString() + @"') AND PAYCODE IN ('CPFEMP', 'EPF_EMP')
+    P_HTRX.PERIOD BETWEEN @PERIODFROM AND @PERIODTO AND EMPSERV.PERIOD BETWEEN @PERIODFROM AND @PERIODTO AND CYCLE IN (" + strCycle + @") AND PAYCODE IN ('CPFEMP', 'EPF_EMP')
     " + param["Query"].ToString() + @"
 
 UNION
@@ -797,7 +910,7 @@ FROM
     INNER JOIN dbo.EMPSERV ON dbo.EMPLOYEE.EMP_NO = dbo.EMPSERV.EMP_NO AND P_HTRX.PERIOD=EMPSERV.PERIOD 
     LEFT JOIN dbo.EXRATE ON RTRIM(EMPLOYEE.FCURR_CODE) = RTRIM(dbo.EXRATE.CURR) AND dbo.EXRATE.EXCODE = @EXCODE AND dbo.EXRATE.PERIOD = EMPSERV.PERIOD
 WHERE
-    P_HTRX.PERIOD BETWEEN @PERIODFROM AND @PERIODTO AND EMPSERV.PERIOD BETWEEN @PERIODFROM AND @PERIODTO AND CYCLE IN ('" + param["CYCLE"].ToString() + @"') AND PAYCODE IN ('CPFEMP', 'EPF_EMP')
+    P_HTRX.PERIOD BETWEEN @PERIODFROM AND @PERIODTO AND EMPSERV.PERIOD BETWEEN @PERIODFROM AND @PERIODTO AND CYCLE IN (" + strCycle + @") AND PAYCODE IN ('CPFEMP', 'EPF_EMP')
     " + param["Query"].ToString() + @"
 
 ORDER BY
