@@ -209,6 +209,18 @@ SET NOCOUNT OFF;";
             dbconn.ExecuteNonQuery(query, false, param);
         }
 
+        private static string BindList(Dictionary<string, object> param, string key, string name, DbConnect dbconn)
+        {
+            string names = string.Empty;
+            string[] items = param[key].ToString().Split(',');
+            for (int i = 0; i < items.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + name + i;
+                names += (i > 0 ? "," : "") + pname;
+                param[pname] = items[i].Trim().Trim('\'').Replace("''", "'");
+            }
+            return names;
+        }
 
         public DataTable PaySlip_Get(DbConnect dbconn, Dictionary<string, object> param)
         {
@@ -221,22 +233,8 @@ SET NOCOUNT OFF;";
             if (param["Cycles"].ToString().Contains("E") && param["Cycles"].ToString().Contains("M")) strMonth = "T";
             else strMonth = "F";
 
-            string strEmp = string.Empty;
-            string[] empNos = param["EmpList"].ToString().Split(',');
-            for (int i = 0; i < empNos.Length; i++)
-            {
-                string pname = dbconn.ParamSyntax + "EMP_NO" + i;
-                strEmp += (i > 0 ? "," : "") + pname;
-                param[pname] = empNos[i].Trim().Trim('\'').Replace("''", "'");
-            }
-            string strCycle = string.Empty;
-            string[] cycles = param["Cycles"].ToString().Split(',');
-            for (int i = 0; i < cycles.Length; i++)
-            {
-                string pname = dbconn.ParamSyntax + "CYCLE" + i;
-                strCycle += (i > 0 ? "," : "") + pname;
-                param[pname] = cycles[i].Trim().Trim('\'').Replace("''", "'");
-            }
+            string strEmp = BindList(param, "EmpList", "EMP_NO", dbconn);
+            string strCycle = BindList(param, "Cycles", "CYCLE", dbconn);
 
             string query =
                 @"/*
@@ -327,22 +325,8 @@ SET NOCOUNT OFF;";
 
         public DataTable PaySlip_Get_Total(DbConnect dbconn, Dictionary<string, object> param)
         {
-            string strEmp = string.Empty;
-            string[] empNos = param["EmpList"].ToString().Split(',');
-            for (int i = 0; i < empNos.Length; i++)
-            {
-                string pname = dbconn.ParamSyntax + "EMP_NO" + i;
-                strEmp += (i > 0 ? "," : "") + pname;
-                param[pname] = empNos[i].Trim().Trim('\'').Replace("''", "'");
-            }
-            string strCycle = string.Empty;
-            string[] cycles = param["Cycles"].ToString().Split(',');
-            for (int i = 0; i < cycles.Length; i++)
-            {
-                string pname = dbconn.ParamSyntax + "CYCLE" + i;
-                strCycle += (i > 0 ? "," : "") + pname;
-                param[pname] = cycles[i].Trim().Trim('\'').Replace("''", "'");
-            }
+            string strEmp = BindList(param, "EmpList", "EMP_NO", dbconn);
+            string strCycle = BindList(param, "Cycles", "CYCLE", dbconn);
 
             string query =
                 @"SET NOCOUNT ON;
@@ -472,22 +456,8 @@ SET NOCOUNT OFF;";
 
         public DataTable PaySlip_Get_Total_Cur(DbConnect dbconn, Dictionary<string, object> param)
         {
-            string strEmp = string.Empty;
-            string[] empNos = param["EmpList"].ToString().Split(',');
-            for (int i = 0; i < empNos.Length; i++)
-            {
-                string pname = dbconn.ParamSyntax + "EMP_NO" + i;
-                strEmp += (i > 0 ? "," : "") + pname;
-                param[pname] = empNos[i].Trim().Trim('\'').Replace("''", "'");
-            }
-            string strCycle = string.Empty;
-            string[] cycles = param["Cycles"].ToString().Split(',');
-            for (int i = 0; i < cycles.Length; i++)
-            {
-                string pname = dbconn.ParamSyntax + "CYCLE" + i;
-                strCycle += (i > 0 ? "," : "") + pname;
-                param[pname] = cycles[i].Trim().Trim('\'').Replace("''", "'");
-            }
+            string strEmp = BindList(param, "EmpList", "EMP_NO", dbconn);
+            string strCycle = BindList(param, "Cycles", "CYCLE", dbconn);
             string query =
                 @"SET NOCOUNT ON;
 DECLARE @TBL TABLE
@@ -575,22 +545,8 @@ PIVOT
 
         public DataTable PaySlip_Get_Bank(DbConnect dbconn, Dictionary<string, object> param)
         {
-            string strEmp = string.Empty;
-            string[] empNos = param["EmpList"].ToString().Split(',');
-            for (int i = 0; i < empNos.Length; i++)
-            {
-                string pname = dbconn.ParamSyntax + "EMP_NO" + i;
-                strEmp += (i > 0 ? "," : "") + pname;
-                param[pname] = empNos[i].Trim().Trim('\'').Replace("''", "'");
-            }
-            string strCycle = string.Empty;
-            string[] cycles = param["Cycles"].ToString().Split(',');
-            for (int i = 0; i < cycles.Length; i++)
-            {
-                string pname = dbconn.ParamSyntax + "CYCLE" + i;
-                strCycle += (i > 0 ? "," : "") + pname;
-                param[pname] = cycles[i].Trim().Trim('\'').Replace("''", "'");
-            }
+            string strEmp = BindList(param, "EmpList", "EMP_NO", dbconn);
+            string strCycle = BindList(param, "Cycles", "CYCLE", dbconn);
             string query =
                 @"SET NOCOUNT ON;
 
@@ -616,14 +572,7 @@ SELECT RTRIM(dbo.BANKTRX.EMP_NO) AS EMPCODE,
 
         public DataTable PaySlip_Get_Message(DbConnect dbconn, Dictionary<string, object> param)
         {
-            string strEmp = string.Empty;
-            string[] empNos = param["EmpList"].ToString().Split(',');
-            for (int i = 0; i < empNos.Length; i++)
-            {
-                string pname = dbconn.ParamSyntax + "EMP_NO" + i;
-                strEmp += (i > 0 ? "," : "") + pname;
-                param[pname] = empNos[i].Trim().Trim('\'').Replace("''", "'");
-            }
+            string strEmp = BindList(param, "EmpList", "EMP_NO", dbconn);
             string query =
                 @"SET NOCOUNT ON;
 
@@ -651,22 +600,8 @@ SELECT RTRIM(dbo.BANKTRX.EMP_NO) AS EMPCODE,
 
         public DataTable PaySlip_Get_Leave(DbConnect dbconn, Dictionary<string, object> param)
         {
-            string strEmp = string.Empty;
-            string[] empNos = param["EmpList"].ToString().Split(',');
-            for (int i = 0; i < empNos.Length; i++)
-            {
-                string pname = dbconn.ParamSyntax + "EMP_NO" + i;
-                strEmp += (i > 0 ? "," : "") + pname;
-                param[pname] = empNos[i].Trim().Trim('\'').Replace("''", "'");
-            }
-            string strCycle = string.Empty;
-            string[] cycles = param["Cycles"].ToString().Split(',');
-            for (int i = 0; i < cycles.Length; i++)
-            {
-                string pname = dbconn.ParamSyntax + "CYCLE" + i;
-                strCycle += (i > 0 ? "," : "") + pname;
-                param[pname] = cycles[i].Trim().Trim('\'').Replace("''", "'");
-            }
+            string strEmp = BindList(param, "EmpList", "EMP_NO", dbconn);
+            string strCycle = BindList(param, "Cycles", "CYCLE", dbconn);
             string query =
                 @"DECLARE @TBLLEAVE AS TABLE (ID INT,EMPCODE VARCHAR(20),[LEAVE_DESC] NVARCHAR(150),ENTITLE FLOAT,[CUR_MTH] FLOAT,[YTD] FLOAT, BALANCE FLOAT)
  INSERT INTO @TBLLEAVE
@@ -741,14 +676,7 @@ SET NOCOUNT OFF;";
         public void PaySlip_TPaySlip_Clear(DbConnect dbconn, Dictionary<string, object> param)
         {
             string query = string.Empty;
-            string strCycle = string.Empty;
-            string[] cycles = param["PayCycle"].ToString().Split(',');
-            for (int i = 0; i < cycles.Length; i++)
-            {
-                string pname = dbconn.ParamSyntax + "CYCLE" + i;
-                strCycle += (i > 0 ? "," : "") + pname;
-                param[pname] = cycles[i].Trim().Trim('\'').Replace("''", "'");
-            }
+            string strCycle = BindList(param, "PayCycle", "CYCLE", dbconn);
 
             if (param["ClearMethod"].ToString().Trim() == "1")
             {
@@ -758,14 +686,7 @@ SET NOCOUNT OFF;";
             }
             else
             {
-                string strEmp = string.Empty;
-                string[] empNos = param["EmpList"].ToString().Split(',');
-                for (int i = 0; i < empNos.Length; i++)
-                {
-                    string pname = dbconn.ParamSyntax + "EMP_NO" + i;
-                    strEmp += (i > 0 ? "," : "") + pname;
-                    param[pname] = empNos[i].Trim().Trim('\'').Replace("''", "'");
-                }
+                string strEmp = BindList(param, "EmpList", "EMP_NO", dbconn);
                 query =
                     @"DELETE FROM TPAYSLIP WHERE PERIOD = @LoginPeriod AND CYCLE IN (" + strCycle + @")
  AND EMPCODE IN (" + strEmp + @")";
@@ -787,14 +708,7 @@ SET NOCOUNT OFF;";
 
         public DataTable PivotMultiCurrencyReport_Get(DbConnect dbconn, Dictionary<string, object> param)
         {
-            string strCycle = string.Empty;
-            string[] cycles = param["CYCLE"].ToString().Split(',');
-            for (int i = 0; i < cycles.Length; i++)
-            {
-                string pname = dbconn.ParamSyntax + "CYCLE" + i;
-                strCycle += (i > 0 ? "," : "") + pname;
-                param[pname] = cycles[i].Trim().Trim('\'').Replace("''", "'");
-            }
+            string strCycle = BindList(param, "CYCLE", "CYCLE", dbconn);
             string query =
                 @"SET NOCOUNT ON;
 
