@@ -72,6 +72,13 @@ namespace ePayroll.DAL.Tests
             Assert.Single(dt.Rows);
             Assert.Equal(3, dt.Rows[0]["AUTOGENERATE"]);
             Assert.Equal("U2", dt.Rows[0]["USERID"]);
+
+            // a condition with a quoted value is run as written
+            dt = new SQLDAL().SelectAndInsertDynamically("SELECT ", "EMPNO_GENERATOR", "USERID = 'U1'", "", dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal(4, dt.Rows[0]["AUTOGENERATE"]);
+            Assert.Equal("U1", dt.Rows[0]["USERID"]);
         }
 
         [Fact]

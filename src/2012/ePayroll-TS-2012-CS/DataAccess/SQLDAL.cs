@@ -779,6 +779,13 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string TableName,string Conditon, string OrderBy, DbConnect dbconn)
         {
             DataTable dt = new DataTable();
+            Dictionary<string, object> cmbParameters = new Dictionary<string, object>
+            {
+                { dbconn.ParamSyntax + "TABLE_NAME", TableName },
+                { dbconn.ParamSyntax + "WHERE_CONDITION", Conditon },
+                { dbconn.ParamSyntax + "ORDER_BY", OrderBy },
+                { dbconn.ParamSyntax + "SELECT_TEXT", Select }
+            };
             string strSql = @"--From Input 
  DECLARE @Select VARCHAR(max) 
  DECLARE @TableName VARCHAR(50); 
@@ -793,10 +800,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  BEGIN 
      SET @SQLSELECT = ''; 
      SET @SQLINSERT = ''; 
- 	  SET @TableName = '" + TableName + @"'; 
-     SET @Condition = '" + Conditon + @"';
-     SET @OrderBy = '" + OrderBy + @"'; 
-     SET @Select = '" + Select + @"'; 
+ 	  SET @TableName = " + dbconn.ParamSyntax + @"TABLE_NAME; 
+     SET @Condition = " + dbconn.ParamSyntax + @"WHERE_CONDITION;
+     SET @OrderBy = " + dbconn.ParamSyntax + @"ORDER_BY; 
+     SET @Select = " + dbconn.ParamSyntax + @"SELECT_TEXT; 
      DECLARE column_cursor CURSOR FOR 
        SELECT COLUMN_NAME, 
               Upper(DATA_TYPE)         DATA_TYPE, 
@@ -827,7 +834,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             try
             {
-                dbconn.FillTable(strSql, dbconn.dbTrans, ref dt);
+                dbconn.FillTable(strSql, dbconn.dbTrans, ref dt, cmbParameters);
                 if (!String.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
