@@ -52,5 +52,22 @@ namespace ePayroll.DAL.Tests
             Assert.Single(dt.Rows);
             Assert.Equal("LRX", dt.Rows[0]["CompanyCode"]);
         }
+
+        [Fact]
+        public void LoadCommonLawReportTakesACompanyCodeWithAnApostrophe()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO Companies (CompanyCode, CompanyName) VALUES ('O''NEIL', 'O''Neil Sdn Bhd'), ('LRX', 'Lorrerex')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, COMPANY_CODE) VALUES ('E1', 'O''NEIL'), ('E2', 'LRX')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (PERIOD, EMPCODE, PAYCODE, AMT_EE, COMPANY) VALUES ('202401', 'E1', 'BASIC', 2000, 'O''NEIL'), ('202401', 'E2', 'BASIC', 1000, 'LRX')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPSERV (EMP_NO, NEW_SALARY, company, period, CATEGORY) VALUES ('E1', 2000, 'O''NEIL', '202401', 'A'), ('E2', 1000, 'LRX', '202401', 'A')");
+
+            DataTable dt = new CompanyDAL().LoadCommonLawReport(new Period { Value = "202401" }, new Company { Code = "O'NEIL" }, new Query(), dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("O'Neil Sdn Bhd", dt.Rows[0]["CompanyName"]);
+            Assert.Equal(2000m, System.Convert.ToDecimal(dt.Rows[0]["Large"]));
+            Assert.Equal(2000m, System.Convert.ToDecimal(dt.Rows[0]["Total"]));
+        }
     }
 }
