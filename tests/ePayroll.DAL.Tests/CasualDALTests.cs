@@ -64,6 +64,23 @@ namespace ePayroll.DAL.Tests
         }
 
         [Fact]
+        public void LoadByCostCenterAndDeparmentAndDateTakesQuotedCodesWithAnApostrophe()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, WORKER_TYPE) VALUES ('E1', 'C'), ('E2', 'C'), ('E3', 'C')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('D1', 'Dept One', 'DEP'), ('O''NEIL', 'O''Neil Dept', 'DEP'), ('D3', 'Dept Three', 'DEP')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CASUAL (EMPCODE, DEPARTMENT_CODE, SECTION_CODE, [HOUR], TOTAL_AMOUNT) VALUES ('E1', 'D1', 'S1', 8, 80), ('E2', 'O''NEIL', 'S1', 4, 40), ('E3', 'D3', 'S1', 2, 20)");
+            Casual c = new Casual { DEPARTMENT_CODE = "'D1','O'NEIL'", SECTION_CODE = "'S1'" };
+
+            DataTable dt = new DataTable();
+            dt.Load(new CasualDAL().LoadByCostCenterAndDeparmentAndDate(c, dbconn));
+
+            Assert.Equal(2, dt.Rows.Count);
+            Assert.Equal(80m, Convert.ToDecimal(dt.Select("DEPARTMENT_CODE = 'Dept One'")[0]["C_TOTAL_AMOUNT"]));
+            Assert.Equal(40m, Convert.ToDecimal(dt.Select("DEPARTMENT_CODE = 'O''Neil Dept'")[0]["C_TOTAL_AMOUNT"]));
+        }
+
+        [Fact]
         public void UpdateCompanyCodeByEmpNoTakesTheEmployeesOfAQuotedList()
         {
             DbConnect dbconn = StandInDatabase.Open();

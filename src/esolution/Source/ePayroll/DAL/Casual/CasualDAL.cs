@@ -599,6 +599,23 @@ WHERE
                 fromDate = new DateTimeOffset(DateTime.ParseExact(obj.FROMDATE.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), "yyyy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal)).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
                 toDate = new DateTimeOffset(DateTime.ParseExact(obj.TODATE.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), "yyyy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal)).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
             }
+            param = new Dictionary<string, object>();
+            string[] depCodes = obj.DEPARTMENT_CODE.Split(',');
+            string depParams = "";
+            for (int i = 0; i < depCodes.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + "DEPARTMENT_CODE" + i;
+                depParams += (i > 0 ? "," : "") + pname;
+                param.Add(pname, depCodes[i].Trim().Trim('\'').Replace("''", "'"));
+            }
+            string[] secCodes = obj.SECTION_CODE.Split(',');
+            string secParams = "";
+            for (int i = 0; i < secCodes.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + "SECTION_CODE" + i;
+                secParams += (i > 0 ? "," : "") + pname;
+                param.Add(pname, secCodes[i].Trim().Trim('\'').Replace("''", "'"));
+            }
             string psql = @"SELECT  
  (SELECT [DESC] FROM CODE WHERE CATEGORY = 'DEP' AND CODE = C.DEPARTMENT_CODE)DEPARTMENT_CODE,
  (SELECT [DESC] FROM CODE WHERE CATEGORY = 'SEC' AND CODE = C.SECTION_CODE)SECTION_CODE,
@@ -621,9 +638,9 @@ END N_HOUR,
 CASE WHEN EMPLOYEE.WORKER_TYPE = 'N' THEN ISNULL(COUNT(DISTINCT(EMPCODE)),0)  ELSE 0
 END N_WORKER
  FROM CASUAL C, EMPLOYEE 
- WHERE C.DEPARTMENT_CODE IN (" + obj.DEPARTMENT_CODE + @")
+ WHERE C.DEPARTMENT_CODE IN (" + depParams + @")
  AND EMPLOYEE.EMP_NO = C.EMPCODE
- AND C.SECTION_CODE IN (" + obj.SECTION_CODE + ")";
+ AND C.SECTION_CODE IN (" + secParams + ")";
 
             if (obj.FROMDATE != DateTime.MinValue)
             {
@@ -642,7 +659,7 @@ END N_WORKER
             try
             {
 
-                dbconn.FillTable(psql, dbconn.dbTrans, dt);
+                dbconn.FillTable(psql, dbconn.dbTrans, dt, param);
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
