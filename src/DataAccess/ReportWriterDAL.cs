@@ -28,6 +28,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         private string WhereQuery;
         private string GroupByQuery;
         private string OrderByQuery = string.Empty;
+        private string CycleParams;
+        private string PeriodFromParam;
 
         public DataTable dtErrorLog;
         public DataTable dtGTotal = new DataTable("GTotal");
@@ -288,7 +290,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string Query = "    (";
             for (int i = 0; i < dtBackPay.Rows.Count; i++)
             {
-                Query = Query + "ISNULL((SELECT SUM(AMT_EE) FROM P_HTRX WHERE PERIOD = \'" + itemReportWriter.PeriodFrom + "\' AND CYCLE IN (\'" + itemReportWriter.Cycle + "\') AND EMPCODE = EMPLOYEE.EMP_NO AND PAYCODE = \'" + dtBackPay.Rows[i]["PAYCODE"].ToString() + "\'),0)";
+                Query = Query + "ISNULL((SELECT SUM(AMT_EE) FROM P_HTRX WHERE PERIOD = " + PeriodFromParam + " AND CYCLE IN (" + CycleParams + ") AND EMPCODE = EMPLOYEE.EMP_NO AND PAYCODE = \'" + dtBackPay.Rows[i]["PAYCODE"].ToString() + "\'),0)";
                 if (!(i == dtBackPay.Rows.Count - 1))
                 {
                     Query += @"
@@ -333,6 +335,17 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         {
             string SelectQuery = @"SELECT
 ";
+            param = new Dictionary<string, object>();
+            string[] cycles = (itemReportWriter.Cycle + "").Split(',');
+            CycleParams = "";
+            for (int i = 0; i < cycles.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + "CYCLE" + i;
+                CycleParams += (i > 0 ? "," : "") + pname;
+                param.Add(pname, cycles[i].Trim().Trim('\'').Replace("''", "'"));
+            }
+            PeriodFromParam = dbconn.ParamSyntax + "PERIOD_FROM";
+            param.Add(PeriodFromParam, itemReportWriter.PeriodFrom + "");
             for (int DR = 0; DR < dtReportDTL.Rows.Count; DR++)
             {
                 string ColumnName = dtReportDTL.Rows[DR]["ColumnName"].ToString().Trim();
@@ -342,6 +355,14 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 string CodeFlag = dtReportDTL.Rows[DR]["CodeFlag"].ToString().Trim();
 
                 string Period = GetPeriod(dtReportDTL.Rows[DR]["PeriodFrom"].ToString().Trim(), dtReportDTL.Rows[DR]["PeriodTo"].ToString().Trim(), itemReportWriter);
+                string[] periods = (Period + "").Split(',');
+                string periodParams = "";
+                for (int i = 0; i < periods.Length; i++)
+                {
+                    string pname = dbconn.ParamSyntax + "PERIOD" + DR + "_" + i;
+                    periodParams += (i > 0 ? "," : "") + pname;
+                    param.Add(pname, periods[i].Trim().Trim('\'').Replace("''", "'"));
+                }
 
                 if (ColumnName == "PAYCODE")
                 {
@@ -370,14 +391,14 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                             if (r["IS_SUM"].ToString() == "1")
                             {
                                 if (!string.IsNullOrEmpty(r["FIELDTYPE"].ToString()))
-                                    SelectQuery = SelectQuery + "    ISNULL((SELECT SUM(" + r["FIELDTYPE"].ToString() + ") FROM " + TableName + " WHERE PERIOD IN (\'" + Period + "\') AND CYCLE IN (\'" + itemReportWriter.Cycle + "\') AND EMPCODE = EMPLOYEE.EMP_NO AND PAYCODE = \'" + r["PAYCODE"].ToString() + "\'),0) [" + DynamicColumnName(dtReportDTL, r["Code"].ToString(), DR) + "]";
+                                    SelectQuery = SelectQuery + "    ISNULL((SELECT SUM(" + r["FIELDTYPE"].ToString() + ") FROM " + TableName + " WHERE PERIOD IN (" + periodParams + ") AND CYCLE IN (" + CycleParams + ") AND EMPCODE = EMPLOYEE.EMP_NO AND PAYCODE = \'" + r["PAYCODE"].ToString() + "\'),0) [" + DynamicColumnName(dtReportDTL, r["Code"].ToString(), DR) + "]";
                                 else
                                     SelectQuery = SelectQuery + "    SUM(ISNULL(([" + TableName + "].[" + ColumnName + "]),0)) [" + DynamicColumnName(dtReportDTL, ColumnName, DR) + "]";
                             }
                             else
                             {
                                 if (!string.IsNullOrEmpty(r["FIELDTYPE"].ToString()))
-                                    SelectQuery = SelectQuery + "    ISNULL((SELECT MAX(" + r["FIELDTYPE"].ToString() + ") " + r["FIELDTYPE"].ToString() + " FROM " + TableName + " WHERE PERIOD IN (\'" + Period + "\') AND CYCLE IN (\'" + itemReportWriter.Cycle + "\') AND EMPCODE = EMPLOYEE.EMP_NO AND PAYCODE = \'" + r["PAYCODE"].ToString() + "\'),0) [" + DynamicColumnName(dtReportDTL, r["Code"].ToString(), DR) + "]";
+                                    SelectQuery = SelectQuery + "    ISNULL((SELECT MAX(" + r["FIELDTYPE"].ToString() + ") " + r["FIELDTYPE"].ToString() + " FROM " + TableName + " WHERE PERIOD IN (" + periodParams + ") AND CYCLE IN (" + CycleParams + ") AND EMPCODE = EMPLOYEE.EMP_NO AND PAYCODE = \'" + r["PAYCODE"].ToString() + "\'),0) [" + DynamicColumnName(dtReportDTL, r["Code"].ToString(), DR) + "]";
                                 else if (FieldType == "FLOAT" || FieldType == "DOUBLE" || FieldType == "DECIMAL")
                                     SelectQuery = SelectQuery + "    ISNULL([" + TableName + "].[" + ColumnName + "],0) [" + DynamicColumnName(dtReportDTL, ColumnName, DR) + "]";
                                 else
@@ -631,10 +652,10 @@ FROM
                 }
             }
             if (isEMPSERV)
-                JoinQuery = JoinQuery + "    LEFT JOIN EMPSERV ON EMPLOYEE.EMP_NO = EMPSERV.EMP_NO AND EMPSERV.PERIOD = \'" + itemReportWriter.PeriodFrom + @"'
+                JoinQuery = JoinQuery + "    LEFT JOIN EMPSERV ON EMPLOYEE.EMP_NO = EMPSERV.EMP_NO AND EMPSERV.PERIOD = " + PeriodFromParam + @"
 ";
             if (isP_HTRX)
-                JoinQuery = JoinQuery + "    LEFT JOIN P_HTRX ON EMPLOYEE.EMP_NO = P_HTRX.EMPCODE AND P_HTRX.PERIOD = \'" + itemReportWriter.PeriodFrom + "\' AND P_HTRX.CYCLE IN (\'" + itemReportWriter.Cycle + @"')
+                JoinQuery = JoinQuery + "    LEFT JOIN P_HTRX ON EMPLOYEE.EMP_NO = P_HTRX.EMPCODE AND P_HTRX.PERIOD = " + PeriodFromParam + " AND P_HTRX.CYCLE IN (" + CycleParams + @")
 ";
             if (isEMP_PROS)
             {
@@ -851,7 +872,7 @@ ORDER BY
                     InsertErrorLog("Main Query is below:\r\n" + SelectQuery);
                     return null;
                 }
-                if (!dbconn.OpenTable(SelectQuery, dtResult))
+                if (!dbconn.OpenTable(SelectQuery, dtResult, param))
                 {
                     throw new System.Exception(dbconn.ErrMsg + "\r\nReport ID is : " + itemReportWriter.ReportId + "\r\nMain Query is below:\r\n" + SelectQuery);
                 }
@@ -929,7 +950,6 @@ FROM #TEMP
                 criteria_Where = criteria_Where.TrimEnd('\r', '\n');
                 if (criteria_Where.EndsWith("and")) criteria_Where = criteria_Where.Substring(0, criteria_Where.Length - 3);
                 SelectQuery = this.SelectQuery + FromQuery + JoinQuery + WhereQuery + GroupByQuery + OrderByQuery + criteria + Interim_table + criteria_Where;
-                param = new Dictionary<string, object>();
                 if (!dbconn.OpenTable(SelectQuery, ref dtGTotal,param)) throw new System.Exception(dbconn.ErrMsg + "\r\nReport ID is : " + itemReportWriter.ReportId + "\r\nGTotal Query is below:\r\n" + SelectQuery);
                 if (dtGTotal.Rows.Count > 0) dbconn.ExecuteNonQuery("DROP TABLE #TEMP", false);
 
