@@ -81,6 +81,46 @@ namespace ePayroll.DAL.Tests
         }
 
         [Fact]
+        public void ReportsTakeQuotedDepartmentAndSectionCodesWithAnApostrophe()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, WORKER_TYPE) VALUES ('E1', 'Ali', 'C'), ('E2', 'Bea', 'C'), ('E3', 'Cal', 'C')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('D1', 'Dept One', 'DEP'), ('O''NEIL', 'O''Neil Dept', 'DEP'), ('D3', 'Dept Three', 'DEP')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], IS_FUND) VALUES ('TR', 2024, 'Y')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO CASUAL (EMPCODE, PDATE, PERIOD, CYCLE, BATCHNO, DEPARTMENT_CODE, SECTION_CODE, [HOUR], AMOUNT, ALLOW_CODE1, AMOUNT1, TOTAL_AMOUNT) VALUES "
+                + "('E1', '2024-01-15', '202401', '1', 'B1', 'D1', 'S1', 8, 80, 'TR', 5, 85), ('E2', '2024-01-15', '202401', '1', 'B1', 'O''NEIL', 'S''2', 4, 40, 'TR', 3, 43), ('E3', '2024-01-15', '202401', '1', 'B1', 'D3', 'S1', 2, 20, 'TR', 1, 21)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE, AMT_EE, AMT_ER, TRIAL_RUN) VALUES ('E1', '202401', '1', 'CPFEMP', 10, 17, 'F'), ('E2', '202401', '1', 'CPFEMP', 6, 9, 'F'), ('E3', '202401', '1', 'CPFEMP', 2, 3, 'F')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, TRAN_AMT) VALUES ('E1', '202401', '1', 'CASH', 85), ('E2', '202401', '1', 'CASH', 43), ('E3', '202401', '1', 'CASH', 21)");
+            Casual c = new Casual { PERIOD = "'202401'", CYCLE = "'1'", BATCHNO = "'B1'", EMPCODE = "'E1','E2','E3'", WORKERTYPE = "'C'", DEPARTMENT_CODE = "'D1','O'NEIL'", SECTION_CODE = "'S1','S'2'", TempTableName = "#CASUAL_EMP", SORTBY = "EMPCODE", PERIOD_OBJ = new DateTime(2024, 1, 31) };
+            CasualDAL dal = new CasualDAL();
+
+            foreach (string reportType in new[] { "1", "2", "3" })
+            {
+                c.REPORTTYPE = reportType;
+                DataTable byDate = new DataTable();
+                byDate.Load(dal.LoadByDateRange(c, dbconn));
+                Assert.Equal(reportType == "2" ? 149m : 128m, Convert.ToDecimal(byDate.Rows[0]["C_TOTAL_AMOUNT"]));
+            }
+            DataTable listing = dal.LoadTransactionListingReport(c, dbconn);
+            Assert.Equal(new[] { "E1", "E2" }, new[] { listing.Rows[0]["EMPCODE"].ToString().Trim(), listing.Rows[1]["EMPCODE"].ToString().Trim() });
+            Assert.Equal(40m, Convert.ToDecimal(listing.Rows[1]["AMOUNT"]));
+            Assert.Equal(2, listing.Rows.Count);
+            DataTable byDepartment = dal.LoadTransactionListingReportByDepartment(c, dbconn);
+            Assert.Equal(40m, Convert.ToDecimal(byDepartment.Select("DEPARTMENT_CODE = 'O''NEIL'")[0]["AMOUNT"]));
+            Assert.Equal(2, byDepartment.Rows.Count);
+            DataTable summary = dal.LoadDepartmentSummaryReport(c, dbconn);
+            Assert.Equal(43m, Convert.ToDecimal(summary.Select("DEPARTMENT_CODE_DESC = 'O''Neil Dept'")[0]["TOTAL_AMOUNT"]));
+            Assert.Equal(2, summary.Rows.Count);
+            DataTable fromHtrx = dal.LoadDepartmentSummaryReportFromP_HTRX(c, dbconn);
+            Assert.Equal(16m, Convert.ToDecimal(fromHtrx.Rows[0]["AMT_EE"]));
+            DataTable allowance = dal.LoadAllownceWithFundType(c, dbconn);
+            Assert.Equal(3m, Convert.ToDecimal(allowance.Select("DEPARTMENT_CODE = 'O''NEIL'")[0]["AMOUNT1"]));
+            Assert.Equal(2, allowance.Rows.Count);
+            DataTable byBatch = dal.LoadTransactionGroupByBatch(c, dbconn);
+            Assert.Equal(128m, Convert.ToDecimal(byBatch.Rows[0]["TOTAL_AMOUNT"]));
+        }
+
+        [Fact]
         public void UpdateCompanyCodeByEmpNoTakesTheEmployeesOfAQuotedList()
         {
             DbConnect dbconn = StandInDatabase.Open();

@@ -590,6 +590,19 @@ WHERE
             return count;
         }
 
+        private string BindCodes(string list, string name, DbConnect dbconn)
+        {
+            string names = string.Empty;
+            string[] codes = list.Split(',');
+            for (int i = 0; i < codes.Length; i++)
+            {
+                string pname = dbconn.ParamSyntax + name + i;
+                names += (i > 0 ? "," : "") + pname;
+                param.Add(pname, codes[i].Trim().Trim('\'').Replace("''", "'"));
+            }
+            return names;
+        }
+
         public IDataReader LoadByCostCenterAndDeparmentAndDate(Casual obj, DbConnect dbconn)
         {
             string fromDate = "";
@@ -600,22 +613,8 @@ WHERE
                 toDate = new DateTimeOffset(DateTime.ParseExact(obj.TODATE.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), "yyyy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal)).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
             }
             param = new Dictionary<string, object>();
-            string[] depCodes = obj.DEPARTMENT_CODE.Split(',');
-            string depParams = "";
-            for (int i = 0; i < depCodes.Length; i++)
-            {
-                string pname = dbconn.ParamSyntax + "DEPARTMENT_CODE" + i;
-                depParams += (i > 0 ? "," : "") + pname;
-                param.Add(pname, depCodes[i].Trim().Trim('\'').Replace("''", "'"));
-            }
-            string[] secCodes = obj.SECTION_CODE.Split(',');
-            string secParams = "";
-            for (int i = 0; i < secCodes.Length; i++)
-            {
-                string pname = dbconn.ParamSyntax + "SECTION_CODE" + i;
-                secParams += (i > 0 ? "," : "") + pname;
-                param.Add(pname, secCodes[i].Trim().Trim('\'').Replace("''", "'"));
-            }
+            string depParams = BindCodes(obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn);
+            string secParams = BindCodes(obj.SECTION_CODE, "SECTION_CODE", dbconn);
             string psql = @"SELECT  
  (SELECT [DESC] FROM CODE WHERE CATEGORY = 'DEP' AND CODE = C.DEPARTMENT_CODE)DEPARTMENT_CODE,
  (SELECT [DESC] FROM CODE WHERE CATEGORY = 'SEC' AND CODE = C.SECTION_CODE)SECTION_CODE,
@@ -687,6 +686,7 @@ END N_WORKER
             fromDate = new DateTimeOffset(DateTime.ParseExact(obj.FROMDATE.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), "yyyy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal)).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
             toDate = new DateTimeOffset(DateTime.ParseExact(obj.TODATE.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), "yyyy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal)).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
 
+            param = new Dictionary<string, object>();
             string psql = @"SELECT  PDATE,
  CASE WHEN EMPLOYEE.WORKER_TYPE = 'C' THEN ISNULL(SUM(TOTAL_AMOUNT),0)  ELSE 0
 END C_TOTAL_AMOUNT,
@@ -712,19 +712,19 @@ END N_WORKER
             if (obj.REPORTTYPE == "1")
             {
                 psql = psql + @"
- C.DEPARTMENT_CODE IN (" + obj.DEPARTMENT_CODE + ")"
+ C.DEPARTMENT_CODE IN (" + BindCodes(obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + ")"
  + @"
- AND C.SECTION_CODE IN (" + obj.SECTION_CODE + ") AND";
+ AND C.SECTION_CODE IN (" + BindCodes(obj.SECTION_CODE, "SECTION_CODE", dbconn) + ") AND";
             }
             else if (obj.REPORTTYPE == "2")
             {
                 psql = psql +@"
- C.SECTION_CODE IN (" + obj.SECTION_CODE + ") AND";
+ C.SECTION_CODE IN (" + BindCodes(obj.SECTION_CODE, "SECTION_CODE", dbconn) + ") AND";
             }
             else if (obj.REPORTTYPE == "3")
             {
                 psql = psql + @"
- C.DEPARTMENT_CODE IN (" + obj.DEPARTMENT_CODE + ") AND";
+ C.DEPARTMENT_CODE IN (" + BindCodes(obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + ") AND";
             }
            
             psql = psql + @"
@@ -746,7 +746,7 @@ END N_WORKER
             try
             {
 
-                dbconn.FillTable(psql, dbconn.dbTrans, dt);
+                dbconn.FillTable(psql, dbconn.dbTrans, dt, param);
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
@@ -838,6 +838,7 @@ END N_WORKER
 
         public DataTable LoadTransactionListingReport(Casual obj, DbConnect dbconn)
         {
+            param = new Dictionary<string, object>();
             string psql = @" IF OBJECT_ID('tempdb.." + obj.TempTableName + @"') IS NOT NULL 
  DROP TABLE " + obj.TempTableName;
             psql = psql + @"
@@ -880,9 +881,9 @@ END N_WORKER
 
             psql = psql + @"
  AND C.BATCHNO IN (" + obj.BATCHNO + @") 
- AND C.DEPARTMENT_CODE IN (" + obj.DEPARTMENT_CODE + ") "
+ AND C.DEPARTMENT_CODE IN (" + BindCodes(obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + ") "
 + @"
- AND C.SECTION_CODE IN (" + obj.SECTION_CODE + @")
+ AND C.SECTION_CODE IN (" + BindCodes(obj.SECTION_CODE, "SECTION_CODE", dbconn) + @")
  AND C.EMPCODE=B.EMP_NO 
  AND C.PERIOD=B.PERIOD 
  AND C.CYCLE=B.CYCLE 
@@ -916,7 +917,7 @@ END N_WORKER
             try
             {
                 
-                dbconn.FillTable(psql, dbconn.dbTrans, dt);
+                dbconn.FillTable(psql, dbconn.dbTrans, dt, param);
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
@@ -947,6 +948,7 @@ END N_WORKER
                 toDate = new DateTimeOffset(DateTime.ParseExact(obj.TODATE.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), "yyyy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal)).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
             }
 
+            param = new Dictionary<string, object>();
             string psql = @"DECLARE @TEMP AS  TABLE (EMPCODE nchar(12) ,AMT_EE float ,AMT_ER float, PAYCODE nchar(20), 
  PERIOD nchar(6),CYCLE nchar(1),DEPARTMENT_CODE_DESC nvarchar(50),DEPARTMENT_CODE nvarchar(20)) 
  INSERT INTO @TEMP 
@@ -970,8 +972,8 @@ END N_WORKER
 
             psql = psql + @"
  AND C.BATCHNO IN (" + obj.BATCHNO + @") 
- AND C.DEPARTMENT_CODE IN (" + obj.DEPARTMENT_CODE + @") 
- AND C.SECTION_CODE IN (" + obj.SECTION_CODE + @") 
+ AND C.DEPARTMENT_CODE IN (" + BindCodes(obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + @") 
+ AND C.SECTION_CODE IN (" + BindCodes(obj.SECTION_CODE, "SECTION_CODE", dbconn) + @") 
  AND (P.PAYCODE IS NOT NULL OR P.PAYCODE <> '')  
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)  
  AND P.PAYCODE NOT IN ('FIXED_SDF', 'FIXED_CPF_EE', 'FIXED_CPF_ER', 'FIXED_FWL', 'ANLV_CUR', 'SICKLV_CUR', 'TOTAL_BONUS', 'RESTAMT','TOTAL_GROSS_WAGE') 
@@ -1017,7 +1019,7 @@ END N_WORKER
             try
             {
                 
-                dbconn.FillTable(psql, dbconn.dbTrans, dt);
+                dbconn.FillTable(psql, dbconn.dbTrans, dt, param);
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
@@ -1038,6 +1040,7 @@ END N_WORKER
 
         public DataTable LoadDepartmentSummaryReport(Casual obj, DbConnect dbconn)
         {
+            param = new Dictionary<string, object>();
             string psql = @"  SELECT DEPARTMENT_CODE_DESC,DEPARTMENT_CODE,SUM(HEADCOUNT)HEADCOUNT,SUM([HOUR])HOUR, 
  SUM(AMOUNT)AMOUNT,SUM(TOTAL_AMOUNT)TOTAL_AMOUNT,SUM(CDAC)CDAC,SUM(CPFEE)CPFEE,SUM(CPFER)CPFER,
  SUM(SINDA)SINDA,SUM(MOSQ)MOSQ,SUM(SDF)SDF,SUM(EUCF)EUCF,SUM(ALLOW_N)ALLOW_N,SUM(ALLOW_O)ALLOW_O 
@@ -1062,7 +1065,7 @@ END N_WORKER
  AND EMPLOYEE.WORKER_TYPE IN (" + obj.WORKERTYPE + @")  
  AND C.PERIOD  IN(" + obj.PERIOD + @")   
  AND C.CYCLE IN (" + obj.CYCLE + @")   
- AND C.DEPARTMENT_CODE IN (" + obj.DEPARTMENT_CODE + @")   
+ AND C.DEPARTMENT_CODE IN (" + BindCodes(obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + @")   
  AND EMPLOYEE.EMP_NO<>''" + obj.Query.XQuery + obj.Query.UQuery + @"
  GROUP BY C.DEPARTMENT_CODE,PERIOD,CYCLE ) A 
  GROUP BY DEPARTMENT_CODE_DESC,DEPARTMENT_CODE 
@@ -1077,7 +1080,7 @@ END N_WORKER
             try
             {
                 
-                dbconn.FillTable(psql, dbconn.dbTrans, dt);
+                dbconn.FillTable(psql, dbconn.dbTrans, dt, param);
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
@@ -1098,10 +1101,11 @@ END N_WORKER
 
         public DataTable LoadDepartmentSummaryReportFromP_HTRX(Casual obj, DbConnect dbconn)
         {
+            param = new Dictionary<string, object>();
             string psql = @" SELECT SUM(AMT_EE) AMT_EE, SUM(AMT_ER)AMT_ER,PAYCODE FROM P_HTRX WHERE PERIOD IN(" + obj.PERIOD + ") AND CYCLE IN (" + obj.CYCLE + @")
  AND P_HTRX.EMPCODE IN 
   ( 
-     SELECT EMPCODE FROM CASUAL C,EMPLOYEE WHERE C.DEPARTMENT_CODE IN (" + obj.DEPARTMENT_CODE + @")
+     SELECT EMPCODE FROM CASUAL C,EMPLOYEE WHERE C.DEPARTMENT_CODE IN (" + BindCodes(obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + @")
      AND PERIOD IN(" + obj.PERIOD + ") AND CYCLE IN (" + obj.CYCLE + @") 
      AND EMPLOYEE.EMP_NO<>'' " + obj.Query.XQuery + obj.Query.UQuery;
 
@@ -1132,7 +1136,7 @@ END N_WORKER
             try
             {
                 
-                dbconn.FillTable(psql, dbconn.dbTrans, dt);
+                dbconn.FillTable(psql, dbconn.dbTrans, dt, param);
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
@@ -1152,6 +1156,7 @@ END N_WORKER
         }
         public DataTable LoadAllownceWithFundType(Casual obj, DbConnect dbconn)
         {
+            param = new Dictionary<string, object>();
             string psql = @"  SELECT DEPARTMENT_CODE,SUM(ISNULL(AMOUNT1,0))AMOUNT1,SUM(ISNULL(AMOUNT2,0))AMOUNT2,SUM(ISNULL(AMOUNT3,0))AMOUNT3,SUM(ISNULL(AMOUNT4,0))AMOUNT4,SUM(ISNULL(AMOUNT5,0))AMOUNT5, 
  CODE1,CODE2,CODE3,CODE4,CODE5 
  FROM ( 
@@ -1173,15 +1178,12 @@ END N_WORKER
  AND C.PERIOD  IN(" + obj.PERIOD + @")
  AND C.CYCLE IN (" + obj.CYCLE + ")" +
 @" AND EMPLOYEE.EMP_NO<>'' " + obj.Query.XQuery + obj.Query.UQuery +
-@" AND C.DEPARTMENT_CODE IN (" + obj.DEPARTMENT_CODE + "))a " +
+@" AND C.DEPARTMENT_CODE IN (" + BindCodes(obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + "))a " +
 @" GROUP BY DEPARTMENT_CODE,CODE1,CODE2,CODE3,CODE4,CODE5 
  HAVING (SUM(ISNULL(AMOUNT1,0)) + SUM(ISNULL(AMOUNT2,0))+ SUM(ISNULL(AMOUNT3,0)) +  SUM(ISNULL(AMOUNT4,0))+ SUM(ISNULL(AMOUNT5,0)))!=0 ";
 
             DataTable dt = new DataTable();
-            param = new Dictionary<string, object>
-            {
-                {  dbconn.ParamSyntax + "YEAR", obj.PERIOD_OBJ.Year.ToString()}
-            };
+            param.Add(dbconn.ParamSyntax + "YEAR", obj.PERIOD_OBJ.Year.ToString());
 
             psql = psql.Replace("@", dbconn.ParamSyntax);
 
@@ -1603,6 +1605,7 @@ PERIOD=@PERIOD AND CYCLE=@CYCLE";
                 toDate = new DateTimeOffset(DateTime.ParseExact(obj.TODATE.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), "yyyy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal)).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
             }
 
+            param = new Dictionary<string, object>();
             string psql = @" IF OBJECT_ID('tempdb.." + obj.TempTableName + @"') IS NOT NULL 
  DROP TABLE " + obj.TempTableName;
             psql = psql + @"
@@ -1632,9 +1635,9 @@ PERIOD=@PERIOD AND CYCLE=@CYCLE";
             psql = psql + @"
  AND CASUAL.BATCHNO IN (" + obj.BATCHNO + ") "
 + @"
- AND CASUAL.DEPARTMENT_CODE IN (" + obj.DEPARTMENT_CODE + ") "
+ AND CASUAL.DEPARTMENT_CODE IN (" + BindCodes(obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + ") "
 + @"
- AND CASUAL.SECTION_CODE IN (" + obj.SECTION_CODE + @")
+ AND CASUAL.SECTION_CODE IN (" + BindCodes(obj.SECTION_CODE, "SECTION_CODE", dbconn) + @")
  GROUP BY BATCHNO 
  DROP TABLE " + obj.TempTableName;
 
@@ -1646,7 +1649,7 @@ PERIOD=@PERIOD AND CYCLE=@CYCLE";
             try
             {
                 
-                dbconn.FillTable(psql, dbconn.dbTrans, dt);
+                dbconn.FillTable(psql, dbconn.dbTrans, dt, param);
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
