@@ -336,14 +336,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string SelectQuery = @"SELECT
 ";
             param = new Dictionary<string, object>();
-            string[] cycles = (itemReportWriter.Cycle + "").Split(',');
-            CycleParams = "";
-            for (int i = 0; i < cycles.Length; i++)
-            {
-                string pname = dbconn.ParamSyntax + "CYCLE" + i;
-                CycleParams += (i > 0 ? "," : "") + pname;
-                param.Add(pname, cycles[i].Trim().Trim('\'').Replace("''", "'"));
-            }
+            CycleParams = MultiCurrencyDAL.BindList(param, itemReportWriter.Cycle + "", "CYCLE", dbconn);
             PeriodFromParam = dbconn.ParamSyntax + "PERIOD_FROM";
             param.Add(PeriodFromParam, itemReportWriter.PeriodFrom + "");
             for (int DR = 0; DR < dtReportDTL.Rows.Count; DR++)
@@ -355,14 +348,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 string CodeFlag = dtReportDTL.Rows[DR]["CodeFlag"].ToString().Trim();
 
                 string Period = GetPeriod(dtReportDTL.Rows[DR]["PeriodFrom"].ToString().Trim(), dtReportDTL.Rows[DR]["PeriodTo"].ToString().Trim(), itemReportWriter);
-                string[] periods = (Period + "").Split(',');
-                string periodParams = "";
-                for (int i = 0; i < periods.Length; i++)
-                {
-                    string pname = dbconn.ParamSyntax + "PERIOD" + DR + "_" + i;
-                    periodParams += (i > 0 ? "," : "") + pname;
-                    param.Add(pname, periods[i].Trim().Trim('\'').Replace("''", "'"));
-                }
+                string periodParams = MultiCurrencyDAL.BindList(param, Period + "", "PERIOD" + DR + "_", dbconn);
 
                 if (ColumnName == "PAYCODE")
                 {

@@ -31,13 +31,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                              {dbconn.ParamSyntax+"YEAR",obj.Period.Year}
 
                          };
-         string[] empNos = obj.EMPNO.Split(',');
-         string empParams = string.Empty;
-         for (int i = 0; i < empNos.Length; i++)
-         {
-             empParams += (i > 0 ? "," : "") + "@EMPNO" + i;
-             param.Add(dbconn.ParamSyntax + "EMPNO" + i, empNos[i].Trim().Trim('\'').Replace("''", "'"));
-         }
+         string empParams = MultiCurrencyDAL.BindList(param, obj.EMPNO, "EMPNO", dbconn);
 
          try
          {

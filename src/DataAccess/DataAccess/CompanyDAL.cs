@@ -636,14 +636,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable LoadCommonLawReport(Period period, Company company, Query query, DbConnect dbconn)
         {
             param = new Dictionary<string, object>();
-            string companyCodes = "";
-            string[] codes = company.Code.Split(',');
-            for (int i = 0; i < codes.Length; i++)
-            {
-                string pname = dbconn.ParamSyntax + "COMPANY_CODE" + i;
-                companyCodes += (i > 0 ? "," : "") + pname;
-                param.Add(pname, codes[i].Trim().Trim('\'').Replace("''", "'"));
-            }
+            string companyCodes = MultiCurrencyDAL.BindList(param, company.Code, "COMPANY_CODE", dbconn);
             string sql = "select CompanyName,SUM(ISNULL(Large,0))Large,SUM(ISNULL(small,0))small,SUM(ISNULL(IND_EMP,0))IND_EMP,(SUM(isnull(Large,0))+SUM(ISNULL(small,0))+SUM(ISNULL(IND_EMP,0))) Total from \r\n(select CompanyName, \r\n(select " + Query.Decrypt("NEW_SALARY", dbconn.IsEncrypt) + " from EMPSERV where empserv.emp_no=Employee.emp_no and empserv.company=C.companycode and period=@period \r\n        and " + Query.Decrypt("NEW_SALARY", dbconn.IsEncrypt) + ">='1600' and CATEGORY <> 'IND') Large,\r\n(select " + Query.Decrypt("NEW_SALARY", dbconn.IsEncrypt) + " from EMPSERV where empserv.emp_no=Employee.emp_no and empserv.company=C.companycode and period=@period \r\n        and " + Query.Decrypt("NEW_SALARY", dbconn.IsEncrypt) + "<'1600' and CATEGORY <> 'IND')small,\r\n(select " + Query.Decrypt("NEW_SALARY", dbconn.IsEncrypt) + " from EMPSERV where empserv.emp_no=Employee.emp_no and empserv.company=C.companycode and period=@period \r\nand CATEGORY='IND')IND_EMP \r\nfrom Employee,Companies C,P_HTRX P \r\nwhere COMPANY_CODE=C.CompanyCode \r\nAND Employee.EMP_NO=P.EMPCODE \r\nAND P.PERIOD=@Period\r\nand P.COMPANY=C.CompanyCode\r\nand Employee.COMPANY_CODE=P.COMPANY\r\nAND (P.PAYCODE='BASIC' and " + Query.Decrypt("AMT_EE", dbconn.IsEncrypt) + " >0 )\r\nAND C.CompanyCode in (" + companyCodes + ")\r\n" + query.XQuery + query.UQuery;
 
 

@@ -17,24 +17,21 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string FieldName2 = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy2));
 
             DataTable Table = new DataTable();
-            string[] companies = reportUtil.Company.Split(',');
-            string[] deps = reportUtil.DepFrom.Split(',');
-            string[] empNos = reportUtil.EmpFrom.Split(',');
-            string comParams = string.Empty, depParams = string.Empty, empParams = string.Empty;
-            for (int i = 0; i < companies.Length; i++)
-                comParams += (i > 0 ? "," : "") + "@COMPANY" + i;
-            for (int i = 0; i < deps.Length; i++)
-                depParams += (i > 0 ? "," : "") + "@DEPARTMENT" + i;
-            for (int i = 0; i < empNos.Length; i++)
-                empParams += (i > 0 ? "," : "") + "@EMP_NO" + i;
+            //parameter
+            param = new Dictionary<string, object>()
+            {                
+                {dbconn.ParamSyntax + "Period", period.Value},
+                {dbconn.ParamSyntax + "GroupBy1", reportUtil.GroupBy1},
+                {dbconn.ParamSyntax + "GroupBy2", reportUtil.GroupBy2}
+            };
             string strSQLExec = "select EMPLOYEE.EMP_NO,EMP_NAME,SUBSCRIPT,LOAN,INTEREST,DEPOSIT,[TOTAL],\r\n" +
                                 (!String.IsNullOrEmpty(reportUtil.GroupBy1) ? "RTRIM(ESVR." + FieldName1 + ") + ' ('+ (select RTRIM(C.[DESC]) from code C where CODE=ESVR." + FieldName1 + " and CATEGORY=@GroupBy1) +')' GB1,\r\n" : "'' GB1, \r\n") +
                                 ( !String.IsNullOrEmpty(reportUtil.GroupBy2) ? "RTRIM(ESVR." + FieldName2 + ") + ' ('+ (select RTRIM(C.[DESC]) from code C where CODE=ESVR." + FieldName2 + " and CATEGORY=@GroupBy2) +')' GB2\r\n" : "'' GB2 \r\n") +
                                 "FROM EMPLOYEE,THRIFTLOAN,EMPSERV ESVR \r\nwhere EMPLOYEE.EMP_NO=THRIFTLOAN.EMP_NO \r\n" +
                                 "AND EMPLOYEE.EMP_NO=ESVR.EMP_NO \r\nAND ESVR.EMP_NO=THRIFTLOAN.EMP_NO \r\nAND EMPLOYEE.COMPANY_CODE=ESVR.COMPANY \r\n" +
                                 "AND EMPLOYEE.DEPARTMENT_CODE=ESVR.DEPARTMENT\r\nAND ESVR.PERIOD=@PERIOD\r\n"+
-                                "AND EMPLOYEE.COMPANYCODE IN (" + comParams + ") \r\nAND EMPLOYEE.DEPARTMENT_CODE IN (" + depParams + ") \r\n" +
-                                "AND EMPLOYEE.EMP_NO IN (" + empParams + ") \r\n" + query.XQuery + "\r\n" + query.UQuery;
+                                "AND EMPLOYEE.COMPANYCODE IN (" + MultiCurrencyDAL.BindList(param, reportUtil.Company, "COMPANY", dbconn) + ") \r\nAND EMPLOYEE.DEPARTMENT_CODE IN (" + MultiCurrencyDAL.BindList(param, reportUtil.DepFrom, "DEPARTMENT", dbconn) + ") \r\n" +
+                                "AND EMPLOYEE.EMP_NO IN (" + MultiCurrencyDAL.BindList(param, reportUtil.EmpFrom, "EMP_NO", dbconn) + ") \r\n" + query.XQuery + "\r\n" + query.UQuery;
             if (query.WageQuery == "Y")
                 strSQLExec += " and EMPLOYEE.EMP_NO='' \r\n";
             else if (query.WageQuery == "Q")
@@ -46,19 +43,6 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
             strSQLExec += "ORDER BY EMPLOYEE." + reportUtil.OrderBy + "\r\n";
             strSQLExec = strSQLExec.Replace("@", dbconn.ParamSyntax);
-            //parameter
-            param = new Dictionary<string, object>()
-            {                
-                {dbconn.ParamSyntax + "Period", period.Value},
-                {dbconn.ParamSyntax + "GroupBy1", reportUtil.GroupBy1},
-                {dbconn.ParamSyntax + "GroupBy2", reportUtil.GroupBy2}
-            };
-            for (int i = 0; i < companies.Length; i++)
-                param.Add(dbconn.ParamSyntax + "COMPANY" + i, companies[i].Trim().Trim('\'').Replace("''", "'"));
-            for (int i = 0; i < deps.Length; i++)
-                param.Add(dbconn.ParamSyntax + "DEPARTMENT" + i, deps[i].Trim().Trim('\'').Replace("''", "'"));
-            for (int i = 0; i < empNos.Length; i++)
-                param.Add(dbconn.ParamSyntax + "EMP_NO" + i, empNos[i].Trim().Trim('\'').Replace("''", "'"));
             try
             {
                 dbconn.FillTable(strSQLExec, false, ref Table, param);

@@ -209,10 +209,10 @@ SET NOCOUNT OFF;";
             dbconn.ExecuteNonQuery(query, false, param);
         }
 
-        private static string BindList(Dictionary<string, object> param, string key, string name, DbConnect dbconn)
+        internal static string BindList(Dictionary<string, object> param, string list, string name, DbConnect dbconn)
         {
             string names = string.Empty;
-            string[] items = param[key].ToString().Split(',');
+            string[] items = list.Split(',');
             for (int i = 0; i < items.Length; i++)
             {
                 string pname = dbconn.ParamSyntax + name + i;
@@ -233,8 +233,8 @@ SET NOCOUNT OFF;";
             if (param["Cycles"].ToString().Contains("E") && param["Cycles"].ToString().Contains("M")) strMonth = "T";
             else strMonth = "F";
 
-            string strEmp = BindList(param, "EmpList", "EMP_NO", dbconn);
-            string strCycle = BindList(param, "Cycles", "CYCLE", dbconn);
+            string strEmp = BindList(param, param["EmpList"].ToString(), "EMP_NO", dbconn);
+            string strCycle = BindList(param, param["Cycles"].ToString(), "CYCLE", dbconn);
 
             string query =
                 @"/*
@@ -325,8 +325,8 @@ SET NOCOUNT OFF;";
 
         public DataTable PaySlip_Get_Total(DbConnect dbconn, Dictionary<string, object> param)
         {
-            string strEmp = BindList(param, "EmpList", "EMP_NO", dbconn);
-            string strCycle = BindList(param, "Cycles", "CYCLE", dbconn);
+            string strEmp = BindList(param, param["EmpList"].ToString(), "EMP_NO", dbconn);
+            string strCycle = BindList(param, param["Cycles"].ToString(), "CYCLE", dbconn);
 
             string query =
                 @"SET NOCOUNT ON;
@@ -456,8 +456,8 @@ SET NOCOUNT OFF;";
 
         public DataTable PaySlip_Get_Total_Cur(DbConnect dbconn, Dictionary<string, object> param)
         {
-            string strEmp = BindList(param, "EmpList", "EMP_NO", dbconn);
-            string strCycle = BindList(param, "Cycles", "CYCLE", dbconn);
+            string strEmp = BindList(param, param["EmpList"].ToString(), "EMP_NO", dbconn);
+            string strCycle = BindList(param, param["Cycles"].ToString(), "CYCLE", dbconn);
             string query =
                 @"SET NOCOUNT ON;
 DECLARE @TBL TABLE
@@ -545,8 +545,8 @@ PIVOT
 
         public DataTable PaySlip_Get_Bank(DbConnect dbconn, Dictionary<string, object> param)
         {
-            string strEmp = BindList(param, "EmpList", "EMP_NO", dbconn);
-            string strCycle = BindList(param, "Cycles", "CYCLE", dbconn);
+            string strEmp = BindList(param, param["EmpList"].ToString(), "EMP_NO", dbconn);
+            string strCycle = BindList(param, param["Cycles"].ToString(), "CYCLE", dbconn);
             string query =
                 @"SET NOCOUNT ON;
 
@@ -572,7 +572,7 @@ SELECT RTRIM(dbo.BANKTRX.EMP_NO) AS EMPCODE,
 
         public DataTable PaySlip_Get_Message(DbConnect dbconn, Dictionary<string, object> param)
         {
-            string strEmp = BindList(param, "EmpList", "EMP_NO", dbconn);
+            string strEmp = BindList(param, param["EmpList"].ToString(), "EMP_NO", dbconn);
             string query =
                 @"SET NOCOUNT ON;
 
@@ -600,8 +600,8 @@ SELECT RTRIM(dbo.BANKTRX.EMP_NO) AS EMPCODE,
 
         public DataTable PaySlip_Get_Leave(DbConnect dbconn, Dictionary<string, object> param)
         {
-            string strEmp = BindList(param, "EmpList", "EMP_NO", dbconn);
-            string strCycle = BindList(param, "Cycles", "CYCLE", dbconn);
+            string strEmp = BindList(param, param["EmpList"].ToString(), "EMP_NO", dbconn);
+            string strCycle = BindList(param, param["Cycles"].ToString(), "CYCLE", dbconn);
             string query =
                 @"DECLARE @TBLLEAVE AS TABLE (ID INT,EMPCODE VARCHAR(20),[LEAVE_DESC] NVARCHAR(150),ENTITLE FLOAT,[CUR_MTH] FLOAT,[YTD] FLOAT, BALANCE FLOAT)
  INSERT INTO @TBLLEAVE
@@ -676,7 +676,7 @@ SET NOCOUNT OFF;";
         public void PaySlip_TPaySlip_Clear(DbConnect dbconn, Dictionary<string, object> param)
         {
             string query = string.Empty;
-            string strCycle = BindList(param, "PayCycle", "CYCLE", dbconn);
+            string strCycle = BindList(param, param["PayCycle"].ToString(), "CYCLE", dbconn);
 
             if (param["ClearMethod"].ToString().Trim() == "1")
             {
@@ -686,7 +686,7 @@ SET NOCOUNT OFF;";
             }
             else
             {
-                string strEmp = BindList(param, "EmpList", "EMP_NO", dbconn);
+                string strEmp = BindList(param, param["EmpList"].ToString(), "EMP_NO", dbconn);
                 query =
                     @"DELETE FROM TPAYSLIP WHERE PERIOD = @LoginPeriod AND CYCLE IN (" + strCycle + @")
  AND EMPCODE IN (" + strEmp + @")";
@@ -708,7 +708,7 @@ SET NOCOUNT OFF;";
 
         public DataTable PivotMultiCurrencyReport_Get(DbConnect dbconn, Dictionary<string, object> param)
         {
-            string strCycle = BindList(param, "CYCLE", "CYCLE", dbconn);
+            string strCycle = BindList(param, param["CYCLE"].ToString(), "CYCLE", dbconn);
             string query =
                 @"SET NOCOUNT ON;
 

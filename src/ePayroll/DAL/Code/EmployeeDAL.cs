@@ -409,10 +409,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable GetEmployeeStatusByPeriod(Casual obj, DbConnect dbconn)
         {
             DataTable dt = new DataTable();
-            string[] empCodes = obj.EMPCODE.Split(',');
-            string empParams = string.Empty;
-            for (int i = 0; i < empCodes.Length; i++)
-                empParams += (i > 0 ? "," : "") + "@EMPCODE" + i;
+            param = new Dictionary<string, object>();
+            string empParams = MultiCurrencyDAL.BindList(param, obj.EMPCODE, "EMPCODE", dbconn);
             string strQry = @"SELECT  
  (SELECT COUNT(EMP_NO)MYCOUNT FROM EMPLOYEE 
  WHERE HIRED_DATE < @BEGINDATE AND (TERMINATION_DATE IS NULL OR TERMINATION_DATE > @ENDDATE) AND EMP_NO IN (" + empParams + ")) AS ACTIVE, \r\n"
@@ -423,11 +421,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
  + @" (SELECT COUNT(EMP_NO)MYCOUNT FROM EMPLOYEE 
  WHERE ((TERMINATION_DATE BETWEEN @BEGINDATE AND @ENDDATE)) AND (HIRED_DATE < @BEGINDATE) AND EMP_NO IN (" + empParams + "))  AS RESIGN ";
             strQry = strQry.Replace("@", dbconn.ParamSyntax);
-            param = new Dictionary<string, object>();
             param.Add(dbconn.ParamSyntax + "BEGINDATE", obj.BEGINDDATE);
             param.Add(dbconn.ParamSyntax + "ENDDATE", obj.ENDDATE);
-            for (int i = 0; i < empCodes.Length; i++)
-                param.Add(dbconn.ParamSyntax + "EMPCODE" + i, empCodes[i].Trim().Trim('\'').Replace("''", "'"));
             try
             {
                 dbconn.FillTable(strQry, dbconn.dbTrans, dt, param);
@@ -458,19 +453,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             string col1 = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy1));
             string col2 = EmpServDAL.GetFieldNamebyCode(MiscDAL.RemoveAllKeyValue(reportUtil.GroupBy2));
             DataTable dt = new DataTable();
-            string[] companies = reportUtil.Company.Split(',');
-            string[] deps = reportUtil.DepFrom.Split(',');
-            string[] empNos = reportUtil.EmpFrom.Split(',');
-            string[] paycodes = reportUtil.Paycode.Split(',');
-            string comParams = string.Empty, depParams = string.Empty, empParams = string.Empty, payParams = string.Empty;
-            for (int i = 0; i < companies.Length; i++)
-                comParams += (i > 0 ? "," : "") + "@COMPANY" + i;
-            for (int i = 0; i < deps.Length; i++)
-                depParams += (i > 0 ? "," : "") + "@DEPARTMENT" + i;
-            for (int i = 0; i < empNos.Length; i++)
-                empParams += (i > 0 ? "," : "") + "@EMP_NO" + i;
-            for (int i = 0; i < paycodes.Length; i++)
-                payParams += (i > 0 ? "," : "") + "@PAYCODE" + i;
+            param = new Dictionary<string, object>();
             string strQry = @"select * from 
 (select EMPLOYEE.EMP_NO,EMP_NAME,
 (select [DESC] from CODE where CATEGORY='RAC' and CODE=RACE_CODE) RACE,
@@ -492,10 +475,10 @@ and EMPLOYEE.COMPANYCODE=P.COMPANY
 and EMPLOYEE.DEPARTMENT_CODE=ESERV.DEPARTMENT 
 and EMPLOYEE.DEPARTMENT_CODE=P.DEPARTMENT 
 and P.PERIOD=@Period 
-and EMPLOYEE.COMPANYCODE IN (" + comParams + @") 
-and EMPLOYEE.DEPARTMENT_CODE IN (" + depParams + @") 
-and EMPLOYEE.EMP_NO IN (" + empParams + @") 
-and PAYCODE IN (" + payParams + @") 
+and EMPLOYEE.COMPANYCODE IN (" + MultiCurrencyDAL.BindList(param, reportUtil.Company, "COMPANY", dbconn) + @") 
+and EMPLOYEE.DEPARTMENT_CODE IN (" + MultiCurrencyDAL.BindList(param, reportUtil.DepFrom, "DEPARTMENT", dbconn) + @") 
+and EMPLOYEE.EMP_NO IN (" + MultiCurrencyDAL.BindList(param, reportUtil.EmpFrom, "EMP_NO", dbconn) + @") 
+and PAYCODE IN (" + MultiCurrencyDAL.BindList(param, reportUtil.Paycode, "PAYCODE", dbconn) + @") 
 and CYCLE IN ('" + cycle.sCycle + @"') 
 " + query.XQuery + query.UQuery;
             if (query.WageQuery == "Y")
@@ -508,19 +491,10 @@ and CYCLE IN ('" + cycle.sCycle + @"')
 " + (!string.IsNullOrEmpty(reportUtil.GroupBy1) ? "WHERE GB1 IS NOT NULL " : "") + (!string.IsNullOrEmpty(reportUtil.GroupBy2) ? (!string.IsNullOrEmpty(reportUtil.GroupBy1) ? "AND" : "WHERE") + " GB2 IS NOT NULL \r\n"
             : "\r\n") + "ORDER BY " + reportUtil.OrderBy;
             strQry = strQry.Replace("@", dbconn.ParamSyntax);
-            param = new Dictionary<string, object>();
             param.Add(dbconn.ParamSyntax + "Period", period.Value);
             param.Add(dbconn.ParamSyntax + "Cycle", cycle.sCycle);
             param.Add(dbconn.ParamSyntax + "GroupBy1", reportUtil.GroupBy1);
             param.Add(dbconn.ParamSyntax + "GroupBy2", reportUtil.GroupBy2);
-            for (int i = 0; i < companies.Length; i++)
-                param.Add(dbconn.ParamSyntax + "COMPANY" + i, companies[i].Trim().Trim('\'').Replace("''", "'"));
-            for (int i = 0; i < deps.Length; i++)
-                param.Add(dbconn.ParamSyntax + "DEPARTMENT" + i, deps[i].Trim().Trim('\'').Replace("''", "'"));
-            for (int i = 0; i < empNos.Length; i++)
-                param.Add(dbconn.ParamSyntax + "EMP_NO" + i, empNos[i].Trim().Trim('\'').Replace("''", "'"));
-            for (int i = 0; i < paycodes.Length; i++)
-                param.Add(dbconn.ParamSyntax + "PAYCODE" + i, paycodes[i].Trim().Trim('\'').Replace("''", "'"));
 
             try
             {

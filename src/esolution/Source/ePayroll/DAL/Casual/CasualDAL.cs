@@ -590,19 +590,6 @@ WHERE
             return count;
         }
 
-        private string BindCodes(string list, string name, DbConnect dbconn)
-        {
-            string names = string.Empty;
-            string[] codes = list.Split(',');
-            for (int i = 0; i < codes.Length; i++)
-            {
-                string pname = dbconn.ParamSyntax + name + i;
-                names += (i > 0 ? "," : "") + pname;
-                param.Add(pname, codes[i].Trim().Trim('\'').Replace("''", "'"));
-            }
-            return names;
-        }
-
         public IDataReader LoadByCostCenterAndDeparmentAndDate(Casual obj, DbConnect dbconn)
         {
             string fromDate = "";
@@ -613,8 +600,8 @@ WHERE
                 toDate = new DateTimeOffset(DateTime.ParseExact(obj.TODATE.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), "yyyy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal)).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
             }
             param = new Dictionary<string, object>();
-            string depParams = BindCodes(obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn);
-            string secParams = BindCodes(obj.SECTION_CODE, "SECTION_CODE", dbconn);
+            string depParams = MultiCurrencyDAL.BindList(param, obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn);
+            string secParams = MultiCurrencyDAL.BindList(param, obj.SECTION_CODE, "SECTION_CODE", dbconn);
             string psql = @"SELECT  
  (SELECT [DESC] FROM CODE WHERE CATEGORY = 'DEP' AND CODE = C.DEPARTMENT_CODE)DEPARTMENT_CODE,
  (SELECT [DESC] FROM CODE WHERE CATEGORY = 'SEC' AND CODE = C.SECTION_CODE)SECTION_CODE,
@@ -712,19 +699,19 @@ END N_WORKER
             if (obj.REPORTTYPE == "1")
             {
                 psql = psql + @"
- C.DEPARTMENT_CODE IN (" + BindCodes(obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + ")"
+ C.DEPARTMENT_CODE IN (" + MultiCurrencyDAL.BindList(param, obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + ")"
  + @"
- AND C.SECTION_CODE IN (" + BindCodes(obj.SECTION_CODE, "SECTION_CODE", dbconn) + ") AND";
+ AND C.SECTION_CODE IN (" + MultiCurrencyDAL.BindList(param, obj.SECTION_CODE, "SECTION_CODE", dbconn) + ") AND";
             }
             else if (obj.REPORTTYPE == "2")
             {
                 psql = psql +@"
- C.SECTION_CODE IN (" + BindCodes(obj.SECTION_CODE, "SECTION_CODE", dbconn) + ") AND";
+ C.SECTION_CODE IN (" + MultiCurrencyDAL.BindList(param, obj.SECTION_CODE, "SECTION_CODE", dbconn) + ") AND";
             }
             else if (obj.REPORTTYPE == "3")
             {
                 psql = psql + @"
- C.DEPARTMENT_CODE IN (" + BindCodes(obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + ") AND";
+ C.DEPARTMENT_CODE IN (" + MultiCurrencyDAL.BindList(param, obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + ") AND";
             }
            
             psql = psql + @"
@@ -881,9 +868,9 @@ END N_WORKER
 
             psql = psql + @"
  AND C.BATCHNO IN (" + obj.BATCHNO + @") 
- AND C.DEPARTMENT_CODE IN (" + BindCodes(obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + ") "
+ AND C.DEPARTMENT_CODE IN (" + MultiCurrencyDAL.BindList(param, obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + ") "
 + @"
- AND C.SECTION_CODE IN (" + BindCodes(obj.SECTION_CODE, "SECTION_CODE", dbconn) + @")
+ AND C.SECTION_CODE IN (" + MultiCurrencyDAL.BindList(param, obj.SECTION_CODE, "SECTION_CODE", dbconn) + @")
  AND C.EMPCODE=B.EMP_NO 
  AND C.PERIOD=B.PERIOD 
  AND C.CYCLE=B.CYCLE 
@@ -972,8 +959,8 @@ END N_WORKER
 
             psql = psql + @"
  AND C.BATCHNO IN (" + obj.BATCHNO + @") 
- AND C.DEPARTMENT_CODE IN (" + BindCodes(obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + @") 
- AND C.SECTION_CODE IN (" + BindCodes(obj.SECTION_CODE, "SECTION_CODE", dbconn) + @") 
+ AND C.DEPARTMENT_CODE IN (" + MultiCurrencyDAL.BindList(param, obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + @") 
+ AND C.SECTION_CODE IN (" + MultiCurrencyDAL.BindList(param, obj.SECTION_CODE, "SECTION_CODE", dbconn) + @") 
  AND (P.PAYCODE IS NOT NULL OR P.PAYCODE <> '')  
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)  
  AND P.PAYCODE NOT IN ('FIXED_SDF', 'FIXED_CPF_EE', 'FIXED_CPF_ER', 'FIXED_FWL', 'ANLV_CUR', 'SICKLV_CUR', 'TOTAL_BONUS', 'RESTAMT','TOTAL_GROSS_WAGE') 
@@ -1065,7 +1052,7 @@ END N_WORKER
  AND EMPLOYEE.WORKER_TYPE IN (" + obj.WORKERTYPE + @")  
  AND C.PERIOD  IN(" + obj.PERIOD + @")   
  AND C.CYCLE IN (" + obj.CYCLE + @")   
- AND C.DEPARTMENT_CODE IN (" + BindCodes(obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + @")   
+ AND C.DEPARTMENT_CODE IN (" + MultiCurrencyDAL.BindList(param, obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + @")   
  AND EMPLOYEE.EMP_NO<>''" + obj.Query.XQuery + obj.Query.UQuery + @"
  GROUP BY C.DEPARTMENT_CODE,PERIOD,CYCLE ) A 
  GROUP BY DEPARTMENT_CODE_DESC,DEPARTMENT_CODE 
@@ -1105,7 +1092,7 @@ END N_WORKER
             string psql = @" SELECT SUM(AMT_EE) AMT_EE, SUM(AMT_ER)AMT_ER,PAYCODE FROM P_HTRX WHERE PERIOD IN(" + obj.PERIOD + ") AND CYCLE IN (" + obj.CYCLE + @")
  AND P_HTRX.EMPCODE IN 
   ( 
-     SELECT EMPCODE FROM CASUAL C,EMPLOYEE WHERE C.DEPARTMENT_CODE IN (" + BindCodes(obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + @")
+     SELECT EMPCODE FROM CASUAL C,EMPLOYEE WHERE C.DEPARTMENT_CODE IN (" + MultiCurrencyDAL.BindList(param, obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + @")
      AND PERIOD IN(" + obj.PERIOD + ") AND CYCLE IN (" + obj.CYCLE + @") 
      AND EMPLOYEE.EMP_NO<>'' " + obj.Query.XQuery + obj.Query.UQuery;
 
@@ -1178,7 +1165,7 @@ END N_WORKER
  AND C.PERIOD  IN(" + obj.PERIOD + @")
  AND C.CYCLE IN (" + obj.CYCLE + ")" +
 @" AND EMPLOYEE.EMP_NO<>'' " + obj.Query.XQuery + obj.Query.UQuery +
-@" AND C.DEPARTMENT_CODE IN (" + BindCodes(obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + "))a " +
+@" AND C.DEPARTMENT_CODE IN (" + MultiCurrencyDAL.BindList(param, obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + "))a " +
 @" GROUP BY DEPARTMENT_CODE,CODE1,CODE2,CODE3,CODE4,CODE5 
  HAVING (SUM(ISNULL(AMOUNT1,0)) + SUM(ISNULL(AMOUNT2,0))+ SUM(ISNULL(AMOUNT3,0)) +  SUM(ISNULL(AMOUNT4,0))+ SUM(ISNULL(AMOUNT5,0)))!=0 ";
 
@@ -1635,9 +1622,9 @@ PERIOD=@PERIOD AND CYCLE=@CYCLE";
             psql = psql + @"
  AND CASUAL.BATCHNO IN (" + obj.BATCHNO + ") "
 + @"
- AND CASUAL.DEPARTMENT_CODE IN (" + BindCodes(obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + ") "
+ AND CASUAL.DEPARTMENT_CODE IN (" + MultiCurrencyDAL.BindList(param, obj.DEPARTMENT_CODE, "DEPARTMENT_CODE", dbconn) + ") "
 + @"
- AND CASUAL.SECTION_CODE IN (" + BindCodes(obj.SECTION_CODE, "SECTION_CODE", dbconn) + @")
+ AND CASUAL.SECTION_CODE IN (" + MultiCurrencyDAL.BindList(param, obj.SECTION_CODE, "SECTION_CODE", dbconn) + @")
  GROUP BY BATCHNO 
  DROP TABLE " + obj.TempTableName;
 
