@@ -32,11 +32,12 @@ namespace ePayroll.DAL.Tests
         }
 
         [Fact]
-        public void LoadCutEvidencebyQueryandPeriodFiltersTheStillPaidToo()
+        public void LoadCutEvidencebyQueryandPeriodListsTheFilteredStillPaidWithAPupOrPnRecordInThePeriodOnce()
         {
             DbConnect dbconn = StandInDatabase.Open();
             StandInDatabase.Execute(dbconn, "INSERT INTO PGRP_TRX (PAY_GROUP, PERIOD, START_DATE, END_DATE) VALUES ('G1', '202403', '2024-03-01', '2024-03-31')");
-            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_GROUP, DEPARTMENT_CODE) VALUES ('E1', 'Ali', 'G1', 'FIN'), ('E2', 'Bala', 'G1', 'HR')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_GROUP, DEPARTMENT_CODE) VALUES ('E1', 'Ali', 'G1', 'FIN'), ('E2', 'Bala', 'G1', 'HR'), ('E3', 'Chong', 'G1', 'FIN'), ('E4', 'Devi', 'G1', 'FIN')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYMT (EMP_NO, EFFECTIVE_DATE, TENURE_SERV) VALUES ('E1', '2024-03-01', 'PUP'), ('E1', '2024-03-20', 'PN'), ('E2', '2024-03-01', 'PUP'), ('E4', '2024-03-01', 'PERM')");
             Query query = new Query();
             query.XQuery = " and DEPARTMENT_CODE = 'FIN'";
             Period period = new Period();
