@@ -411,7 +411,7 @@ namespace SqlServerStandIn
             return owners.Count == 1 ? Br(owners[0]) + "." : "";
         }
 
-        // ---- CROSS / OUTER APPLY of a subquery that gives at most one row: its columns read as correlated subqueries ----
+        // ---- CROSS / OUTER APPLY of a subquery: its rows through json_each, its columns read from each row ----
 
         private static void CollectApplies(TableReference t, List<UnqualifiedJoin> into)
         {
@@ -526,17 +526,19 @@ namespace SqlServerStandIn
             foreach (TSqlFragment f in new TSqlFragment[] { node.FromClause, node.WhereClause, node.GroupByClause, node.HavingClause, node.OrderByClause })
                 if (f != null) f.Accept(own);
             foreach (SelectElement e in node.SelectElements) e.Accept(own);
-            List<Func<string>> exists = new List<Func<string>>();
             HashSet<ScalarExpression> unnamed = new HashSet<ScalarExpression>(node.SelectElements.OfType<SelectScalarExpression>()
                 .Where(e => e.ColumnName == null).Select(e => e.Expression));
+            Dictionary<string, Func<string>> lists = new Dictionary<string, Func<string>>(StringComparer.OrdinalIgnoreCase);
             foreach (UnqualifiedJoin u in applies)
             {
                 QueryDerivedTable d = (QueryDerivedTable)u.SecondTableReference;
                 string alias = d.Alias.Value;
                 List<string> cols = OutputNames(d.QueryExpression);
-                Func<string, string> column = c => "(SELECT " + Br(c) + " FROM (" + Render(d.QueryExpression) + ") LIMIT 1)";
-                Add(u, () => Render(u.FirstTableReference));
-                if (u.UnqualifiedJoinType == UnqualifiedJoinType.CrossApply) exists.Add(() => " AND EXISTS (" + Render(d.QueryExpression) + ")");
+                // The subquery's rows as a JSON array of row arrays, which json_each (that may read the tables before it) gives back
+                // row by row: OUTER APPLY keeps a row of the left side without any, CROSS APPLY drops it.
+                Func<string, string> column = c => "json_extract(" + Br(alias) + ".value, '$[" + cols.IndexOf(c) + "]')";
+                Add(u, () => Render(u.FirstTableReference) + (u.UnqualifiedJoinType == UnqualifiedJoinType.CrossApply ? " JOIN " : " LEFT JOIN ")
+                    + "json_each((SELECT json_group_array(json_array(" + string.Join(", ", cols.Select(Br)) + ")) FROM (" + Render(d.QueryExpression) + "))) AS " + Br(alias) + " ON 1");
                 foreach (ColumnReferenceExpression c in own.Columns)
                 {
                     IList<Identifier> ids = c.MultiPartIdentifier == null ? null : c.MultiPartIdentifier.Identifiers;
@@ -544,21 +546,27 @@ namespace SqlServerStandIn
                     string name = cols.FirstOrDefault(x => x.Equals(ids.Last().Value, StringComparison.OrdinalIgnoreCase));
                     if (name != null && claimed.Add(c)) Add(c, () => column(name) + (unnamed.Contains(c) ? " AS " + Br(ids.Last().Value) : ""));
                 }
-                foreach (SelectStarExpression star in own.Stars)
-                {
-                    IList<Identifier> q = star.Qualifier == null ? null : star.Qualifier.Identifiers;
-                    Func<string> list = () => string.Join(", ", cols.Select(x => column(x) + " AS " + Br(x)));
-                    if (q == null) Add(star, () => "*, " + list());
-                    else if (q.Count == 1 && q[0].Value.Equals(alias, StringComparison.OrdinalIgnoreCase)) Add(star, list);
-                }
+                lists[alias] = () => string.Join(", ", cols.Select(x => column(x) + " AS " + Br(x)));
             }
-            if (exists.Count == 0) return;
-            // CROSS APPLY keeps only the rows for which its subquery gives a row.
-            WhereClause w = node.WhereClause;
-            if (w != null)
-                Add(w, () => RenderRange(w.FirstTokenIndex, w.SearchCondition.FirstTokenIndex - 1) + "(" + Render(w.SearchCondition) + ")" + string.Concat(exists.Select(x => x())));
-            else
-                Add(node.FromClause, () => RenderRange(node.FromClause.FirstTokenIndex, node.FromClause.LastTokenIndex) + " WHERE 1" + string.Concat(exists.Select(x => x())));
+            foreach (SelectStarExpression star in own.Stars)
+            {
+                IList<Identifier> q = star.Qualifier == null ? null : star.Qualifier.Identifiers;
+                if (q != null && q.Count == 1 && lists.ContainsKey(q[0].Value)) Add(star, lists[q[0].Value]);
+                // * is each table's columns in turn, without json_each's own
+                else if (q == null) Add(star, () => string.Join(", ", node.FromClause.TableReferences.SelectMany(Leaves).Select(t =>
+                {
+                    TableReferenceWithAlias a = t as TableReferenceWithAlias;
+                    string exposed = a != null && a.Alias != null ? a.Alias.Value : t is VariableTableReference ? Var(BaseName(t)) : BaseName(t);
+                    return lists.ContainsKey(exposed) ? lists[exposed]() : Br(exposed) + ".*";
+                })));
+            }
+        }
+
+        private static IEnumerable<TableReference> Leaves(TableReference t)
+        {
+            if (t is JoinParenthesisTableReference) return Leaves(((JoinParenthesisTableReference)t).Join);
+            JoinTableReference j = t as JoinTableReference;
+            return j == null ? new[] { t } : Leaves(j.FirstTableReference).Concat(Leaves(j.SecondTableReference));
         }
 
         /// <summary>FOR XML PATH(''): the rows' values joined into one text, which the DAL uses to join strings.</summary>
