@@ -17,7 +17,7 @@ namespace ePayroll.DAL.Tests
             StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, PAY_GROUP, LAST_PAYMENT_DATE, COMPANYCODE, DEPARTMENT_CODE) VALUES ('E2', 'G1', '2024-03-15', 'ACME', 'HR')");
             StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, PAY_GROUP, LAST_PAYMENT_DATE) VALUES ('E3', 'G1', '2024-02-10')");
             StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, PAY_GROUP, LAST_PAYMENT_DATE, COMPANYCODE, DEPARTMENT_CODE) VALUES ('E4', 'G1', NULL, 'OTHER', 'HR')");
-            StandInDatabase.Execute(dbconn, "INSERT INTO Family (EMP_CODE, birth_date) VALUES ('E1', '2015-01-01'), ('E4', '2016-01-01')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO Family (EMP_CODE, birth_date) VALUES ('E1', '2015-01-01'), ('E1', '2018-01-01'), ('E4', '2016-01-01')");
             StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE) VALUES ('E1', '202403', 'Gross_wage', 3000), ('E4', '202403', 'Gross_wage', 5000), ('E2', '202403', 'Gross_wage', 2000)");
             StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYMT (EMP_NO, EFFECTIVE_DATE, TENURE_SERV) VALUES ('E1', '2020-01-01', 'PERM'), ('E4', '2020-01-01', 'PERM')");
             Period period = new Period();
@@ -35,7 +35,7 @@ namespace ePayroll.DAL.Tests
             Assert.Equal(3000d, dal.LoadWagesWithFamilybyQueryandPeriod(acme, period, dbconn));
             Assert.Equal(2000d, dal.LoadWagesWithoutFamilybyQueryandPeriod(acme, period, dbconn));
             Assert.Equal(1, dal.LoadHeadCountWithFamilybyQueryandPeriod(acme, period, dbconn));
-            Assert.Equal(1, dal.LoadFamilyCountbyQueryandPeriod(acme, period, dbconn));
+            Assert.Equal(2, dal.LoadFamilyCountbyQueryandPeriod(acme, period, dbconn));
             Assert.Equal(2, dal.LoadTaxAmountbyQueryandPeriod(acme, period, dbconn).Rows.Count);
             Assert.Single(dal.LoadWagesbyQueryandPeriod(acme, period, dbconn).Rows);
             DataTable dt = dal.LoadWagesandBackPaybyDepartmentandQueryandPeriod(it, new Query(), period, dbconn);

@@ -198,7 +198,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             int output = 0;
             string s = @"select COUNT(EMPLOYEE.EMP_NO)
  from EMPLOYEE
- outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum=1)as c1 
+ outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e)as c1 
  where 
    (LAST_PAYMENT_DATE is NULL or LAST_PAYMENT_DATE>(select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP))
  and rownum is not null";

@@ -12,7 +12,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public Int32 LoadExitFamilyCountbyQueryandPeriod(Query query, Period period, DbConnect dbconn)
         {
             int exitfamilycount = 0;
-            string sql = "select COUNT(Employee.EMP_NO)\r\n from EMPLOYEE\r\n outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum=1)as c1 \r\n where \r\n  LAST_PAYMENT_DATE between (select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP) and \r\n (select top 1 END_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)\r\n and rownum is not null";
+            string sql = "select COUNT(Employee.EMP_NO)\r\n from EMPLOYEE\r\n outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e)as c1 \r\n where \r\n  LAST_PAYMENT_DATE between (select top 1 START_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP) and \r\n (select top 1 END_DATE from PGRP_TRX B where B.PERIOD=@Period and B.PAY_GROUP=EMPLOYEE.PAY_GROUP)\r\n and rownum is not null";
             
             sql = sql + "\r\n " + query.UQuery;
             sql = sql + "\r\n " + query.XQuery;
@@ -207,7 +207,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public Int32 LoadNewFamilyCountbyQueryandPeriod(Query query, Period period, DbConnect dbconn)
         {
             int newfamilycount = 0;
-            string sql = "select COUNT(Employee.EMP_NO)\r\n from EMPLOYEE\r\n outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum=1)as c1 \r\n where   HIRED_DATE between @startdate  and @enddate\r\n and rownum is not null";
+            string sql = "select COUNT(Employee.EMP_NO)\r\n from EMPLOYEE\r\n outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e)as c1 \r\n where   HIRED_DATE between @startdate  and @enddate\r\n and rownum is not null";
 
             sql = sql + "\r\n " + query.UQuery;
             sql = sql + "\r\n " + query.XQuery;
@@ -408,7 +408,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public Int32 LoadNewIncrementFamilyCountbyQueryandPeriod(Query query, Period period, DbConnect dbconn)
         {
             int newincrementfamilycount = 0;
-            string sql = "select COUNT(Employee.EMP_NO)\r\n from EMPLOYEE left join EMP_PROS on EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO\r\n outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e where rownum=1)as c1 \r\n where  CODE='INCR' and PROGRESSION_DATE   between @startdate  and @enddate\r\n and rownum is not null";
+            string sql = "select COUNT(Employee.EMP_NO)\r\n from EMPLOYEE left join EMP_PROS on EMP_PROS.EMP_NO=EMPLOYEE.EMP_NO\r\n outer apply(select * from( select ROW_NUMBER() over(order by birth_date desc) rownum from Family where   EMPLOYEE.EMP_NO=EMP_CODE)as e)as c1 \r\n where  CODE='INCR' and PROGRESSION_DATE   between @startdate  and @enddate\r\n and rownum is not null";
 
             sql = sql + "\r\n " + query.UQuery;
             sql = sql + "\r\n " + query.XQuery;
