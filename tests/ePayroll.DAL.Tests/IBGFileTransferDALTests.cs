@@ -49,5 +49,23 @@ namespace ePayroll.DAL.Tests
             Assert.Single(dt.Rows);
             Assert.Equal(1000m, System.Convert.ToDecimal(dt.Rows[0]["TRAN_AMT"]));
         }
+
+        [Fact]
+        public void MbbMassPaymentTakesTheBankAmountsOfThePeriodsCyclesOncePerEmployee()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, BANK_AC_NO) VALUES ('E1', 'Ali', '5140')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, [PERCENT]) VALUES ('E1', 'MBB', 'KL01', '5140', 100)");
+            StandInDatabase.Execute(dbconn, "INSERT INTO PAY_BANK (BANK_ID, BANK_BRANCH) VALUES ('MBB', 'KL01')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, CYCLE, PAYCODE) VALUES ('E1', '202402', 'M', 'BASIC'), ('E1', '202402', 'M', 'OT'), ('E1', '202402', 'B', 'BONUS'), ('E1', '202401', 'M', 'BASIC')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT) VALUES ('E1', '202402', 'M', 'MBB', '5140', 1000), ('E1', '202402', 'B', 'MBB', '5140', 500), ('E1', '202401', 'M', 'MBB', '5140', 900)");
+            Dictionary<string, object> param = new Dictionary<string, object> { { "PERIOD", "202402" }, { "CYCLE", "M,B" } };
+
+            DataTable dt = new IBGFileTransferDAL().IBG_MBBMAS_Query(dbconn, param);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal(1500m, System.Convert.ToDecimal(dt.Rows[0]["NETT_WAGE"]));
+            Assert.Equal(100m, System.Convert.ToDecimal(dt.Rows[0]["PERCENT"]));
+        }
     }
 }
