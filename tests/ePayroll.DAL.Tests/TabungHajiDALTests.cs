@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
+using Lorrerex.eSolution.ePayroll.BO;
 using Lorrerex.eSolution.ePayroll.DAL;
 using Xunit;
 
@@ -42,6 +43,30 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("", dt.Rows[0]["HideWage"]);
             Assert.Equal("", dt.Rows[1]["NEW_IC"]);
             Assert.Equal("H", dt.Rows[1]["HideWage"]);
+        }
+
+        [Fact]
+        public void GetReadsTheDeductionOfAnEncryptedDatabase()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            dbconn.IsEncrypt = "T";
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE) VALUES ('E1', 'ALI', 'LRX')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE) VALUES ('E1', '202406', 'THAJI', " + Query.Encrypt("-50.25", "T") + ")");
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add(dbconn.ParamSyntax + "IsHideWage", "N");
+            param.Add(dbconn.ParamSyntax + "CompanyCode", "LRX");
+            param.Add(dbconn.ParamSyntax + "StartDate", new DateTime(2024, 6, 1));
+            param.Add(dbconn.ParamSyntax + "EndDate", new DateTime(2024, 6, 30));
+            param.Add(dbconn.ParamSyntax + "Year", 2024);
+            param.Add(dbconn.ParamSyntax + "Period", "202406");
+            param.Add(dbconn.ParamSyntax + "PayCode", "THAJI");
+            param.Add("WQuery", "");
+            param.Add("Query", "");
+
+            DataTable dt = new TabungHajiDAL().Get(dbconn, param);
+
+            Assert.Equal("", dbconn.ErrMsg);
+            Assert.Equal(50.25m, Convert.ToDecimal(dt.Rows[0]["Amount"]));
         }
     }
 }

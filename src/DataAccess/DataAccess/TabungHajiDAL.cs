@@ -17,7 +17,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
 
 SELECT
     ROW_NUMBER() OVER (ORDER BY dbo.EMPLOYEE.EMP_NO) AS [RowNo],
-    RTRIM(EMP_NO) AS EMP_NO, RTRIM(EMP_NAME) AS EMP_NAME, ISNULL(RTRIM(NEW_IC), '') AS NEW_IC, ABS(dbo.P_HTRX.AMT_EE) AS Amount,
+    RTRIM(EMP_NO) AS EMP_NO, RTRIM(EMP_NAME) AS EMP_NAME, ISNULL(RTRIM(NEW_IC), '') AS NEW_IC, ABS(" + Query.Decrypt("dbo.P_HTRX.AMT_EE", dbconn.IsEncrypt) + @") AS Amount,
 
 CASE
     WHEN @IsHideWage = 'Y' THEN 'H'
