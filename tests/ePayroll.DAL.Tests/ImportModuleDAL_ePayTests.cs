@@ -42,5 +42,23 @@ namespace ePayroll.DAL.Tests
             Assert.Equal("CC1", dt.Select("PERIOD = '202403'")[0]["COST_CENTRE"]);
             Assert.Equal(3, dal.LoadCostCenterByEmpNo(obj, dbconn).Rows.Count);
         }
+
+        [Fact]
+        public void ThePreviousCareerRowsAreReadLatestFirstWithoutTheExcludedColumn()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO EMP_PROS (CAREERID, EMP_NO, PAY_EFFECTIVE_DATE, NEW_SALARY) VALUES ('C1', 'E1', '2023-01-01', 3000), ('C2', 'E1', '2024-01-01', 3500), ('C3', 'E1', '2024-06-01', 4000), ('C4', 'E2', '2023-06-01', 2000)");
+            EMPPROS_OBJ obj = new EMPPROS_OBJ();
+            obj.EMP_NO = "E1";
+            obj.EXCLUDE_COL = "NEW_SALARY";
+            obj.PAY_EFFECTIVE_DATE = new DateTime(2024, 6, 1);
+
+            DataTable dt = new ImportModuleDAL().GET_PREVIOUS_EXCLUDE_IMPORT_COLUMN(obj, dbconn);
+
+            Assert.Equal(2, dt.Rows.Count);
+            Assert.Equal("C2", dt.Rows[0]["CAREERID"]);
+            Assert.Equal("C1", dt.Rows[1]["CAREERID"]);
+            Assert.False(dt.Columns.Contains("NEW_SALARY"));
+        }
     }
 }

@@ -238,14 +238,15 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             }
         }
 
-        public void GET_PREVIOUS_EXCLUDE_IMPORT_COLUMN(EMPPROS_OBJ obj, DbConnect dbconn)
+        public DataTable GET_PREVIOUS_EXCLUDE_IMPORT_COLUMN(EMPPROS_OBJ obj, DbConnect dbconn)
         {
+            DataTable dt = new DataTable();
             string strSQL = "DECLARE @COLS VARCHAR(MAX), @QUERY NVARCHAR(MAX)\r\n                SELECT  @COLS = STUFF\r\n                    (\r\n                        ( \r\n                            SELECT DISTINCT '], [' + NAME\r\n                            FROM SYS.COLUMNS\r\n                            WHERE OBJECT_ID = (\r\n                                SELECT TOP 1 OBJECT_ID FROM SYS.OBJECTS\r\n                                WHERE NAME = 'EMP_PROS'\r\n                            )\r\n                            AND NAME NOT IN (''+@EXCLUDE_COL+'')\r\n                            FOR XML PATH('')\r\n                        ), 1, 2, ''\r\n                    ) + ']'\r\n\r\n                SELECT @QUERY = N'SELECT ' + @COLS + N' FROM EMP_PROS WHERE EMP_NO = @EMPNO AND PAY_EFFECTIVE_DATE < @PAYDATE ORDER BY PAY_EFFECTIVE_DATE DESC,CAREERID DESC'  \r\n                EXEC sp_executesql @QUERY, N'@EMPNO NVARCHAR(MAX), @PAYDATE NVARCHAR(MAX)', @EMP_NO, @PAY_EFFECTIVE_DATE";
             strSQL = strSQL.Replace("@", dbconn.ParamSyntax);
             this.param = new Dictionary<string, object> { { dbconn.ParamSyntax + "EMP_NO", obj.EMP_NO }, { dbconn.ParamSyntax + "EXCLUDE_COL", obj.EXCLUDE_COL }, { dbconn.ParamSyntax + "PAY_EFFECTIVE_DATE", obj.PAY_EFFECTIVE_DATE } };
             try
             {
-                dbconn.ExecuteNonQuery(strSQL, dbconn.dbTrans, this.param);
+                dbconn.FillTable(strSQL, dbconn.dbTrans, dt, this.param);
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
@@ -259,6 +260,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
             {
                 this.param = null;
             }
+            return dt;
         }
 
         public DataTable LOAD_COSTCENTER_BY_EMP_NO_AND_PERIOD(COSTCTR_OBJ obj, DbConnect dbconn)
