@@ -246,6 +246,7 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                 Employee mEmployee = new Employee();
                 mEmployee.No = EmpRow["EMP_NO"].ToString().Trim();
                 mEmployee.EmpName = EmpRow["EMP_NAME"].ToString().Trim();
+                xPayType = EmpRow["PAY_TYPE"].ToString().Trim();
 
                 xSQL = "SELECT P_HTRX.PAYCODE, SUM(P_HTRX.AMT_EE) AS AMT ";
                 xSQL = xSQL + "FROM P_HTRX P_HTRX WHERE P_HTRX.PAYCODE IN('BASIC', 'NVC', 'BASICNVC') " +
