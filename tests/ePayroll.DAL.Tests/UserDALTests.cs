@@ -82,5 +82,21 @@ namespace ePayroll.DAL.Tests
             Assert.Single(dt.Rows);
             Assert.Equal("BOB", dt.Rows[0]["USERID"]);
         }
+
+        [Fact]
+        public void TheLookupByUserAndParentGivesThatUserUnderThatParentOnly()
+        {
+            DbConnect dbconn = StandInDatabase.Open();
+            StandInDatabase.Execute(dbconn, "INSERT INTO USER_PROFILE (ID, USERID, USER_NAME) VALUES (1, 'ALI', 'Ali'), (2, 'BOB', 'Bob')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO GROUP_PROFILE (PROFILE_ID, GROUP_ID) VALUES ('SG', 'G1')");
+            StandInDatabase.Execute(dbconn, "INSERT INTO GROUP_USER_PROFILE (PROFILE_ID, USERID, GROUP_ID, IS_ACTIVE, PARENT_ID) VALUES ('SG', 'ALI', 'G1', '1', 7), ('SG', 'BOB', 'G1', '1', 7)");
+            UserDAL dal = new UserDAL();
+
+            DataTable dt = dal.GetUserIdAndNameByUserAndParentID("SG", "ALI", "7", dbconn);
+
+            Assert.Single(dt.Rows);
+            Assert.Equal("ALI", dt.Rows[0]["USERID"]);
+            Assert.Empty(dal.GetUserIdAndNameByUserAndParentID("SG", "ALI", "8", dbconn).Rows);
+        }
     }
 }
