@@ -10,6 +10,21 @@ namespace ePayroll.DAL.Tests
 {
     public class TabungHajiDALTests
     {
+        private static Dictionary<string, object> Param(DbConnect dbconn, string isHideWage, string wQuery)
+        {
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add(dbconn.ParamSyntax + "IsHideWage", isHideWage);
+            param.Add(dbconn.ParamSyntax + "CompanyCode", "LRX");
+            param.Add(dbconn.ParamSyntax + "StartDate", new DateTime(2024, 6, 1));
+            param.Add(dbconn.ParamSyntax + "EndDate", new DateTime(2024, 6, 30));
+            param.Add(dbconn.ParamSyntax + "Year", 2024);
+            param.Add(dbconn.ParamSyntax + "Period", "202406");
+            param.Add(dbconn.ParamSyntax + "PayCode", "THAJI");
+            param.Add("WQuery", wQuery);
+            param.Add("Query", "");
+            return param;
+        }
+
         [Fact]
         public void GetListsTheCompanysTabungHajiDeductionsAndHidesTheWagesOfTheQuery()
         {
@@ -20,18 +35,7 @@ namespace ePayroll.DAL.Tests
             foreach (string emp in new string[] { "E1", "E2", "E3" })
                 StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE) VALUES ('" + emp + "', '202406', 'THAJI', -50)");
             StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE, TRIAL_RUN) VALUES ('E1', '202406', 'THAJI', -70, 'T')");
-            Dictionary<string, object> param = new Dictionary<string, object>();
-            param.Add(dbconn.ParamSyntax + "IsHideWage", "Q");
-            param.Add(dbconn.ParamSyntax + "CompanyCode", "LRX");
-            param.Add(dbconn.ParamSyntax + "StartDate", new DateTime(2024, 6, 1));
-            param.Add(dbconn.ParamSyntax + "EndDate", new DateTime(2024, 6, 30));
-            param.Add(dbconn.ParamSyntax + "Year", 2024);
-            param.Add(dbconn.ParamSyntax + "Period", "202406");
-            param.Add(dbconn.ParamSyntax + "PayCode", "THAJI");
-            param.Add("WQuery", " AND DEPARTMENT_CODE = 'IT'");
-            param.Add("Query", "");
-
-            DataTable dt = new TabungHajiDAL().Get(dbconn, param);
+            DataTable dt = new TabungHajiDAL().Get(dbconn, Param(dbconn, "Q", " AND DEPARTMENT_CODE = 'IT'"));
 
             Assert.Equal("", dbconn.ErrMsg);
             Assert.Equal(2, dt.Rows.Count);
@@ -52,18 +56,7 @@ namespace ePayroll.DAL.Tests
             dbconn.IsEncrypt = "T";
             StandInDatabase.Execute(dbconn, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE) VALUES ('E1', 'ALI', 'LRX')");
             StandInDatabase.Execute(dbconn, "INSERT INTO P_HTRX (EMPCODE, PERIOD, PAYCODE, AMT_EE) VALUES ('E1', '202406', 'THAJI', " + Query.Encrypt("-50.25", "T") + ")");
-            Dictionary<string, object> param = new Dictionary<string, object>();
-            param.Add(dbconn.ParamSyntax + "IsHideWage", "N");
-            param.Add(dbconn.ParamSyntax + "CompanyCode", "LRX");
-            param.Add(dbconn.ParamSyntax + "StartDate", new DateTime(2024, 6, 1));
-            param.Add(dbconn.ParamSyntax + "EndDate", new DateTime(2024, 6, 30));
-            param.Add(dbconn.ParamSyntax + "Year", 2024);
-            param.Add(dbconn.ParamSyntax + "Period", "202406");
-            param.Add(dbconn.ParamSyntax + "PayCode", "THAJI");
-            param.Add("WQuery", "");
-            param.Add("Query", "");
-
-            DataTable dt = new TabungHajiDAL().Get(dbconn, param);
+            DataTable dt = new TabungHajiDAL().Get(dbconn, Param(dbconn, "N", ""));
 
             Assert.Equal("", dbconn.ErrMsg);
             Assert.Equal(50.25m, Convert.ToDecimal(dt.Rows[0]["Amount"]));
