@@ -393,14 +393,20 @@ namespace SqlServerStandIn
             }
         }
 
+        /// <summary>The name a table of FROM goes by: its alias, else its own name.</summary>
+        private string Exposed(TableReference t)
+        {
+            TableReferenceWithAlias a = t as TableReferenceWithAlias;
+            return a != null && a.Alias != null ? a.Alias.Value : t is VariableTableReference ? Var(BaseName(t)) : BaseName(t);
+        }
+
         /// <summary>"[table]." of the one table that has the column, else "" (left to SQLite).</summary>
         private string OwnerOf(string col, TableReference[] tables)
         {
             List<string> owners = new List<string>();
             foreach (TableReference t in tables)
             {
-                TableReferenceWithAlias a = t as TableReferenceWithAlias;
-                string exposed = a != null && a.Alias != null ? a.Alias.Value : t is VariableTableReference ? Var(BaseName(t)) : BaseName(t);
+                string exposed = Exposed(t);
                 List<string> cols;
                 try { cols = t is NamedTableReference && ((NamedTableReference)t).SchemaObject.SchemaIdentifier != null
                         && !((NamedTableReference)t).SchemaObject.SchemaIdentifier.Value.Equals("dbo", StringComparison.OrdinalIgnoreCase) ? null : SourceNames(t); }
@@ -553,12 +559,8 @@ namespace SqlServerStandIn
                 IList<Identifier> q = star.Qualifier == null ? null : star.Qualifier.Identifiers;
                 if (q != null && q.Count == 1 && lists.ContainsKey(q[0].Value)) Add(star, lists[q[0].Value]);
                 // * is each table's columns in turn, without json_each's own
-                else if (q == null) Add(star, () => string.Join(", ", node.FromClause.TableReferences.SelectMany(Leaves).Select(t =>
-                {
-                    TableReferenceWithAlias a = t as TableReferenceWithAlias;
-                    string exposed = a != null && a.Alias != null ? a.Alias.Value : t is VariableTableReference ? Var(BaseName(t)) : BaseName(t);
-                    return lists.ContainsKey(exposed) ? lists[exposed]() : Br(exposed) + ".*";
-                })));
+                else if (q == null) Add(star, () => string.Join(", ", node.FromClause.TableReferences.SelectMany(Leaves).Select(Exposed)
+                    .Select(n => lists.ContainsKey(n) ? lists[n]() : Br(n) + ".*")));
             }
         }
 
